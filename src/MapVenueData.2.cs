@@ -1,0 +1,15 @@
+using UnityEngine;
+using Lanretor.AssetLocation;
+
+/// <summary>
+/// Plain serializable record embedded in other assets; holds no logic.
+/// </summary>
+[System.Serializable]
+public class MapVenueData {
+	public int venueValue;
+	public string unlockKey;
+	public string venueLockKey;
+	public AssetLocation spriteDetail;
+	public Vector3 labelPos;
+	public float labelHeight;
+}

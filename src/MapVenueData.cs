@@ -1,0 +1,14 @@
+using UnityEngine;
+using Lanretor.AssetLocation;
+
+[System.Serializable]
+public class MapVenueData
+{
+	/// <summary>
+	/// This is the key DataForKey matches on, and only the first entry with a given value is ever
+	/// returned.
+	/// </summary>
+	public int venueValue;
+	public AssetLocation card;
+	public AssetLocation box;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// This component is empty.
+/// </summary>
+public class TimeRescaler : MonoBehaviour {
+
+}
