@@ -28,7 +28,7 @@ public class AdEventCaller : MonoBehaviour
         }
     }
 
-    void DidFinishAnimation(Bribedex.LoadingFinishEnd finishEndData)
+    void DidFinishAnimation(LoadingFinishEnd finishEndData)
     {
         int incentiveAdsLeftToday = PlayerSaveData.Instance.LevelForKey("SHOW_LEVEL_AD");
         // Saves only when SHOW_LEVEL_AD is zero or below and ADS_DISABLED is zero; otherwise

@@ -2,13 +2,13 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Analytics;
 
-public class AnalyticsManager : Bribedex.Singleton<AdManager>
+public class AnalyticsManager : Bribedex.Singleton<AnalyticsManager>
 {
     private void Awake()
     {
-        if (Bribedex.Singleton<AdManager>.Instance != null)
+        if (Bribedex.Singleton<AnalyticsManager>.Instance != null)
         {
-            if (Bribedex.Singleton<AdManager>.Instance == this)
+            if (Bribedex.Singleton<AnalyticsManager>.Instance == this)
             {
                 Initialize();
             }

@@ -5,7 +5,6 @@ using System.Linq;
 using System;
 using System.Collections.Generic;
 using Bribedex;
-using TalnoRa.Boosters;
 
 public class Balance {
 
@@ -107,7 +106,7 @@ public class Balance {
     /// Builds up to length values, each at most max, that add up to sum. If sum exceeds length*max,
     /// every value is max and the sum is not reached.
     /// </summary>
-    public static int[] SequenceGenerator(int sum, int length, int max, bool allowZero) {
+    public static int[] SequenceGenerator(int sum, int length, int max, bool allowZero = false) {
         List<int> results = new List<int>(new int[length]);
         int iter = 0;
         if(sum > length * max) {
@@ -174,7 +173,7 @@ public class Balance {
     #region Coins Conversion
 
     // Abbreviates coin in the form: xxx, xxk, xm, depending on the maxDigits value. maxDigits must be greater than 0
-    public static string AbbreviateCoins(int coins, int maxDigits) {
+    public static string AbbreviateCoins(int coins, int maxDigits = 3) {
         // The threshold is maxPatienceToAdd (10) to the power maxDigits, minus 1. Example:
         // maxDigits 3 abbreviates from 999 up, so 45000 becomes "45k". Integer division truncates,
         // so 1999 becomes "1k".

@@ -2,7 +2,6 @@ using UnityEngine;
 using Lanretor.Touch;
 using Bribedex;
 using UnityEngine.EventSystems;
-using TalnoRa.Boosters;
 
 /// <summary>
 /// A dragged booster instance made by BoosterMaker. It only changes its look and reports drag

@@ -3,7 +3,6 @@ using Bribedex;
 using System;
 using Lanretor.Touch;
 using Lanretor.AssetLoader;
-using TalnoRa.Boosters;
 
 /// <summary>
 /// A refillable container the player drags boosters out of. Each successful drop uses one unit of

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Bribedex;
-using TalnoRa.CoinParticles;
 
 public class CoinParticle : MonoBehaviour
 {

@@ -1,5 +1,3 @@
-using Common;
-using Stores;
 using System;
 using UnityEngine;
 

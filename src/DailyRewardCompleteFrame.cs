@@ -5,6 +5,7 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
 using Lanretor.AssetLoader;
+using Bribedex;
 using SmartLocalization;
 
 public class DailyRewardCompleteFrame : ScalingFrame

@@ -4,8 +4,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Collections;
 using TalnoRa.Constants;
-using TalnoRa.CoreGameplay;
-using TalnoRa.LevelPlay;
 using Lanretor.AssetLoader;
 
 /// <summary>

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Bribedex;
 
 public class EventBonusFrame : TalnoRa.UI.ScalingFrame
 {

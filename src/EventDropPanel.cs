@@ -6,7 +6,7 @@ using BitStrap;
 using Bribedex;
 using TalnoRa.Constants;
 
-public class EventDropPanel : MonoBehaviour, IEventDropDelegate
+public class EventDropPanel : MonoBehaviour, IEasterEggDelegate
 {
 	[SerializeField]
 	private Text eventDropText;
@@ -94,9 +94,9 @@ public class EventDropPanel : MonoBehaviour, IEventDropDelegate
 		transform.localPosition = targetPosition;
 	}
 
-	public void EventDropPressed() {		
+	public void EasterEggPressed() {		
 	}
 
-	public void EventDropGone() {
+	public void EasterEggGone() {
 	}
 }

@@ -5,7 +5,6 @@ using UnityEngine.SceneManagement;
 using SmartLocalization;
 
 using TalnoRa.UI;
-using TalnoRa.PaperPushUtil;
 using SmartLocalization.Editor;
 
 using Facebook.Unity;

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using TalnoRa.PaperPushUtil;
 using TalnoRa.UI;
 using SmartLocalization;
 using SmartLocalization.Editor;

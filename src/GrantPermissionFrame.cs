@@ -5,7 +5,6 @@ using SmartLocalization;
 using SmartLocalization.Editor;
 
 using TalnoRa.UI;
-using TalnoRa.PaperPushUtil;
 
 public class GrantPermissionFrame : ScalingFrame 
 {

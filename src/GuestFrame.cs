@@ -6,15 +6,12 @@ using UnityEngine.UI;
 
 using Lanretor.AssetLoader;
 using Lanretor.AssetLocation;
-using Lanretor.Extensions;
-using Lanretor.ExtensionList;
 
 using EnhancedUI.EnhancedScroller;
 
 using TalnoRa;
 using TalnoRa.UI;
 
-using MobileIAP;
 
 using Bribedex;
 

@@ -3,8 +3,6 @@ using UnityEngine.UI;
 
 using Lanretor.AssetLoader;
 using Lanretor.AssetLocation;
-using Lanretor.Extensions;
-using Lanretor.ExtensionList;
 
 /// <summary>
 /// Portrait drawn from a thumbnail sprite held in an asset bundle.

@@ -4,8 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Lanretor.AssetLoader;
-using Lanretor.Extensions;
-using Lanretor.ExtensionList;
 using Lanretor.AssetLocation;
 
 using SmartLocalization;

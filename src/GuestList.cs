@@ -6,7 +6,7 @@ using System.Collections;
 /// A collection of all available guest types within the game
 /// </summary>
 [CreateAssetMenu(fileName = "GuestList", menuName = "ScriptableObjects/GuestList")]
-public class GuestList: Lanretor.Util.ScriptableJSONObject
+public class GuestList: JSONScriptableObject
 {
     /// <summary>
     /// List of all the shop data for all the possible guest selections

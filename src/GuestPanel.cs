@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Lanretor.Extensions;
-using Lanretor.ExtensionList;
 using Lanretor.AssetLocation;
 
 using SmartLocalization;

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Lanretor.Extensions;
-using Lanretor.ExtensionList;
 using Lanretor.AssetLoader;
 using Lanretor.AssetLocation;
 

@@ -1,5 +1,3 @@
-using Lanretor.Extensions;
-using Lanretor.ExtensionList;
 
 using TalnoRa;
 

@@ -2,8 +2,6 @@ using UnityEngine;
 
 using Lanretor.AssetLoader;
 using Lanretor.AssetLocation;
-using Lanretor.Extensions;
-using Lanretor.ExtensionList;
 
 using Spine.Unity;
 

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Lanretor.AssetLocation;
 using Lanretor.AssetLoader;
+using Bribedex;
 using Boomlagoon.JSON;
 
 public class MapManager : MonoBehaviour {

@@ -4,9 +4,7 @@ using Lanretor.AssetLocation;
 /// <summary>
 /// Plain serializable record embedded in other assets; holds no logic.
 /// </summary>
-[System.Serializable]
-public class MapVenueData {
-	public int venueValue;
+public partial class MapVenueData {
 	public string unlockKey;
 	public string venueLockKey;
 	public AssetLocation spriteDetail;

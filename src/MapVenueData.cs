@@ -2,7 +2,7 @@ using UnityEngine;
 using Lanretor.AssetLocation;
 
 [System.Serializable]
-public class MapVenueData
+public partial class MapVenueData
 {
 	/// <summary>
 	/// This is the key DataForKey matches on, and only the first entry with a given value is ever

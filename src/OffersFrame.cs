@@ -5,7 +5,6 @@ using SmartLocalization.Editor;
 using TalnoRa.Constants;
 using TalnoRa.UI;
 using Lanretor.AssetLoader;
-using BelteTor.iOS.Passbook;
 using Facebook.Unity;
 
 /// <summary>

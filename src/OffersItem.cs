@@ -2,11 +2,10 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Lanretor.AssetLoader;
-using BelteTor.iOS.Purchasing;
+using Bribedex;
 using TalnoRa.Constants;
 using SmartLocalization.Editor;
 using TalnoRa.UI;
-using BelteTor.Analytics;
 using Facebook.Unity;
 
 /// <summary>

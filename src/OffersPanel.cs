@@ -4,8 +4,6 @@ using UnityEngine.UI;
 
 using TalnoRa.Constants;
 using Lanretor.AssetLoader;
-using BelteTor.iOS.Purchasing;
-using BelteTor.iOS.Passbook;
 using SmartLocalization.Editor;
 using TalnoRa.UI;
 

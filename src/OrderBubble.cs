@@ -6,7 +6,6 @@ using UnityEngine.Assertions;
 
 using Lanretor.AssetLoader;
 
-using Stores;
 using Bribedex;
 using SmartLocalization;
 

@@ -3,7 +3,7 @@ using Lanretor.Monetization;
 using Lanretor.Util;
 
 [CreateAssetMenu(fileName = "Product Definition List", menuName = "Lanretor/UI/Product Definition List")]
-public class ProductDefinitionList : ScriptableJSONObject
+public class ProductDefinitionList : JSONScriptableObject
 {
     public UnityProductDefinition[] productList;
 

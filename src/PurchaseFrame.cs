@@ -4,7 +4,6 @@ using SmartLocalization;
 
 using TalnoRa.UI;
 
-using Lanretor.Collection;
 using Bribedex;
 
 /// <summary>

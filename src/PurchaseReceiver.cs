@@ -1,7 +1,6 @@
 using UnityEngine;
 using Lanretor.Util;
 using Lanretor.Monetization;
-using Stores;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 

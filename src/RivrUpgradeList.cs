@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Lanretor.Util;
 
 [CreateAssetMenu (fileName = "Rivr Upgrade List", menuName = "Lanretor/UI/Rivr Upgrade List")]
-public class RivrUpgradeList : ScriptableJSONObject
+public class RivrUpgradeList : JSONScriptableObject
 {
     public double baseCoinLimit;
     public double baseCoinRatePerFollower;

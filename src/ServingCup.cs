@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Lanretor.AssetLoader;
-using Lanretor.AudioManager;
 using Lanretor.Recycler;
 using Lanretor.Touch;
 using UnityEngine;

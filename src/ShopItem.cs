@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using SmartLocalization.Editor;
 using TalnoRa.Constants;
-using TalnoRa.Main;
 using Bribedex;
 using Lanretor.AssetLoader;
 

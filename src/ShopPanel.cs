@@ -284,7 +284,7 @@ public class ShopPanel : IndicatorLoad, IShopPurchase, IShopItemGroupSource, ISh
 			}
 			
 			ShopItem item = LoadShopItem(group.key);
-			if(group.type == ShopGroupType.Individual)
+			if(group.type == ShopUpgradeItemGroup.ShopUpgradeType.Single)
 			{
 				item.SetUpgradeData(group.descriptor);
 			}

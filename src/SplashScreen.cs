@@ -1,5 +1,4 @@
 using System.Collections;
-using Bribedex.UI;
 using UnityEngine;
 
 public class SplashScreen : MonoBehaviour {
@@ -14,7 +13,7 @@ public class SplashScreen : MonoBehaviour {
 		string filename = string.Empty;
 		// The clip is chosen by aspect ratio and asset size; 16:9 has no third size, so any size
 		// other than X1 gets SD.
-		if (SystemSettings.AspectRatio == SystemSettings.AspectRatios.Regular) {
+		if (SystemSettings.AspectRatio == SystemSettings.ScreenAspectRatio.Widescreen) {
 			// regular
 			if (SystemSettings.AssetSizeSuffix == SystemSettings.AssetSize.X1) {
 				filename = "lanretor_intro-16-9_HD.mp4";

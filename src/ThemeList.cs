@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Lanretor.Util;
 
 [CreateAssetMenu (fileName = "Theme List", menuName = "Lanretor/UI/Theme List")]
-public class ThemeList : ScriptableJSONObject
+public class ThemeList : JSONScriptableObject
 {
     public ThemeData[] themeList;
     public Sprite[] collectButtonSpriteList;

@@ -325,7 +325,7 @@ namespace Bribedex
                 // updated here.
                 if (giftCount > 0)
                 {
-                    CurrencyValueCount gifts = new CurrencyValueCount((int)giftCount);
+                    CurrencyValueCount gifts = new CurrencyValueCount((int)giftCount, 1f);
                     spawner.SpawnSpecialDrops(gameObject.transform.position, startingGiftCount, gifts, CurrencyType.ChristmasGifts);
                 }
 

@@ -57,13 +57,13 @@ namespace Lanretor.Config {
 
     [System.Serializable]
     [CreateAssetMenu(fileName = "New Asset Configuration.asset", menuName = "Lanretor/Asset Configuration")]
-    public class AssetConfigurationData : ScriptableJSONObject {
+    public class AssetConfigurationData : JSONScriptableObject {
         public List<AssetResolutionConfiguration> assetConfigurations;
     }
 
     [System.Serializable]
     [CreateAssetMenu(fileName = "New Build Configuration.asset", menuName = "Lanretor/Build Configuration")]
-    public class BuildConfigurationData : ScriptableJSONObject {
+    public class BuildConfigurationData : JSONScriptableObject {
         public StoreType storeConfiguration;
     }
 }

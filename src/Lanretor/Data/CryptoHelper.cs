@@ -12,7 +12,7 @@ namespace Lanretor.Data {
         /// bytes. Both strings are ASCII-encoded, so non-ASCII characters become '?'. The result is
         /// base64 or lowercase hex of the 20-byte SHA-1 MAC, 28 or 40 characters.
         /// </summary>
-        public static string Encode(string input, string secret, bool base64) {
+        public static string Encode(string input, string secret, bool base64 = true) {
             string hashString = MD5.Create().ComputeHash(Encoding.ASCII.GetBytes(secret)).Aggregate(string.Empty,
                 (s, e) => s + string.Format("{0:x2}", e), s => s);
             

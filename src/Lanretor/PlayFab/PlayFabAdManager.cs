@@ -142,7 +142,7 @@ namespace Lanretor.PlayFab {
     /// Tries three sources in order: ads already in memory, the cached config file, then PlayFab
     /// title data. Each path ends in exactly one callback from here.
     /// </summary>
-    public void FetchImageAd(Action<PlayFabAdManager, PlayFabImageAd> resultCallback, Action<PlayFabAdManager, string> errorCallback) {
+    public void FetchImageAd(Action<PlayFabAdManager, PlayFabImageAd> resultCallback, Action<PlayFabAdManager, string> errorCallback = null) {
       if (_isFetching) {
         if (errorCallback != null) {
           errorCallback(this, "Promo Manager has unfinished fetch operation");

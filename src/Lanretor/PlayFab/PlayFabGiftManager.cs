@@ -46,7 +46,7 @@ namespace Lanretor.PlayFab
             if (_networkManager == null) _networkManager = NetworkManager.Instance;
         }
 
-        public void FetchClaimableGifts(Action<PlayFabGiftManager, DateTime, List<PlayFabGift>> resultCallback, Action<PlayFabGiftManager, string> errorCallback)
+        public void FetchClaimableGifts(Action<PlayFabGiftManager, DateTime, List<PlayFabGift>> resultCallback, Action<PlayFabGiftManager, string> errorCallback = null)
         {
             if (!_playFabManager.IsLoggedIn)
             {

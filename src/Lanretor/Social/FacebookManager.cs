@@ -1,10 +1,105 @@
 using UnityEngine;
+using System;
 using System.Collections.Generic;
 using Facebook.Unity;
 using Lanretor.Util;
 
 namespace Lanretor.Social
 {
+	/// <summary>
+	/// The Facebook session of the player: SDK start-up, login with read permissions, logout and
+	/// the friends the player can invite.
+	/// </summary>
+	[AddComponentMenu("Lanretor/Managers/Facebook Manager")]
+	public class FacebookManager : SingletonBehaviour<FacebookManager>
+	{
+		public bool initOnAwake = true;
+		public List<string> readPermissions = new List<string>() { "public_profile", "email", "user_friends" };
+
+		public event Action<FacebookManager, IResult> LoggedInWithReadPermissions;
+		public event Action<FacebookManager, IResult> FailedToLogInWithReadPermissions;
+
+		public bool IsLoggedIn {
+			get { return FB.IsInitialized && FB.IsLoggedIn; }
+		}
+
+		protected override void SingleAwake() {
+			base.SingleAwake();
+			if (initOnAwake && !FB.IsInitialized) {
+				FB.Init(OnInitComplete);
+			}
+		}
+
+		private void OnInitComplete() {
+			if (FB.IsInitialized) {
+				FB.ActivateApp();
+			}
+			else {
+				Print("Failed to initialize the Facebook SDK");
+			}
+		}
+
+		public void LogInWithReadPermissions() {
+			// The SDK must be up before it can log in, so a first call starts it and logs in after.
+			if (!FB.IsInitialized) {
+				FB.Init(() => {
+					OnInitComplete();
+					FB.LogInWithReadPermissions(readPermissions, OnLogInResult);
+				});
+				return;
+			}
+			FB.LogInWithReadPermissions(readPermissions, OnLogInResult);
+		}
+
+		private void OnLogInResult(ILoginResult result) {
+			if (FB.IsLoggedIn) {
+				Print("Logged in as " + AccessToken.CurrentAccessToken.UserId);
+				if (LoggedInWithReadPermissions != null)
+					LoggedInWithReadPermissions(this, result);
+			}
+			else {
+				Print("Login failed: " + result.Error);
+				if (FailedToLogInWithReadPermissions != null)
+					FailedToLogInWithReadPermissions(this, result);
+			}
+		}
+
+		public void LogOut(Action<FacebookManager> callback) {
+			FB.LogOut();
+			if (callback != null)
+				callback(this);
+		}
+
+		/// <summary>
+		/// Answers with an empty list when the player is not logged in or the request fails.
+		/// </summary>
+		public void FetchInvitableFriendsForCurrentUser(Action<FacebookManager, List<FacebookInvitableFriend>> callback) {
+			if (!IsLoggedIn) {
+				if (callback != null)
+					callback(this, new List<FacebookInvitableFriend>());
+				return;
+			}
+
+			FB.API("/me/invitable_friends?fields=id,name,picture", HttpMethod.GET, (IGraphResult result) => {
+				var friends = new List<FacebookInvitableFriend>();
+				object data;
+				if (string.IsNullOrEmpty(result.Error) && result.ResultDictionary != null && result.ResultDictionary.TryGetValue("data", out data)) {
+					var entries = data as List<object>;
+					if (entries != null) {
+						foreach (object entry in entries) {
+							friends.Add(new FacebookInvitableFriend(entry));
+						}
+					}
+				}
+				else if (!string.IsNullOrEmpty(result.Error)) {
+					Print("Failed to fetch invitable friends: " + result.Error);
+				}
+				if (callback != null)
+					callback(this, friends);
+			});
+		}
+	}
+
 	//  Data Structures
 
 	public struct FacebookFriend

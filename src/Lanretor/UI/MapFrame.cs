@@ -155,7 +155,7 @@ namespace Lanretor.UI
 
 		public void DidPressUpgrades() {
 			Hide ();
-			PPFrameManager.Instance.ShowShop(ShopItemCategory.Items);
+			PPFrameManager.Instance.ShowShop(ShopItemCategory.Items, -1);
 
 			//Tutorial conditions
 			Singleton<EventManager>.Instance.TriggerEvent(new TutorialConditionEvent("DID_PRESS_SHOP_BUTTON"));
@@ -279,7 +279,7 @@ namespace Lanretor.UI
 				int currentLevel = 0;
 				// A Standalone group's descriptor is itself an upgradable item. Its children are
 				// counted in any case.
-				if(group.type == ShopItemType.Standalone) {
+				if(group.type == ShopUpgradeItemGroup.ShopUpgradeType.Single) {
 					ShopUpgradeItem item = group.descriptor;
 					currentLevel = PlayerSaveData.Instance.LevelForKey(item.key);
 					if(item.maxLevel > currentLevel && currentLevel > 0) {

@@ -1,0 +1,6 @@
+public enum AchievementParticleType {
+	Bronze,
+	Silver,
+	Gold,
+	Crystal
+}

@@ -1,0 +1,5 @@
+public enum AchievementRewardType {
+	Coins,
+	RubyGems,
+	SapphireGems
+}

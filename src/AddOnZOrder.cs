@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class AddOnZOrder
+{
+	public string key;
+	public int zOrder;
+}

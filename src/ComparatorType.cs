@@ -1,0 +1,4 @@
+public enum ComparatorType {
+	And,
+	Or
+}

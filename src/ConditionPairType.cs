@@ -1,0 +1,7 @@
+public enum ConditionPairType {
+	Equal,
+	Greater,
+	GreaterThanEqual,
+	Less,
+	LessThanEqual
+}

@@ -1,0 +1,9 @@
+public enum CurrencyType {
+	Coin,
+	Ruby,
+	Sapphire,
+	SpringEggs,
+	HalloweenPumpkins,
+	ChristmasGifts,
+	Coins = Coin
+}

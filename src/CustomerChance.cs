@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class CustomerChance
+{
+	public string key;
+	public int chance;
+}

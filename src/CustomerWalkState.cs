@@ -1,0 +1,5 @@
+public enum CustomerWalkState {
+	In,
+	Wait,
+	Exit
+}

@@ -1,0 +1,7 @@
+public enum DailyRewardType {
+	Coin,
+	Ruby,
+	Sapphire,
+	Gems,
+	Bag
+}

@@ -1,0 +1,6 @@
+public enum FillLevel {
+	Full,
+	Half,
+	NearEmpty,
+	Empty
+}

@@ -1,0 +1,8 @@
+public enum GamePhase {
+	Invalid,
+	Intro,
+	Game,
+	Outro,
+	EventBonus,
+	Postgame
+}

@@ -1,0 +1,4 @@
+public interface ICurrencyCallback {
+	void DidEarnCurrency(string type, float value);
+	void DidFinishEarn(string key);
+}

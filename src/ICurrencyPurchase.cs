@@ -1,0 +1,3 @@
+public interface ICurrencyPurchase {
+	void DidPressMore(CurrencyType type);
+}

@@ -1,0 +1,4 @@
+public interface ICustomerDelegate {
+	void SpaceVacated(int position, bool special);
+	void DidLeaveShop(Customer customer);
+}

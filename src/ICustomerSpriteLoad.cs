@@ -1,0 +1,3 @@
+public interface ICustomerSpriteLoad {
+	void DidFinishLoading(CustomerSprite sprite);
+}

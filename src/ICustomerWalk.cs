@@ -1,0 +1,4 @@
+public interface ICustomerWalk {
+	void WillBeginWalking(CustomerWalkState targetState);
+	void DidFinishWalking(CustomerWalkState targetState);
+}

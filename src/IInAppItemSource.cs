@@ -1,0 +1,3 @@
+public interface IInAppItemSource {
+	void BuyItem(string productId);
+}

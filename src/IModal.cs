@@ -1,0 +1,4 @@
+public interface IModal {
+	void DidPressConfirm(BasicModal modal);
+	void DidCloseModal(BasicModal modal);
+}

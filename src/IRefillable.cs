@@ -1,0 +1,5 @@
+public interface IRefillable {
+	void DidEmpty();
+	void DidFull();
+	void DidPressRefill();
+}

@@ -1,0 +1,6 @@
+public interface IScrollItem {
+	void DidBecomeVisible();
+	void UnloadItem();
+	void DidSelect();
+	void DidDeselect(bool animated = true);
+}

@@ -1,0 +1,4 @@
+public interface IShopItemGroupSource {
+	ShopItem ItemForKey(string key);
+	void ReturnItemForKey(ShopItem item, string key);
+}

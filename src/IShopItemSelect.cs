@@ -1,0 +1,4 @@
+public interface IShopItemSelect {
+	void DidSelectItemGroup(ShopUpgradeItemGroup itemGroup);
+	void DidSelectItem(ShopUpgradeItem item);
+}

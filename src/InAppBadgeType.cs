@@ -1,0 +1,6 @@
+public enum InAppBadgeType {
+	None,
+	MostPopular,
+	BestValue,
+	FiftyOff
+}

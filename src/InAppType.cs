@@ -1,0 +1,6 @@
+public enum InAppType {
+	Coins,
+	Gems,
+	RemoveAds,
+	EventLoot
+}

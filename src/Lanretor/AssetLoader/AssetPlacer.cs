@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Lanretor.AssetLoader
+{
+	public class AssetPlacer : Placer<AssetPlacerItem>
+	{
+	}
+}

@@ -1,0 +1,14 @@
+namespace Lanretor.Data
+{
+    public enum DirectoryType
+    {
+        PersistentData,
+        TemporaryCache
+    }
+
+    public enum TextureType
+    {
+        PNG,
+        JPG
+    }
+}

@@ -1,0 +1,7 @@
+namespace Lanretor {
+    public enum StoreType {
+        GooglePlay,
+        AppleAppStore,
+        AmazonApps
+    }
+}

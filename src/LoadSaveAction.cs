@@ -1,0 +1,8 @@
+public enum LoadSaveAction {
+	Error,
+	ReplaceSave,
+	ResetSave,
+	LinkFacebook,
+	DoNothing,
+	UpdateSavefile
+}

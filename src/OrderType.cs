@@ -1,0 +1,7 @@
+public enum OrderType {
+	None,
+	Cup,
+	Snack,
+	Booster,
+	EvilEyeFlag
+}

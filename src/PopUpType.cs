@@ -1,0 +1,5 @@
+public enum PopUpType {
+	ReviewGame,
+	ReceiveReward,
+	ShowNewGoal
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class Range
+{
+	public int min;
+	public int max;
+}

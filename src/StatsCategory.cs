@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class StatsCategory
+{
+	public string key;
+	public string label;
+}

@@ -1,0 +1,4 @@
+public enum ToolCategory {
+	SunScroll,
+	GoblinScroll
+}

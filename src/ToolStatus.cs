@@ -1,0 +1,5 @@
+public enum ToolStatus {
+	ReadyToUse,
+	EffectActive,
+	OnCooldown
+}

@@ -1,0 +1,141 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Lanretor.UI;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Reads the touch screen as lines: wait S, press Type Method [arg], tap Name, drag Name Target,
+/// back, screen, quit.
+/// </summary>
+public class Driver
+{
+	readonly TextWriter output;
+
+	public Driver(TextWriter output)
+	{
+		this.output = output;
+	}
+
+	public bool Quit { get { return PlayerLoop.QuitRequested; } }
+
+	/// <summary>Starts the program from its first scene.</summary>
+	public void Launch()
+	{
+		Scenes.Register();
+		UnityEngine.SceneManagement.SceneManager.Load(Scenes.First);
+		PlayerLoop.RunFrame();
+	}
+
+	public void Execute(string line)
+	{
+		string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0 || words[0].StartsWith("#")) {
+			return;
+		}
+		switch (words[0]) {
+			case "wait":
+				PlayerLoop.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+				break;
+			case "press":
+				Press(words[1], words[2], words.Length > 3 ? string.Join(" ", words.Skip(3)) : null);
+				break;
+			case "tap":
+				Tap(words[1]);
+				break;
+			case "drag":
+				Drag(words[1], words[2]);
+				break;
+			case "back":
+				Input.PressKey(KeyCode.Escape);
+				PlayerLoop.RunFrame();
+				break;
+			case "screen":
+				Screen();
+				break;
+			case "quit":
+				Application.Quit();
+				break;
+			default:
+				output.WriteLine("Unknown input: " + line);
+				break;
+		}
+	}
+
+	/// <summary>Presses the active button whose listener calls Type.Method (with arg).</summary>
+	void Press(string type, string method, string arg)
+	{
+		Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.isActiveAndEnabled && b.onClick.persistentCalls.Any(
+			c => c.target != null && c.target.GetType().Name == type && c.methodName == method && (arg == null || c.argument == arg)));
+		if (button == null) {
+			output.WriteLine("No button for " + type + "." + method + (arg == null ? "" : " " + arg));
+			return;
+		}
+		button.Press();
+		PlayerLoop.RunFrame();
+	}
+
+	void Tap(string name)
+	{
+		GameObject target = Find(name);
+		if (target == null) {
+			return;
+		}
+		Pointer.Down(target);
+		PlayerLoop.RunFrame();
+		Pointer.Up(true);
+		PlayerLoop.RunFrame();
+	}
+
+	void Drag(string name, string targetName)
+	{
+		GameObject dragged = Find(name);
+		GameObject target = Find(targetName);
+		if (dragged == null || target == null) {
+			return;
+		}
+		Vector3 start = dragged.transform.position;
+		Vector3 end = target.transform.position;
+		Pointer.Down(dragged);
+		PlayerLoop.RunFrame();
+		for (int i = 1; i <= 5; i++) {
+			Pointer.Drag(Vector3.Lerp(start, end, i / 5f));
+			PlayerLoop.RunFrame();
+		}
+		Pointer.Up(false);
+		PlayerLoop.RunFrame();
+	}
+
+	GameObject Find(string name)
+	{
+		GameObject found = GameObject.Find(name);
+		if (found == null) {
+			output.WriteLine("Nothing named " + name + " on screen");
+		}
+		return found;
+	}
+
+	/// <summary>Prints the frame stack (top first) and the texts of the active Text components.</summary>
+	void Screen()
+	{
+		PPFrameManager frames = PPFrameManager.Instance;
+		output.WriteLine("== scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		if (frames != null) {
+			if (frames.IsLoading) {
+				output.WriteLine("loading screen");
+			}
+			for (int i = 0; i < frames.FrameCount(); i++) {
+				Frame frame = frames.FrameFromTop(i);
+				output.WriteLine("frame " + frame.Identifier + (string.IsNullOrEmpty(frame.subId) ? "" : " " + frame.subId) + " " + frame.state);
+			}
+		}
+		foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>()) {
+			if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text)) {
+				output.WriteLine("text " + text.name + ": " + text.text);
+			}
+		}
+		output.WriteLine("==");
+	}
+}

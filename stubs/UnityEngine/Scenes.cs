@@ -1,0 +1,213 @@
+// Stand-in for the Unity engine: scenes, prefabs, Resources, ScriptableObject and JsonUtility.
+// A scene or prefab is a builder that the program's start registers; data files are read from
+// the Resources folder copied beside the program.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine.SceneManagement
+{
+	public enum LoadSceneMode { Single, Additive }
+
+	public struct Scene
+	{
+		public Scene(string name) { this.name = name; }
+		public string name { get; }
+		public bool IsValid() { return name != null; }
+	}
+
+	public static class SceneManager
+	{
+		static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
+		static string active = "";
+		static (string name, AsyncOperation op)? pending;
+
+		/// <summary>Registers what builds a scene, as the scene file would.</summary>
+		public static void Register(string sceneName, Action build) { builders[sceneName] = build; }
+
+		public static Scene GetActiveScene() { return new Scene(active); }
+
+		public static void LoadScene(string sceneName) { LoadSceneAsync(sceneName); }
+		public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadSceneAsync(sceneName); }
+		public static AsyncOperation LoadSceneAsync(string sceneName) {
+			if (!builders.ContainsKey(sceneName)) {
+				Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
+				return new AsyncOperation { isDone = true };
+			}
+			var op = new AsyncOperation();
+			pending = (sceneName, op);
+			return op;
+		}
+		public static bool UnloadScene(string sceneName) { return false; }
+
+		/// <summary>Loads a scene now: the first scene of a run, or a test that starts in a scene.</summary>
+		public static void Load(string sceneName) {
+			foreach (GameObject go in GameObject.Live()) {
+				if (go.transform.parent == null && !go.keptAcrossScenes) go.DestroyNow();
+			}
+			active = sceneName;
+			GameObject.deferLifecycle = true;
+			try {
+				builders[sceneName]();
+			} finally {
+				GameObject.deferLifecycle = false;
+			}
+			foreach (GameObject go in GameObject.Live()) {
+				if (go.transform.parent == null) go.RefreshActivation();
+			}
+		}
+
+		internal static void RunPendingLoad() {
+			if (pending == null) return;
+			var (name, op) = pending.Value;
+			pending = null;
+			Load(name);
+			op.isDone = true;
+		}
+
+		internal static void Clear() { pending = null; active = ""; }
+	}
+}
+
+namespace UnityEngine
+{
+	/// <summary>Prefab assets: built once by the builder the start registered, never run themselves.</summary>
+	public static class Prefabs
+	{
+		static readonly Dictionary<string, Func<GameObject>> builders = new Dictionary<string, Func<GameObject>>();
+		static readonly Dictionary<string, GameObject> built = new Dictionary<string, GameObject>();
+
+		public static void Register(string key, Func<GameObject> build) { builders[key] = build; built.Remove(key); }
+		public static bool Has(string key) { return builders.ContainsKey(key); }
+
+		public static GameObject Get(string key) {
+			if (built.TryGetValue(key, out GameObject go) && go != null) return go;
+			if (!builders.TryGetValue(key, out Func<GameObject> build)) return null;
+			go = build();
+			built[key] = go;
+			return go;
+		}
+
+		/// <summary>A new prefab root: components added to it or its children stay asleep.</summary>
+		public static GameObject NewAsset(string name) {
+			var go = new GameObject(name, false, false);
+			go.isAsset = true;
+			return go;
+		}
+
+		/// <summary>A child object, parented before any component is added.</summary>
+		public static GameObject NewChild(GameObject parent, string name, bool rect = false) {
+			var go = new GameObject(name, false, rect);
+			go.transform.AttachTo(parent.transform);
+			go.RefreshActivation();
+			return go;
+		}
+	}
+
+	public class ScriptableObject : Object
+	{
+		public static ScriptableObject CreateInstance(Type type) {
+			var so = (ScriptableObject)Activator.CreateInstance(type, true);
+			Cloner.InitSerialized(so);
+			so.name = type.Name;
+			return so;
+		}
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+	}
+
+	public class TextAsset : Object
+	{
+		public TextAsset(string text) { this.text = text; }
+		public string text { get; }
+		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
+	}
+
+	public static class Resources
+	{
+		/// <summary>The Resources folder copied beside the program.</summary>
+		public static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
+
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+		public static Object Load(string path, Type type) {
+			if (typeof(GameObject).IsAssignableFrom(type) || (type == typeof(Object) && Prefabs.Has(path))) return Prefabs.Get(path);
+			if (Placeholder.IsArt(type)) return Placeholder.Make(type, path);
+			string full = Path.Combine(Root, path);
+			string dir = Path.GetDirectoryName(full);
+			string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(full) + ".*").FirstOrDefault() : null;
+			if (file == null) return null;
+			string text = File.ReadAllText(file);
+			if (typeof(ScriptableObject).IsAssignableFrom(type)) {
+				var so = ScriptableObject.CreateInstance(type);
+				JsonUtility.FromJsonOverwrite(text, so);
+				so.name = Path.GetFileName(path);
+				return so;
+			}
+			return new TextAsset(text) { name = Path.GetFileName(path) };
+		}
+
+		public static void UnloadAsset(Object assetToUnload) {}
+	}
+
+	/// <summary>Unity's JSON rules: public and [SerializeField] fields, no properties.</summary>
+	public static class JsonUtility
+	{
+		class FieldResolver : DefaultContractResolver
+		{
+			protected override List<MemberInfo> GetSerializableMembers(Type objectType) {
+				var members = new List<MemberInfo>();
+				for (Type t = objectType; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType) {
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+						if (f.IsNotSerialized || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+						if (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) members.Add(f);
+					}
+				}
+				return members;
+			}
+			protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization) {
+				JsonProperty p = base.CreateProperty(member, memberSerialization);
+				p.Readable = p.Writable = true;
+				return p;
+			}
+		}
+
+		static readonly JsonSerializerSettings settings = new JsonSerializerSettings {
+			ContractResolver = new FieldResolver(),
+			ObjectCreationHandling = ObjectCreationHandling.Replace,
+			ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+		};
+
+		public static string ToJson(object obj) { return ToJson(obj, false); }
+		public static string ToJson(object obj, bool prettyPrint) {
+			return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
+		}
+		public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json, settings); }
+		public static object FromJson(string json, Type type) { return JsonConvert.DeserializeObject(json, type, settings); }
+		public static void FromJsonOverwrite(string json, object objectToOverwrite) { JsonConvert.PopulateObject(json, objectToOverwrite, settings); }
+	}
+}
+
+namespace UnityEngine
+{
+	public class AssetBundleCreateRequest : AsyncOperation
+	{
+		public AssetBundle assetBundle { get; internal set; }
+	}
+
+	/// <summary>A bundle holds what Resources can give by name: prefabs, data files and blank art.</summary>
+	public class AssetBundle : Object
+	{
+		public static AssetBundleCreateRequest LoadFromFileAsync(string path) {
+			var bundle = new AssetBundle { name = System.IO.Path.GetFileName(path) };
+			return new AssetBundleCreateRequest { assetBundle = bundle, isDone = true };
+		}
+
+		public Object LoadAsset(string name, Type type) { return Resources.Load(name, type); }
+		public void Unload(bool unloadAllLoadedObjects) {}
+	}
+}

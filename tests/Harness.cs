@@ -1,0 +1,52 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Runs the program as `dotnet run --project start` does, with input lines, in a data folder of
+/// its own; or resets the engine for a test that builds objects itself.
+/// </summary>
+public static class Harness
+{
+	public static string NewDataDir()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	/// <summary>Runs the start with the input lines; returns what it printed.</summary>
+	public static string Play(string dataDir, string input, string offline = null)
+	{
+		var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Start.dll")) {
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+			UseShellExecute = false,
+		};
+		info.Environment["GAME_DATA_DIR"] = dataDir;
+		if (offline != null) {
+			info.Environment["GAME_OFFLINE"] = offline;
+		}
+		using (Process process = Process.Start(info)) {
+			process.StandardInput.Write(input.Replace("; ", "\n") + "\nquit\n");
+			process.StandardInput.Close();
+			string output = process.StandardOutput.ReadToEnd();
+			string errors = process.StandardError.ReadToEnd();
+			Assert.True(process.WaitForExit(120000), "the program did not end");
+			return output + errors;
+		}
+	}
+
+	/// <summary>A clean engine in this process, with its data in a folder of its own.</summary>
+	public static void ResetEngine()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", NewDataDir());
+		PlayerLoop.Reset();
+		UnityEngine.Random.InitState(1);
+	}
+}
