@@ -14,6 +14,7 @@ public static class Program
 		while (!driver.Quit && (line = Console.ReadLine()) != null) {
 			driver.Execute(line);
 		}
+		UnityEngine.PlayerLoop.Shutdown();
 		return 0;
 	}
 }

@@ -1,5 +1,3 @@
-using UnityEngine.SceneManagement;
-
 /// <summary>
 /// The scenes the code loads and the prefabs it instantiates, each registered with its builder.
 /// </summary>
@@ -9,7 +7,13 @@ public static class Scenes
 
 	public static void Register()
 	{
-		SceneManager.Register("Splash", Splash.Scene);
-		Splash.RegisterPrefabs();
+		Splash.Register();
+		MainMenu.Register();
+		Map.Register();
+		GameDay.Register();
+		Shop.Register();
+		Guests.Register();
+		Store.Register();
+		Cloud.Register();
 	}
 }

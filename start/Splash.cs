@@ -1,5 +1,10 @@
 using Lanretor.AssetLoader;
+using Lanretor.Data;
+using Lanretor.Network;
+using Lanretor.PlayFab;
+using Lanretor.Social;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The first scene: the managers that live across scenes (kept with DontDestroyOnLoad), the
@@ -7,8 +12,9 @@ using UnityEngine;
 /// </summary>
 public static class Splash
 {
-	public static void RegisterPrefabs()
+	public static void Register()
 	{
+		SceneManager.Register("Splash", Scene);
 		Prefabs.Register("Loading/LoadingSprite", () => {
 			GameObject go = Build.Prefab("LoadingSprite");
 			go.AddComponent<Animator>();
@@ -16,25 +22,51 @@ public static class Splash
 		});
 	}
 
+	static GameObject Manager(string name)
+	{
+		GameObject go = Build.Object(name);
+		Object.DontDestroyOnLoad(go);
+		return go;
+	}
+
 	public static void Scene()
 	{
-		GameObject camera = Build.Object("Main Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
+		Build.Camera();
 
-		GameObject managers = Build.Object("Managers");
-		Object.DontDestroyOnLoad(managers);
-		managers.AddComponent<EventManager>();
-		managers.AddComponent<AssetLoader>();
+		Manager("EventManager").AddComponent<EventManager>();
+		Manager("AssetLoader").AddComponent<AssetLoader>();
 
-		GameObject frames = Build.Object("PPFrameManager");
-		Object.DontDestroyOnLoad(frames);
+		GameObject audio = Manager("AudioManager");
+		audio.tag = "AudioManager";
+		audio.AddComponent<AudioSource>();
+		Build.Set(audio.AddComponent<AudioManager>(), "audioSource", audio.GetComponent<AudioSource>());
+		Build.Done(audio);
+		GameObject music = Manager("BGMPlayer");
+		music.AddComponent<BGMPlayer>().bgmSource = music.AddComponent<AudioSource>();
+
+		DataManager data = Manager("DataManager").AddComponent<DataManager>();
+		data.dataFiles.Add(new DataFile { fileName = "save.dat", directory = "Saves", type = "PlayerSaveData", version = "1" });
+		Manager("PlayFabSyncManager").AddComponent<PlayFabSyncManager>();
+		Manager("PlayFabManager").AddComponent<PlayFabManager>();
+		Manager("FacebookManager").AddComponent<FacebookManager>();
+		Manager("NetworkManager").AddComponent<NetworkManager>();
+		Manager("PlayerManager").AddComponent<PlayerManager>();
+		Manager("LocalizationManager").AddComponent<LocalizationManager>();
+
+		GameObject frames = Manager("PPFrameManager");
 		PPFrameManager frameManager = frames.AddComponent<PPFrameManager>();
 		GameObject loading = Build.Child(frames, "LoadingScreen");
 		LoadingScreen loader = loading.AddComponent<LoadingScreen>();
 		loader.spriteLocation = "Loading/LoadingSprite";
 		loader.spineLocation = "Loading/LoadingSprite";
 		Build.Set(frameManager, "loader", loader);
+		MainMenu.SetFramePrefabs(frameManager);
+		Map.SetFramePrefabs(frameManager);
+		GameDay.SetFramePrefabs(frameManager);
+		Shop.SetFramePrefabs(frameManager);
+		Guests.SetFramePrefabs(frameManager);
+		Store.SetFramePrefabs(frameManager);
+		Cloud.SetFramePrefabs(frameManager);
 		Build.Done(frames);
 
 		GameObject splash = Build.Object("Splash");

@@ -74,6 +74,13 @@ namespace UnityEngine
 			return condition();
 		}
 
+		/// <summary>The application ends: every object hears OnApplicationQuit.</summary>
+		public static void Shutdown() {
+			foreach (MonoBehaviour mb in Snapshot()) {
+				if (!mb.destroyed) mb.Call("OnApplicationQuit");
+			}
+		}
+
 		/// <summary>Forgets every object, coroutine and scene so a new run starts clean.</summary>
 		public static void Reset() {
 			foreach (GameObject go in GameObject.Live()) {

@@ -1,0 +1,139 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using Lanretor.Data;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+/// <summary>Saving, restoring, the old format and the cloud copy, through the program.</summary>
+public class SaveTests
+{
+	const string Menu = "wait 8; ";
+
+	static string Persistent(string dir, string file)
+	{
+		return Path.Combine(dir, "persistent", file);
+	}
+
+	[Fact]
+	public void ProgressIsSavedAndRestoredAfterARestart()
+	{
+		string dir = Harness.NewDataDir();
+		Harness.Play(dir, Menu + "press MainMenuFrame DidPressDayPlus; press MainMenuFrame Save");
+		Assert.True(File.Exists(Persistent(dir, "phoneSettings.dat")));
+		Assert.True(File.Exists(Persistent(dir, "sessionData.dat")));
+
+		string output = Harness.Play(dir, Menu + "screen");
+		Assert.Contains("text textUI: Finished Days: 1", output);
+	}
+
+	[Fact]
+	public void AnOldSaveIsMigratedAndRemoved()
+	{
+		string dir = Harness.NewDataDir();
+		Directory.CreateDirectory(Path.Combine(dir, "persistent"));
+		var old = new PlayerData();
+		old.SetKeyValue("VENUE0_DAYS", 4);
+		old.SetKeyValue("SAVEFILE_VERSION", 2);
+		old.SetKeyValue("VENUE0_GOAL1", 3);
+		old.EarnCoins(500);
+		var shop = new ShopDisplayData();
+		shop.shownItems["ITEM"] = 1;
+		var formatter = new BinaryFormatter();
+		using (FileStream file = File.Create(Persistent(dir, "playerInfo.dat"))) {
+			formatter.Serialize(file, old);
+		}
+		using (FileStream file = File.Create(Persistent(dir, "shopDisplayData.dat"))) {
+			formatter.Serialize(file, shop);
+		}
+
+		string output = Harness.Play(dir, Menu + "screen");
+		Assert.Contains("text textUI: Finished Days: 4", output);
+		Assert.False(File.Exists(Persistent(dir, "playerInfo.dat")));
+		Assert.False(File.Exists(Persistent(dir, "shopDisplayData.dat")));
+
+		PlayerSaveData saved = LoadSave(dir);
+		Assert.Equal(500f, saved.CurrentCoins);
+		Assert.Equal(5, saved.LevelForKey("SAVEFILE_VERSION"));
+		Assert.Equal(3, saved.GetStatInt("VENUE0_STATS_GOAL1"));
+	}
+
+	static PlayerSaveData LoadSave(string dir)
+	{
+		using (FileStream file = File.OpenRead(Persistent(dir, "Saves/save.dat"))) {
+			return (PlayerSaveData)new BinaryFormatter().Deserialize(file);
+		}
+	}
+
+	static JObject Cloud(string dir)
+	{
+		return JObject.Parse(File.ReadAllText(Path.Combine(dir, "playfab", "title.json")));
+	}
+
+	[Fact]
+	public void TheCloudCopyIsUploadedAndANewerOneReplacesUnchangedLocalData()
+	{
+		string dir = Harness.NewDataDir();
+		Harness.Play(dir, Menu);
+		JObject title = Cloud(dir);
+		var player = (JObject)((JProperty)title["Players"].First).Value;
+		Assert.Equal(1, (int)player["DataVersion"]);
+		Assert.Contains("VENUE0_DAYS", (string)player["Data"]["Values"]["Value"]);
+		Assert.NotNull(player["Data"]["Code"]);
+
+		string values = (string)player["Data"]["Values"]["Value"];
+		player["Data"]["Values"]["Value"] = values.Replace("\"VENUE0_DAYS\":0", "\"VENUE0_DAYS\":7");
+		player["DataVersion"] = 2;
+		File.WriteAllText(Path.Combine(dir, "playfab", "title.json"), title.ToString());
+
+		string output = Harness.Play(dir, Menu + "screen");
+		Assert.Contains("text textUI: Finished Days: 7", output);
+		Assert.Equal(7, LoadSave(dir).LevelForKey("VENUE0_DAYS"));
+	}
+
+	[Fact]
+	public void OfflinePlayIsSavedLocallyAndUploadedOnceOnline()
+	{
+		string dir = Harness.NewDataDir();
+		string output = Harness.Play(dir, Menu + "press MainMenuFrame DidPressDayPlus; press MainMenuFrame Save; screen", offline: "1");
+		Assert.Contains("frame MAINMENUFRAME Shown", output);
+		Assert.False(File.Exists(Path.Combine(dir, "playfab", "title.json")));
+		Assert.Equal(1, LoadSave(dir).LevelForKey("VENUE0_DAYS"));
+
+		Harness.Play(dir, Menu);
+		var player = (JObject)((JProperty)Cloud(dir)["Players"].First).Value;
+		Assert.Contains("\"VENUE0_DAYS\":1", (string)player["Data"]["Values"]["Value"]);
+		Assert.True(LoadSave(dir).IsSynced);
+	}
+
+	[Fact]
+	public void MigrationTrimsDailyStatsToAWeekAndUnlocksTheOrangeFill()
+	{
+		var save = new PlayerSaveData();
+		save.SetKeyValue("SAVEFILE_VERSION", 3);
+		save.SetKeyValue("ORANGE_FILL_UNLOCK", 0);
+		save.SetStringValueForKey("VENUE0_STATS_DAILY_COINS", "1/2/3/4/5/6/7/8/9");
+		save.SetStringValueForKey("STATS_DAILY_GOODS", "1/2");
+
+		save.SaveFileMigration();
+
+		Assert.Equal("3/4/5/6/7/8/9", save.GetStringValueForKey("VENUE0_STATS_DAILY_COINS"));
+		Assert.Equal("1/2", save.GetStringValueForKey("STATS_DAILY_GOODS"));
+		Assert.Equal(1, save.LevelForKey("ORANGE_FILL_UNLOCK"));
+		Assert.Equal(5, save.LevelForKey("SAVEFILE_VERSION"));
+	}
+
+	[Fact]
+	public void UploadCodeIsTheHmacOfTheSortedData()
+	{
+		var data = new Dictionary<string, string> { { "b", "2" }, { "a", "1" } };
+		string formatted = CryptoHelper.Format(data);
+		Assert.Equal("{\"a\":\"1\",\"b\":\"2\"}", formatted);
+		// HMAC-SHA1 keyed with the hex MD5 of the secret.
+		string key = "5ebe2294ecd0e0f08eab7690d2a6ee69";
+		using (var hmac = new System.Security.Cryptography.HMACSHA1(System.Text.Encoding.ASCII.GetBytes(key))) {
+			string expected = System.Convert.ToBase64String(hmac.ComputeHash(System.Text.Encoding.ASCII.GetBytes(formatted)));
+			Assert.Equal(expected, CryptoHelper.Encode(formatted, "secret"));
+		}
+	}
+}
