@@ -55,6 +55,10 @@ public class Driver
 			case "screen":
 				Screen();
 				break;
+			case "scene":
+				PPFrameManager.Instance.NavigateToScene(words[1]);
+				PlayerLoop.RunFrame();
+				break;
 			case "quit":
 				Application.Quit();
 				break;

@@ -15,5 +15,6 @@ public static class Scenes
 		Guests.Register();
 		Store.Register();
 		Cloud.Register();
+		Demos.Register();
 	}
 }

@@ -61,11 +61,8 @@ namespace PlayFab
 			Serve("GetTime", true, () => new GetTimeResult { Time = DateTime.UtcNow }, resultCallback, errorCallback);
 		}
 
-		/// <summary>The title server holds no content files.</summary>
 		public static void GetContentDownloadUrl(GetContentDownloadUrlRequest request, Action<GetContentDownloadUrlResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null) {
-			Serve<GetContentDownloadUrlResult>("GetContentDownloadUrl", true, () => {
-				throw new PlayFabTitleServer.Refusal(PlayFabErrorCode.ContentNotFound, 404, "Content not found: " + request.Key);
-			}, resultCallback, errorCallback);
+			Serve("GetContentDownloadUrl", true, () => new GetContentDownloadUrlResult { URL = PlayFabTitleServer.ContentUrl(request.Key) }, resultCallback, errorCallback);
 		}
 
 		/// <summary>The title server keeps no friend links, so the list is empty.</summary>

@@ -1,7 +1,8 @@
 // Stand-in for the PlayFab SDK (game server): the in-process title server. It keeps the players,
 // their sign-in identities and their user data (with a data version) in a file under the data
 // folder (GAME_DATA_DIR/playfab/title.json), so a restart sees the cloud copy. Server time is now;
-// title data is empty unless a test sets it.
+// title data is empty unless a test sets it; the content files are those in
+// GAME_DATA_DIR/playfab/content.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -125,6 +126,13 @@ namespace PlayFab
 			player.DataVersion++;
 			Write(title);
 			return new UpdateUserDataResult { DataVersion = player.DataVersion };
+		}
+
+		/// <summary>A content file is GAME_DATA_DIR/playfab/content/&lt;key&gt;; its address is a file:// URL.</summary>
+		internal static string ContentUrl(string key) {
+			string path = Path.Combine(Settings.Folder("playfab"), "content", key ?? "");
+			if (string.IsNullOrEmpty(key) || !File.Exists(path)) throw new Refusal(PlayFabErrorCode.ContentNotFound, 404, "Content not found: " + key);
+			return new Uri(path).AbsoluteUri;
 		}
 
 		internal static GetTitleDataResult GetTitleData(List<string> keys) {

@@ -36,7 +36,7 @@ namespace UnityEngine
 			ownTransform = rect ? new RectTransform() : new Transform();
 			ownTransform.Attach(this);
 			components.Add(ownTransform);
-			sceneName = SceneManagement.SceneManager.GetActiveScene().name;
+			sceneName = SceneManagement.SceneManager.SceneOfNewObjects;
 			live.Add(this);
 			if (register) RefreshActivation();
 		}

@@ -24,37 +24,55 @@ namespace UnityEngine.SceneManagement
 	{
 		static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
 		static string active = "";
-		static (string name, AsyncOperation op)? pending;
+		static string building;
+		static (string name, AsyncOperation op, bool additive)? pending;
 
 		/// <summary>Registers what builds a scene, as the scene file would.</summary>
 		public static void Register(string sceneName, Action build) { builders[sceneName] = build; }
 
 		public static Scene GetActiveScene() { return new Scene(active); }
 
+		/// <summary>The scene a new object belongs to: the one being built, else the active one.</summary>
+		internal static string SceneOfNewObjects { get { return building ?? active; } }
+
 		public static void LoadScene(string sceneName) { LoadSceneAsync(sceneName); }
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadSceneAsync(sceneName); }
-		public static AsyncOperation LoadSceneAsync(string sceneName) {
+		public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadSceneAsync(sceneName, mode); }
+		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) {
 			if (!builders.ContainsKey(sceneName)) {
 				Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
 				return new AsyncOperation { isDone = true };
 			}
 			var op = new AsyncOperation();
-			pending = (sceneName, op);
+			pending = (sceneName, op, mode == LoadSceneMode.Additive);
 			return op;
 		}
-		public static bool UnloadScene(string sceneName) { return false; }
+
+		/// <summary>Destroys the root objects of a scene loaded beside the active one.</summary>
+		public static bool UnloadScene(string sceneName) {
+			if (sceneName == active) return false;
+			List<GameObject> roots = GameObject.Live().Where(go => go.transform.parent == null && go.sceneName == sceneName && !go.keptAcrossScenes).ToList();
+			foreach (GameObject go in roots) Object.Destroy(go);
+			return roots.Count > 0;
+		}
 
 		/// <summary>Loads a scene now: the first scene of a run, or a test that starts in a scene.</summary>
-		public static void Load(string sceneName) {
-			foreach (GameObject go in GameObject.Live()) {
-				if (go.transform.parent == null && !go.keptAcrossScenes) go.DestroyNow();
+		public static void Load(string sceneName) { Load(sceneName, false); }
+
+		/// <summary>An additive load keeps the loaded scenes and the active one.</summary>
+		static void Load(string sceneName, bool additive) {
+			if (!additive) {
+				foreach (GameObject go in GameObject.Live()) {
+					if (go.transform.parent == null && !go.keptAcrossScenes) go.DestroyNow();
+				}
+				active = sceneName;
 			}
-			active = sceneName;
+			building = sceneName;
 			GameObject.deferLifecycle = true;
 			try {
 				builders[sceneName]();
 			} finally {
 				GameObject.deferLifecycle = false;
+				building = null;
 			}
 			foreach (GameObject go in GameObject.Live()) {
 				if (go.transform.parent == null) go.RefreshActivation();
@@ -63,9 +81,9 @@ namespace UnityEngine.SceneManagement
 
 		internal static void RunPendingLoad() {
 			if (pending == null) return;
-			var (name, op) = pending.Value;
+			var (name, op, additive) = pending.Value;
 			pending = null;
-			Load(name);
+			Load(name, additive);
 			op.isDone = true;
 		}
 

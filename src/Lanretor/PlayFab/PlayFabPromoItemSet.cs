@@ -61,7 +61,8 @@ namespace Lanretor.PlayFab
 			cycleMode = TitleDataReader.Enum(data, "cycle_mode", PromoCycleMode.None);
 			repeatMode = TitleDataReader.Enum(data, "repeat_mode", PromoRepeatMode.None);
 			repeatSchedule = TitleDataReader.String(data, "repeat_schedule");
-			startDate = TitleDataReader.Date(data, "start_date", DateTime.MinValue);
+			// A set without a start date has always run; the repeat schedules reach a day before it.
+			startDate = TitleDataReader.Date(data, "start_date", DateTime.MinValue.AddDays(1));
 			endDate = TitleDataReader.Date(data, "end_date", DateTime.MaxValue);
 			showCount = TitleDataReader.Int(data, "show_count", items.Count);
 			showDuration = TitleDataReader.Double(data, "show_duration");
