@@ -11,12 +11,13 @@ using UnityEngine.SceneManagement;
 /// The PlayFab demo scene: the demo scripts, the managers they use and buttons wired to their
 /// handlers; and the plain scene "Two" that the demo loads beside it. Entered from the game, the
 /// managers the game keeps across scenes serve the demo (a second copy would still start before it
-/// destroys itself); loaded first, the scene brings its own, with the demo save in slot 0.
+/// destroys itself); loaded first, the scene brings its own, with the demo save in slot 0, which
+/// only then has a button to change it.
 /// </summary>
 public static class Demos
 {
 	static readonly string[] GameHandlers = {
-		"LoadScene", "LoadSceneOne", "Save", "ModifyData", "FetchProfilePicture", "PrintFriends",
+		"LoadScene", "LoadSceneOne", "Save", "FetchProfilePicture", "PrintFriends",
 		"PrintInvitableFriends", "PrintNews", "PrintTime", "FetchMoreGames", "ShowAd", "FetchGifts"
 	};
 
@@ -35,7 +36,8 @@ public static class Demos
 	{
 		Build.Camera();
 
-		if (PlayFabManager.Instance == null) {
+		bool ownManagers = PlayFabManager.Instance == null;
+		if (ownManagers) {
 			DataManager data = Manager<DataManager>("DataManager");
 			data.dataFiles.Add(new DataFile { fileName = "demo.dat", directory = "Demo", type = "SaveDataDemo", version = "1" });
 			Manager<FacebookManager>("FacebookManager");
@@ -63,6 +65,9 @@ public static class Demos
 		canvas.AddComponent<Canvas>();
 		foreach (string handler in GameHandlers) {
 			Build.Button(canvas, gameDemo, handler);
+		}
+		if (ownManagers) {
+			Build.Button(canvas, gameDemo, "ModifyData");
 		}
 		Build.Button(canvas, gameDemo, "PurchaseProduct", "0");
 		Build.Button(canvas, promoDemo, "GetPromoItems");

@@ -143,6 +143,28 @@ public class DemoTests
 	}
 
 	[Fact]
+	public void TheImageAdIsPickedFromThisStoresAdsWithinTheirDatesByWeightAndShown()
+	{
+		Func<string, object> ad = id => new { id, image_path = id + ".png" };
+		StartDemo("Interstitials", new {
+			google_play = new object[] { new { id = "old", image_path = "old.png", end_date = Day(-1) }, new { id = "none", image_path = "none.png", priority_weight = 0 }, ad("on") },
+			amazon_store = new[] { ad("amazon") },
+		});
+		string content = Path.Combine(Path.GetDirectoryName(Application.persistentDataPath), "playfab", "content");
+		Directory.CreateDirectory(content);
+		foreach (string id in new[] { "old", "none", "on", "amazon" }) {
+			File.WriteAllBytes(Path.Combine(content, id + ".png"), new byte[] { 1 });
+		}
+
+		for (int i = 0; i < 5; i++) {
+			Assert.Equal("on", Answer<PlayFabImageAd>(done => PlayFabAdManager.Instance.FetchImageAd((m, shown) => done(shown))).id);
+		}
+		UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Single(b => b.name == "ShowAdButton").Press();
+		PlayerLoop.Run(1);
+		Assert.Same(PlayFabAdManager.Instance.imageAds.Single(a => a.id == "on").image, UnityEngine.Object.FindObjectOfType<GameManagerDemo>().ad.sprite.texture);
+	}
+
+	[Fact]
 	public void PromoSetsShowInTheirRepeatCycleWithinPurchaseLimitsAndCycleTheirItems()
 	{
 		string[] weekdays = { "su", "mo", "tu", "we", "th", "fr", "sa" };
