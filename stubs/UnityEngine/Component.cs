@@ -97,7 +97,7 @@ namespace UnityEngine
 			destroyed = true;
 		}
 
-		internal bool ShouldStart { get { return awakened && !started && !destroyed && enabled && gameObject.activeInHierarchy; } }
+		internal bool ShouldStart { get { return awakened && !started && !destroyed && !destroyPending && !gameObject.destroyPending && enabled && gameObject.activeInHierarchy; } }
 		internal bool ShouldUpdate { get { return started && !destroyed && enabled && gameObject.activeInHierarchy; } }
 
 		internal void RunStart() {
