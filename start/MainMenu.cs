@@ -1,16 +1,21 @@
+using System.Collections.Generic;
 using Lanretor.AssetLoader;
 using Lanretor.AssetLocation;
+using SmartLocalization.Editor;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 /// <summary>
-/// The MainMenu scene: the main menu frame pushed once loading ends, and the logo objects.
+/// The MainMenu scene (the main menu frame pushed once loading ends, and the logo objects), the
+/// Comics scene, and the options, about, exit and permission frames.
 /// </summary>
 public static class MainMenu
 {
 	public static void Register()
 	{
 		SceneManager.Register("MainMenu", Scene);
+		SceneManager.Register("Comics", Comics);
 		Prefabs.Register("MainMenuFrame", () => {
 			GameObject go = Build.Prefab("MainMenuFrame");
 			MainMenuFrame frame = Build.Frame<MainMenuFrame>(go, "MAINMENUFRAME");
@@ -18,6 +23,9 @@ public static class MainMenu
 			Build.Button(go, frame, "DidPressOptions");
 			Build.Button(go, frame, "DidPressAbout");
 			Build.Button(go, frame, "DidPressFacebookLogin");
+			Build.Button(go, frame, "TriggerBack");
+			frame.aboutFrame = Prefabs.Get("AboutFrame");
+			frame.list = Resources.Load<UnlockList>("UnlockList");
 			frame.cheatzPanel = Build.Child(go, "cheatzPanel");
 			Build.Button(frame.cheatzPanel, frame, "DidPressDayPlus");
 			Build.Button(frame.cheatzPanel, frame, "Save");
@@ -28,10 +36,120 @@ public static class MainMenu
 			go.AddComponent<Animator>();
 			return go;
 		});
+		Prefabs.Register("OptionsFrame", OptionsFrame);
+		Prefabs.Register("AboutFrame", () => {
+			GameObject go = Build.Prefab("AboutFrame");
+			AboutFrame frame = Build.Frame<AboutFrame>(go, "ABOUTFRAME");
+			frame.creditsText = Build.Child(go, "creditsText").AddComponent<Text>();
+			Build.Button(go, frame, "DidTap");
+			Build.Button(go, frame, "DidPressBack");
+			return Build.Done(go);
+		});
+		Prefabs.Register("ExitFrame", () => {
+			GameObject go = Build.Prefab("ExitFrame");
+			ExitFrame frame = Build.Frame<ExitFrame>(go, "EXITFRAME");
+			Label(go, "exitMessage", "Exit.Message");
+			Build.Button(go, frame, "DidPressExit");
+			Build.Button(go, frame, "DidPressBack");
+			return Build.Done(go);
+		});
+		Prefabs.Register("GrantPermissionFrame", () => {
+			GameObject go = Build.Prefab("GrantPermissionFrame");
+			GrantPermissionFrame frame = Build.Frame<GrantPermissionFrame>(go, "GRANTPERMISSIONFRAME");
+			Build.Set(frame, "firstMessage", Label(go, "firstMessage", "PermissionRequest.FirstMessage"));
+			Build.Set(frame, "secondMessage", Label(go, "secondMessage", "PermissionRequest.SecondMessage"));
+			GameObject buttons = Build.Child(go, "Buttons");
+			Build.Set(frame, "layoutGroup", buttons.AddComponent<HorizontalLayoutGroup>());
+			Button okay = Build.Button(buttons, frame, "DidPressOkay");
+			Build.Set(frame, "okayButtonText", Build.Child(okay.gameObject, "okayButtonText").AddComponent<Text>());
+			Build.Set(frame, "denyButton", Build.Button(buttons, frame, "DidPressDeny").gameObject);
+			Label(Build.Button(go, frame, "DidPressPrivacyPolicy").gameObject, "privacyText", "PermissionRequest.PrivacyPolicy");
+			return Build.Done(go);
+		});
 	}
 
 	public static void SetFramePrefabs(PPFrameManager manager)
 	{
+		manager.optionsFramePrefab = Prefabs.Get("OptionsFrame");
+		manager.exitFramePrefab = Prefabs.Get("ExitFrame");
+		manager.grantPermissionsPrefab = Prefabs.Get("GrantPermissionFrame");
+	}
+
+	/// <summary>A Text showing a language key's text.</summary>
+	static Text Label(GameObject parent, string name, string key)
+	{
+		GameObject go = Build.Child(parent, name);
+		Text text = go.AddComponent<Text>();
+		Build.Set(go.AddComponent<LocalizedText>(), "key", key);
+		return text;
+	}
+
+	/// <summary>A dialog inside a frame, closed until the code opens it.</summary>
+	static GameObject Modal(GameObject parent, string name, string key)
+	{
+		GameObject go = Build.Child(parent, name);
+		Label(go, name + "Text", key);
+		go.SetActive(false);
+		return go;
+	}
+
+	static GameObject OptionsFrame()
+	{
+		GameObject go = Build.Prefab("OptionsFrame");
+		OptionsFrame frame = Build.Frame<OptionsFrame>(go, "OPTIONSFRAME");
+		Build.Button(go, frame, "DidPressBack");
+		Button mainMenu = Build.Button(go, frame, "DidPressMainMenu");
+		Build.Button(go, frame, "DidPressRecipes");
+
+		GameObject panelGo = Build.Child(go, "OptionsPanel");
+		OptionsPanel panel = panelGo.AddComponent<OptionsPanel>();
+		frame.optsPanel = panel;
+		Build.Set(panel, "optionsFrame", frame);
+		Build.Set(panel, "mainMenuButton", mainMenu);
+		Build.Set(panel, "playfabIdText", Label(panelGo, "playfabIdText", ""));
+		Build.Set(panel, "gameVersionText", Label(panelGo, "gameVersionText", ""));
+
+		LanguageList languages = Resources.Load<LanguageList>("LanguageList");
+		Build.Set(panel, "languageList", languages);
+		GameObject dropdown = Build.Child(panelGo, "languageDropdown");
+		Build.Set(panel, "languageDropdown", dropdown.AddComponent<Dropdown>());
+		for (int i = 0; i < languages.GetLanguages().Length; i++) {
+			Build.Button(dropdown, panel, "LanguageSelectionChanged", i.ToString());
+		}
+		GameObject changeLanguage = Modal(panelGo, "changeLanguageModal", "Settings.ChangeLanguage");
+		Build.Set(panel, "changeLanguageModal", changeLanguage);
+		Build.Button(changeLanguage, panel, "ChangeLanguageYesPressed");
+		Build.Button(changeLanguage, panel, "ChangeLanguageNoPressed");
+
+		GameObject music = Build.Child(panelGo, "musicSlider");
+		Build.Set(panel, "musicSlider", music.AddComponent<Slider>());
+		GameObject sound = Build.Child(panelGo, "soundSlider");
+		Build.Set(panel, "soundSlider", sound.AddComponent<Slider>());
+		foreach (string step in new[] { "0", "0.5", "1" }) {
+			Build.Button(music, panel, "MusicVolumeChanged", step);
+			Build.Button(sound, panel, "SoundVolumeChanged", step);
+		}
+
+		GameObject colorBlind = Build.Button(panelGo, panel, "ColorBlindButtonPressed").gameObject;
+		Build.Set(panel, "colorBlindIndicator", Label(colorBlind, "colorBlindIndicator", "Settings.ColorBlindOn").gameObject);
+
+		Build.Set(panel, "resetButton", Build.Button(panelGo, panel, "ResetButtonPressed"));
+		GameObject warning = Modal(panelGo, "resetModalWarning", "Settings.ResetWarning");
+		Build.Set(panel, "resetModalWarning", warning);
+		Button yes = Build.Button(warning, panel, "ResetDataYesPressed");
+		Build.Set(panel, "yesResetButton", yes);
+		Build.Set(panel, "yesResetText", Label(yes.gameObject, "yesResetText", "Settings.Yes"));
+		Build.Button(warning, panel, "ResetDataNoPressed");
+		GameObject complete = Modal(panelGo, "resetModalComplete", "Settings.ResetComplete");
+		Build.Set(panel, "resetModalComplete", complete);
+		Build.Button(complete, panel, "ReturnToMainMenu");
+
+		Build.Set(panel, "fbDisconnectButton", Build.Button(panelGo, panel, "FbDisconnectPressed"));
+		GameObject fbDisconnect = Modal(panelGo, "fbDisconnectModal", "Settings.FacebookDisconnect");
+		Build.Set(panel, "fbDisconnectModal", fbDisconnect);
+		Build.Button(fbDisconnect, panel, "FbDisconnectYesPressed");
+		Build.Button(fbDisconnect, panel, "FbDisconnectNoPressed");
+		return Build.Done(go);
 	}
 
 	public static void Scene()
@@ -39,7 +157,7 @@ public static class MainMenu
 		Build.Camera();
 
 		FrameLoader loader = Build.Object("FrameLoader").AddComponent<FrameLoader>();
-		Build.Set(loader, "assetsToLoad", new System.Collections.Generic.List<string> { "mainmenu" });
+		Build.Set(loader, "assetsToLoad", new List<string> { "mainmenu" });
 
 		GameObject objects = Build.Object("MainMenuObjects");
 		objects.tag = "MainMenuObjects";
@@ -52,5 +170,13 @@ public static class MainMenu
 
 		PushFrame push = Build.Object("PushFrame").AddComponent<PushFrame>();
 		Build.Set(push, "prefab", Prefabs.Get("MainMenuFrame"));
+	}
+
+	/// <summary>The comics play with no code of their own; their last page leads to the map.</summary>
+	public static void Comics()
+	{
+		Build.Camera();
+		GameObject comics = Build.Object("Comics");
+		Build.Button(comics, PPFrameManager.Instance, "NavigateToScene", "MapScene");
 	}
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The MapScene: the map hub with its venues, and the frames opened from it.
@@ -7,9 +8,15 @@ public static class Map
 {
 	public static void Register()
 	{
+		SceneManager.Register("MapScene", Scene);
 	}
 
 	public static void SetFramePrefabs(PPFrameManager manager)
 	{
+	}
+
+	public static void Scene()
+	{
+		Build.Camera();
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for the NoodlePermissionGranter plugin (device, Android permissions): a permission is
 // not held until the game asks for it; asking shows the system dialog, which the player allows.
-// Granted permissions are kept on the device (a file under GAME_DATA_DIR) across restarts.
+// The device keeps its permissions in a file under GAME_DATA_DIR (device/permissions.txt), one name
+// a line; a line "-NAME" is a permission the player refused for good ("don't ask again").
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,7 +10,7 @@ using StandIns;
 
 public static class NoodlePermissionGranter
 {
-	public enum NoodleAndroidPermission { WRITE_EXTERNAL_STORAGE, GET_ACCOUNTS }
+	public enum NoodleAndroidPermission { GET_ACCOUNTS }
 
 	public static Action<bool> PermissionRequestCallback;
 
@@ -23,17 +24,21 @@ public static class NoodlePermissionGranter
 		return Granted().Contains(permission.ToString());
 	}
 
-	/// <summary>The system dialog can be shown for any permission not yet held.</summary>
+	/// <summary>The system dialog can be shown for a permission neither held nor refused for good.</summary>
 	public static bool CanShowRationale(NoodleAndroidPermission permission) {
-		return !CheckPermission(permission);
+		HashSet<string> known = Granted();
+		return !known.Contains(permission.ToString()) && !known.Contains("-" + permission);
 	}
 
 	public static void GrantPermission(NoodleAndroidPermission permission) {
 		HashSet<string> granted = Granted();
-		granted.Add(permission.ToString());
-		File.WriteAllLines(GrantedFile, granted);
-		Console.WriteLine("Permission " + permission + ": asked and allowed");
-		NextFrame.Call(() => PermissionRequestCallback?.Invoke(true));
+		bool allowed = !granted.Contains("-" + permission);
+		if (allowed) {
+			granted.Add(permission.ToString());
+			File.WriteAllLines(GrantedFile, granted);
+		}
+		Console.WriteLine("Permission " + permission + ": asked and " + (allowed ? "allowed" : "refused"));
+		NextFrame.Call(() => PermissionRequestCallback?.Invoke(allowed));
 	}
 
 	public static void RedirectToAppSettings() {

@@ -13,6 +13,7 @@ namespace UnityEngine
 		internal readonly string methodName;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done;
+		internal bool stopped;
 		object waitingOn;
 		int yieldFrame;
 		float resumeAt;
@@ -35,7 +36,7 @@ namespace UnityEngine
 				case WaitForSecondsRealtime w: return Time.realtimeSinceStartup >= resumeAt;
 				case WaitForEndOfFrame w: return true;
 				case CustomYieldInstruction w: return !w.keepWaiting;
-				case Coroutine c: return c.done;
+				case Coroutine c: return c.done && !c.stopped;
 				case AsyncOperation op: return op.isDone;
 				default: return Time.frameCount > yieldFrame;
 			}

@@ -154,6 +154,7 @@ namespace UnityEngine
 
 		internal static void StopCoroutine(Coroutine c) {
 			if (c == null) return;
+			c.stopped = true;
 			c.Finish();
 			coroutines.Remove(c);
 		}

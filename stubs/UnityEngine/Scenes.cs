@@ -47,7 +47,7 @@ namespace UnityEngine.SceneManagement
 		/// <summary>Loads a scene now: the first scene of a run, or a test that starts in a scene.</summary>
 		public static void Load(string sceneName) {
 			foreach (GameObject go in GameObject.Live()) {
-				if (go.transform.parent == null && !go.keptAcrossScenes) go.DestroyNow();
+				if (go.transform.parent == null && !go.keptAcrossScenes && !go.isAsset) go.DestroyNow();
 			}
 			active = sceneName;
 			GameObject.deferLifecycle = true;
