@@ -52,6 +52,7 @@ public static class Splash
 		Manager("NetworkManager").AddComponent<NetworkManager>();
 		Manager("PlayerManager").AddComponent<PlayerManager>();
 		Manager("LocalizationManager").AddComponent<LocalizationManager>();
+		Build.Done(Manager("AdManager").AddComponent<Bribedex.AdManager>().gameObject);
 
 		GameObject frames = Manager("PPFrameManager");
 		PPFrameManager frameManager = frames.AddComponent<PPFrameManager>();

@@ -93,8 +93,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>A new prefab root: components added to it or its children stay asleep.</summary>
-		public static GameObject NewAsset(string name) {
-			var go = new GameObject(name, false, false);
+		public static GameObject NewAsset(string name, bool rect = false) {
+			var go = new GameObject(name, false, rect);
 			go.isAsset = true;
 			return go;
 		}
@@ -117,6 +117,14 @@ namespace UnityEngine
 			return so;
 		}
 		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+
+		/// <summary>What Unity sends a loaded asset once its data is read: OnEnable.</summary>
+		internal void Enable() {
+			for (Type t = GetType(); t != typeof(ScriptableObject); t = t.BaseType) {
+				MethodInfo m = t.GetMethod("OnEnable", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+				if (m != null) { m.Invoke(this, null); return; }
+			}
+		}
 	}
 
 	public class TextAsset : Object
@@ -146,6 +154,7 @@ namespace UnityEngine
 				var so = ScriptableObject.CreateInstance(type);
 				JsonUtility.FromJsonOverwrite(text, so);
 				so.name = Path.GetFileName(path);
+				so.Enable();
 				return so;
 			}
 			return new TextAsset(text) { name = Path.GetFileName(path) };
