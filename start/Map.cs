@@ -127,7 +127,7 @@ public static class Map
 	/// <summary>A list view: the scroller over its scroll rect.</summary>
 	static EnhancedScroller Scroller(GameObject parent)
 	{
-		GameObject go = Build.Child(parent, "scroller");
+		GameObject go = Prefabs.NewChild(parent, "scroller", true);
 		go.AddComponent<ScrollRect>();
 		return go.AddComponent<EnhancedScroller>();
 	}
@@ -229,7 +229,7 @@ public static class Map
 		Build.Set(panel, "statsItemPrefab", Prefabs.Get("StatsItem"));
 		var bars = new List<StatsBar>();
 		for (int i = 0; i < 7; i++) {
-			GameObject barGo = Build.Child(panelGo, "dailyBar" + i);
+			GameObject barGo = Prefabs.NewChild(panelGo, "dailyBar" + i, true);
 			StatsBar bar = barGo.AddComponent<StatsBar>();
 			bar.amount = Build.Child(barGo, "dailyAmount" + i).AddComponent<Text>();
 			bar.label = Build.Child(barGo, "dailyDay" + i).AddComponent<Text>();
@@ -283,8 +283,12 @@ public static class Map
 		Build.Set(frame, "dailyRewardList", Resources.Load<DailyRewardList>("DailyRewardList"));
 		Build.Set(frame, "taskDescription", Build.Child(go, "taskDescription").AddComponent<Text>());
 		Build.Set(frame, "timeRemainingText", Build.Child(go, "timeRemainingText").AddComponent<Text>());
-		Build.Set(frame, "watchVideoButton", Build.Button(go, frame, "DidPressWatchAd").gameObject);
-		Build.Set(frame, "getRewardsButton", Build.Button(go, frame, "ReceiveReward").gameObject);
+		GameObject watch = Build.Button(go, frame, "DidPressWatchAd").gameObject;
+		Label(watch, "watchVideoText", "DailyReward.WatchAd");
+		Build.Set(frame, "watchVideoButton", watch);
+		GameObject collect = Build.Button(go, frame, "ReceiveReward").gameObject;
+		Label(collect, "getRewardsText", "DailyReward.Collect");
+		Build.Set(frame, "getRewardsButton", collect);
 		GameObject noAds = Label(go, "noAdsAvailableModal", "DailyReward.NoAds").gameObject;
 		Build.Set(frame, "noAdsAvailableModal", noAds);
 		Build.Button(noAds, frame, "DidPressModalClose");
@@ -309,6 +313,12 @@ public static class Map
 		coinLayer.tag = "CoinLayer";
 		PPCurrencySpawner spawner = coinLayer.AddComponent<PPCurrencySpawner>();
 		Build.Set(spawner, "burstPrefab", Prefabs.Get("CurrencyBurst"));
+		spawner.onLoadPairs = new[] {
+			new SpritePairKeys { key = "coin", assetName = "universal_coin" },
+			new SpritePairKeys { key = "ruby", assetName = "universal_ruby" },
+			new SpritePairKeys { key = "sapphire", assetName = "universal_sapphire" },
+			new SpritePairKeys { key = "christmas_gift1", assetName = "christmas_gift1" },
+		};
 
 		GameObject tutorial = Build.Object("TutorialManager");
 		tutorial.AddComponent<Canvas>();

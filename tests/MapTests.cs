@@ -102,4 +102,94 @@ public class MapTests
 		Assert.Equal(2, saved.LevelForKey("VENUES_UNLOCKED"));
 		Assert.Equal(1000f, saved.CurrentCoins);
 	}
+
+	[Fact]
+	public void ADailyGoalIsSetWithRemindersAndItsRewardIsClaimedAndDoubledByAnAd()
+	{
+		string dir = NewDevice();
+		string output = Play(dir, ToMap.Replace("press DailyRewardFrame DidPressBack; ", "screen; "));
+		Assert.Contains("Notification 1 scheduled in 86400 s: TalnoRa: A new daily goal is waiting for you!", output);
+		Assert.Contains("Notification 2 scheduled in 72000 s: TalnoRa: Your daily goal is almost up!", output);
+		Assert.Contains("frame DAILYREWARDFRAME Shown", output);
+		Assert.Contains("text prizeText: 100", output);
+		Assert.Contains("text dayText: Day 30", output);
+
+		EditSave(dir, save => save.SetKeyValue("DAILY_GOAL_PROGRESS", 2000));
+		output = Harness.Play(dir, ToMap.Replace("press DailyRewardFrame DidPressBack; wait 2; ", "screen; press DailyRewardCompleteFrame DidPressWatchAd; wait 2; screen"));
+		string[] screens = Screens(output);
+		Assert.Contains("Notification 2 cancelled", output);
+		Assert.Contains("frame DAILYREWARDCOMPLETEFRAME Shown", screens[0]);
+		Assert.Contains("text rewardText: You earned 100 coins!", screens[0]);
+		Assert.Contains("text getRewardsText: Collect", screens[1]);
+		PlayerSaveData saved = LoadSave(dir);
+		Assert.Equal(200f, saved.CurrentCoins);
+		Assert.Equal(1, saved.LevelForKey("DAILY_GOAL_DONE"));
+	}
+
+	[Fact]
+	public void ACompletedAchievementIsClaimedOnceForItsReward()
+	{
+		string dir = NewDevice();
+		Play(dir, ToMap);
+		EditSave(dir, save => save.IncrementStat("STATS_DRINKS_SERVED_KEY", 50));
+		string output = Play(dir, ToMap + "screen; press MapFrame DidPressAchievements; wait 2; screen; "
+			+ "press AchievementsItem DidPressClaim; wait 2; screen; press AchievementsFrame ShowGameCenter; press AchievementsFrame DidPressBack; wait 2; screen");
+		string[] screens = Screens(output);
+		Assert.Contains("text achvNotifText: 1", screens[0]);
+		Assert.Contains("frame ACHIEVEMENTSFRAME Shown", screens[1]);
+		Assert.Contains("text name: Barkeep", screens[1]);
+		Assert.Contains("text name: Crowd Pleaser", screens[1]);
+		Assert.Contains("text checkIcon: Claimed", screens[2]);
+		Assert.DoesNotContain("achvNotifText", screens[3]);
+		PlayerSaveData saved = LoadSave(dir);
+		Assert.Equal(1, saved.GetAchievementLevel("SERVE_50_DRINKS"));
+		Assert.Equal(0, saved.GetAchievementLevel("HAPPY_100"));
+		Assert.Equal(500f, saved.CurrentCoins);
+	}
+
+	[Fact]
+	public void TheStatsShowTheVenuesNumbersAndTheInfoFrameOpensFromTheCoinBar()
+	{
+		string dir = NewDevice();
+		Play(dir, ToMap);
+		EditSave(dir, save => save.SetStringValueForKey("VENUE0_STATS_DAILY_COINS", "120/340"));
+		string output = Play(dir, ToMap + "press MapFrame DidPressStatistics; wait 2; screen; press StatsFrame DidPressBack; wait 2; "
+			+ "press CoinFrame DidPressEasterEggsInfo; wait 2; screen; press EventDropsInfoFrame DidPressBack; wait 2; screen");
+		string[] screens = Screens(output);
+		Assert.Contains("frame STATSFRAME Shown", screens[0]);
+		Assert.Contains("text categoryText: Days played\ntext scoreText: 2", screens[0]);
+		Assert.Contains("text dailyAmount0: 120", screens[0]);
+		Assert.Contains("text dailyAmount1: 340", screens[0]);
+		Assert.Contains("frame EVENTDROPSINFOFRAME Shown", screens[1]);
+		Assert.Contains("text infoText: Collect event drops", screens[1]);
+		Assert.Contains("frame MAPFRAME Shown\nframe COINFRAME Shown", screens[2]);
+	}
+
+	[Fact]
+	public void ANewDailyGoalOnlyNeedsTheVenuesOpenAndTheStreakGrowsOnlyOnADoneGoalWithinTwoDays()
+	{
+		Harness.ResetEngine();
+		DailyTaskList tasks = UnityEngine.Resources.Load<DailyTaskList>("DailyTaskList");
+		var oneVenue = Enumerable.Range(0, 40).Select(i => tasks.GetRandomDailyTask(1)).Distinct().OrderBy(k => k);
+		Assert.Equal(new[] { "HAPPY_CUSTOMERS", "SERVE_DRINKS" }, oneVenue);
+		Assert.Contains("EARN_COINS", Enumerable.Range(0, 40).Select(i => tasks.GetRandomDailyTask(2)));
+
+		string dir = NewDevice();
+		Play(dir, ToMap);
+		int Streak(bool done, int streak, int hoursAgo) {
+			EditSave(dir, save => {
+				save.SetKeyValue("DAILY_GOAL_DONE", done ? 1 : 0);
+				save.SetKeyValue("DAILY_GOAL_STREAK", streak);
+				save.SetStringValueForKey("DAILY_GOAL_START", DateTime.Now.AddHours(-hoursAgo).ToString());
+			});
+			Play(dir, ToMap);
+			return LoadSave(dir).LevelForKey("DAILY_GOAL_STREAK");
+		}
+		Assert.Equal(3, Streak(true, 3, 10));
+		Assert.Equal(4, Streak(true, 3, 30));
+		Assert.Equal(0, LoadSave(dir).LevelForKey("DAILY_GOAL_DONE"));
+		Assert.Equal(0, Streak(false, 3, 30));
+		Assert.Equal(0, Streak(true, 3, 50));
+		Assert.Equal(0, Streak(true, 29, 30));
+	}
 }

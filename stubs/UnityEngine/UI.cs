@@ -111,7 +111,13 @@ namespace UnityEngine.UI
 	public class Graphic : UIBehaviour
 	{
 		public Color color { get; set; } = Color.white;
-		public Material material { get; set; }
+		Material assignedMaterial;
+		static Material defaultGraphicMaterial;
+		/// <summary>The material set, else the shared default UI material.</summary>
+		public Material material {
+			get { return assignedMaterial != null ? assignedMaterial : defaultGraphicMaterial ??= new Material((Shader)null) { name = "Default UI Material" }; }
+			set { assignedMaterial = value; }
+		}
 		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color = new Color(color.r, color.g, color.b, alpha); }
