@@ -134,8 +134,6 @@ public class StatsPanel : IndicatorLoad, IEnhancedScrollerDelegate {
 		bar.animationRoutine = null;
 	}
 
-	#region IEnhancedScrollerDelegate implementation
-
 	public int GetNumberOfCells(EnhancedScroller scroller) {
 		return statsDataList.Count;
 	}
@@ -149,6 +147,4 @@ public class StatsPanel : IndicatorLoad, IEnhancedScrollerDelegate {
 		cellView.SetStatsData(statsDataList[dataIndex]);
 		return cellView;
 	}
-
-	#endregion
 }

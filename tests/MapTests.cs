@@ -140,6 +140,7 @@ public class MapTests
 		Assert.Contains("text name: Barkeep", screens[1]);
 		Assert.Contains("text name: Crowd Pleaser", screens[1]);
 		Assert.Contains("text checkIcon: Claimed", screens[2]);
+		Assert.Contains("Social: achievements UI shown and closed", output);
 		Assert.DoesNotContain("achvNotifText", screens[3]);
 		PlayerSaveData saved = LoadSave(dir);
 		Assert.Equal(1, saved.GetAchievementLevel("SERVE_50_DRINKS"));
