@@ -1,0 +1,196 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using Xunit;
+
+/// <summary>The map hub, its venues and the daily goal, achievements and stats, through the program.</summary>
+public class MapTests
+{
+	/// <summary>From the main menu of a save with a day played to the map, the new-goal pop-up closed.</summary>
+	const string ToMap = "wait 8; press MainMenuFrame DidPressDayPlus; press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; ";
+	const string Venue0 = "tap Map/VenueLocation0/MapVenue(Clone); wait 2; ";
+	const string Venue1 = "tap Map/VenueLocation1/MapVenue(Clone); wait 2; ";
+
+	static string SavePath(string dir)
+	{
+		return Path.Combine(dir, "persistent", "Saves", "save.dat");
+	}
+
+	static PlayerSaveData LoadSave(string dir)
+	{
+		using (FileStream file = File.OpenRead(SavePath(dir))) {
+			return (PlayerSaveData)new BinaryFormatter().Deserialize(file);
+		}
+	}
+
+	static void EditSave(string dir, Action<PlayerSaveData> edit)
+	{
+		PlayerSaveData save = LoadSave(dir);
+		edit(save);
+		using (FileStream file = File.Create(SavePath(dir))) {
+			new BinaryFormatter().Serialize(file, save);
+		}
+	}
+
+	/// <summary>A new data folder on a device that holds the account permission.</summary>
+	static string NewDevice()
+	{
+		string dir = Harness.NewDataDir();
+		Directory.CreateDirectory(Path.Combine(dir, "device"));
+		File.WriteAllText(Path.Combine(dir, "device", "permissions.txt"), "GET_ACCOUNTS\n");
+		return dir;
+	}
+
+	static string[] Screens(string output)
+	{
+		return output.Split("== scene").Skip(1).ToArray();
+	}
+
+	/// <summary>Runs offline, so the local save is the only copy.</summary>
+	static string Play(string dir, string input)
+	{
+		return Harness.Play(dir, input, offline: "1");
+	}
+
+	[Fact]
+	public void TheMapShowsTheVenuesTheCurrenciesAndALockedVenue()
+	{
+		string[] screens = Screens(Play(NewDevice(), ToMap + "screen; " + Venue1 + "screen; press VenueFrame DidPressBack; wait 2; screen"));
+		Assert.Contains("frame MAPFRAME Shown\nframe COINFRAME Shown", screens[0]);
+		Assert.Contains("text mapLabel: Starluck Tavern", screens[0]);
+		Assert.Contains("text mapLabel: Ironboar Inn", screens[0]);
+		Assert.Contains("text coinsText: 0", screens[0]);
+		Assert.Contains("frame VENUEFRAME Shown", screens[1]);
+		Assert.Contains("text nameText: Ironboar Inn", screens[1]);
+		Assert.Contains("text lockedPanel: Play 30 days at the previous venue to unlock.", screens[1]);
+		Assert.DoesNotContain("text playText", screens[1]);
+		Assert.Contains("frame MAPFRAME Shown\nframe COINFRAME Shown", screens[2]);
+	}
+
+	[Fact]
+	public void ChoosingAnUnlockedVenueStartsItsDayInTheGameScene()
+	{
+		string output = Play(NewDevice(), ToMap + Venue0 + "screen; press VenueFrame DidPressPlay; screen; wait 3");
+		string[] screens = Screens(output);
+		Assert.Contains("text nameText: Starluck Tavern", screens[0]);
+		Assert.Contains("text playText: Play", screens[0]);
+		Assert.Contains("loading screen", screens[1]);
+		Assert.DoesNotContain("VENUEFRAME", screens[1]);
+		Assert.Equal(3, output.Split("START LOADING").Length - 1);
+	}
+
+	[Fact]
+	public void AVenueOpensForPurchaseAfterThirtyDaysAtTheOneBefore()
+	{
+		string dir = NewDevice();
+		string days = string.Concat(Enumerable.Repeat("press MainMenuFrame DidPressDayPlus; ", 28));
+		Play(dir, "wait 8; " + days + "press MainMenuFrame Save; wait 1");
+		string[] screens = Screens(Play(dir, ToMap + Venue1 + "screen"));
+		Assert.Contains("text lockedPanel", screens[0]);
+
+		EditSave(dir, save => {
+			save.EarnCoins(6000);
+			save.EarnRubyGems(10);
+			save.EarnSapphireGems(10);
+		});
+		screens = Screens(Play(dir, ToMap + Venue1 + "screen; press VenueFrame DidPressBuy; wait 1; screen"));
+		Assert.Contains("text buyText: Buy", screens[0]);
+		Assert.DoesNotContain("text lockedPanel", screens[0]);
+		Assert.Contains("text playText: Play", screens[1]);
+		PlayerSaveData saved = LoadSave(dir);
+		Assert.Equal(2, saved.LevelForKey("VENUES_UNLOCKED"));
+		Assert.Equal(1000f, saved.CurrentCoins);
+	}
+
+	[Fact]
+	public void ADailyGoalIsSetWithRemindersAndItsRewardIsClaimedAndDoubledByAnAd()
+	{
+		string dir = NewDevice();
+		string output = Play(dir, ToMap.Replace("press DailyRewardFrame DidPressBack; ", "screen; "));
+		Assert.Contains("Notification 1 scheduled in 86400 s: TalnoRa: A new daily goal is waiting for you!", output);
+		Assert.Contains("Notification 2 scheduled in 72000 s: TalnoRa: Your daily goal is almost up!", output);
+		Assert.Contains("frame DAILYREWARDFRAME Shown", output);
+		Assert.Contains("text prizeText: 100", output);
+		Assert.Contains("text dayText: Day 30", output);
+
+		EditSave(dir, save => save.SetKeyValue("DAILY_GOAL_PROGRESS", 2000));
+		output = Harness.Play(dir, ToMap.Replace("press DailyRewardFrame DidPressBack; wait 2; ", "screen; press DailyRewardCompleteFrame DidPressWatchAd; wait 2; screen"));
+		string[] screens = Screens(output);
+		Assert.Contains("Notification 2 cancelled", output);
+		Assert.Contains("frame DAILYREWARDCOMPLETEFRAME Shown", screens[0]);
+		Assert.Contains("text rewardText: You earned 100 coins!", screens[0]);
+		Assert.Contains("text getRewardsText: Collect", screens[1]);
+		PlayerSaveData saved = LoadSave(dir);
+		Assert.Equal(200f, saved.CurrentCoins);
+		Assert.Equal(1, saved.LevelForKey("DAILY_GOAL_DONE"));
+	}
+
+	[Fact]
+	public void ACompletedAchievementIsClaimedOnceForItsReward()
+	{
+		string dir = NewDevice();
+		Play(dir, ToMap);
+		EditSave(dir, save => save.IncrementStat("STATS_DRINKS_SERVED_KEY", 50));
+		string output = Play(dir, ToMap + "screen; press MapFrame DidPressAchievements; wait 2; screen; "
+			+ "press AchievementsItem DidPressClaim; wait 2; screen; press AchievementsFrame ShowGameCenter; press AchievementsFrame DidPressBack; wait 2; screen");
+		string[] screens = Screens(output);
+		Assert.Contains("text achvNotifText: 1", screens[0]);
+		Assert.Contains("frame ACHIEVEMENTSFRAME Shown", screens[1]);
+		Assert.Contains("text name: Barkeep", screens[1]);
+		Assert.Contains("text name: Crowd Pleaser", screens[1]);
+		Assert.Contains("text checkIcon: Claimed", screens[2]);
+		Assert.Contains("Social: achievements UI shown and closed", output);
+		Assert.DoesNotContain("achvNotifText", screens[3]);
+		PlayerSaveData saved = LoadSave(dir);
+		Assert.Equal(1, saved.GetAchievementLevel("SERVE_50_DRINKS"));
+		Assert.Equal(0, saved.GetAchievementLevel("HAPPY_100"));
+		Assert.Equal(500f, saved.CurrentCoins);
+	}
+
+	[Fact]
+	public void TheStatsShowTheVenuesNumbersAndTheInfoFrameOpensFromTheCoinBar()
+	{
+		string dir = NewDevice();
+		Play(dir, ToMap);
+		EditSave(dir, save => save.SetStringValueForKey("VENUE0_STATS_DAILY_COINS", "120/340"));
+		string output = Play(dir, ToMap + "press MapFrame DidPressStatistics; wait 2; screen; press StatsFrame DidPressBack; wait 2; "
+			+ "press CoinFrame DidPressEasterEggsInfo; wait 2; screen; press EventDropsInfoFrame DidPressBack; wait 2; screen");
+		string[] screens = Screens(output);
+		Assert.Contains("frame STATSFRAME Shown", screens[0]);
+		Assert.Contains("text categoryText: Days played\ntext scoreText: 2", screens[0]);
+		Assert.Contains("text dailyAmount0: 120", screens[0]);
+		Assert.Contains("text dailyAmount1: 340", screens[0]);
+		Assert.Contains("frame EVENTDROPSINFOFRAME Shown", screens[1]);
+		Assert.Contains("text infoText: Collect event drops", screens[1]);
+		Assert.Contains("frame MAPFRAME Shown\nframe COINFRAME Shown", screens[2]);
+	}
+
+	[Fact]
+	public void ANewDailyGoalOnlyNeedsTheVenuesOpenAndTheStreakGrowsOnlyOnADoneGoalWithinTwoDays()
+	{
+		Harness.ResetEngine();
+		DailyTaskList tasks = UnityEngine.Resources.Load<DailyTaskList>("DailyTaskList");
+		var oneVenue = Enumerable.Range(0, 40).Select(i => tasks.GetRandomDailyTask(1)).Distinct().OrderBy(k => k);
+		Assert.Equal(new[] { "HAPPY_CUSTOMERS", "SERVE_DRINKS" }, oneVenue);
+		Assert.Contains("EARN_COINS", Enumerable.Range(0, 40).Select(i => tasks.GetRandomDailyTask(2)));
+
+		string dir = NewDevice();
+		Play(dir, ToMap);
+		int Streak(bool done, int streak, int hoursAgo) {
+			EditSave(dir, save => {
+				save.SetKeyValue("DAILY_GOAL_DONE", done ? 1 : 0);
+				save.SetKeyValue("DAILY_GOAL_STREAK", streak);
+				save.SetStringValueForKey("DAILY_GOAL_START", DateTime.Now.AddHours(-hoursAgo).ToString());
+			});
+			Play(dir, ToMap);
+			return LoadSave(dir).LevelForKey("DAILY_GOAL_STREAK");
+		}
+		Assert.Equal(3, Streak(true, 3, 10));
+		Assert.Equal(4, Streak(true, 3, 30));
+		Assert.Equal(0, LoadSave(dir).LevelForKey("DAILY_GOAL_DONE"));
+		Assert.Equal(0, Streak(false, 3, 30));
+		Assert.Equal(0, Streak(true, 3, 50));
+		Assert.Equal(0, Streak(true, 29, 30));
+	}
+}
