@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +18,43 @@ public static class Harness
 		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		return dir;
+	}
+
+	/// <summary>A new data folder on a device that already holds the account permission.</summary>
+	public static string GrantedDataDir()
+	{
+		string dir = NewDataDir();
+		Directory.CreateDirectory(Path.Combine(dir, "device"));
+		File.WriteAllText(Path.Combine(dir, "device", "permissions.txt"), "GET_ACCOUNTS\n");
+		return dir;
+	}
+
+	public static string Persistent(string dir, string file)
+	{
+		return Path.Combine(dir, "persistent", file);
+	}
+
+	/// <summary>Reads a file the game wrote with BinaryFormatter.</summary>
+	public static T Load<T>(string dir, string file)
+	{
+		using (FileStream stream = File.OpenRead(Persistent(dir, file))) {
+			return (T)new BinaryFormatter().Deserialize(stream);
+		}
+	}
+
+	public static PlayerSaveData LoadSave(string dir)
+	{
+		return Load<PlayerSaveData>(dir, "Saves/save.dat");
+	}
+
+	/// <summary>Changes the local save between two runs.</summary>
+	public static void EditSave(string dir, Action<PlayerSaveData> edit)
+	{
+		PlayerSaveData save = LoadSave(dir);
+		edit(save);
+		using (FileStream file = File.Create(Persistent(dir, "Saves/save.dat"))) {
+			new BinaryFormatter().Serialize(file, save);
+		}
 	}
 
 	/// <summary>Runs the start with the input lines; returns what it printed.</summary>

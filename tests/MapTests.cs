@@ -12,36 +12,6 @@ public class MapTests
 	const string Venue0 = "tap Map/VenueLocation0/MapVenue(Clone); wait 2; ";
 	const string Venue1 = "tap Map/VenueLocation1/MapVenue(Clone); wait 2; ";
 
-	static string SavePath(string dir)
-	{
-		return Path.Combine(dir, "persistent", "Saves", "save.dat");
-	}
-
-	static PlayerSaveData LoadSave(string dir)
-	{
-		using (FileStream file = File.OpenRead(SavePath(dir))) {
-			return (PlayerSaveData)new BinaryFormatter().Deserialize(file);
-		}
-	}
-
-	static void EditSave(string dir, Action<PlayerSaveData> edit)
-	{
-		PlayerSaveData save = LoadSave(dir);
-		edit(save);
-		using (FileStream file = File.Create(SavePath(dir))) {
-			new BinaryFormatter().Serialize(file, save);
-		}
-	}
-
-	/// <summary>A new data folder on a device that holds the account permission.</summary>
-	static string NewDevice()
-	{
-		string dir = Harness.NewDataDir();
-		Directory.CreateDirectory(Path.Combine(dir, "device"));
-		File.WriteAllText(Path.Combine(dir, "device", "permissions.txt"), "GET_ACCOUNTS\n");
-		return dir;
-	}
-
 	static string[] Screens(string output)
 	{
 		return output.Split("== scene").Skip(1).ToArray();
@@ -56,7 +26,7 @@ public class MapTests
 	[Fact]
 	public void TheMapShowsTheVenuesTheCurrenciesAndALockedVenue()
 	{
-		string[] screens = Screens(Play(NewDevice(), ToMap + "screen; " + Venue1 + "screen; press VenueFrame DidPressBack; wait 2; screen"));
+		string[] screens = Screens(Play(Harness.GrantedDataDir(), ToMap + "screen; " + Venue1 + "screen; press VenueFrame DidPressBack; wait 2; screen"));
 		Assert.Contains("frame MAPFRAME Shown\nframe COINFRAME Shown", screens[0]);
 		Assert.Contains("text mapLabel: Starluck Tavern", screens[0]);
 		Assert.Contains("text mapLabel: Ironboar Inn", screens[0]);
@@ -71,7 +41,7 @@ public class MapTests
 	[Fact]
 	public void ChoosingAnUnlockedVenueStartsItsDayInTheGameScene()
 	{
-		string output = Play(NewDevice(), ToMap + Venue0 + "screen; press VenueFrame DidPressPlay; screen; wait 3");
+		string output = Play(Harness.GrantedDataDir(), ToMap + Venue0 + "screen; press VenueFrame DidPressPlay; screen; wait 3");
 		string[] screens = Screens(output);
 		Assert.Contains("text nameText: Starluck Tavern", screens[0]);
 		Assert.Contains("text playText: Play", screens[0]);
@@ -83,13 +53,13 @@ public class MapTests
 	[Fact]
 	public void AVenueOpensForPurchaseAfterThirtyDaysAtTheOneBefore()
 	{
-		string dir = NewDevice();
+		string dir = Harness.GrantedDataDir();
 		string days = string.Concat(Enumerable.Repeat("press MainMenuFrame DidPressDayPlus; ", 28));
 		Play(dir, "wait 8; " + days + "press MainMenuFrame Save; wait 1");
 		string[] screens = Screens(Play(dir, ToMap + Venue1 + "screen"));
 		Assert.Contains("text lockedPanel", screens[0]);
 
-		EditSave(dir, save => {
+		Harness.EditSave(dir, save => {
 			save.EarnCoins(6000);
 			save.EarnRubyGems(10);
 			save.EarnSapphireGems(10);
@@ -98,7 +68,7 @@ public class MapTests
 		Assert.Contains("text buyText: Buy", screens[0]);
 		Assert.DoesNotContain("text lockedPanel", screens[0]);
 		Assert.Contains("text playText: Play", screens[1]);
-		PlayerSaveData saved = LoadSave(dir);
+		PlayerSaveData saved = Harness.LoadSave(dir);
 		Assert.Equal(2, saved.LevelForKey("VENUES_UNLOCKED"));
 		Assert.Equal(1000f, saved.CurrentCoins);
 	}
@@ -106,7 +76,7 @@ public class MapTests
 	[Fact]
 	public void ADailyGoalIsSetWithRemindersAndItsRewardIsClaimedAndDoubledByAnAd()
 	{
-		string dir = NewDevice();
+		string dir = Harness.GrantedDataDir();
 		string output = Play(dir, ToMap.Replace("press DailyRewardFrame DidPressBack; ", "screen; "));
 		Assert.Contains("Notification 1 scheduled in 86400 s: TalnoRa: A new daily goal is waiting for you!", output);
 		Assert.Contains("Notification 2 scheduled in 72000 s: TalnoRa: Your daily goal is almost up!", output);
@@ -114,14 +84,14 @@ public class MapTests
 		Assert.Contains("text prizeText: 100", output);
 		Assert.Contains("text dayText: Day 30", output);
 
-		EditSave(dir, save => save.SetKeyValue("DAILY_GOAL_PROGRESS", 2000));
+		Harness.EditSave(dir, save => save.SetKeyValue("DAILY_GOAL_PROGRESS", 2000));
 		output = Harness.Play(dir, ToMap.Replace("press DailyRewardFrame DidPressBack; wait 2; ", "screen; press DailyRewardCompleteFrame DidPressWatchAd; wait 2; screen"));
 		string[] screens = Screens(output);
 		Assert.Contains("Notification 2 cancelled", output);
 		Assert.Contains("frame DAILYREWARDCOMPLETEFRAME Shown", screens[0]);
 		Assert.Contains("text rewardText: You earned 100 coins!", screens[0]);
 		Assert.Contains("text getRewardsText: Collect", screens[1]);
-		PlayerSaveData saved = LoadSave(dir);
+		PlayerSaveData saved = Harness.LoadSave(dir);
 		Assert.Equal(200f, saved.CurrentCoins);
 		Assert.Equal(1, saved.LevelForKey("DAILY_GOAL_DONE"));
 	}
@@ -129,9 +99,9 @@ public class MapTests
 	[Fact]
 	public void ACompletedAchievementIsClaimedOnceForItsReward()
 	{
-		string dir = NewDevice();
+		string dir = Harness.GrantedDataDir();
 		Play(dir, ToMap);
-		EditSave(dir, save => save.IncrementStat("STATS_DRINKS_SERVED_KEY", 50));
+		Harness.EditSave(dir, save => save.IncrementStat("STATS_DRINKS_SERVED_KEY", 50));
 		string output = Play(dir, ToMap + "screen; press MapFrame DidPressAchievements; wait 2; screen; "
 			+ "press AchievementsItem DidPressClaim; wait 2; screen; press AchievementsFrame ShowGameCenter; press AchievementsFrame DidPressBack; wait 2; screen");
 		string[] screens = Screens(output);
@@ -142,7 +112,7 @@ public class MapTests
 		Assert.Contains("text checkIcon: Claimed", screens[2]);
 		Assert.Contains("Social: achievements UI shown and closed", output);
 		Assert.DoesNotContain("achvNotifText", screens[3]);
-		PlayerSaveData saved = LoadSave(dir);
+		PlayerSaveData saved = Harness.LoadSave(dir);
 		Assert.Equal(1, saved.GetAchievementLevel("SERVE_50_DRINKS"));
 		Assert.Equal(0, saved.GetAchievementLevel("HAPPY_100"));
 		Assert.Equal(500f, saved.CurrentCoins);
@@ -151,9 +121,9 @@ public class MapTests
 	[Fact]
 	public void TheStatsShowTheVenuesNumbersAndTheInfoFrameOpensFromTheCoinBar()
 	{
-		string dir = NewDevice();
+		string dir = Harness.GrantedDataDir();
 		Play(dir, ToMap);
-		EditSave(dir, save => save.SetStringValueForKey("VENUE0_STATS_DAILY_COINS", "120/340"));
+		Harness.EditSave(dir, save => save.SetStringValueForKey("VENUE0_STATS_DAILY_COINS", "120/340"));
 		string output = Play(dir, ToMap + "press MapFrame DidPressStatistics; wait 2; screen; press StatsFrame DidPressBack; wait 2; "
 			+ "press CoinFrame DidPressEasterEggsInfo; wait 2; screen; press EventDropsInfoFrame DidPressBack; wait 2; screen");
 		string[] screens = Screens(output);
@@ -175,20 +145,20 @@ public class MapTests
 		Assert.Equal(new[] { "HAPPY_CUSTOMERS", "SERVE_DRINKS" }, oneVenue);
 		Assert.Contains("EARN_COINS", Enumerable.Range(0, 40).Select(i => tasks.GetRandomDailyTask(2)));
 
-		string dir = NewDevice();
+		string dir = Harness.GrantedDataDir();
 		Play(dir, ToMap);
 		int Streak(bool done, int streak, int hoursAgo) {
-			EditSave(dir, save => {
+			Harness.EditSave(dir, save => {
 				save.SetKeyValue("DAILY_GOAL_DONE", done ? 1 : 0);
 				save.SetKeyValue("DAILY_GOAL_STREAK", streak);
 				save.SetStringValueForKey("DAILY_GOAL_START", DateTime.Now.AddHours(-hoursAgo).ToString());
 			});
 			Play(dir, ToMap);
-			return LoadSave(dir).LevelForKey("DAILY_GOAL_STREAK");
+			return Harness.LoadSave(dir).LevelForKey("DAILY_GOAL_STREAK");
 		}
 		Assert.Equal(3, Streak(true, 3, 10));
 		Assert.Equal(4, Streak(true, 3, 30));
-		Assert.Equal(0, LoadSave(dir).LevelForKey("DAILY_GOAL_DONE"));
+		Assert.Equal(0, Harness.LoadSave(dir).LevelForKey("DAILY_GOAL_DONE"));
 		Assert.Equal(0, Streak(false, 3, 30));
 		Assert.Equal(0, Streak(true, 3, 50));
 		Assert.Equal(0, Streak(true, 29, 30));

@@ -9,36 +9,20 @@ public class MenuTests
 	const string Menu = "wait 8; ";
 	const string Options = "press MainMenuFrame DidPressOptions; wait 2; ";
 
-	static T Load<T>(string dir, string file)
-	{
-		using (FileStream stream = File.OpenRead(Path.Combine(dir, "persistent", file))) {
-			return (T)new BinaryFormatter().Deserialize(stream);
-		}
-	}
-
 	static string Permissions(string dir)
 	{
 		return Path.Combine(dir, "device", "permissions.txt");
 	}
 
-	/// <summary>A new data folder on a device that already holds the account permission.</summary>
-	static string Granted()
-	{
-		string dir = Harness.NewDataDir();
-		Directory.CreateDirectory(Path.Combine(dir, "device"));
-		File.WriteAllText(Permissions(dir), "GET_ACCOUNTS\n");
-		return dir;
-	}
-
 	[Fact]
 	public void PlayOpensTheComicsOnANewSaveAndTheMapOtherwise()
 	{
-		string dir = Granted();
+		string dir = Harness.GrantedDataDir();
 		string output = Harness.Play(dir, Menu + "press MainMenuFrame DidPressPlay; wait 8; screen; press PPFrameManager NavigateToScene MapScene; wait 8; screen");
 		Assert.Contains("== scene Comics", output);
 		Assert.Contains("== scene MapScene", output);
 
-		dir = Granted();
+		dir = Harness.GrantedDataDir();
 		output = Harness.Play(dir, Menu + "press MainMenuFrame DidPressDayPlus; press MainMenuFrame DidPressPlay; wait 8; screen");
 		Assert.DoesNotContain("scene Comics", output);
 		Assert.Contains("== scene MapScene", output);
@@ -51,12 +35,12 @@ public class MenuTests
 		Harness.Play(dir, Menu + Options + "press OptionsPanel MusicVolumeChanged 0.5; press OptionsPanel SoundVolumeChanged 0; "
 			+ "press OptionsPanel ColorBlindButtonPressed; press OptionsPanel LanguageSelectionChanged 1; press OptionsPanel ChangeLanguageYesPressed; "
 			+ "press OptionsFrame DidPressBack; wait 2; press MainMenuFrame Save; wait 1");
-		Assert.Equal("fr", Load<PlayerSaveData>(dir, "Saves/save.dat").GetStringValueForKey("LANGUAGE_SELECTED"));
+		Assert.Equal("fr", Harness.Load<PlayerSaveData>(dir, "Saves/save.dat").GetStringValueForKey("LANGUAGE_SELECTED"));
 
 		string output = Harness.Play(dir, Menu + Options + "screen; press OptionsFrame DidPressBack; wait 1");
 		Assert.Contains("text bannerText: TalnoRa : la boutique de potions", output);
 		Assert.Contains("text colorBlindIndicator: Mode daltonien activé", output);
-		PhoneSettings settings = Load<PhoneSettings>(dir, "phoneSettings.dat");
+		PhoneSettings settings = Harness.Load<PhoneSettings>(dir, "phoneSettings.dat");
 		Assert.Equal(0.5f, settings.musicVolume);
 		Assert.Equal(0f, settings.sfxVolume);
 		Assert.True(settings.colorBlindOption);
@@ -88,8 +72,8 @@ public class MenuTests
 		Assert.Contains("text textUI: Finished Days: 1", screens[1]);
 		Assert.Contains("frame MAINMENUFRAME Shown", screens[2]);
 		Assert.Contains("text textUI: Finished Days: 0", screens[2]);
-		Assert.Equal(0, Load<PlayerSaveData>(dir, "Saves/save.dat").LevelForKey("VENUE0_DAYS"));
-		Assert.False(Load<PhoneSettings>(dir, "phoneSettings.dat").colorBlindOption);
+		Assert.Equal(0, Harness.Load<PlayerSaveData>(dir, "Saves/save.dat").LevelForKey("VENUE0_DAYS"));
+		Assert.False(Harness.Load<PhoneSettings>(dir, "phoneSettings.dat").colorBlindOption);
 	}
 
 	[Fact]
@@ -146,7 +130,7 @@ public class MenuTests
 		output = Harness.Play(dir, Menu + "press MainMenuFrame DidPressPlay; wait 2; screen; press GrantPermissionFrame DidPressDeny; wait 8; screen");
 		Assert.Contains("text okayButtonText: Grant permission", output);
 		Assert.Contains("== scene Comics", output);
-		Assert.True(Load<PhoneSettings>(dir, "phoneSettings.dat").permissionPermanentlyDenied);
+		Assert.True(Harness.Load<PhoneSettings>(dir, "phoneSettings.dat").permissionPermanentlyDenied);
 
 		output = Harness.Play(dir, Menu + "press MainMenuFrame DidPressPlay; wait 8; screen");
 		Assert.DoesNotContain("GRANTPERMISSIONFRAME", output);

@@ -10,18 +10,13 @@ public class SaveTests
 {
 	const string Menu = "wait 8; ";
 
-	static string Persistent(string dir, string file)
-	{
-		return Path.Combine(dir, "persistent", file);
-	}
-
 	[Fact]
 	public void ProgressIsSavedAndRestoredAfterARestart()
 	{
 		string dir = Harness.NewDataDir();
 		Harness.Play(dir, Menu + "press MainMenuFrame DidPressDayPlus; press MainMenuFrame Save");
-		Assert.True(File.Exists(Persistent(dir, "phoneSettings.dat")));
-		Assert.True(File.Exists(Persistent(dir, "sessionData.dat")));
+		Assert.True(File.Exists(Harness.Persistent(dir, "phoneSettings.dat")));
+		Assert.True(File.Exists(Harness.Persistent(dir, "sessionData.dat")));
 
 		string output = Harness.Play(dir, Menu + "screen");
 		Assert.Contains("text textUI: Finished Days: 1", output);
@@ -40,29 +35,22 @@ public class SaveTests
 		var shop = new ShopDisplayData();
 		shop.shownItems["ITEM"] = 1;
 		var formatter = new BinaryFormatter();
-		using (FileStream file = File.Create(Persistent(dir, "playerInfo.dat"))) {
+		using (FileStream file = File.Create(Harness.Persistent(dir, "playerInfo.dat"))) {
 			formatter.Serialize(file, old);
 		}
-		using (FileStream file = File.Create(Persistent(dir, "shopDisplayData.dat"))) {
+		using (FileStream file = File.Create(Harness.Persistent(dir, "shopDisplayData.dat"))) {
 			formatter.Serialize(file, shop);
 		}
 
 		string output = Harness.Play(dir, Menu + "screen");
 		Assert.Contains("text textUI: Finished Days: 4", output);
-		Assert.False(File.Exists(Persistent(dir, "playerInfo.dat")));
-		Assert.False(File.Exists(Persistent(dir, "shopDisplayData.dat")));
+		Assert.False(File.Exists(Harness.Persistent(dir, "playerInfo.dat")));
+		Assert.False(File.Exists(Harness.Persistent(dir, "shopDisplayData.dat")));
 
-		PlayerSaveData saved = LoadSave(dir);
+		PlayerSaveData saved = Harness.LoadSave(dir);
 		Assert.Equal(500f, saved.CurrentCoins);
 		Assert.Equal(5, saved.LevelForKey("SAVEFILE_VERSION"));
 		Assert.Equal(3, saved.GetStatInt("VENUE0_STATS_GOAL1"));
-	}
-
-	static PlayerSaveData LoadSave(string dir)
-	{
-		using (FileStream file = File.OpenRead(Persistent(dir, "Saves/save.dat"))) {
-			return (PlayerSaveData)new BinaryFormatter().Deserialize(file);
-		}
 	}
 
 	static JObject Cloud(string dir)
@@ -88,7 +76,7 @@ public class SaveTests
 
 		string output = Harness.Play(dir, Menu + "screen");
 		Assert.Contains("text textUI: Finished Days: 7", output);
-		Assert.Equal(7, LoadSave(dir).LevelForKey("VENUE0_DAYS"));
+		Assert.Equal(7, Harness.LoadSave(dir).LevelForKey("VENUE0_DAYS"));
 	}
 
 	[Fact]
@@ -98,12 +86,12 @@ public class SaveTests
 		string output = Harness.Play(dir, Menu + "press MainMenuFrame DidPressDayPlus; press MainMenuFrame Save; screen", offline: "1");
 		Assert.Contains("frame MAINMENUFRAME Shown", output);
 		Assert.False(File.Exists(Path.Combine(dir, "playfab", "title.json")));
-		Assert.Equal(1, LoadSave(dir).LevelForKey("VENUE0_DAYS"));
+		Assert.Equal(1, Harness.LoadSave(dir).LevelForKey("VENUE0_DAYS"));
 
 		Harness.Play(dir, Menu);
 		var player = (JObject)((JProperty)Cloud(dir)["Players"].First).Value;
 		Assert.Contains("\"VENUE0_DAYS\":1", (string)player["Data"]["Values"]["Value"]);
-		Assert.True(LoadSave(dir).IsSynced);
+		Assert.True(Harness.LoadSave(dir).IsSynced);
 	}
 
 	[Fact]
