@@ -99,4 +99,12 @@ public class DataTable
 	{ 		
 		table.Clear();
 	}
+
+	/// <summary>
+	/// A copy of every key set so far with its boxed value.
+	/// </summary>
+	public Hashtable Entries()
+	{
+		return (Hashtable)table.Clone();
+	}
 }

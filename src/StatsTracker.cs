@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 using GooglePlayGames;
@@ -45,7 +44,7 @@ public static class StatsTracker
 	}
 
 	public static void AddToStats(DataTable dayData) {
-		foreach (DictionaryEntry entry in DayValues(dayData)) {
+		foreach (DictionaryEntry entry in dayData.Entries()) {
 			if (entry.Value is int) {
 				PlayerSaveData.Instance.IncrementStat(STAT_PREFIX + entry.Key, (int)entry.Value);
 			}
@@ -64,7 +63,7 @@ public static class StatsTracker
 	/// reached in VENUE{n}_STATS_GOALS_DONE.
 	/// </summary>
 	public static void TrackVenueGoals(DataTable dayData, VenueGoal[] goals) {
-		Hashtable values = DayValues(dayData);
+		Hashtable values = dayData.Entries();
 		int done = 0;
 		foreach (VenueGoal goal in goals) {
 			float amount = NumberFor(values, goal.conditionKey);
@@ -86,7 +85,7 @@ public static class StatsTracker
 		if (task == null) {
 			return;
 		}
-		int amount = (int)NumberFor(DayValues(dayData), task.dayDataTracked);
+		int amount = (int)NumberFor(dayData.Entries(), task.dayDataTracked);
 		if (amount != 0) {
 			PlayerSaveData.Instance.IncrementKey("DAILY_GOAL_PROGRESS", amount);
 		}
@@ -121,7 +120,7 @@ public static class StatsTracker
 		if (Application.platform != RuntimePlatform.Android) {
 			return;
 		}
-		Hashtable values = DayValues(dayData);
+		Hashtable values = dayData.Entries();
 		foreach (GoogleEventData googleEvent in events) {
 			int steps = (int)NumberFor(values, googleEvent.statKeyUsed);
 			if (steps > 0 && !string.IsNullOrEmpty(googleEvent.googlePlayId)) {
@@ -210,14 +209,6 @@ public static class StatsTracker
 			return 1f;
 		}
 		return Mathf.Clamp01(PlayerSaveData.Instance.GetStatFloat(goal.key) / goal.amountRequired);
-	}
-
-	/// <summary>
-	/// The day's values by key. DataTable lists no keys, so its table is read directly.
-	/// </summary>
-	private static Hashtable DayValues(DataTable dayData) {
-		FieldInfo table = typeof(DataTable).GetField("table", BindingFlags.Instance | BindingFlags.NonPublic);
-		return (Hashtable)table.GetValue(dayData);
 	}
 
 	private static float NumberFor(Hashtable values, string key) {

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Reads the touch screen as lines: wait S, press Type Method [arg], tap Name, drag Name Target,
-/// back, screen, quit.
+/// back, screen, quit; and the developer shortcut scene Name.
 /// </summary>
 public class Driver
 {
@@ -47,6 +47,10 @@ public class Driver
 				break;
 			case "drag":
 				Drag(words[1], words[2]);
+				break;
+			case "scene":
+				PPFrameManager.Instance.NavigateToScene(words[1]);
+				PlayerLoop.RunFrame();
 				break;
 			case "back":
 				Input.PressKey(KeyCode.Escape);

@@ -1,15 +1,262 @@
+using System.Collections.Generic;
+using Lanretor.AssetLoader;
+using Lanretor.Touch;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The Game scene: a day in a venue, and the prefabs the day instantiates.
+/// The Game scene: a day in a venue. The venue's lists come from src/Resources/Data; the lists
+/// that are empty by design in the plainest venue (snacks, add-ons, boosters, runes, tools,
+/// tutorials, guests, achievements, unlocks, daily tasks, platform events) are empty assets.
 /// </summary>
 public static class GameDay
 {
 	public static void Register()
 	{
+		SceneManager.Register("Game", Scene);
+		GameDayPrefabs.Register();
+		GameDayFrames.Register();
 	}
 
 	public static void SetFramePrefabs(PPFrameManager manager)
 	{
+		manager.pauseFramePrefab = Prefabs.Get("Game/PauseFrame");
+	}
+
+	static T Data<T>(string name) where T : ScriptableObject
+	{
+		return Resources.Load<T>("Data/" + name);
+	}
+
+	static T Empty<T>() where T : ScriptableObject
+	{
+		return ScriptableObject.CreateInstance<T>();
+	}
+
+	/// <summary>A scene object at a place on the screen.</summary>
+	static GameObject Place(string name, float x, float y, GameObject parent = null)
+	{
+		GameObject go = parent == null ? Build.Object(name) : Build.Child(parent, name);
+		go.transform.localPosition = new Vector3(x, y, 0f);
+		return go;
+	}
+
+	/// <summary>The touch area of a drop area or button.</summary>
+	public static BoxCollider2D Touch(GameObject go, float width, float height)
+	{
+		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+		box.size = new Vector2(width, height);
+		return box;
+	}
+
+	public static void Scene()
+	{
+		Build.Camera();
+
+		VenueList venues = Data<VenueList>("VenueList");
+		MiscellaneousList misc = Data<MiscellaneousList>("MiscellaneousList");
+		Build.Set(misc, "venueList", venues);
+		PotionMasterList recipes = Data<PotionMasterList>("PotionMasterList");
+		DispenserList dispenserList = Data<DispenserList>("DispenserList");
+		OrderAvailabilityList availability = Data<OrderAvailabilityList>("OrderAvailabilityList");
+		CupList cups = Data<CupList>("CupList");
+		Build.Set(cups, "cupTemplate", Prefabs.Get("Game/ServingCup"));
+		CustomerList customers = Data<CustomerList>("CustomerList");
+		customers.customerPresets = Data<CustomerPresetList>("CustomerPresetList");
+		customers.customerVoices = Data<CustomerVoiceList>("CustomerVoiceList");
+		CustomerMasterList masterList = Empty<CustomerMasterList>();
+		masterList.lists = new[] { customers };
+		RuneAssets runes = Empty<RuneAssets>();
+		BoosterList boosters = Empty<BoosterList>();
+		ToolList tools = Empty<ToolList>();
+		GrillAssets grillAssets = Data<GrillAssets>("GrillAssets");
+
+		GameObject worldCanvas = new GameObject("WorldCanvas", typeof(RectTransform));
+		((RectTransform)worldCanvas.transform).sizeDelta = new Vector2(1920f, 1080f);
+		GameObject gameCanvas = Build.Object("GameCanvas");
+
+		GameObject managerObject = Build.Object("GameManager");
+		GameManager manager = managerObject.AddComponent<GameManager>();
+		Build.Set(manager, "recipeList", recipes);
+		Build.Set(manager, "dispenserList", dispenserList);
+		Build.Set(manager, "addOnList", Empty<AddOnList>());
+		Build.Set(manager, "runeAssets", runes);
+		Build.Set(manager, "runeList", runes);
+		Build.Set(manager, "masterList", masterList);
+		Build.Set(manager, "snackList", Empty<SnackList>());
+		Build.Set(manager, "boosterList", boosters);
+		Build.Set(manager, "miscList", misc);
+		Build.Set(manager, "venueList", venues);
+		Build.Set(manager, "cupList", cups);
+		Build.Set(manager, "toolList", tools);
+		Build.Set(manager, "achievementsList", Empty<AchievementsList>());
+		Build.Set(manager, "leaderboardsList", Data<LeaderboardsList>("LeaderboardsList"));
+		Build.Set(manager, "googleEventsList", Empty<GoogleEventsList>());
+		Build.Set(manager, "availabilityList", availability);
+		Build.Set(manager, "unlocks", Empty<UnlockList>());
+		Build.Set(manager, "dailyTaskList", Empty<DailyTaskList>());
+		Build.Set(manager, "eventDropChanceList", Data<EventDropChanceList>("EventDropChanceList"));
+		Build.Set(manager, "eventOrderList", Data<EventOrderList>("EventOrderList"));
+		Build.Set(manager, "worldCanvas", worldCanvas.AddComponent<Canvas>());
+		Build.Set(manager, "gameCanvas", gameCanvas.AddComponent<Canvas>());
+		Build.Set(manager, "assetBundlesToLoad", new List<string> { "game" });
+		manager.pregameFramePrefab = Prefabs.Get("Game/PregameFrame").GetComponent<PregameFrame>();
+		manager.gameFramePrefab = Prefabs.Get("Game/GameFrame").GetComponent<GameFrame>();
+		manager.evalFramePrefab = Prefabs.Get("Game/EvalFrame").GetComponent<EvalFrame>();
+		manager.eventBonusFramePrefab = Prefabs.Get("Game/EventBonusFrame").GetComponent<EventBonusFrame>();
+		Build.Done(managerObject);
+
+		Build.Object("FrameLoader").AddComponent<GameFrameLoader>();
+		Build.Object("UpgradeManager").AddComponent<UpgradeManager>();
+
+		GameObject tutorials = Build.Object("TutorialManager");
+		tutorials.AddComponent<Canvas>();
+		tutorials.AddComponent<BoxCollider2D>();
+		TutorialManager tutorialManager = tutorials.AddComponent<TutorialManager>();
+		Build.Set(tutorialManager, "collection", Empty<TutorialCollection>());
+		Build.Set(tutorialManager, "eventCollection", Empty<TutorialEventCollection>());
+		Build.Done(tutorials);
+
+		GameObject expenses = Build.Object("ExpenseSpriter");
+		expenses.tag = "ExpenseSpriter";
+		Build.Set(expenses.AddComponent<ExpenseSpriter>(), "expensePrefab", Prefabs.Get("Game/Expense"));
+		Build.Done(expenses);
+
+		Customers(venues, masterList, availability);
+		Drinks(recipes, dispenserList, availability, grillAssets);
+		Stock(availability, runes, boosters, tools, grillAssets);
+	}
+
+	static void Customers(VenueList venues, CustomerMasterList masterList, OrderAvailabilityList availability)
+	{
+		GameObject walkers = Build.Object("Walkers");
+		GameObject go = Build.Object("CustomerArea");
+		CustomerArea area = go.AddComponent<CustomerArea>();
+		Build.Set(area, "leftStart", Place("LeftStart", -12f, 3f, go).transform);
+		Build.Set(area, "rightStart", Place("RightStart", 12f, 3f, go).transform);
+		Build.Set(area, "walkers", walkers.transform);
+		area.dropPoints = new List<Transform> { Place("DropPoint1", -3f, 3f, go).transform, Place("DropPoint2", 3f, 3f, go).transform };
+		area.customerPrefab = Prefabs.Get("Game/Customer");
+		area.specialCustomerPrefab = Prefabs.Get("Game/Boss");
+
+		CustomerGenerator generator = go.AddComponent<CustomerGenerator>();
+		generator.list = Empty<GuestList>();
+		Build.Set(generator, "venueList", venues);
+		Build.Set(generator, "masterList", masterList);
+		area.customerGenerator = generator;
+
+		CustomerSpineRecycler recycler = go.AddComponent<CustomerSpineRecycler>();
+		Build.Set(recycler, "generator", generator);
+		Build.Set(recycler, "recyclerRoot", Build.Child(go, "Figures").transform);
+		area.spineRecycler = recycler;
+		Build.Done(go);
+
+		GameObject goblins = Build.Object("GoblinManager");
+		goblins.AddComponent<GoblinManager>().availabilityList = availability;
+		Build.Done(goblins);
+	}
+
+	static void Drinks(PotionMasterList recipes, DispenserList dispenserList, OrderAvailabilityList availability, GrillAssets grillAssets)
+	{
+		GameObject cupArea = Place("CupArea", 0f, -4f);
+		Touch(cupArea, 2f, 1f);
+		CupArea tray = cupArea.AddComponent<CupArea>();
+		Build.Set(tray, "dropArea", cupArea.AddComponent<DropArea>());
+		Build.Set(tray, "cupPositions", new List<Transform> { Place("Slot1", -0.5f, 0f, cupArea).transform, Place("Slot2", 0.5f, 0f, cupArea).transform });
+		Build.Set(tray, "symbolSprites", new[] { Build.Child(cupArea, "Symbol1").AddComponent<SpriteRenderer>(), Build.Child(cupArea, "Symbol2").AddComponent<SpriteRenderer>() });
+		Build.Set(tray, "mixingCupList", Data<MixingCupList>("MixingCupList"));
+		tray.cupPrefab = Prefabs.Get("Game/MixingCup");
+		Build.Done(cupArea);
+
+		GameObject work = Place("WorkArea", 2f, -1f);
+		Touch(work, 2f, 1f);
+		WorkArea workArea = work.AddComponent<WorkArea>();
+		DropArea workDrop = work.AddComponent<DropArea>();
+		Build.Set(workArea, "dropArea", workDrop);
+		Build.Set(workArea, "freePositions", new List<Transform> { Place("Spot1", -0.5f, 0f, work).transform, Place("Spot2", 0.5f, 0f, work).transform });
+		Build.Done(work);
+
+		GameObject managerObject = Build.Object("DispenserManager");
+		DispenserManager manager = managerObject.AddComponent<DispenserManager>();
+		Build.Set(manager, "dispenserList", dispenserList);
+		Build.Set(manager, "availabilityList", availability);
+		Build.Set(manager, "dispensers", new[] { Dispenser("RedDispenser", -2f), Dispenser("YellowDispenser", -4f) });
+		Build.Set(manager, "fillTarget", workDrop);
+
+		GameObject bin = Place("TrashBin", 6f, -4f);
+		Touch(bin, 1f, 1f);
+		TrashBin trash = bin.AddComponent<TrashBin>();
+		Build.Set(trash, "dropArea", bin.GetComponent<DropArea>());
+		Build.Set(trash, "bouncer", bin.AddComponent<JellyBouncer>());
+		Build.Set(trash, "grillAssets", grillAssets);
+		Build.Done(bin);
+	}
+
+	/// <summary>A dispenser: it takes a mixing cup dropped on it, and a tap on it when empty refills it.</summary>
+	static Dispenser Dispenser(string name, float x)
+	{
+		GameObject go = Place(name, x, -1f);
+		Touch(go, 1f, 1f);
+		Dispenser dispenser = go.AddComponent<Dispenser>();
+		Build.Set(dispenser, "dropArea", go.GetComponent<DropArea>());
+		Build.Set(dispenser, "dragParent", Build.Child(go, "CupHolder").transform);
+		dispenser.MaxCount = 1;
+		dispenser.button = go.AddComponent<GenericButton>();
+
+		GameObject refill = Build.Child(go, "Refiller");
+		Refiller refiller = refill.AddComponent<Refiller>();
+		refiller.textPrefab = Prefabs.Get("Game/RefillText");
+		Build.Set(dispenser, "refiller", refiller);
+		Build.Set(dispenser, "bouncer", Build.Child(go, "Bouncer").AddComponent<JellyBouncer>());
+		GameObject stream = Build.Child(go, "FillPosition");
+		stream.AddComponent<MeshRenderer>();
+		Build.Set(dispenser, "fillPosition", stream);
+		GameObject bubbles = Build.Child(go, "Bubbles");
+		bubbles.AddComponent<ParticleSystemRenderer>();
+		Build.Set(dispenser, "bubblesParticle", bubbles.AddComponent<ParticleSystem>());
+		Build.Done(go);
+		return dispenser;
+	}
+
+	/// <summary>
+	/// The parts that set up the venue's stock and furniture from the save, and whose lists are
+	/// empty in the plainest venue.
+	/// </summary>
+	static void Stock(OrderAvailabilityList availability, RuneAssets runes, BoosterList boosters, ToolList toolList, GrillAssets grillAssets)
+	{
+		GameObject addOns = Build.Object("AddOnManager");
+		Build.Set(addOns.AddComponent<AddOnManager>(), "availabilityList", availability);
+
+		GameObject bags = Build.Object("BoosterManager");
+		BoosterManager boosterManager = bags.AddComponent<BoosterManager>();
+		Build.Set(boosterManager, "boosterList", boosters);
+		Build.Set(boosterManager, "availabilityList", availability);
+
+		GameObject grillObject = Place("Grill", 5f, -1f);
+		Grill grill = grillObject.AddComponent<Grill>();
+		Build.Set(grill, "grillAsset", grillAssets);
+		Build.Set(grill, "availabilityList", availability);
+		Build.Done(grillObject);
+
+		GameObject runeObject = Build.Object("RuneManager");
+		RuneManager runeManager = runeObject.AddComponent<RuneManager>();
+		Build.Set(runeManager, "runeAssets", runes);
+		Build.Set(runeManager, "availabilityList", availability);
+		Build.Done(runeObject);
+
+		GameObject toolObject = Place("ToolManager", 6f, 1f);
+		ToolManager tools = toolObject.AddComponent<ToolManager>();
+		Build.Set(tools, "toolList", toolList);
+		Build.Set(tools, "availabilityList", availability);
+		Build.Set(tools, "bouncer", toolObject.AddComponent<JellyBouncer>());
+		Build.Done(toolObject);
+
+		GameObject counterObject = Build.Object("Counter");
+		Build.Set(counterObject.AddComponent<Counter>(), "counterAssets", Data<CounterAssets>("CounterAssets"));
+		Build.Done(counterObject);
+
+		GameObject tables = Build.Object("Tables");
+		Build.Set(tables.AddComponent<TableManager>(), "tableAssets", Data<TableAssets>("TableAssets"));
+		Build.Done(tables);
 	}
 }

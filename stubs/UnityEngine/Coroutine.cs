@@ -29,13 +29,17 @@ namespace UnityEngine
 
 		internal void Finish() { done = true; stack.Clear(); }
 
+		/// <summary>Stopped from outside: as in Unity, a coroutine waiting on this one never resumes.</summary>
+		internal void Stop() { if (done) return; stopped = true; Finish(); }
+		bool stopped;
+
 		internal bool Ready() {
 			switch (waitingOn) {
 				case WaitForSeconds w: return Time.time >= resumeAt;
 				case WaitForSecondsRealtime w: return Time.realtimeSinceStartup >= resumeAt;
 				case WaitForEndOfFrame w: return true;
 				case CustomYieldInstruction w: return !w.keepWaiting;
-				case Coroutine c: return c.done;
+				case Coroutine c: return c.done && !c.stopped;
 				case AsyncOperation op: return op.isDone;
 				default: return Time.frameCount > yieldFrame;
 			}

@@ -73,7 +73,10 @@ namespace UnityEngine
 					if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
 				}
 			}
-			return found.ToArray();
+			// The array's element type is the one asked for, so callers may cast it (as Tip[]).
+			var typed = (Object[])Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), found.Count);
+			found.CopyTo(typed);
+			return typed;
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 
@@ -160,12 +163,24 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>As Unity's serializer leaves them: no null string, list, array or serializable class.</summary>
+		/// <summary>As Unity's serializer leaves them: no null string, list, array or serializable class,
+		/// also inside the serializable classes and lists already there.</summary>
 		internal static void InitSerialized(object target, int depth = 0) {
 			if (depth > 7) return;
 			foreach (FieldInfo f in SerializedFields(target.GetType())) {
 				Type t = f.FieldType;
-				if (!Serializable(t) || f.GetValue(target) != null || typeof(Object).IsAssignableFrom(t)) continue;
+				if (!Serializable(t) || typeof(Object).IsAssignableFrom(t)) continue;
+				object current = f.GetValue(target);
+				if (current != null) {
+					if (current is IList items) {
+						foreach (object item in items) {
+							if (item != null && !(item is Object) && !(item is string) && !item.GetType().IsValueType) InitSerialized(item, depth + 1);
+						}
+					} else if (!t.IsValueType && !(current is string)) {
+						InitSerialized(current, depth + 1);
+					}
+					continue;
+				}
 				object value = null;
 				if (t == typeof(string)) value = "";
 				else if (t.IsArray) value = Array.CreateInstance(t.GetElementType(), 0);

@@ -154,7 +154,7 @@ namespace UnityEngine
 
 		internal static void StopCoroutine(Coroutine c) {
 			if (c == null) return;
-			c.Finish();
+			c.Stop();
 			coroutines.Remove(c);
 		}
 		internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine) {

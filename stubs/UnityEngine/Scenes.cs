@@ -47,7 +47,7 @@ namespace UnityEngine.SceneManagement
 		/// <summary>Loads a scene now: the first scene of a run, or a test that starts in a scene.</summary>
 		public static void Load(string sceneName) {
 			foreach (GameObject go in GameObject.Live()) {
-				if (go.transform.parent == null && !go.keptAcrossScenes) go.DestroyNow();
+				if (go.transform.parent == null && !go.keptAcrossScenes && !go.isAsset) go.DestroyNow();
 			}
 			active = sceneName;
 			GameObject.deferLifecycle = true;
@@ -111,12 +111,34 @@ namespace UnityEngine
 	public class ScriptableObject : Object
 	{
 		public static ScriptableObject CreateInstance(Type type) {
+			ScriptableObject so = New(type);
+			so.Enable();
+			return so;
+		}
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+
+		internal static ScriptableObject New(Type type) {
 			var so = (ScriptableObject)Activator.CreateInstance(type, true);
 			Cloner.InitSerialized(so);
 			so.name = type.Name;
 			return so;
 		}
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+
+		/// <summary>A created or loaded asset hears Awake, then OnEnable, as in Unity.</summary>
+		internal void Enable() {
+			foreach (string message in new[] { "Awake", "OnEnable" }) {
+				for (Type t = GetType(); t != typeof(ScriptableObject); t = t.BaseType) {
+					MethodInfo m = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+					if (m == null) continue;
+					try {
+						m.Invoke(this, null);
+					} catch (TargetInvocationException e) {
+						Debug.LogException(e.InnerException ?? e);
+					}
+					break;
+				}
+			}
+		}
 	}
 
 	public class TextAsset : Object
@@ -143,9 +165,11 @@ namespace UnityEngine
 			if (file == null) return null;
 			string text = File.ReadAllText(file);
 			if (typeof(ScriptableObject).IsAssignableFrom(type)) {
-				var so = ScriptableObject.CreateInstance(type);
+				ScriptableObject so = ScriptableObject.New(type);
 				JsonUtility.FromJsonOverwrite(text, so);
+				Cloner.InitSerialized(so);
 				so.name = Path.GetFileName(path);
+				so.Enable();
 				return so;
 			}
 			return new TextAsset(text) { name = Path.GetFileName(path) };
