@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>A day in a venue: its flow, serving drinks, refills, the boss and the pause.</summary>
@@ -121,5 +124,145 @@ public class GameDayTests
 		Assert.Contains("text DayText: Day 1", screens[3]);
 		Assert.Contains("MapScene", screens[3]);
 		Assert.Equal(1, LoadSave(dir).LevelForKey("SHOW_LEVEL_AD"));
+	}
+
+	/// <summary>The program in this process, past the input lines, for rules read off its objects.</summary>
+	static void Open(string lines)
+	{
+		Harness.ResetEngine();
+		new Driver(TextWriter.Null).Launch();
+		Run(lines);
+	}
+
+	static void Run(string lines)
+	{
+		foreach (string line in lines.Split("; ")) {
+			new Driver(TextWriter.Null).Execute(line);
+		}
+	}
+
+	[Fact]
+	public void OrdersKeepToTheVenueComponentBudget()
+	{
+		Open("wait 8; scene Game; wait 4");
+		VenueData venue = GameManager.Instance.GetVenueForIndex(0);
+		venue.ordersPerCustomer[0].chance = new PreferenceString("0/0/1");
+		venue.componentsPerOrder[0].chance = new PreferenceString("0/1");
+		var likesBoth = new PreferenceString("1/1/0/0/0");
+
+		// Three orders of two components each: 2 + 2 + 1 fill a budget of 5, 2 + 2 one of 4.
+		venue.totalComponents[0].max = 5;
+		List<OrderData> orders = GameManager.Instance.GenerateOrderList(likesBoth);
+		Assert.Equal(3, orders.Count);
+		Assert.All(orders, order => Assert.Equal(OrderType.Cup, order.Type));
+		venue.totalComponents[0].max = 4;
+		Assert.Equal(2, GameManager.Instance.GenerateOrderList(likesBoth).Count);
+		venue.totalComponents[0].max = 1;
+		orders = GameManager.Instance.GenerateOrderList(likesBoth);
+		CupData drink = Assert.IsType<DrinkOrderData>(Assert.Single(orders)).Data;
+		Assert.Equal(CupSize.Small, drink.cupSize);
+		Assert.Contains(Assert.Single(drink.fills).FillValue, new short[] { 1, 2 });
+	}
+
+	static string Label(string name)
+	{
+		return GameObject.Find(name) == null ? null : GameObject.Find(name).GetComponent<Text>().text;
+	}
+
+	static CupData Drink(CupSize size, params Fill[] fills)
+	{
+		var drink = new CupData(size);
+		foreach (Fill fill in fills) {
+			drink.AddFill(fill);
+		}
+		return drink;
+	}
+
+	[Fact]
+	public void ADrinkMatchesAnOrderWithTheSameFillsPouredInTheSameOrder()
+	{
+		Fill red = JsonUtility.FromJson<Fill>("{\"fillValue\":1}");
+		Fill yellow = JsonUtility.FromJson<Fill>("{\"fillValue\":2}");
+		// What a dispenser pours is a priced copy of the colour the order names.
+		Fill poured = red.Copy();
+		poured.fillPrice = 10;
+
+		Assert.True(Drink(CupSize.Small, poured).Equals(Drink(CupSize.Small, red)));
+		Assert.False(Drink(CupSize.Small, yellow).Equals(Drink(CupSize.Small, red)));
+		Assert.False(Drink(CupSize.Medium, red).Equals(Drink(CupSize.Small, red)));
+		Assert.True(Drink(CupSize.Medium, red, yellow).Equals(Drink(CupSize.Medium, poured, yellow)));
+		Assert.False(Drink(CupSize.Medium, yellow, red).Equals(Drink(CupSize.Medium, red, yellow)));
+	}
+
+	[Fact]
+	public void AFilledCupIsRefusedByItsOwnColourAndByAMixTheVenueLacks()
+	{
+		Open(Day + "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) RedDispenser; wait 3; "
+			+ "drag WorkArea/Spot1/MixingCup(Clone) YellowDispenser; wait 3");
+
+		Assert.NotNull(GameObject.Find("WorkArea/Spot1/MixingCup(Clone)"));
+		Assert.Equal(1, GameObject.Find("RedDispenser").GetComponent<Dispenser>().UsedFills());
+		Assert.Equal(0, GameObject.Find("YellowDispenser").GetComponent<Dispenser>().UsedFills());
+	}
+
+	[Fact]
+	public void ServingOneOfSeveralItemsGivesEightPatienceUpToTheMaximum()
+	{
+		Open("wait 8; scene Game; wait 2");
+		VenueData venue = GameManager.Instance.GetVenueForIndex(0);
+		venue.ordersPerCustomer[0].chance = new PreferenceString("0/0/1");
+		venue.totalComponents[0].max = 3;
+		Run("wait 8; drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag CupArea/Slot2/MixingCup(Clone) RedDispenser; wait 3; "
+			+ "drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); wait 1");
+		// A loose cup is for a customer with one glass left; this one has three.
+		Assert.NotNull(GameObject.Find("WorkArea/Spot1/MixingCup(Clone)"));
+
+		Customer customer = Object.FindObjectOfType<Customer>();
+		customer.Patience = 10;
+		Run("drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone)/Cups/Cup1/ServingCup(Clone); wait 2.5");
+		// 10 and 8, less the 2.7 s the drag and the wait took.
+		Assert.InRange(customer.Patience, 15f, 15.5f);
+
+		float max = customer.customerData.maxPatience;
+		customer.Patience = max - 2;
+		Run("drag WorkArea/Spot2/MixingCup(Clone) Walkers/Customer(Clone)/Cups/Cup2/ServingCup(Clone); wait 2.5");
+		Assert.InRange(customer.Patience, max - 2f, max - 0.5f);
+		// One glass is still to be served, so the customer stays at the counter.
+		Assert.NotNull(GameObject.Find("Walkers/Customer(Clone)/Cups/Cup3/ServingCup(Clone)"));
+	}
+
+	[Fact]
+	public void TheClockRunsTheDayLengthAndTheGoalIsItOverTheMeanArrivalTime()
+	{
+		Open("wait 8; scene Game; wait 2");
+		VenueData venue = GameManager.Instance.GetVenueForIndex(0);
+		venue.dayDurationOverride = new[] { new RangeSpecificInt { startDay = 0, endDay = 0, value = 30 } };
+		venue.arrivalRates[0].min = 5;
+		venue.arrivalRates[0].max = 15;
+		Run("wait 2");
+		Assert.Equal("Serve 3 customers", Label("GoalText"));
+
+		Run("wait 10");
+		Image clock = Object.FindObjectOfType<TimePanel>().GetComponent<Image>();
+		float before = clock.fillAmount;
+		Run("wait 6");
+		Assert.Equal(6f / 30f, before - clock.fillAmount, 2);
+	}
+
+	[Fact]
+	public void TheDayEndsOnlyOnceTheLastCustomerHasLeftAndItsTipIsCollected()
+	{
+		Open(Day + "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); wait 2");
+		GameManager.Instance.ForceEndDay();
+		Run("wait 0.5");
+		Assert.Equal("GAMEFRAME", PPFrameManager.Instance.CurrentFrame.Identifier);
+		Assert.NotNull(Object.FindObjectOfType<Tip>());
+
+		Run("wait 10");
+		Assert.Equal("EVALFRAME", PPFrameManager.Instance.CurrentFrame.Identifier);
+		// The bill of 10 and two emblems of 10: everyone left happy and nothing was wasted.
+		Assert.Equal("30", Label("EarningsValue"));
+		Assert.Equal("3", Label("TipsValue"));
+		Assert.Equal(33f, PlayerSaveData.Instance.CurrentCoins);
 	}
 }
