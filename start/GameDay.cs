@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Lanretor.AssetLoader;
 using Lanretor.Touch;
 using UnityEngine;
 using UnityEngine.SceneManagement;
