@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Reads the touch screen as lines: wait S, press Type Method [arg], tap Name, drag Name Target,
-/// back, screen, quit.
+/// back, screen, quit; and the developer shortcut scene Name.
 /// </summary>
 public class Driver
 {
@@ -48,16 +48,16 @@ public class Driver
 			case "drag":
 				Drag(words[1], words[2]);
 				break;
+			case "scene":
+				PPFrameManager.Instance.NavigateToScene(words[1]);
+				PlayerLoop.RunFrame();
+				break;
 			case "back":
 				Input.PressKey(KeyCode.Escape);
 				PlayerLoop.RunFrame();
 				break;
 			case "screen":
 				Screen();
-				break;
-			case "scene":
-				PPFrameManager.Instance.NavigateToScene(words[1]);
-				PlayerLoop.RunFrame();
 				break;
 			case "quit":
 				Application.Quit();

@@ -196,7 +196,7 @@ public static class Map
 	{
 		GameObject go = Build.Prefab("VenueFrame");
 		VenueFrame frame = Build.Frame<VenueFrame>(go, "VENUEFRAME");
-		Build.Set(frame, "venueList", Resources.Load<VenueList>("VenueList"));
+		Build.Set(frame, "venueList", Resources.Load<VenueList>("Data/VenueList"));
 		Build.Set(frame, "nameText", Label(go, "nameText", ""));
 		Build.Set(frame, "descriptionText", Label(go, "descriptionText", ""));
 		Build.Set(frame, "daysText", Build.Child(go, "daysText").AddComponent<Text>());
@@ -224,7 +224,7 @@ public static class Map
 		StatsPanel panel = panelGo.AddComponent<StatsPanel>();
 		frame.statsPanel = panel;
 		Build.Set(panel, "venueDropdown", Build.Child(panelGo, "venueDropdown").AddComponent<Dropdown>());
-		Build.Set(panel, "venueList", Resources.Load<VenueList>("VenueList"));
+		Build.Set(panel, "venueList", Resources.Load<VenueList>("Data/VenueList"));
 		Build.Set(panel, "statsList", Resources.Load<StatsList>("StatsList"));
 		Build.Set(panel, "statsItemPrefab", Prefabs.Get("StatsItem"));
 		var bars = new List<StatsBar>();
@@ -333,7 +333,7 @@ public static class Map
 		MapManager manager = map.AddComponent<MapManager>();
 		manager.mapVenuePrefab = Prefabs.Get("MapVenue");
 		manager.mapAssets = Resources.Load<MapAssetList>("MapAssetList");
-		manager.venueList = Resources.Load<VenueList>("VenueList");
+		manager.venueList = Resources.Load<VenueList>("Data/VenueList");
 		manager.mapScroller = map.AddComponent<ScrollRect>();
 		int venues = manager.venueList.GetVenueList().Length;
 		manager.venueLocations = new Transform[venues];

@@ -20,6 +20,11 @@ public static class Harness
 		return dir;
 	}
 
+	/// <summary>Venue 0 on the map, then its day; the route of a new save goes through the comics.</summary>
+	public const string Venue0Day = "tap Map/VenueLocation0/MapVenue(Clone); wait 2; press VenueFrame DidPressPlay; ";
+	public const string ToDay = "wait 8; press MainMenuFrame DidPressPlay; wait 8; press PPFrameManager NavigateToScene MapScene; wait 10; "
+		+ "press DailyRewardFrame DidPressBack; wait 2; " + Venue0Day;
+
 	/// <summary>A new data folder on a device that already holds the account permission.</summary>
 	public static string GrantedDataDir()
 	{
@@ -83,7 +88,7 @@ public static class Harness
 	/// <summary>A clean engine in this process, with its data in a folder of its own.</summary>
 	public static void ResetEngine()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", NewDataDir());
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", GrantedDataDir());
 		PlayerLoop.Reset();
 		UnityEngine.Random.InitState(1);
 	}

@@ -13,7 +13,6 @@ namespace UnityEngine
 		internal readonly string methodName;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done;
-		internal bool stopped;
 		object waitingOn;
 		int yieldFrame;
 		float resumeAt;
@@ -29,6 +28,10 @@ namespace UnityEngine
 		internal bool WaitsForEndOfFrame { get { return waitingOn is WaitForEndOfFrame; } }
 
 		internal void Finish() { done = true; stack.Clear(); }
+
+		/// <summary>Stopped from outside: as in Unity, a coroutine waiting on this one never resumes.</summary>
+		internal void Stop() { if (done) return; stopped = true; Finish(); }
+		bool stopped;
 
 		internal bool Ready() {
 			switch (waitingOn) {

@@ -154,8 +154,7 @@ namespace UnityEngine
 
 		internal static void StopCoroutine(Coroutine c) {
 			if (c == null) return;
-			c.stopped = true;
-			c.Finish();
+			c.Stop();
 			coroutines.Remove(c);
 		}
 		internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine) {

@@ -129,18 +129,32 @@ namespace UnityEngine
 	public class ScriptableObject : Object
 	{
 		public static ScriptableObject CreateInstance(Type type) {
+			ScriptableObject so = New(type);
+			so.Enable();
+			return so;
+		}
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+
+		internal static ScriptableObject New(Type type) {
 			var so = (ScriptableObject)Activator.CreateInstance(type, true);
 			Cloner.InitSerialized(so);
 			so.name = type.Name;
 			return so;
 		}
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 
-		/// <summary>What Unity sends a loaded asset once its data is read: OnEnable.</summary>
+		/// <summary>A created or loaded asset hears Awake, then OnEnable, as in Unity.</summary>
 		internal void Enable() {
-			for (Type t = GetType(); t != typeof(ScriptableObject); t = t.BaseType) {
-				MethodInfo m = t.GetMethod("OnEnable", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-				if (m != null) { m.Invoke(this, null); return; }
+			foreach (string message in new[] { "Awake", "OnEnable" }) {
+				for (Type t = GetType(); t != typeof(ScriptableObject); t = t.BaseType) {
+					MethodInfo m = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+					if (m == null) continue;
+					try {
+						m.Invoke(this, null);
+					} catch (TargetInvocationException e) {
+						Debug.LogException(e.InnerException ?? e);
+					}
+					break;
+				}
 			}
 		}
 	}
@@ -169,8 +183,9 @@ namespace UnityEngine
 			if (file == null) return null;
 			string text = File.ReadAllText(file);
 			if (typeof(ScriptableObject).IsAssignableFrom(type)) {
-				var so = ScriptableObject.CreateInstance(type);
+				ScriptableObject so = ScriptableObject.New(type);
 				JsonUtility.FromJsonOverwrite(text, so);
+				Cloner.InitSerialized(so);
 				so.name = Path.GetFileName(path);
 				so.Enable();
 				return so;
