@@ -98,6 +98,7 @@ public class Purchaser : Bribedex.Singleton<Purchaser>, IStoreListener
 		builder.AddProduct(gems_bag_fifty_off, ProductType.Consumable, new IDs{ {gems_bag_fifty_off, AppleAppStore.Name}, {gems_bag_fifty_off, GooglePlay.Name}});
 		builder.AddProduct(gems_box_fifty_off, ProductType.Consumable, new IDs{ {gems_box_fifty_off, AppleAppStore.Name}, {gems_box_fifty_off, GooglePlay.Name}});
 		builder.AddProduct(gems_crate_fifty_off, ProductType.Consumable, new IDs{ {gems_crate_fifty_off, AppleAppStore.Name}, {gems_crate_fifty_off, GooglePlay.Name}});
+		builder.AddProduct(remove_ads, ProductType.NonConsumable, new IDs{ {remove_ads, AppleAppStore.Name}, {remove_ads, GooglePlay.Name}});
 
 
 		// Holiday Loot purchases

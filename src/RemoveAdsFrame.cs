@@ -8,7 +8,7 @@ public class RemoveAdsFrame : ScalingFrame {
   [SerializeField]
   private Text buyButtonText;
 
-  private string productId = "remove_ads";
+  private string productId = "com.lanretor.talnora.removeads";
 
 	// Use this for initialization
   void Start () {

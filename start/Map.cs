@@ -173,6 +173,7 @@ public static class Map
 		frame.shouldHide = false;
 		frame.eventChestIcon = Build.Button(go, frame, "DidPressEventChest").gameObject;
 		frame.eventTimerText = Build.Child(frame.eventChestIcon, "eventTimerText").AddComponent<Text>();
+		frame.removeAdsBanner = Store.RemoveAdsBanner(go);
 		frame.coinsBar = MoneyBar(go, frame, "coins", "CoinTarget", "DidPressCoins");
 		frame.rubyBar = MoneyBar(go, frame, "rubies", "RubyTarget", "DidPressGems");
 		frame.sapphireBar = MoneyBar(go, frame, "sapphires", "SapphireTarget", null);

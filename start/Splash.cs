@@ -1,5 +1,6 @@
 using Lanretor.AssetLoader;
 using Lanretor.Data;
+using Lanretor.Monetization;
 using Lanretor.Network;
 using Lanretor.PlayFab;
 using Lanretor.Social;
@@ -53,6 +54,11 @@ public static class Splash
 		Manager("PlayerManager").AddComponent<PlayerManager>();
 		Manager("LocalizationManager").AddComponent<LocalizationManager>();
 		Build.Done(Manager("AdManager").AddComponent<Bribedex.AdManager>().gameObject);
+		Manager("PurchaseManager").AddComponent<PurchaseManager>().productDefinitionList = Store.ProductDefinitions();
+		Manager("PurchaseReceiver").AddComponent<PurchaseReceiver>().inAppList = Store.InApps();
+		Manager("Purchaser").AddComponent<Purchaser>();
+		Manager("SocialManager").AddComponent<SocialManager>();
+		Manager("AnalyticsManager").AddComponent<AnalyticsManager>();
 
 		GameObject frames = Manager("PPFrameManager");
 		PPFrameManager frameManager = frames.AddComponent<PPFrameManager>();

@@ -1,15 +1,181 @@
+using System.Linq;
+using Lanretor.AssetLoader;
+using Lanretor.Monetization;
+using SmartLocalization.Editor;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// The in-app store, loot chest, remove-ads and offers frames, and the managers they use.
+/// The in-app store, loot chest, remove-ads and offers frames, the purchase result frame, and the
+/// product list and loading indicator the purchases use.
 /// </summary>
 public static class Store
 {
 	public static void Register()
 	{
+		Prefabs.Register("InAppFrame", InAppFrame);
+		Prefabs.Register("InAppItem", InAppItem);
+		Prefabs.Register("PurchaseFrame", () => {
+			GameObject go = Build.Prefab("PurchaseFrame");
+			PurchaseFrame frame = Build.Frame<PurchaseFrame>(go, "PURCHASEFRAME");
+			Build.Set(frame, "title", Label(go, "title", ""));
+			Build.Set(frame, "body", Label(go, "body", ""));
+			Build.Set(frame, "doneButton", Build.Button(go, frame, "PurchaseComplete"));
+			return Build.Done(go);
+		});
+		Prefabs.Register("EventLootFrame", () => {
+			GameObject go = Build.Prefab("EventLootFrame");
+			EventLootFrame frame = Build.Frame<EventLootFrame>(go, "EVENTLOOTFRAME");
+			Label(go, "lootText", "EventLootFrame.Title");
+			Build.Set(frame, "buyButtonText", Build.Child(Build.Button(go, frame, "BuyLoot").gameObject, "buyButtonText").AddComponent<Text>());
+			Build.Button(go, frame, "DidPressBack");
+			return Build.Done(go);
+		});
+		Prefabs.Register("RemoveAdsFrame", () => {
+			GameObject go = Build.Prefab("RemoveAdsFrame");
+			RemoveAdsFrame frame = Build.Frame<RemoveAdsFrame>(go, "REMOVEADSFRAME");
+			Label(go, "removeAdsText", "RemoveAdsFrame.Title");
+			Build.Set(frame, "buyButtonText", Build.Child(Build.Button(go, frame, "BuyRemoveAds").gameObject, "buyButtonText").AddComponent<Text>());
+			Build.Button(go, frame, "DidPressBack");
+			return Build.Done(go);
+		});
+		Prefabs.Register("OffersFrame", OffersFrame);
+		Prefabs.Register("OffersItem", () => {
+			GameObject go = Prefabs.NewAsset("OffersItem", true);
+			OffersItem item = go.AddComponent<OffersItem>();
+			Build.Set(item, "itemName", Label(go, "itemName", ""));
+			Build.Set(item, "coinsCount", Build.Child(go, "coinsCount").AddComponent<Text>());
+			Build.Button(go, item, "DidPressBuyButton");
+			return Build.Done(go);
+		});
+		Prefabs.Register("OffersModal", () => {
+			GameObject go = Prefabs.NewAsset("OffersModal", true);
+			EarningModal modal = go.AddComponent<EarningModal>();
+			Build.Set(modal, "title", Label(go, "modalTitle", "").GetComponent<Text>());
+			Build.Set(modal, "description", Label(go, "modalDescription", "").GetComponent<Text>());
+			modal.confirmButton = Build.Button(go, modal, "Confirm").gameObject;
+			Build.Set(modal, "buttonText", Label(modal.confirmButton, "modalButtonText", "").GetComponent<Text>());
+			modal.closeButton = Build.Button(go, modal, "Close").gameObject;
+			GameObject price = Build.Child(go, "price");
+			modal.shopPrice = price.AddComponent<ShopPrice>();
+			foreach (string currency in new[] { "coin", "ruby", "sapphire" }) {
+				GameObject container = Build.Child(price, currency + "PriceContainer");
+				Build.Set(modal.shopPrice, currency + "PriceContainer", container);
+				Build.Set(modal.shopPrice, currency + "PriceText", Build.Child(container, currency + "PriceText").AddComponent<Text>());
+			}
+			return Build.Done(go);
+		});
 	}
 
 	public static void SetFramePrefabs(PPFrameManager manager)
 	{
+		manager.inAppFramePrefab = Prefabs.Get("InAppFrame");
+		manager.offersFramePrefab = Prefabs.Get("OffersFrame");
+		manager.eventLootPrefab = Prefabs.Get("EventLootFrame");
+		manager.purchasePrefab = Prefabs.Get("PurchaseFrame");
+		GameObject indicator = Build.Child(manager.gameObject, "LoadingIndicator");
+		indicator.tag = "LoadingIndicator";
+		indicator.AddComponent<LoadingIndicator>();
+	}
+
+	/// <summary>The packs, the loot and the offers the store shows.</summary>
+	public static InAppList InApps()
+	{
+		return Resources.Load<InAppList>("InAppList");
+	}
+
+	/// <summary>The product list asset, as made from the in-app list: every pack and the loot.</summary>
+	public static ProductDefinitionList ProductDefinitions()
+	{
+		ProductDefinitionList list = ScriptableObject.CreateInstance<ProductDefinitionList>();
+		list.productList = InApps().GetProductDefinitionList().ToArray();
+		return list;
+	}
+
+	/// <summary>
+	/// The coin bar's remove-ads banner: its button wakes a pusher that shows the remove-ads frame.
+	/// </summary>
+	public static GameObject RemoveAdsBanner(GameObject coinFrame)
+	{
+		GameObject banner = Build.Child(coinFrame, "removeAdsBanner");
+		GameObject pusher = Build.Child(banner, "removeAdsPusher");
+		pusher.SetActive(false);
+		Build.Set(pusher.AddComponent<FramePusher>(), "frames", new[] { Prefabs.Get("RemoveAdsFrame") });
+		Build.Button(banner, pusher, "SetActive", "True");
+		return banner;
+	}
+
+	/// <summary>A Text showing a language key's text.</summary>
+	static LocalizedText Label(GameObject parent, string name, string key)
+	{
+		GameObject go = Build.Child(parent, name);
+		go.AddComponent<Text>();
+		LocalizedText text = go.AddComponent<LocalizedText>();
+		Build.Set(text, "key", key);
+		return text;
+	}
+
+	/// <summary>The grid the tiles go in.</summary>
+	static GridLayoutGroup Grid(GameObject parent)
+	{
+		GameObject go = Prefabs.NewChild(parent, "items", true);
+		((RectTransform)go.transform).sizeDelta = new Vector2(900f, 600f);
+		return go.AddComponent<GridLayoutGroup>();
+	}
+
+	static GameObject InAppFrame()
+	{
+		GameObject go = Build.Prefab("InAppFrame");
+		InAppFrame frame = Build.Frame<InAppFrame>(go, "INAPPFRAME");
+		GameObject panelGo = Build.Child(go, "InAppPanel");
+		InAppPanel panel = panelGo.AddComponent<InAppPanel>();
+		frame.inAppPanel = panel;
+		GridLayoutGroup grid = Grid(panelGo);
+		Build.Set(panel, "inAppFrame", frame);
+		Build.Set(panel, "targetParent", grid.transform);
+		Build.Set(panel, "layoutGroup", grid);
+		Build.Set(panel, "inAppItemPrefab", Prefabs.Get("InAppItem"));
+		Build.Set(panel, "title", Label(panelGo, "title", ""));
+		Build.Set(panel, "inAppTemplates", InApps());
+		Build.Set(panel, "backButton", Build.Button(go, frame, "DidPressBack"));
+		return Build.Done(go);
+	}
+
+	static GameObject InAppItem()
+	{
+		GameObject go = Prefabs.NewAsset("InAppItem", true);
+		AssetPlacer placer = go.AddComponent<AssetPlacer>();
+		InAppItem item = go.AddComponent<InAppItem>();
+		item.placer = placer;
+		Build.Set(item, "itemName", Label(go, "itemName", ""));
+		Build.Set(item, "coinsCount", Build.Child(go, "coinsCount").AddComponent<Text>());
+		GameObject buy = Build.Button(go, item, "DidPressBuyButton").gameObject;
+		Build.Set(item, "regularBuyButton", buy);
+		Build.Set(item, "buyButton", buy.AddComponent<Image>());
+		Build.Set(item, "itemPrice", Build.Child(buy, "itemPrice").AddComponent<Text>());
+		GameObject sale = Build.Child(go, "saleBuyButton");
+		Build.Set(item, "saleBuyButton", sale);
+		Build.Set(item, "saleItemPrice", Build.Child(sale, "saleItemPrice").AddComponent<Text>());
+		Build.Set(item, "prevItemPrice", Build.Child(sale, "prevItemPrice").AddComponent<Text>());
+		return Build.Done(go);
+	}
+
+	static GameObject OffersFrame()
+	{
+		GameObject go = Build.Prefab("OffersFrame");
+		OffersFrame frame = Build.Frame<OffersFrame>(go, "OFFERSFRAME");
+		GameObject panelGo = Prefabs.NewChild(go, "OffersPanel", true);
+		OffersPanel panel = panelGo.AddComponent<OffersPanel>();
+		frame.offersPanel = panel;
+		GridLayoutGroup grid = Grid(panelGo);
+		Build.Set(panel, "inAppFrame", frame);
+		Build.Set(panel, "targetParent", grid.transform);
+		Build.Set(panel, "layoutGroup", grid);
+		Build.Set(panel, "inAppItemPrefab", Prefabs.Get("OffersItem"));
+		Build.Set(panel, "title", Label(panelGo, "title", ""));
+		Build.Set(panel, "inAppTemplates", InApps());
+		Build.Set(panel, "purchaseModalPrefab", Prefabs.Get("OffersModal"));
+		Build.Set(panel, "backButton", Build.Button(go, frame, "DidPressBack"));
+		return Build.Done(go);
 	}
 }

@@ -98,7 +98,12 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; }
 
 		public static void Quit() { PlayerLoop.QuitRequested = true; }
-		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
+		/// <summary>The address opens in another app: the game goes to the background, and the player comes back on the next frame.</summary>
+		public static void OpenURL(string url) {
+			Console.WriteLine("OpenURL: " + url);
+			PlayerLoop.Pause(true);
+			PlayerLoop.Schedule(0f, () => PlayerLoop.Pause(false));
+		}
 	}
 
 	public static class Screen

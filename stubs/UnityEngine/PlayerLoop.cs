@@ -81,6 +81,13 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>The application goes to the background (true) or comes back (false): every active object hears OnApplicationPause.</summary>
+		public static void Pause(bool paused) {
+			foreach (MonoBehaviour mb in Snapshot()) {
+				if (!mb.destroyed && mb.gameObject.activeInHierarchy) mb.Call("OnApplicationPause", paused);
+			}
+		}
+
 		/// <summary>Forgets every object, coroutine and scene so a new run starts clean.</summary>
 		public static void Reset() {
 			foreach (GameObject go in GameObject.Live()) {

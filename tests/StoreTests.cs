@@ -1,0 +1,203 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using Lanretor.Monetization;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+/// <summary>
+/// The store, the loot chest, remove-ads and the offers. The program's store never pays; paid
+/// purchases run in this process, where the test's own call pays the next one.
+/// </summary>
+public class StoreTests
+{
+	const string ToMap = "wait 8; press MainMenuFrame DidPressDayPlus; press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; ";
+	const string Gems = "press CoinFrame DidPressGems; wait 2; press InAppItem DidPressBuyButton; wait 1; ";
+	const string Loot = "press CoinFrame DidPressEventChest; wait 2; press EventLootFrame BuyLoot; wait 1; ";
+	const string RemoveAds = "press GameObject SetActive True; wait 2; press RemoveAdsFrame BuyRemoveAds; wait 2; ";
+	const string Offers = "press CoinFrame DidPressCoins; wait 2; press InAppItem DidPressBuyButton; wait 2; ";
+	const string NextOffer = "press EarningModal Confirm; wait 2; press OffersFrame DidPressBack; wait 2; press InAppItem DidPressBuyButton; wait 2; ";
+	const string Done = "press PurchaseFrame PurchaseComplete; wait 2; ";
+
+	static string NewDevice(string dir = null)
+	{
+		dir = dir ?? Harness.NewDataDir();
+		Directory.CreateDirectory(Path.Combine(dir, "device"));
+		File.WriteAllText(Path.Combine(dir, "device", "permissions.txt"), "GET_ACCOUNTS\n");
+		return dir;
+	}
+
+	static string SavePath(string dir)
+	{
+		return Path.Combine(dir, "persistent", "Saves", "save.dat");
+	}
+
+	static PlayerSaveData LoadSave(string dir)
+	{
+		using (FileStream file = File.OpenRead(SavePath(dir))) {
+			return (PlayerSaveData)new BinaryFormatter().Deserialize(file);
+		}
+	}
+
+	static void EditSave(string dir, Action<PlayerSaveData> edit)
+	{
+		PlayerSaveData save = LoadSave(dir);
+		edit(save);
+		using (FileStream file = File.Create(SavePath(dir))) {
+			new BinaryFormatter().Serialize(file, save);
+		}
+	}
+
+	static string[] Screens(string output)
+	{
+		return output.Split("== scene").Skip(1).ToArray();
+	}
+
+	[Fact]
+	public void AGemPackIsCancelledByTheStoreOrUnreachableOfflineAndGrantsNothing()
+	{
+		string dir = NewDevice();
+		string output = Harness.Play(dir, ToMap + "press CoinFrame DidPressGems; wait 2; screen; press InAppItem DidPressBuyButton; wait 1; screen; " + Done + "screen");
+		string[] screens = Screens(output);
+		Assert.Contains("frame INAPPFRAME INAPPFRAMEGEMS Shown", screens[0]);
+		Assert.Contains("text itemName: Handful of gems\ntext coinsCount: 20\ntext itemPrice: $0.99", screens[0]);
+		Assert.Contains("Store: purchase com.lanretor.talnora.handfulofgems cancelled by the player", output);
+		Assert.Contains("frame PURCHASEFRAME Shown", screens[1]);
+		Assert.Contains("text body: The purchase was cancelled.", screens[1]);
+		Assert.StartsWith(" MapScene\nframe INAPPFRAME", screens[2]);
+		Assert.Equal(0, LoadSave(dir).CurrentRubies + LoadSave(dir).CurrentSapphires);
+
+		output = Harness.Play(dir, ToMap + Gems + "screen", offline: "1");
+		Assert.Contains("text body: The store cannot be reached. Please check your internet connection.", output);
+		Assert.Equal(0, LoadSave(dir).CurrentRubies);
+	}
+
+	[Fact]
+	public void TheLootChestIsCancelledUnpaidAndShowsForThreeDaysFromFirstSight()
+	{
+		string dir = NewDevice();
+		string[] screens = Screens(Harness.Play(dir, ToMap + "screen; " + Loot + "screen; " + Done + "screen"));
+		Assert.Contains("text eventTimerText: 71:59:5", screens[0]);
+		Assert.Contains("frame PURCHASEFRAME Shown\nframe EVENTLOOTFRAME Shown", screens[1]);
+		Assert.Contains("text body: The purchase was cancelled.", screens[1]);
+		Assert.StartsWith(" MapScene\nframe MAPFRAME Shown\nframe COINFRAME Shown", screens[2]);
+		Assert.Contains("text eventTimerText", screens[2]);
+		Assert.Equal(0, LoadSave(dir).LevelForKey("CHRISTMAS_LOOT_PURCHASED"));
+		Assert.Equal(0f, LoadSave(dir).CurrentCoins);
+
+		EditSave(dir, save => save.SetStringValueForKey("CHRISTMAS_LOOT_START", DateTime.Now.AddDays(-2).ToString()));
+		Assert.Contains("text eventTimerText: 23:59:", Harness.Play(dir, ToMap + "screen"));
+		EditSave(dir, save => save.SetStringValueForKey("CHRISTMAS_LOOT_START", DateTime.Now.AddDays(-3).AddMinutes(-1).ToString()));
+		string output = Harness.Play(dir, ToMap + "screen; press CoinFrame DidPressEventChest");
+		Assert.DoesNotContain("eventTimerText", output);
+		Assert.Contains("No button for CoinFrame.DidPressEventChest", output);
+	}
+
+	[Fact]
+	public void RemovingAdsThroughThePurchaserIsCancelledUnpaid()
+	{
+		string dir = NewDevice();
+		string[] screens = Screens(Harness.Play(dir, ToMap + "press GameObject SetActive True; wait 2; screen; press RemoveAdsFrame BuyRemoveAds; wait 2; screen; back; wait 2; screen"));
+		Assert.Contains("frame REMOVEADSFRAME Shown", screens[0]);
+		Assert.Contains("text removeAdsText: Remove all ads from the game.", screens[0]);
+		Assert.Contains("frame PURCHASEFRAME Shown\nframe REMOVEADSFRAME Shown", screens[1]);
+		Assert.Contains("text body: The purchase was cancelled.", screens[1]);
+		Assert.StartsWith(" MapScene\nframe MAPFRAME Shown", screens[2]);
+		Assert.Equal(0, LoadSave(dir).LevelForKey("ADS_DISABLED"));
+	}
+
+	[Fact]
+	public void OffersPayGemsForVideosWhileTheQuotaLastsAndCoinsForALikeOrFollowOnReturn()
+	{
+		string dir = NewDevice();
+		Directory.CreateDirectory(Path.Combine(dir, "facebook"));
+		File.WriteAllText(Path.Combine(dir, "facebook", "session.json"),
+			"{\"TokenString\":\"t\",\"UserId\":\"player\",\"ExpirationTime\":\"2099-01-01T00:00:00Z\",\"Permissions\":[\"user_friends\"]}");
+		Harness.Play(dir, ToMap);
+		EditSave(dir, save => save.SetKeyValue("INCENTIVE_REMAINING", 1));
+
+		string output = Harness.Play(dir, ToMap + Offers + "screen; press OffersItem DidPressBuyButton; wait 2; screen; " + NextOffer + "screen; "
+			+ "press OffersItem DidPressBuyButton; wait 2; screen; " + NextOffer + "press OffersItem DidPressBuyButton; wait 2; screen; "
+			+ NextOffer + "press OffersItem DidPressBuyButton; wait 2; screen");
+		string[] screens = Screens(output);
+		Assert.Contains("text itemName: Watch a video\ntext coinsCount: 10\ntext itemName: Like our page", screens[0]);
+		Assert.Contains("Vungle: play ad", output);
+		Assert.Contains("text modalDescription: You got:\ntext modalButtonText: OK!\ntext rubyPriceText: 5\ntext sapphirePriceText: 5", screens[1]);
+		Assert.DoesNotContain("Watch a video", screens[2]);
+		Assert.Contains("OpenURL: https://www.facebook.com/examplestudio/", output);
+		Assert.Contains("text modalDescription: Thanks for liking our page!", screens[3]);
+		Assert.Contains("text coinPriceText: 500", screens[3]);
+		Assert.Contains("text modalDescription: Thanks for following us!", screens[4]);
+		Assert.Contains("Facebook: AppRequest \"Invite Friends for FB\"", output);
+		Assert.Contains("text modalTitle: Friend Invite Sent!", screens[5]);
+		PlayerSaveData saved = LoadSave(dir);
+		Assert.Equal(0, saved.LevelForKey("INCENTIVE_REMAINING"));
+		Assert.Equal(5, saved.CurrentRubies);
+		Assert.Equal(5, saved.CurrentSapphires);
+		Assert.Equal(1000f, saved.CurrentCoins);
+		Assert.Equal(1, saved.LevelForKey("FB_LIKED"));
+		Assert.Equal(1, saved.LevelForKey("TW_FOLLOW"));
+	}
+
+	[Fact]
+	public void ProductIdsCarryTheStorePrefixAndOnlyPrefixedIdsFindTheirPack()
+	{
+		Harness.ResetEngine();
+		InAppList list = Store.InApps();
+		var definitions = list.GetProductDefinitionList();
+		Assert.All(definitions, d => Assert.StartsWith("com.lanretor.talnora.", d.id));
+		Assert.All(definitions, d => Assert.All(d.storeIds, s => Assert.Equal(d.id, s.id)));
+		Assert.Contains(definitions, d => d.id == "com.lanretor.talnora.holidayloot");
+		Assert.Equal(20, list.GetInAppDataForProductId("com.lanretor.talnora.handfulofgems").quantity);
+		Assert.Null(list.GetInAppDataForProductId("handfulofgems"));
+		Assert.Null(list.GetInAppDataForProductId("com.lanretor.talnora.holidayloot"));
+	}
+
+	[Fact]
+	public void PaidPurchasesGrantSplitGemsTheLootAndNoAdsAndAreSaved()
+	{
+		Harness.ResetEngine();
+		string dir = NewDevice(Environment.GetEnvironmentVariable("GAME_DATA_DIR"));
+		var output = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(output);
+		try {
+			var driver = new Driver(output);
+			driver.Launch();
+			Action<string> play = lines => {
+				foreach (string line in lines.Split("; ")) {
+					driver.Execute(line);
+				}
+			};
+			play(ToMap);
+			Assert.All(PurchaseManager.Instance.Products, p => Assert.StartsWith("com.lanretor.talnora.", p.definition.id));
+			StandInStore.PayNextPurchase();
+			play(Gems + "screen; " + Done + Gems + "screen; " + Done + "press InAppFrame DidPressBack; wait 2");
+			StandInStore.PayNextPurchase();
+			play(Loot + "screen; " + Done + "screen; ");
+			StandInStore.PayNextPurchase();
+			play(RemoveAds + "screen; " + Done + "quit");
+			PlayerLoop.Shutdown();
+		} finally {
+			Console.SetOut(console);
+		}
+
+		string[] screens = Screens(output.ToString());
+		Assert.Contains("text body: You received 10 rubies and 10 sapphires!", screens[0]);
+		Assert.Contains("text body: The purchase was cancelled.", screens[1]);
+		Assert.Contains("text body: Your holiday loot has arrived!", screens[2]);
+		Assert.DoesNotContain("eventTimerText", screens[3]);
+		Assert.Contains("PlayFab: ValidateGooglePlayPurchase", output.ToString());
+		Assert.Contains("text body: You will no longer see ads.", screens[4]);
+		PlayerSaveData saved = LoadSave(dir);
+		Assert.Equal(10 + 425, saved.CurrentRubies);
+		Assert.Equal(10 + 425, saved.CurrentSapphires);
+		Assert.Equal(106250f, saved.CurrentCoins);
+		Assert.Equal(1, saved.LevelForKey("CHRISTMAS_LOOT_PURCHASED"));
+		Assert.Equal(1, saved.GetGuestLevel("G_SANTA"));
+		Assert.Equal(1, saved.LevelForKey("ADS_DISABLED"));
+		Assert.Equal(1, saved.LevelForKey("FIRST_PURCHASE"));
+	}
+}
