@@ -176,7 +176,7 @@ public class StoreTests
 			StandInStore.PayNextPurchase();
 			play(Gems + "screen; " + Done + Gems + "screen; " + Done + "press InAppFrame DidPressBack; wait 2");
 			StandInStore.PayNextPurchase();
-			play(Loot + "screen; " + Done + "screen; ");
+			play(Loot + "screen; " + Done + "screen");
 			StandInStore.PayNextPurchase();
 			play(RemoveAds + "screen; " + Done + "quit");
 			PlayerLoop.Shutdown();

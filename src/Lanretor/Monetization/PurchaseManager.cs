@@ -100,8 +100,6 @@ namespace Lanretor.Monetization
 				PurchaseFailed(this, product, reason);
 		}
 
-		#region IStoreListener
-
 		public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
 		{
 			Print("Store initialized");
@@ -138,7 +136,5 @@ namespace Lanretor.Monetization
 			Print("Purchase of " + (product != null ? product.definition.id : "?") + " failed: " + failureReason);
 			DidFail(product, failureReason);
 		}
-
-		#endregion
 	}
 }
