@@ -319,6 +319,7 @@ public static class Map
 			new SpritePairKeys { key = "ruby", assetName = "universal_ruby" },
 			new SpritePairKeys { key = "sapphire", assetName = "universal_sapphire" },
 			new SpritePairKeys { key = "christmas_gift1", assetName = "christmas_gift1" },
+			new SpritePairKeys { key = "frame", assetName = "guest_frame" },
 		};
 
 		GameObject tutorial = Build.Object("TutorialManager");

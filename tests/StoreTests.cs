@@ -68,6 +68,7 @@ public class StoreTests
 		Assert.Contains("text body: The purchase was cancelled.", screens[1]);
 		Assert.StartsWith(" MapScene\nframe INAPPFRAME", screens[2]);
 		Assert.Equal(0, LoadSave(dir).CurrentRubies + LoadSave(dir).CurrentSapphires);
+		Assert.DoesNotContain("Exception", output);
 
 		output = Harness.Play(dir, ToMap + Gems + "screen", offline: "1");
 		Assert.Contains("text body: The store cannot be reached. Please check your internet connection.", output);
@@ -78,7 +79,9 @@ public class StoreTests
 	public void TheLootChestIsCancelledUnpaidAndShowsForThreeDaysFromFirstSight()
 	{
 		string dir = NewDevice();
-		string[] screens = Screens(Harness.Play(dir, ToMap + "screen; " + Loot + "screen; " + Done + "screen"));
+		string output = Harness.Play(dir, ToMap + "screen; " + Loot + "screen; " + Done + "screen");
+		Assert.DoesNotContain("Exception", output);
+		string[] screens = Screens(output);
 		Assert.Contains("text eventTimerText: 71:59:5", screens[0]);
 		Assert.Contains("frame PURCHASEFRAME Shown\nframe EVENTLOOTFRAME Shown", screens[1]);
 		Assert.Contains("text body: The purchase was cancelled.", screens[1]);
@@ -90,7 +93,7 @@ public class StoreTests
 		EditSave(dir, save => save.SetStringValueForKey("CHRISTMAS_LOOT_START", DateTime.Now.AddDays(-2).ToString()));
 		Assert.Contains("text eventTimerText: 23:59:", Harness.Play(dir, ToMap + "screen"));
 		EditSave(dir, save => save.SetStringValueForKey("CHRISTMAS_LOOT_START", DateTime.Now.AddDays(-3).AddMinutes(-1).ToString()));
-		string output = Harness.Play(dir, ToMap + "screen; press CoinFrame DidPressEventChest");
+		output = Harness.Play(dir, ToMap + "screen; press CoinFrame DidPressEventChest");
 		Assert.DoesNotContain("eventTimerText", output);
 		Assert.Contains("No button for CoinFrame.DidPressEventChest", output);
 	}
@@ -99,7 +102,9 @@ public class StoreTests
 	public void RemovingAdsThroughThePurchaserIsCancelledUnpaid()
 	{
 		string dir = NewDevice();
-		string[] screens = Screens(Harness.Play(dir, ToMap + "press GameObject SetActive True; wait 2; screen; press RemoveAdsFrame BuyRemoveAds; wait 2; screen; back; wait 2; screen"));
+		string output = Harness.Play(dir, ToMap + "press GameObject SetActive True; wait 2; screen; press RemoveAdsFrame BuyRemoveAds; wait 2; screen; back; wait 2; screen");
+		Assert.DoesNotContain("Exception", output);
+		string[] screens = Screens(output);
 		Assert.Contains("frame REMOVEADSFRAME Shown", screens[0]);
 		Assert.Contains("text removeAdsText: Remove all ads from the game.", screens[0]);
 		Assert.Contains("frame PURCHASEFRAME Shown\nframe REMOVEADSFRAME Shown", screens[1]);
@@ -132,6 +137,7 @@ public class StoreTests
 		Assert.Contains("text modalDescription: Thanks for following us!", screens[4]);
 		Assert.Contains("Facebook: AppRequest \"Invite Friends for FB\"", output);
 		Assert.Contains("text modalTitle: Friend Invite Sent!", screens[5]);
+		Assert.DoesNotContain("Exception", output);
 		PlayerSaveData saved = LoadSave(dir);
 		Assert.Equal(0, saved.LevelForKey("INCENTIVE_REMAINING"));
 		Assert.Equal(5, saved.CurrentRubies);
@@ -191,6 +197,7 @@ public class StoreTests
 		Assert.DoesNotContain("eventTimerText", screens[3]);
 		Assert.Contains("PlayFab: ValidateGooglePlayPurchase", output.ToString());
 		Assert.Contains("text body: You will no longer see ads.", screens[4]);
+		Assert.DoesNotContain("Exception", output.ToString());
 		PlayerSaveData saved = LoadSave(dir);
 		Assert.Equal(10 + 425, saved.CurrentRubies);
 		Assert.Equal(10 + 425, saved.CurrentSapphires);
