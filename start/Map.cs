@@ -173,6 +173,7 @@ public static class Map
 		frame.shouldHide = false;
 		frame.eventChestIcon = Build.Button(go, frame, "DidPressEventChest").gameObject;
 		frame.eventTimerText = Build.Child(frame.eventChestIcon, "eventTimerText").AddComponent<Text>();
+		frame.removeAdsBanner = Store.RemoveAdsBanner(go);
 		frame.coinsBar = MoneyBar(go, frame, "coins", "CoinTarget", "DidPressCoins");
 		frame.rubyBar = MoneyBar(go, frame, "rubies", "RubyTarget", "DidPressGems");
 		frame.sapphireBar = MoneyBar(go, frame, "sapphires", "SapphireTarget", null);
@@ -318,6 +319,7 @@ public static class Map
 			new SpritePairKeys { key = "ruby", assetName = "universal_ruby" },
 			new SpritePairKeys { key = "sapphire", assetName = "universal_sapphire" },
 			new SpritePairKeys { key = "christmas_gift1", assetName = "christmas_gift1" },
+			new SpritePairKeys { key = "frame", assetName = "guest_frame" },
 		};
 
 		GameObject tutorial = Build.Object("TutorialManager");
