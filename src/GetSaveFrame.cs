@@ -89,9 +89,9 @@ public class GetSaveFrame : ScalingFrame {
 		if (action == LoadSaveAction.LinkFacebook) {
 
 			bonusCoins = loadEvent.bonusCoins;
-			coinsPreAnim = PlayerData.Instance.CurrentCoins;
+			coinsPreAnim = PlayerSaveData.Instance.CurrentCoins;
 
-			PlayerData.Instance.EarnCoins(bonusCoins);
+			PlayerSaveData.Instance.EarnCoins(bonusCoins);
 
 			PlayerManager.Instance.Save();
 		}
@@ -118,7 +118,7 @@ public class GetSaveFrame : ScalingFrame {
 		}
 		else if (action == LoadSaveAction.ReplaceSave) {
 			
-			PlayerData.Instance.ChangePlayerData(saveData);
+			PlayerSaveData.Instance.ChangePlayerData(saveData);
 			
 
 			Bribedex.Singleton<LocalizationManager>.Instance.RefreshLanguage();

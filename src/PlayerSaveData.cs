@@ -174,6 +174,24 @@ public class PlayerSaveData : Lanretor.PlayFab.PlayFabData
 		return false;
 	}
 
+	/// <summary>
+	/// Replaces the progress with a cloud save of the older service (PlayfabManager), then migrates
+	/// it, as PlayerData.ChangePlayerData does for the old save.
+	/// </summary>
+	public void ChangePlayerData(PlayfabSaveData saveData)
+	{
+		_currentCoins = saveData.currentCoins;
+		DataTimestamp = saveData.timestamp;
+		_values = saveData.values;
+		_stringValues = saveData.stringValues;
+		_shopValues = saveData.shopValues;
+		_statValues = saveData.statValues;
+		_achvValues = saveData.achvValues;
+		_guestValues = saveData.guestValues;
+
+		SaveFileMigration();
+	}
+
 	#endregion
 
 	#region PlayFabData Abstract Method Overrides

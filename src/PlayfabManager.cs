@@ -91,7 +91,7 @@ public class PlayfabManager : Singleton<PlayfabManager> {
     }
 
     // The device id is stored whichever login path is taken.
-    PlayerData.Instance.SetStringValueForKey("DEVICE_ID", SystemInfo.deviceUniqueIdentifier);
+    PlayerSaveData.Instance.SetStringValueForKey("DEVICE_ID", SystemInfo.deviceUniqueIdentifier);
   }
 
   /// <summary>
@@ -127,7 +127,7 @@ public class PlayfabManager : Singleton<PlayfabManager> {
   void OnLoginResult(LoginResult result) {
     Debug.Log("PLAYFAB ID for device: " + result.PlayFabId);
     this.playfabId = result.PlayFabId;
-    PlayerData.Instance.SetStringValueForKey("PLAYFAB_ID", result.PlayFabId);
+    PlayerSaveData.Instance.SetStringValueForKey("PLAYFAB_ID", result.PlayFabId);
   }
 
   void OnLoginError(PlayFabError error) {
@@ -147,7 +147,7 @@ public class PlayfabManager : Singleton<PlayfabManager> {
   void OnFacebookLoginResult(LoginResult result) {
     Debug.Log("PLAYFAB ID for facebook: " + result.PlayFabId);
     this.playfabId = result.PlayFabId;
-    PlayerData.Instance.SetStringValueForKey("PLAYFAB_ID", result.PlayFabId);
+    PlayerSaveData.Instance.SetStringValueForKey("PLAYFAB_ID", result.PlayFabId);
     // The cloud save is checked right after Facebook login, so a newer remote save can replace
     // local data at boot.
     CheckForNewSavefile();
@@ -193,13 +193,13 @@ public class PlayfabManager : Singleton<PlayfabManager> {
       }
       // A save linked to a different Facebook id is never applied directly. It goes out in a
       // cancellable event so the player can choose to replace local data.
-      if (saveData.stringValues["FACEBOOK_ID"].ToString() != PlayerData.Instance.GetStringValueForKey("FACEBOOK_ID")) {
+      if (saveData.stringValues["FACEBOOK_ID"].ToString() != PlayerSaveData.Instance.GetStringValueForKey("FACEBOOK_ID")) {
         // Do a switch. Query the user.
         Singleton<EventManager>.Instance.TriggerEvent(new SavefileLoadedEvent(LoadSaveAction.ReplaceSave, "GetSaveFrame.ReplaceSave", "ReloadCurrent", true, saveData));
       }
       // Check for timestamps
-      else if (saveData.timestamp > PlayerData.Instance.GetTimestamp()) {
-        PlayerData.Instance.ChangePlayerData(saveData);
+      else if (saveData.timestamp > PlayerSaveData.Instance.DataTimestamp) {
+        PlayerSaveData.Instance.ChangePlayerData(saveData);
         PlayerManager.Instance.Save();
         Singleton<EventManager>.Instance.TriggerEvent(new SavefileLoadedEvent(LoadSaveAction.UpdateSavefile, "GetSaveFrame.UpdateSavefile", "ReloadCurrent"));
       }
@@ -209,13 +209,13 @@ public class PlayfabManager : Singleton<PlayfabManager> {
     }
     else {
       // Sync with FB if FB_ID is empty
-      string fbid = PlayerData.Instance.GetStringValueForKey("FACEBOOK_ID");
+      string fbid = PlayerSaveData.Instance.GetStringValueForKey("FACEBOOK_ID");
 
       // With no cloud save, an unlinked local save is linked to the current Facebook user with a
       // bonus of 1000. A local save already linked to an id is reset instead, redirecting to
       // MainMenu.
       if (fbid == string.Empty) {
-        PlayerData.Instance.SetStringValueForKey("FACEBOOK_ID", AccessToken.CurrentAccessToken.UserId);
+        PlayerSaveData.Instance.SetStringValueForKey("FACEBOOK_ID", AccessToken.CurrentAccessToken.UserId);
         PlayerManager.Instance.Save();
         Singleton<EventManager>.Instance.TriggerEvent(new SavefileLoadedEvent(LoadSaveAction.LinkFacebook, "GetSaveFrame.LinkFacebook", string.Empty, 1000));
       }
@@ -268,8 +268,8 @@ public class PlayfabManager : Singleton<PlayfabManager> {
         saveData.guestValues = new System.Collections.Hashtable();
       }
       // Check for timestamps
-      if (saveData.timestamp > PlayerData.Instance.GetTimestamp()) {
-        PlayerData.Instance.ChangePlayerData(saveData);
+      if (saveData.timestamp > PlayerSaveData.Instance.DataTimestamp) {
+        PlayerSaveData.Instance.ChangePlayerData(saveData);
         PlayerManager.Instance.Save();
         if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "MainMenu") {
           PPFrameManager.Instance.NavigateToScene("MapScene");
@@ -377,7 +377,7 @@ public class SavefileLoadedEvent : GameEvent {
 }
 
 /// <summary>
-/// A parsed cloud save, passed to PlayerData.ChangePlayerData or carried by the replace-save event.
+/// A parsed cloud save, passed to PlayerSaveData.ChangePlayerData or carried by the replace-save event.
 /// </summary>
 public class PlayfabSaveData {
   public float currentCoins;

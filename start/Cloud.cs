@@ -1,15 +1,132 @@
+using SmartLocalization.Editor;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// The save conflict, Facebook, get-save and quest reward frames.
+/// The save conflict, Facebook, get-save and quest reward frames. The Facebook frame also holds
+/// the older cloud-save service (PlayfabManager) with its login button (FacebookLogin), and the
+/// loading indicator that the Facebook and get-save frames turn on and off.
 /// </summary>
 public static class Cloud
 {
 	public static void Register()
 	{
+		Prefabs.Register("ConflictResolverFrame", ConflictResolverFrame);
+		Prefabs.Register("FacebookFrame", FacebookFrame);
+		Prefabs.Register("GetSaveFrame", GetSaveFrame);
+		Prefabs.Register("GoogleQuestRewardFrame", GoogleQuestRewardFrame);
 	}
 
 	public static void SetFramePrefabs(PPFrameManager manager)
 	{
+		manager.conflictResolverPrefab = Prefabs.Get("ConflictResolverFrame");
+		manager.facebookFramePrefab = Prefabs.Get("FacebookFrame");
+		manager.getSavePrefab = Prefabs.Get("GetSaveFrame");
+		manager.questRewardFramePrefab = Prefabs.Get("GoogleQuestRewardFrame");
+	}
+
+	/// <summary>A Text showing a language key's text (none for an empty key).</summary>
+	static Text Label(GameObject parent, string name, string key)
+	{
+		GameObject go = Build.Child(parent, name);
+		Text text = go.AddComponent<Text>();
+		Build.Set(go.AddComponent<LocalizedText>(), "key", key);
+		return text;
+	}
+
+	static GameObject ConflictResolverFrame()
+	{
+		GameObject go = Build.Prefab("ConflictResolverFrame");
+		ConflictResolverFrame frame = Build.Frame<ConflictResolverFrame>(go, "CONFLICTRESOLVERFRAME");
+		Label(go, "conflictMessage", "Sync.Conflict.Message");
+		Label(go, "localTitle", "Sync.Local");
+		Label(go, "cloudTitle", "Sync.Cloud");
+		Label(Build.Button(go, frame, "AskKeep").gameObject, "keepText", "Sync.Keep");
+		Label(Build.Button(go, frame, "AskOverwrite").gameObject, "overwriteText", "Sync.Overwrite");
+		Build.Button(go, frame, "CloseAndKeep");
+
+		GameObject resolve = Build.Child(go, "resolveModal");
+		ChoiceModal choice = resolve.AddComponent<ChoiceModal>();
+		Build.Set(choice, "title", Label(resolve, "resolveTitle", ""));
+		Build.Set(choice, "description", Label(resolve, "resolveDescription", ""));
+		Button yes = Build.Button(resolve, choice, "Confirm");
+		choice.confirmButton = yes.gameObject;
+		Build.Set(choice, "buttonText", Label(yes.gameObject, "resolveYesText", ""));
+		Button no = Build.Button(resolve, choice, "Close");
+		choice.closeButton = no.gameObject;
+		Build.Set(choice, "button2Text", Label(no.gameObject, "resolveNoText", ""));
+		frame.resolveModal = choice;
+
+		GameObject confirm = Build.Child(go, "confirmModal");
+		BasicModal message = confirm.AddComponent<BasicModal>();
+		Build.Set(message, "title", Label(confirm, "confirmTitle", ""));
+		Build.Set(message, "description", Label(confirm, "confirmDescription", ""));
+		Button ok = Build.Button(confirm, message, "Confirm");
+		message.confirmButton = ok.gameObject;
+		Build.Set(message, "buttonText", Label(ok.gameObject, "confirmOkText", ""));
+		frame.confirmModal = message;
+		return Build.Done(go);
+	}
+
+	static GameObject FacebookFrame()
+	{
+		GameObject go = Build.Prefab("FacebookFrame");
+		FacebookFrame frame = Build.Frame<FacebookFrame>(go, "FACEBOOKFRAME");
+		go.AddComponent<PlayfabManager>();
+		Label(go, "facebookMessage", "Facebook.Message");
+		Label(Build.Button(go, frame, "DidPressFacebookLogin").gameObject, "connectText", "Facebook.Connect");
+		Build.Button(go, frame, "DidPressBack");
+
+		frame.errorModal = Build.Child(go, "errorModal");
+		frame.errorText = Build.Child(frame.errorModal, "errorText").AddComponent<Text>();
+
+		FacebookLogin login = go.AddComponent<FacebookLogin>();
+		login.parentFrame = frame;
+		login.errorModal = frame.errorModal;
+		login.errorText = frame.errorText;
+		Build.Button(go, login, "LoginToFacebook");
+
+		GameObject indicator = Build.Child(go, "LoadingIndicator");
+		indicator.tag = "LoadingIndicator";
+		LoadingIndicator loading = indicator.AddComponent<LoadingIndicator>();
+		GameObject container = Build.Child(indicator, "loadingContainer");
+		container.SetActive(false);
+		Build.Set(loading, "loadingContainer", container);
+		return Build.Done(go);
+	}
+
+	static GameObject GetSaveFrame()
+	{
+		GameObject go = Build.Prefab("GetSaveFrame");
+		GetSaveFrame frame = Build.Frame<GetSaveFrame>(go, "GETSAVEFRAME");
+		frame.messageText = Label(go, "messageText", "").GetComponent<LocalizedText>();
+		frame.closeButton = Build.Button(go, frame, "ButtonConfirm").gameObject;
+		Label(frame.closeButton, "closeText", "Button.OK!");
+		frame.continueButton = Build.Button(go, frame, "ButtonConfirm").gameObject;
+		Label(frame.continueButton, "continueText", "FacebookSync.Confirm");
+		frame.cancelButton = Build.Button(go, frame, "ButtonCancel").gameObject;
+		Label(frame.cancelButton, "cancelText", "Game.ExitNo");
+		return Build.Done(go);
+	}
+
+	static GameObject GoogleQuestRewardFrame()
+	{
+		GameObject go = Build.Prefab("GoogleQuestRewardFrame");
+		GoogleQuestRewardFrame frame = Build.Frame<GoogleQuestRewardFrame>(go, "GOOGLEQUESTREWARDFRAME");
+		Label(go, "questRewardTitle", "GoogleQuest.Reward");
+
+		GameObject prizeGo = Build.Child(go, "QuestPrize");
+		QuestPrize prize = prizeGo.AddComponent<QuestPrize>();
+		foreach (string currency in new[] { "coin", "ruby", "sapphire", "eventDrop" }) {
+			GameObject row = Build.Child(prizeGo, currency + "Row");
+			Build.Set(prize, currency + "Row", row);
+			Build.Set(prize, currency + "Text", Build.Child(row, currency + "Text").AddComponent<Text>());
+		}
+		Build.Set(frame, "questPrize", prize);
+
+		Button collect = Build.Button(go, frame, "ReceiveReward");
+		collect.onClick.AddPersistentListener(frame, "DidPressBack");
+		Label(collect.gameObject, "collectText", "DailyReward.Collect");
+		return Build.Done(go);
 	}
 }

@@ -22,7 +22,7 @@ public static class MainMenu
 			Build.Button(go, frame, "DidPressPlay");
 			Build.Button(go, frame, "DidPressOptions");
 			Build.Button(go, frame, "DidPressAbout");
-			Build.Button(go, frame, "DidPressFacebookLogin");
+			frame.fbConnectButton = Build.Button(go, frame, "DidPressFacebookLogin").gameObject;
 			Build.Button(go, frame, "TriggerBack");
 			frame.aboutFrame = Prefabs.Get("AboutFrame");
 			frame.list = Resources.Load<UnlockList>("UnlockList");

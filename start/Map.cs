@@ -159,9 +159,10 @@ public static class Map
 		frame.dailyTaskCheck = Label(frame.dailyTaskNotif, "dailyTaskCheck", "MapFrame.GoalDone").gameObject;
 		frame.dailyTaskExclam = Label(frame.dailyTaskNotif, "dailyTaskExclam", "MapFrame.GoalOpen").gameObject;
 		foreach (string method in new[] { "DidPressUpgrades", "DidPressDailyReward", "DidPressStatistics", "DidPressGuestUI",
-			"DidPressFacebook", "DidPressSettings", "DidPressAchievements", "DidPressGoogleQuests" }) {
+			"DidPressSettings", "DidPressAchievements", "DidPressGoogleQuests" }) {
 			Build.Button(go, frame, method);
 		}
+		frame.fbConnectButton = Build.Button(go, frame, "DidPressFacebook").gameObject;
 		return Build.Done(go);
 	}
 
@@ -318,6 +319,7 @@ public static class Map
 			new SpritePairKeys { key = "ruby", assetName = "universal_ruby" },
 			new SpritePairKeys { key = "sapphire", assetName = "universal_sapphire" },
 			new SpritePairKeys { key = "christmas_gift1", assetName = "christmas_gift1" },
+			new SpritePairKeys { key = "halloween_pumpkin1", assetName = "halloween_pumpkin1" },
 		};
 
 		GameObject tutorial = Build.Object("TutorialManager");

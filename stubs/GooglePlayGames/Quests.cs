@@ -1,9 +1,12 @@
-// Stand-in for Google Play Games quests: the quest server holds only the quests a test adds.
-// The quests UI closes at once, or, when a quest has a completed milestone not yet claimed, the
-// player asks to claim it; claiming succeeds once. Answers come on the next frame.
+// Stand-in for Google Play Games quests: the quest server holds only the quests a test adds, in a
+// file under the data folder (GAME_DATA_DIR/googleplay/quests.json). The quests UI closes at once,
+// or, when a quest has a completed milestone not yet claimed, the player asks to claim it;
+// claiming succeeds once. Answers come on the next frame.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
 using StandIns;
 
 namespace GooglePlayGames.BasicApi.Quests
@@ -39,16 +42,26 @@ namespace GooglePlayGames.BasicApi.Quests
 			public bool accepted, claimed;
 		}
 
-		static readonly List<Quest> quests = new List<Quest>();
+		static string FilePath { get { return Path.Combine(Settings.Folder("googleplay"), "quests.json"); } }
+
+		static List<Quest> Read() {
+			return File.Exists(FilePath) ? JsonConvert.DeserializeObject<List<Quest>>(File.ReadAllText(FilePath)) : new List<Quest>();
+		}
+
+		static void Write(List<Quest> quests) {
+			File.WriteAllText(FilePath, JsonConvert.SerializeObject(quests, Formatting.Indented));
+		}
 
 		/// <summary>For tests: a quest whose milestone is completed and carries this reward data.</summary>
 		public static void AddCompletedQuest(string id, byte[] rewardData) {
+			List<Quest> quests = Read();
 			quests.RemoveAll(q => q.Id == id);
 			quests.Add(new Quest { Id = id, CompletionRewardData = rewardData, accepted = true });
+			Write(quests);
 		}
 
 		public void ShowAllQuestsUI(Action<QuestUiResult, IQuest, IQuestMilestone> callback) {
-			Quest open = quests.FirstOrDefault(q => q.accepted && !q.claimed);
+			Quest open = Read().FirstOrDefault(q => q.accepted && !q.claimed);
 			Console.WriteLine("Google Play: quests UI " + (open == null ? "closed" : "claims quest " + open.Id));
 			NextFrame.Call(() => {
 				if (open == null) callback(QuestUiResult.UserCanceled, null, null);
@@ -57,16 +70,24 @@ namespace GooglePlayGames.BasicApi.Quests
 		}
 
 		public void Accept(IQuest quest, Action<QuestAcceptStatus, IQuest> callback) {
-			Quest known = quests.FirstOrDefault(q => q == quest);
-			if (known != null) known.accepted = true;
+			List<Quest> quests = Read();
+			Quest known = quests.FirstOrDefault(q => q.Id == quest?.Id);
+			if (known != null) {
+				known.accepted = true;
+				Write(quests);
+			}
 			NextFrame.Call(() => callback(known == null ? QuestAcceptStatus.QuestNoLongerAvailable : QuestAcceptStatus.Success, quest));
 		}
 
 		public void ClaimMilestone(IQuestMilestone milestone, Action<QuestClaimMilestoneStatus, IQuest, IQuestMilestone> callback) {
-			Quest known = quests.FirstOrDefault(q => q == milestone);
+			List<Quest> quests = Read();
+			Quest known = quests.FirstOrDefault(q => q.Id == milestone?.Id);
 			QuestClaimMilestoneStatus status = known == null ? QuestClaimMilestoneStatus.BadInput
 				: known.claimed ? QuestClaimMilestoneStatus.MilestoneAlreadyClaimed : QuestClaimMilestoneStatus.Success;
-			if (status == QuestClaimMilestoneStatus.Success) known.claimed = true;
+			if (status == QuestClaimMilestoneStatus.Success) {
+				known.claimed = true;
+				Write(quests);
+			}
 			Console.WriteLine("Google Play: claim milestone " + milestone?.Id + ": " + status);
 			NextFrame.Call(() => callback(status, known, milestone));
 		}

@@ -1,0 +1,211 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Text;
+using GooglePlayGames.BasicApi.Quests;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+/// <summary>Save conflicts, Facebook connect and disconnect, and Google Play quest rewards, through the program.</summary>
+public class CloudTests
+{
+	const string Menu = "wait 8; ";
+	const string FacebookFrame = "press MainMenuFrame DidPressFacebookLogin; wait 1; ";
+	const string ToMap = "wait 8; press MainMenuFrame DidPressDayPlus; press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; ";
+	const string Resolve = "press ChoiceModal Confirm; wait 1; press BasicModal Confirm; wait 10; screen";
+
+	/// <summary>A new data folder on a device that holds the account permission.</summary>
+	static string NewDevice()
+	{
+		string dir = Harness.NewDataDir();
+		Directory.CreateDirectory(Path.Combine(dir, "device"));
+		File.WriteAllText(Path.Combine(dir, "device", "permissions.txt"), "GET_ACCOUNTS\n");
+		return dir;
+	}
+
+	static string SavePath(string dir)
+	{
+		return Path.Combine(dir, "persistent", "Saves", "save.dat");
+	}
+
+	static PlayerSaveData LoadSave(string dir)
+	{
+		using (FileStream file = File.OpenRead(SavePath(dir))) {
+			return (PlayerSaveData)new BinaryFormatter().Deserialize(file);
+		}
+	}
+
+	static void EditSave(string dir, Action<PlayerSaveData> edit)
+	{
+		PlayerSaveData save = LoadSave(dir);
+		edit(save);
+		using (FileStream file = File.Create(SavePath(dir))) {
+			new BinaryFormatter().Serialize(file, save);
+		}
+	}
+
+	static string TitlePath(string dir)
+	{
+		return Path.Combine(dir, "playfab", "title.json");
+	}
+
+	/// <summary>Edits the stand-in server's record of the first player.</summary>
+	static void EditCloud(string dir, Action<JObject, JObject> edit)
+	{
+		JObject title = JObject.Parse(File.ReadAllText(TitlePath(dir)));
+		edit(title, (JObject)((JProperty)title["Players"].First).Value);
+		File.WriteAllText(TitlePath(dir), title.ToString());
+	}
+
+	static string CloudValues(string dir)
+	{
+		var player = (JObject)((JProperty)JObject.Parse(File.ReadAllText(TitlePath(dir)))["Players"].First).Value;
+		return (string)player["Data"]["Values"]["Value"];
+	}
+
+	/// <summary>
+	/// A synced save, then a day played offline (unsynced), then another device's upload of 7 days
+	/// to the cloud (a newer data version).
+	/// </summary>
+	static string CloudNewer(string localInput)
+	{
+		string dir = Harness.NewDataDir();
+		Harness.Play(dir, Menu);
+		Harness.Play(dir, Menu + localInput, offline: "1");
+		EditCloud(dir, (title, player) => {
+			player["Data"]["Values"]["Value"] = ((string)player["Data"]["Values"]["Value"]).Replace("\"VENUE0_DAYS\":0.0", "\"VENUE0_DAYS\":7.0");
+			player["DataVersion"] = 2;
+		});
+		return dir;
+	}
+
+	[Fact]
+	public void AConflictAsksAfterTheMainMenuAndTheChoiceBecomesBothCopies()
+	{
+		const string changed = "press MainMenuFrame DidPressDayPlus; press MainMenuFrame Save";
+		string dir = CloudNewer(changed);
+		string output = Harness.Play(dir, Menu + "screen; press ConflictResolverFrame AskKeep; " + Resolve);
+		Assert.Contains("frame CONFLICTRESOLVERFRAME Shown\nframe MAINMENUFRAME Hidden", output);
+		Assert.Contains("text localDays: 1", output);
+		Assert.Contains("text cloudDays: 7", output);
+		Assert.Contains("== scene MapScene", output);
+		Assert.Equal(1, LoadSave(dir).LevelForKey("VENUE0_DAYS"));
+		Assert.Contains("\"VENUE0_DAYS\":1.0", CloudValues(dir));
+		Assert.DoesNotContain("Exception", output);
+
+		dir = CloudNewer(changed);
+		Harness.Play(dir, Menu + "press ConflictResolverFrame AskOverwrite; " + Resolve);
+		Assert.Equal(7, LoadSave(dir).LevelForKey("VENUE0_DAYS"));
+		Assert.True(LoadSave(dir).IsSynced);
+		Assert.Contains("\"VENUE0_DAYS\":7.0", CloudValues(dir));
+	}
+
+	[Fact]
+	public void ANewerCloudCopyOfTheSameUnsyncedDataIsTakenWithoutAsking()
+	{
+		// The cloud's code is still that of the data this device last uploaded and still holds.
+		string dir = CloudNewer("press MainMenuFrame Save");
+		string output = Harness.Play(dir, Menu + "screen");
+		Assert.DoesNotContain("CONFLICTRESOLVERFRAME", output);
+		Assert.Contains("text textUI: Finished Days: 7", output);
+		Assert.True(LoadSave(dir).IsSynced);
+	}
+
+	[Fact]
+	public void FacebookConnectsTheDeviceAccountAndDisconnectsFromTheOptions()
+	{
+		string dir = NewDevice();
+		string output = Harness.Play(dir, Menu + FacebookFrame + "screen; press FacebookFrame DidPressFacebookLogin; wait 2; screen; "
+			+ "press MainMenuFrame DidPressFacebookLogin; press MainMenuFrame DidPressOptions; wait 2; "
+			+ "press OptionsPanel FbDisconnectPressed; press OptionsPanel FbDisconnectYesPressed; wait 10; press DailyRewardFrame DidPressBack; wait 2; "
+			+ "press MapFrame DidPressFacebook; wait 1; screen");
+		Assert.Contains("frame FACEBOOKFRAME Shown\nframe MAINMENUFRAME Hidden", output);
+		Assert.Contains("No button for MainMenuFrame.DidPressFacebookLogin", output);
+		JObject identities = (JObject)JObject.Parse(File.ReadAllText(TitlePath(dir)))["Identities"];
+		Assert.Equal((string)identities["android:stand-in-device-id"], (string)identities["facebook:local-user"]);
+		Assert.False(File.Exists(Path.Combine(dir, "facebook", "session.json")));
+		Assert.Contains("== scene MapScene\nframe FACEBOOKFRAME Shown", output);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void TheOlderFacebookLoginLinksAnUnlinkedSaveWithABonus()
+	{
+		string dir = NewDevice();
+		string output = Harness.Play(dir, Menu + FacebookFrame + "press FacebookLogin LoginToFacebook; wait 1; screen; press GetSaveFrame ButtonConfirm; wait 1; screen");
+		Assert.Contains("text messageText: Your progress is now linked to Facebook. Enjoy a bonus!", output);
+		Assert.Contains("== scene MainMenu\nframe MAINMENUFRAME Shown\ntext", output);
+		PlayerSaveData save = LoadSave(dir);
+		Assert.Equal(1000f, save.CurrentCoins);
+		Assert.Equal("local-user", save.GetStringValueForKey("FACEBOOK_ID"));
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void AnotherAccountsSaveIsOfferedToReplaceOrResetWithNoBonus()
+	{
+		const string login = FacebookFrame + "press FacebookLogin LoginToFacebook; wait 1; screen; press GetSaveFrame ButtonConfirm; wait 10; screen";
+		string dir = NewDevice();
+		Harness.Play(dir, Menu + "press MainMenuFrame DidPressDayPlus; press MainMenuFrame Save");
+		EditSave(dir, save => save.SetStringValueForKey("FACEBOOK_ID", "old-friend"));
+		string output = Harness.Play(dir, Menu + login);
+		Assert.Contains("text messageText: This device's progress belongs to another Facebook account. Start fresh?", output);
+		Assert.Equal(0, LoadSave(dir).LevelForKey("VENUE0_DAYS"));
+		Assert.Equal(0f, LoadSave(dir).CurrentCoins);
+		Assert.DoesNotContain("Exception", output);
+
+		dir = NewDevice();
+		Harness.Play(dir, Menu);
+		EditCloud(dir, (title, player) => {
+			title["Identities"]["facebook:local-user"] = "OLDPLAYER";
+			title["Players"]["OLDPLAYER"] = JObject.FromObject(new { PlayFabId = "OLDPLAYER", DataVersion = 1, Data = new {
+				CurrentCoins = new { Value = "4321" }, Timestamp = new { Value = DateTime.Now.ToString() },
+				Values = new { Value = "VENUE0_DAYS=9|SAVEFILE_VERSION=5" }, StringValues = new { Value = "FACEBOOK_ID=old-friend" },
+				ShopValues = new { Value = "" }, StatValues = new { Value = "" }, AchvValues = new { Value = "" },
+			} });
+		});
+		output = Harness.Play(dir, Menu + login);
+		Assert.Contains("text messageText: This Facebook account has other saved progress. Replace the progress on this device?", output);
+		Assert.Contains("text textUI: Finished Days: 9", output);
+		Assert.Equal(4321f, LoadSave(dir).CurrentCoins);
+		Assert.Equal("old-friend", LoadSave(dir).GetStringValueForKey("FACEBOOK_ID"));
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	static (string dir, string output) ClaimQuest(string reward)
+	{
+		string dir = NewDevice();
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+		QuestsClient.AddCompletedQuest("quest", Encoding.UTF8.GetBytes(reward));
+		string output = Harness.Play(dir, ToMap + "press MapFrame DidPressGoogleQuests; wait 1; screen; press GoogleQuestRewardFrame ReceiveReward; wait 3; "
+			+ "press MapFrame DidPressGoogleQuests; wait 1", offline: "1");
+		Assert.DoesNotContain("Exception", output);
+		return (dir, output);
+	}
+
+	[Fact]
+	public void AGooglePlayQuestRewardIsCreditedAndSavedOnce()
+	{
+		var (dir, output) = ClaimQuest("coin=500|ruby=3|sapphire=2|halloween_pumpkin=4");
+		Assert.Contains("frame GOOGLEQUESTREWARDFRAME Shown", output);
+		Assert.Contains("text coinText: 500\ntext rubyText: 3\ntext sapphireText: 2\ntext eventDropText: 4", output);
+		Assert.Contains("Google Play: quests UI closed", output);
+		PlayerSaveData save = LoadSave(dir);
+		Assert.Equal(500f, save.CurrentCoins);
+		Assert.Equal(3f, save.CurrentRubies);
+		Assert.Equal(2f, save.CurrentSapphires);
+		Assert.Equal(4f, save.CurrentHalloweenPumpkins);
+	}
+
+	[Fact]
+	public void AQuestRewardCountsOnlyItsCategoriesAndTheFirstOfARepeatedOne()
+	{
+		var (dir, output) = ClaimQuest("sapphire=4|coin=7|coin=100|gold=9");
+		Assert.Contains("text coinText: 7\ntext sapphireText: 4\ntext collectText", output);
+		PlayerSaveData save = LoadSave(dir);
+		Assert.Equal(7f, save.CurrentCoins);
+		Assert.Equal(0f, save.CurrentRubies);
+		Assert.Equal(4f, save.CurrentSapphires);
+		Assert.Equal(0f, save.CurrentHalloweenPumpkins);
+	}
+}
