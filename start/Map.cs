@@ -159,9 +159,10 @@ public static class Map
 		frame.dailyTaskCheck = Label(frame.dailyTaskNotif, "dailyTaskCheck", "MapFrame.GoalDone").gameObject;
 		frame.dailyTaskExclam = Label(frame.dailyTaskNotif, "dailyTaskExclam", "MapFrame.GoalOpen").gameObject;
 		foreach (string method in new[] { "DidPressUpgrades", "DidPressDailyReward", "DidPressStatistics", "DidPressGuestUI",
-			"DidPressFacebook", "DidPressSettings", "DidPressAchievements", "DidPressGoogleQuests" }) {
+			"DidPressSettings", "DidPressAchievements", "DidPressGoogleQuests" }) {
 			Build.Button(go, frame, method);
 		}
+		frame.fbConnectButton = Build.Button(go, frame, "DidPressFacebook").gameObject;
 		return Build.Done(go);
 	}
 
@@ -320,6 +321,7 @@ public static class Map
 			new SpritePairKeys { key = "sapphire", assetName = "universal_sapphire" },
 			new SpritePairKeys { key = "christmas_gift1", assetName = "christmas_gift1" },
 			new SpritePairKeys { key = "frame", assetName = "guest_frame" },
+			new SpritePairKeys { key = "halloween_pumpkin1", assetName = "halloween_pumpkin1" },
 		};
 
 		GameObject tutorial = Build.Object("TutorialManager");
