@@ -190,7 +190,7 @@ namespace UnityEngine
 				var members = new List<MemberInfo>();
 				for (Type t = objectType; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType) {
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-						if (f.IsNotSerialized || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+						if (f.IsNotSerialized) continue;
 						if (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) members.Add(f);
 					}
 				}
@@ -199,8 +199,29 @@ namespace UnityEngine
 			protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization) {
 				JsonProperty p = base.CreateProperty(member, memberSerialization);
 				p.Readable = p.Writable = true;
+				if (typeof(Object).IsAssignableFrom(p.PropertyType)) {
+					p.Converter = new AssetReference();
+					p.ShouldSerialize = _ => false;
+				}
 				return p;
 			}
+		}
+
+		/// <summary>
+		/// A reference to another asset, as a data file in Resources writes it: the asset's
+		/// Resources path, loaded when the file is read. References are never written.
+		/// </summary>
+		class AssetReference : JsonConverter
+		{
+			public override bool CanConvert(Type objectType) { return typeof(Object).IsAssignableFrom(objectType); }
+			public override bool CanWrite { get { return false; } }
+			public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer) {
+				if (reader.TokenType == JsonToken.String) return Resources.Load((string)reader.Value, objectType);
+				if (reader.TokenType == JsonToken.Null) return null;
+				reader.Skip();
+				return existingValue;
+			}
+			public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) { throw new NotSupportedException(); }
 		}
 
 		static readonly JsonSerializerSettings settings = new JsonSerializerSettings {
