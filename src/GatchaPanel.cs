@@ -267,7 +267,7 @@ public class GatchaPanel : BuyingPanel {
 			// 12 particles, each worth 25/12 ≈ 2.08, add up to the 25 gems granted.
 			CurrencyValueCount gemCount = new CurrencyValueCount(one, 25f / one);
 
-			spawner.SpawnItem(bottomDetailRow.transform.position, (nextRewardType == CurrencyType.Ruby ? PlayerSaveData.Instance.CurrentRubies : PlayerSaveData.Instance.CurrentSapphires), gemCount, nextRewardType, 1f);
+			spawner.SpawnItem(bottomDetailRow.transform.position, (nextRewardType == CurrencyType.Ruby ? PlayerSaveData.Instance.CurrentRubies : PlayerSaveData.Instance.CurrentSapphires) - 25, gemCount, nextRewardType, 1f);
 		}
 		isBuying = false;
 

@@ -105,7 +105,7 @@ public class GuestTests
 				save.SetGuestLevel(key, 100);
 			}
 		});
-		string[] screens = Screens(Play(dir, ToGacha + "press GatchaPanel DidPressBuy; wait 3; screen; press GatchaMailFrame DidPressBack; wait 2; screen"));
+		string[] screens = Screens(Play(dir, ToGacha + "press GatchaPanel DidPressBuy; wait 3; screen; press GatchaMailFrame DidPressBack; wait 6; screen"));
 		PlayerSaveData saved = LoadSave(dir);
 		Assert.Equal(25f, saved.CurrentRubies + saved.CurrentSapphires);
 		Assert.Equal(0f, saved.CurrentCoins);
@@ -113,6 +113,7 @@ public class GuestTests
 		string gems = saved.CurrentRubies > 0 ? "rubies" : "sapphires";
 		Assert.Contains("text topTitle: Level\ntext topValue: Max", screens[0]);
 		Assert.Contains("text bottomText: +25 " + gems, screens[0]);
+		Assert.Contains("text " + gems + "Text: 25\n", screens[1]);
 		Assert.Contains("text levelText: Max", screens[1]);
 		Assert.Contains("text priceText: Max", screens[1]);
 	}
