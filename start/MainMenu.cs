@@ -26,6 +26,7 @@ public static class MainMenu
 			Build.Button(go, frame, "TriggerBack");
 			frame.aboutFrame = Prefabs.Get("AboutFrame");
 			frame.list = Resources.Load<UnlockList>("UnlockList");
+			frame.guestList = Resources.Load<GuestList>("GuestList");
 			frame.cheatzPanel = Build.Child(go, "cheatzPanel");
 			Build.Button(frame.cheatzPanel, frame, "DidPressDayPlus");
 			Build.Button(frame.cheatzPanel, frame, "Save");
