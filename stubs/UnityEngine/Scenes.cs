@@ -211,6 +211,15 @@ namespace UnityEngine
 				}
 				return members;
 			}
+			/// <summary>Unity calls no constructor that takes arguments: such a class starts blank.</summary>
+			protected override JsonObjectContract CreateObjectContract(Type objectType) {
+				JsonObjectContract contract = base.CreateObjectContract(objectType);
+				if (!objectType.IsValueType && !objectType.IsAbstract && objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) {
+					contract.DefaultCreator = () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
+					contract.DefaultCreatorNonPublic = false;
+				}
+				return contract;
+			}
 			protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization) {
 				JsonProperty p = base.CreateProperty(member, memberSerialization);
 				p.Readable = p.Writable = true;

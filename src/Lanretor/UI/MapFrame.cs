@@ -277,7 +277,7 @@ namespace Lanretor.UI
 			foreach(string key in list.groupsTable.Keys) {
 				ShopUpgradeItemGroup group = list.GroupForKey(key);
 				int currentLevel = 0;
-				// A Standalone group's descriptor is itself an upgradable item. Its children are
+				// A Single group's descriptor is itself an upgradable item. Its children are
 				// counted in any case.
 				if(group.type == ShopUpgradeItemGroup.ShopUpgradeType.Single) {
 					ShopUpgradeItem item = group.descriptor;

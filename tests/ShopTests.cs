@@ -1,0 +1,196 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The upgrade shop, venue upgrades and the venue boost, through the program.</summary>
+public class ShopTests
+{
+	const string ToMap = "wait 8; press MainMenuFrame DidPressDayPlus; press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; ";
+	const string ToShop = "press MapFrame DidPressUpgrades; wait 2; press ShopItem DidPressExpandButton; wait 1; ";
+	const string Buy = "press ShopUpgradePanel DidPressBuyButton; wait 1; ";
+	const string ServeFirst = "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); wait 3; ";
+
+	static string[] Screens(string output)
+	{
+		return output.Split("== scene").Skip(1).ToArray();
+	}
+
+	static string Play(string dir, string input)
+	{
+		return Harness.Play(dir, input, offline: "1");
+	}
+
+	[Fact]
+	public void AnUpgradeIsBoughtWithCoinsThenWithGemsAndTheDayUsesItsLevel()
+	{
+		string dir = Harness.GrantedDataDir();
+		string output = Play(dir, ToMap + ToShop + Buy + "screen; press ShopPurchaseModal PurchaseMoreCurrency; wait 1; screen");
+		string[] screens = Screens(output);
+		Assert.Contains("frame SHOPFRAME Shown", screens[0]);
+		Assert.Contains("text upgradeTitle: Red potion quality", screens[0]);
+		Assert.Contains("text modalButton: Get more coins", screens[0]);
+		// The modal's button leads to the coin store (issue 12 builds its frame).
+		Assert.Matches("INAPPFRAME INAPPFRAMECOINS|PPFrameManager.ShowInAppCoins", output);
+		Assert.DoesNotContain("SHOPFRAME", screens[1]);
+
+		Harness.EditSave(dir, save => {
+			save.EarnCoins(50);
+			save.EarnRubyGems(5);
+		});
+		output = Play(dir, ToMap + ToShop + Buy + "screen; " + Buy + "screen; press ShopFrame DidPressBack; wait 2; "
+			+ Harness.Venue0Day + "wait 10; " + ServeFirst + "tap Tip(Clone); wait 3; screen");
+		screens = Screens(output);
+		Assert.Contains("text rubyPriceText: 5", screens[0]);
+		Assert.DoesNotContain("coinPriceText", screens[0]);
+		Assert.Contains("text buyText: Max Level!", screens[1]);
+		// Level 3 sells a red potion for 20, and its tip is ceil(0.25 x 20) = 5.
+		Assert.Contains("text CoinText: 25", screens[2]);
+		PlayerSaveData saved = Harness.LoadSave(dir);
+		Assert.Equal(3, saved.LevelForKey("RED_DISP_LEVEL"));
+		Assert.Equal(0f, saved.CurrentCoins);
+		Assert.Equal(0, saved.CurrentRubies);
+	}
+
+	[Fact]
+	public void AVenuesUpgradesAreBoughtFromItsVenueFrame()
+	{
+		string dir = Harness.GrantedDataDir();
+		Play(dir, ToMap);
+		Harness.EditSave(dir, save => {
+			save.EarnCoins(100);
+			save.EarnSapphireGems(2);
+		});
+		string[] screens = Screens(Play(dir, ToMap + "tap Map/VenueLocation0/MapVenue(Clone); wait 2; press VenueFrame DidPressUpgrades; wait 2; screen; "
+			+ Buy + "screen; press ShopFrame DidPressBack; wait 2; screen"));
+		Assert.Contains("frame SHOPFRAME Shown\nframe VENUEFRAME Hidden", screens[0]);
+		Assert.Contains("text activeTab: Venues", screens[0]);
+		Assert.Contains("text upgradeTitle: Starluck Tavern", screens[0]);
+		Assert.Contains("text itemTitle: Longer days", screens[0]);
+		Assert.Contains("text itemTitle: Better tips", screens[0]);
+		Assert.Contains("text coinPriceText: 100", screens[0]);
+		Assert.Contains("text sapphirePriceText: 2", screens[0]);
+		Assert.Contains("text buyText: Max Level!", screens[1]);
+		Assert.Contains("frame VENUEFRAME Shown", screens[2]);
+		PlayerSaveData saved = Harness.LoadSave(dir);
+		Assert.Equal(2, saved.LevelForKey("DURATION_VENUE0"));
+		Assert.Equal(2, saved.LevelForKey("TIP_VENUE0"));
+		Assert.Equal(0f, saved.CurrentCoins);
+		Assert.Equal(0, saved.CurrentSapphires);
+	}
+
+	[Fact]
+	public void AWatchedAdBoostsTheVenueSoItsNextDayEarnsDouble()
+	{
+		string dir = Harness.GrantedDataDir();
+		string output = Harness.Play(dir, ToMap + "press MapVenueLabel OnPressBoost; wait 1; screen; press WatchAdFrame DidPressWatchAd; wait 2; screen; "
+			+ "press WatchAdFrame DidPressBack; wait 2; " + Harness.Venue0Day + "wait 10; " + ServeFirst + "tap Tip(Clone); wait 100; screen");
+		string[] screens = Screens(output);
+		Assert.Contains("frame WATCHADFRAME Shown", screens[0]);
+		Assert.Contains("text resultText: Boost ready! Your next day here earns double.", screens[1]);
+		string result = screens[2];
+		Assert.Contains("frame EVALFRAME Shown", result);
+		Assert.Contains("text EarningsTitle: Earnings x2", result);
+		Assert.Contains("text EarningsValue: 20", result);
+		Assert.Contains("text TipsValue: 6", result);
+		PlayerSaveData saved = Harness.LoadSave(dir);
+		Assert.Equal(0, saved.LevelForKey("VENUE0_BOOSTS_LEFT"));
+		Assert.Equal(26f, saved.CurrentCoins);
+	}
+
+	/// <summary>The program in this process with the shop open over the map of a new save.</summary>
+	static void OpenShop()
+	{
+		Harness.ResetEngine();
+		new Driver(TextWriter.Null).Launch();
+		Run("wait 8; scene MapScene; wait 10");
+		PPFrameManager.Instance.ShowShop(ShopItemCategory.Items, -1);
+		Run("wait 2");
+	}
+
+	static void Run(string lines)
+	{
+		foreach (string line in lines.Split("; ")) {
+			new Driver(TextWriter.Null).Execute(line);
+		}
+	}
+
+	static string Label(string name)
+	{
+		return GameObject.Find(name) == null ? null : GameObject.Find(name).GetComponent<UnityEngine.UI.Text>().text;
+	}
+
+	static string[] Rows()
+	{
+		return Object.FindObjectsOfType<ShopItem>().Select(row => row.key).OrderBy(key => key).ToArray();
+	}
+
+	[Fact]
+	public void AnUpgradeStaysLockedAndUnlistedUntilItsRequirementsAreMet()
+	{
+		OpenShop();
+		PlayerSaveData save = PlayerSaveData.Instance;
+		save.EarnCoins(1000);
+		var shop = (IShopPurchase)Object.FindObjectOfType<ShopPanel>();
+		Assert.Equal(new[] { "RED_DISP_LEVEL" }, Rows());
+		Assert.False(shop.CanBuyKey("RED_DISP_CAPACITY", 2));
+
+		save.SetKeyValue("RED_DISP_LEVEL", 3);
+		Assert.True(shop.CanBuyKey("RED_DISP_CAPACITY", 2));
+		Run("press ShopPanel SwitchCategory; wait 2");
+		// A venue's upgrades are listed once the venue is bought.
+		Assert.Equal(new[] { "VENUE0" }, Rows());
+		save.SetKeyValue("UNLOCK_VENUE1", 1);
+		Run("press ShopPanel SwitchCategory; wait 2");
+		Assert.Equal(new[] { "RED_DISP_CAPACITY", "RED_DISP_LEVEL" }, Rows());
+		Run("press ShopPanel SwitchCategory; wait 2");
+		Assert.Equal(new[] { "VENUE0", "VENUE1" }, Rows());
+	}
+
+	[Fact]
+	public void EachLevelCostsItsOwnCurrenciesAndAShortfallLeadsToThatCurrencysStore()
+	{
+		OpenShop();
+		PlayerSaveData save = PlayerSaveData.Instance;
+		// Issue 12's store frame may not be built yet: a bare one shows which store opens.
+		if (PPFrameManager.Instance.inAppFramePrefab.GetComponent<InAppFrame>() == null) {
+			PPFrameManager.Instance.inAppFramePrefab = Build.Frame<InAppFrame>(Build.Prefab("InAppFrame"), "INAPPFRAME").gameObject;
+		}
+		string StoreFromModal() {
+			Run("press ShopPurchaseModal PurchaseMoreCurrency; wait 1");
+			string store = PPFrameManager.Instance.CurrentFrame.subId;
+			PPFrameManager.Instance.HideAll(true);
+			PPFrameManager.Instance.ShowShop(ShopItemCategory.Items, 0);
+			Run("wait 2");
+			return store;
+		}
+		save.EarnRubyGems(4);
+		Run("press ShopItem DidPressExpandButton; wait 1; " + Buy);
+		// The upgrade panel asks for CurrencyType.Coin, which the modal reads as coins.
+		Assert.Equal("Get more coins", Label("modalButton"));
+		Assert.Equal("INAPPFRAMECOINS", StoreFromModal());
+
+		save.EarnCoins(1000);
+		Assert.Equal("50", Label("coinPriceText"));
+		Assert.Null(Label("rubyPriceText"));
+		Run(Buy);
+		Assert.Equal(2, save.LevelForKey("RED_DISP_LEVEL"));
+		Assert.Equal(950f, save.CurrentCoins);
+		Assert.Equal(4, save.CurrentRubies);
+		Assert.Null(Label("coinPriceText"));
+		Assert.Equal("5", Label("rubyPriceText"));
+
+		// Enough coins but short of rubies: nothing is bought and the modal offers gems.
+		Run(Buy);
+		Assert.Equal("Get more gems", Label("modalButton"));
+		Assert.Equal(2, save.LevelForKey("RED_DISP_LEVEL"));
+		Assert.Equal(950f, save.CurrentCoins);
+		Assert.Equal("INAPPFRAMEGEMS", StoreFromModal());
+		save.EarnRubyGems(1);
+		Run(Buy + Buy);
+		Assert.Equal(3, save.LevelForKey("RED_DISP_LEVEL"));
+		Assert.Equal(950f, save.CurrentCoins);
+		Assert.Equal(0, save.CurrentRubies);
+		Assert.Null(Label("modalButton"));
+	}
+}
