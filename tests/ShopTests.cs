@@ -30,8 +30,8 @@ public class ShopTests
 		Assert.Contains("frame SHOPFRAME Shown", screens[0]);
 		Assert.Contains("text upgradeTitle: Red potion quality", screens[0]);
 		Assert.Contains("text modalButton: Get more coins", screens[0]);
-		// The modal's button leads to the coin store (issue 12 builds its frame).
-		Assert.Matches("INAPPFRAME INAPPFRAMECOINS|PPFrameManager.ShowInAppCoins", output);
+		// The modal's button leads to the coin store.
+		Assert.Contains("frame INAPPFRAME INAPPFRAMECOINS", output);
 		Assert.DoesNotContain("SHOPFRAME", screens[1]);
 
 		Harness.EditSave(dir, save => {
@@ -152,10 +152,6 @@ public class ShopTests
 	{
 		OpenShop();
 		PlayerSaveData save = PlayerSaveData.Instance;
-		// Issue 12's store frame may not be built yet: a bare one shows which store opens.
-		if (PPFrameManager.Instance.inAppFramePrefab.GetComponent<InAppFrame>() == null) {
-			PPFrameManager.Instance.inAppFramePrefab = Build.Frame<InAppFrame>(Build.Prefab("InAppFrame"), "INAPPFRAME").gameObject;
-		}
 		string StoreFromModal() {
 			Run("press ShopPurchaseModal PurchaseMoreCurrency; wait 1");
 			string store = PPFrameManager.Instance.CurrentFrame.subId;
