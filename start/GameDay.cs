@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// The Game scene: a day in a venue. The venue's lists come from src/Resources/Data; the lists
 /// that are empty by design in the plainest venue (snacks, add-ons, boosters, runes, tools,
-/// tutorials, guests, achievements, unlocks, daily tasks, platform events) are empty assets.
+/// guests, achievements, unlocks, daily tasks, platform events) are empty assets.
 /// </summary>
 public static class GameDay
 {
@@ -108,13 +108,7 @@ public static class GameDay
 		Build.Object("FrameLoader").AddComponent<GameFrameLoader>();
 		Build.Object("UpgradeManager").AddComponent<UpgradeManager>();
 
-		GameObject tutorials = Build.Object("TutorialManager");
-		tutorials.AddComponent<Canvas>();
-		tutorials.AddComponent<BoxCollider2D>();
-		TutorialManager tutorialManager = tutorials.AddComponent<TutorialManager>();
-		Build.Set(tutorialManager, "collection", Empty<TutorialCollection>());
-		Build.Set(tutorialManager, "eventCollection", Empty<TutorialEventCollection>());
-		Build.Done(tutorials);
+		Tutorials.Place();
 
 		GameObject expenses = Build.Object("ExpenseSpriter");
 		expenses.tag = "ExpenseSpriter";

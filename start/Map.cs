@@ -320,13 +320,7 @@ public static class Map
 			new SpritePairKeys { key = "christmas_gift1", assetName = "christmas_gift1" },
 		};
 
-		GameObject tutorial = Build.Object("TutorialManager");
-		tutorial.AddComponent<Canvas>();
-		tutorial.AddComponent<BoxCollider2D>();
-		TutorialManager tutorials = tutorial.AddComponent<TutorialManager>();
-		Build.Set(tutorials, "collection", Resources.Load<TutorialCollection>("TutorialCollection") ?? ScriptableObject.CreateInstance<TutorialCollection>());
-		Build.Set(tutorials, "eventCollection", Resources.Load<TutorialEventCollection>("TutorialEventCollection") ?? ScriptableObject.CreateInstance<TutorialEventCollection>());
-		Build.Done(tutorial);
+		Tutorials.Place();
 		Build.Object("TutorialLoader").AddComponent<TutorialLoader>();
 
 		GameObject map = Build.Object("Map");

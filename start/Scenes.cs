@@ -16,5 +16,6 @@ public static class Scenes
 		Store.Register();
 		Cloud.Register();
 		Demos.Register();
+		Tutorials.Register();
 	}
 }

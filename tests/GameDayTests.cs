@@ -104,7 +104,8 @@ public class GameDayTests
 	public void PauseFreezesTheDayAndResumesRestartsOrExits()
 	{
 		string dir = Harness.GrantedDataDir();
-		string output = Harness.Play(dir, Day + "back; wait 1; screen; wait 200; back; wait 1; screen; "
+		// The back key pauses no day under the first day's tutorial, which ends once a tip is collected.
+		string output = Harness.Play(dir, Day + ServeFirst + "tap Tip(Clone); wait 1; back; wait 1; screen; wait 200; back; wait 1; screen; "
 			+ "press GameFrame DidPause; wait 1; press PauseFrame DidPressRestart; wait 4; screen; wait 7; "
 			+ "press GameFrame DidPause; wait 1; press PauseFrame DidPressExit; wait 10; screen");
 

@@ -47,6 +47,7 @@ namespace Bribedex
 			}
 			else
 			{
+				paused = false;
 				Start();
 			}
 		}

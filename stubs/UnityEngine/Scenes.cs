@@ -211,6 +211,14 @@ namespace UnityEngine
 				}
 				return members;
 			}
+			/// <summary>Only arrays and List&lt;T&gt; are JSON arrays; a game class is an object of its fields even when enumerable.</summary>
+			protected override JsonContract CreateContract(Type objectType) {
+				if (typeof(System.Collections.IEnumerable).IsAssignableFrom(objectType) && objectType.IsSerializable && objectType.Assembly != typeof(object).Assembly
+					&& !objectType.IsArray && !(objectType.IsGenericType && objectType.GetGenericTypeDefinition() == typeof(List<>))) {
+					return CreateObjectContract(objectType);
+				}
+				return base.CreateContract(objectType);
+			}
 			protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization) {
 				JsonProperty p = base.CreateProperty(member, memberSerialization);
 				p.Readable = p.Writable = true;
