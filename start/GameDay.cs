@@ -5,8 +5,8 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The Game scene: a day in a venue. The venue's lists come from src/Resources/Data; the lists
-/// that are empty by design in the plainest venue (snacks, add-ons, boosters, runes, tools,
-/// tutorials, guests, achievements, unlocks, daily tasks, platform events) are empty assets.
+/// that are empty by design in the plainest venue (tools, tutorials, guests, achievements,
+/// unlocks, daily tasks, platform events) are empty assets.
 /// </summary>
 public static class GameDay
 {
@@ -15,6 +15,7 @@ public static class GameDay
 		SceneManager.Register("Game", Scene);
 		GameDayPrefabs.Register();
 		GameDayFrames.Register();
+		GameDayStock.Register();
 	}
 
 	public static void SetFramePrefabs(PPFrameManager manager)
@@ -65,8 +66,9 @@ public static class GameDay
 		customers.customerVoices = Data<CustomerVoiceList>("CustomerVoiceList");
 		CustomerMasterList masterList = Empty<CustomerMasterList>();
 		masterList.lists = new[] { customers };
-		RuneAssets runes = Empty<RuneAssets>();
-		BoosterList boosters = Empty<BoosterList>();
+		RuneAssets runes = Data<RuneAssets>("RuneAssets");
+		GameDayStock.RuneEffects(runes, cups);
+		BoosterList boosters = Data<BoosterList>("BoosterList");
 		ToolList tools = Empty<ToolList>();
 		GrillAssets grillAssets = Data<GrillAssets>("GrillAssets");
 
@@ -78,11 +80,11 @@ public static class GameDay
 		GameManager manager = managerObject.AddComponent<GameManager>();
 		Build.Set(manager, "recipeList", recipes);
 		Build.Set(manager, "dispenserList", dispenserList);
-		Build.Set(manager, "addOnList", Empty<AddOnList>());
+		Build.Set(manager, "addOnList", Data<AddOnList>("AddOnList"));
 		Build.Set(manager, "runeAssets", runes);
 		Build.Set(manager, "runeList", runes);
 		Build.Set(manager, "masterList", masterList);
-		Build.Set(manager, "snackList", Empty<SnackList>());
+		Build.Set(manager, "snackList", Data<SnackList>("SnackList"));
 		Build.Set(manager, "boosterList", boosters);
 		Build.Set(manager, "miscList", misc);
 		Build.Set(manager, "venueList", venues);
@@ -217,30 +219,33 @@ public static class GameDay
 		return dispenser;
 	}
 
-	/// <summary>
-	/// The parts that set up the venue's stock and furniture from the save, and whose lists are
-	/// empty in the plainest venue.
-	/// </summary>
+	/// <summary>The parts that set up the venue's stock and furniture from the save.</summary>
 	static void Stock(OrderAvailabilityList availability, RuneAssets runes, BoosterList boosters, ToolList toolList, GrillAssets grillAssets)
 	{
 		GameObject addOns = Build.Object("AddOnManager");
-		Build.Set(addOns.AddComponent<AddOnManager>(), "availabilityList", availability);
+		AddOnManager addOnManager = addOns.AddComponent<AddOnManager>();
+		Build.Set(addOnManager, "availabilityList", availability);
+		GameDayStock.AddOnMakers(addOnManager);
 
 		GameObject bags = Build.Object("BoosterManager");
 		BoosterManager boosterManager = bags.AddComponent<BoosterManager>();
 		Build.Set(boosterManager, "boosterList", boosters);
 		Build.Set(boosterManager, "availabilityList", availability);
+		Build.Set(boosterManager, "makers", GameDayStock.BoosterMakers());
 
 		GameObject grillObject = Place("Grill", 5f, -1f);
 		Grill grill = grillObject.AddComponent<Grill>();
 		Build.Set(grill, "grillAsset", grillAssets);
 		Build.Set(grill, "availabilityList", availability);
+		Build.Set(grill, "makers", GameDayStock.SnackMakers(grillObject));
 		Build.Done(grillObject);
 
 		GameObject runeObject = Build.Object("RuneManager");
 		RuneManager runeManager = runeObject.AddComponent<RuneManager>();
 		Build.Set(runeManager, "runeAssets", runes);
 		Build.Set(runeManager, "availabilityList", availability);
+		Build.Set(runeManager, "runeSpawnerPrefab", Prefabs.Get("Game/RuneSpawner"));
+		Build.Set(runeManager, "positions", GameDayStock.RuneSlots(runeObject));
 		Build.Done(runeObject);
 
 		GameObject toolObject = Place("ToolManager", 6f, 1f);
