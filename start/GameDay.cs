@@ -5,8 +5,8 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The Game scene: a day in a venue. The venue's lists come from src/Resources/Data; the lists
-/// that are empty by design in the plainest venue (tools, tutorials, guests, achievements,
-/// unlocks, daily tasks, platform events) are empty assets.
+/// that are empty by design in the plainest venue (tutorials, guests, achievements, unlocks,
+/// daily tasks, platform events) are empty assets.
 /// </summary>
 public static class GameDay
 {
@@ -16,6 +16,7 @@ public static class GameDay
 		GameDayPrefabs.Register();
 		GameDayFrames.Register();
 		GameDayStock.Register();
+		GameDayGoblins.Register();
 	}
 
 	public static void SetFramePrefabs(PPFrameManager manager)
@@ -69,7 +70,7 @@ public static class GameDay
 		RuneAssets runes = Data<RuneAssets>("RuneAssets");
 		GameDayStock.RuneEffects(runes, cups);
 		BoosterList boosters = Data<BoosterList>("BoosterList");
-		ToolList tools = Empty<ToolList>();
+		ToolList tools = Data<ToolList>("ToolList");
 		GrillAssets grillAssets = Data<GrillAssets>("GrillAssets");
 
 		GameObject worldCanvas = new GameObject("WorldCanvas", typeof(RectTransform));
@@ -153,7 +154,9 @@ public static class GameDay
 		Build.Done(go);
 
 		GameObject goblins = Build.Object("GoblinManager");
-		goblins.AddComponent<GoblinManager>().availabilityList = availability;
+		GoblinManager goblinManager = goblins.AddComponent<GoblinManager>();
+		goblinManager.availabilityList = availability;
+		GameDayGoblins.Goblins(goblinManager);
 		Build.Done(goblins);
 	}
 
@@ -253,6 +256,7 @@ public static class GameDay
 		Build.Set(tools, "toolList", toolList);
 		Build.Set(tools, "availabilityList", availability);
 		Build.Set(tools, "bouncer", toolObject.AddComponent<JellyBouncer>());
+		GameDayGoblins.Scrolls(tools, toolList);
 		Build.Done(toolObject);
 
 		GameObject counterObject = Build.Object("Counter");

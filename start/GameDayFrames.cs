@@ -9,8 +9,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The frames of a day: the pregame card, the game HUD, the pause dialog, the event bonus and the
-/// evaluation, with the emblems it awards.
+/// The frames of a day: the pregame card, the game HUD with its coin, customer and event-gift
+/// panels, the pause dialog, the event bonus and the evaluation, with the emblems it awards.
 /// </summary>
 public static class GameDayFrames
 {
@@ -38,6 +38,10 @@ public static class GameDayFrames
 			Build.Set(coinPanel, "bouncer", coins.AddComponent<JellyBouncer>());
 			GameObject served = Build.Child(go, "CustomerPanel");
 			Build.Set(served.AddComponent<CustomerPanel>(), "customerText", Label(served, "CustomerText", "0"));
+			GameObject drops = Build.Child(go, "EventDropPanel");
+			EventDropPanel dropPanel = drops.AddComponent<EventDropPanel>();
+			Build.Set(dropPanel, "eventDropText", Label(drops, "EventDropText"));
+			Build.Set(dropPanel, "bouncer", drops.AddComponent<JellyBouncer>());
 			Build.Button(go, frame, "DidPause");
 			return Build.Done(go);
 		});
@@ -53,6 +57,12 @@ public static class GameDayFrames
 		Prefabs.Register("Game/EventBonusFrame", () => {
 			GameObject go = Build.Prefab("EventBonusFrame");
 			EventBonusFrame frame = Build.Frame<EventBonusFrame>(go, "EVENTBONUSFRAME");
+			frame.askModal = Build.Child(go, "AskModal");
+			frame.askText = Localized(frame.askModal, "askText", "EventBonus.Body");
+			frame.resultModal = Build.Child(go, "ResultModal");
+			frame.resultText = Localized(frame.resultModal, "resultText", null);
+			frame.dropsPanel = Build.Child(frame.resultModal, "DropsPanel");
+			frame.dropsQuantityText = Label(frame.dropsPanel, "dropsQuantityText");
 			Build.Button(go, frame, "DidPressWatchAd");
 			Build.Button(go, frame, "DidPressBack");
 			return Build.Done(go);
@@ -70,6 +80,16 @@ public static class GameDayFrames
 		Text label = Build.Child(parent, name).AddComponent<Text>();
 		label.text = text;
 		return label;
+	}
+
+	/// <summary>A Text showing a language key's text.</summary>
+	static LocalizedText Localized(GameObject parent, string name, string key)
+	{
+		LocalizedText text = Label(parent, name).gameObject.AddComponent<LocalizedText>();
+		if (key != null) {
+			Build.Set(text, "key", key);
+		}
+		return text;
 	}
 
 	static GameObject EvalFrame()

@@ -14,7 +14,7 @@ public class SnackTests
 	const string Snack = "Grill/SnackMaker1/Slot1/Snack(Clone)";
 
 	/// <summary>A save offline (its only copy) that has played the days and owns the items at level 1.</summary>
-	static string Owning(int days, params string[] keys)
+	internal static string Owning(int days, params string[] keys)
 	{
 		string dir = Harness.GrantedDataDir();
 		Harness.Play(dir, "wait 8; press MainMenuFrame Save; wait 1", offline: "1");
@@ -27,7 +27,7 @@ public class SnackTests
 		return dir;
 	}
 
-	static string[] Screens(string output)
+	internal static string[] Screens(string output)
 	{
 		return output.Split("== scene").Skip(1).ToArray();
 	}
@@ -90,7 +90,7 @@ public class SnackTests
 		Assert.Contains("text CoinText: 70", screens[1]);
 	}
 
-	static void Run(string lines)
+	internal static void Run(string lines)
 	{
 		foreach (string line in lines.Split("; ")) {
 			new Driver(TextWriter.Null).Execute(line);
@@ -98,7 +98,7 @@ public class SnackTests
 	}
 
 	/// <summary>The program in this process: the save is changed at the main menu, then the lines run.</summary>
-	static void Open(System.Action<PlayerSaveData> edit, string lines)
+	internal static void Open(System.Action<PlayerSaveData> edit, string lines)
 	{
 		Harness.ResetEngine();
 		new Driver(TextWriter.Null).Launch();
@@ -113,7 +113,7 @@ public class SnackTests
 		save.SetKeyValue(item + "_LEVEL", level);
 	}
 
-	static string CoinText()
+	internal static string CoinText()
 	{
 		return GameObject.Find("CoinText").GetComponent<UnityEngine.UI.Text>().text;
 	}
