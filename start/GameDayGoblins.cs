@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Spine.Unity;
 using UnityEngine;
 
