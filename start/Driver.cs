@@ -97,9 +97,14 @@ public class Driver
 	{
 		GameObject dragged = Find(name);
 		GameObject target = Find(targetName);
-		if (dragged == null || target == null) {
-			return;
+		if (dragged != null && target != null) {
+			Drag(dragged, target);
 		}
+	}
+
+	/// <summary>Touches the object, moves to the target in five frames and lets go.</summary>
+	public void Drag(GameObject dragged, GameObject target)
+	{
 		Vector3 start = dragged.transform.position;
 		Vector3 end = target.transform.position;
 		Pointer.Down(dragged);
