@@ -119,6 +119,13 @@ public static class GameDay
 		Build.Done(expenses);
 
 		Customers(venues, masterList, availability);
+
+		GameObject venueObject = Build.Object("VenueManager");
+		VenueManager venue = venueObject.AddComponent<VenueManager>();
+		Build.Set(venue, "upgradeList", Data<VenueUpgradeList>("VenueUpgradeList"));
+		Build.Set(venue, "venueList", venues);
+		Build.Done(venueObject);
+
 		Drinks(recipes, dispenserList, availability, grillAssets);
 		Stock(availability, runes, boosters, tools, grillAssets);
 	}

@@ -62,7 +62,7 @@ public class ShopTests
 			save.EarnSapphireGems(2);
 		});
 		string[] screens = Screens(Play(dir, ToMap + "tap Map/VenueLocation0/MapVenue(Clone); wait 2; press VenueFrame DidPressUpgrades; wait 2; screen; "
-			+ Buy + "screen; press ShopFrame DidPressBack; wait 2; screen"));
+			+ Buy + "screen; press ShopFrame DidPressBack; wait 2; screen; press VenueFrame DidPressPlay; wait 12; tap VenueManager/venue0_tip_decor"));
 		Assert.Contains("frame SHOPFRAME Shown\nframe VENUEFRAME Hidden", screens[0]);
 		Assert.Contains("text activeTab: Venues", screens[0]);
 		Assert.Contains("text upgradeTitle: Starluck Tavern", screens[0]);
@@ -72,6 +72,8 @@ public class ShopTests
 		Assert.Contains("text sapphirePriceText: 2", screens[0]);
 		Assert.Contains("text buyText: Max Level!", screens[1]);
 		Assert.Contains("frame VENUEFRAME Shown", screens[2]);
+		// The day's venue shows the decorations of the bought levels.
+		Assert.DoesNotContain("Nothing named", screens[2]);
 		PlayerSaveData saved = Harness.LoadSave(dir);
 		Assert.Equal(2, saved.LevelForKey("DURATION_VENUE0"));
 		Assert.Equal(2, saved.LevelForKey("TIP_VENUE0"));
