@@ -4,9 +4,9 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The Game scene: a day in a venue. The venue's lists come from src/Resources/Data; the lists
-/// that are empty by design in the plainest venue (guests, achievements, unlocks, daily tasks,
-/// platform events) are empty assets.
+/// The Game scene: a day in a venue. The venue's lists come from src/Resources/Data, the lists the
+/// map shares (guests, achievements, unlocks, daily tasks) from src/Resources; the platform events
+/// are an empty list.
 /// </summary>
 public static class GameDay
 {
@@ -91,12 +91,12 @@ public static class GameDay
 		Build.Set(manager, "venueList", venues);
 		Build.Set(manager, "cupList", cups);
 		Build.Set(manager, "toolList", tools);
-		Build.Set(manager, "achievementsList", Empty<AchievementsList>());
+		Build.Set(manager, "achievementsList", Resources.Load<AchievementsList>("AchievementsList"));
 		Build.Set(manager, "leaderboardsList", Data<LeaderboardsList>("LeaderboardsList"));
 		Build.Set(manager, "googleEventsList", Empty<GoogleEventsList>());
 		Build.Set(manager, "availabilityList", availability);
-		Build.Set(manager, "unlocks", Empty<UnlockList>());
-		Build.Set(manager, "dailyTaskList", Empty<DailyTaskList>());
+		Build.Set(manager, "unlocks", Resources.Load<UnlockList>("UnlockList"));
+		Build.Set(manager, "dailyTaskList", Resources.Load<DailyTaskList>("DailyTaskList"));
 		Build.Set(manager, "eventDropChanceList", Data<EventDropChanceList>("EventDropChanceList"));
 		Build.Set(manager, "eventOrderList", Data<EventOrderList>("EventOrderList"));
 		Build.Set(manager, "worldCanvas", worldCanvas.AddComponent<Canvas>());
@@ -143,7 +143,7 @@ public static class GameDay
 		area.specialCustomerPrefab = Prefabs.Get("Game/Boss");
 
 		CustomerGenerator generator = go.AddComponent<CustomerGenerator>();
-		generator.list = Empty<GuestList>();
+		generator.list = Resources.Load<GuestList>("GuestList");
 		Build.Set(generator, "venueList", venues);
 		Build.Set(generator, "masterList", masterList);
 		area.customerGenerator = generator;
