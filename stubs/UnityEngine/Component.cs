@@ -163,8 +163,6 @@ namespace UnityEngine
 
 		//--- Invoke
 		public void Invoke(string methodName, float time) { PlayerLoop.ScheduleInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { PlayerLoop.ScheduleInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { PlayerLoop.CancelInvokes(this, null); }
 		public void CancelInvoke(string methodName) { PlayerLoop.CancelInvokes(this, methodName); }
 		public bool IsInvoking(string methodName) { return PlayerLoop.IsInvoking(this, methodName); }
 

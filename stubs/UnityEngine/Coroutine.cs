@@ -36,7 +36,6 @@ namespace UnityEngine
 		internal bool Ready() {
 			switch (waitingOn) {
 				case WaitForSeconds w: return Time.time >= resumeAt;
-				case WaitForSecondsRealtime w: return Time.realtimeSinceStartup >= resumeAt;
 				case WaitForEndOfFrame w: return true;
 				case CustomYieldInstruction w: return !w.keepWaiting;
 				case Coroutine c: return c.done && !c.stopped;
@@ -64,7 +63,6 @@ namespace UnityEngine
 				waitingOn = current;
 				yieldFrame = Time.frameCount;
 				if (current is WaitForSeconds ws) resumeAt = Time.time + ws.seconds;
-				if (current is WaitForSecondsRealtime wr) resumeAt = Time.realtimeSinceStartup + wr.waitTime;
 				return;
 			}
 		}
@@ -89,13 +87,6 @@ namespace UnityEngine
 		public void Reset() {}
 	}
 
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		public float waitTime { get; set; }
-		public WaitForSecondsRealtime(float time) { waitTime = time; }
-		public override bool keepWaiting { get { return false; } }
-	}
-
 	public sealed class WaitUntil : CustomYieldInstruction
 	{
 		readonly Func<bool> predicate;
@@ -103,17 +94,9 @@ namespace UnityEngine
 		public override bool keepWaiting { get { return !predicate(); } }
 	}
 
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return predicate(); } }
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 }

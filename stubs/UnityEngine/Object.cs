@@ -8,8 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideAndDontSave = 61 }
-
 	public class Object
 	{
 		static int nextId = 1;
@@ -23,9 +21,7 @@ namespace UnityEngine
 			set { objectName = value; }
 		}
 
-		public HideFlags hideFlags { get; set; }
 
-		public int GetInstanceID() { return instanceId; }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 

@@ -32,7 +32,6 @@ namespace UnityEngine
 			foreach (IPointerUpHandler h in target.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
 			if (!overPressed) return;
 			Send(target, "OnMouseUpAsButton");
-			foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
 			Button button = target.GetComponent<Button>();
 			if (button != null) button.Press();
 		}

@@ -36,28 +36,20 @@ namespace UnityEngine
 		public static Object Make(Type type, string name) {
 			Object art;
 			if (typeof(Sprite).IsAssignableFrom(type)) art = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
-			else if (typeof(Material).IsAssignableFrom(type)) art = new Material((Shader)null);
+			else if (typeof(Material).IsAssignableFrom(type)) art = new Material();
 			else art = (Object)Activator.CreateInstance(type, true);
 			art.name = name;
 			return art;
 		}
 	}
 
-	public class Shader : Object
-	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
-	}
-
 	public class Texture : Object
 	{
 		public virtual int width { get; set; } = 1;
 		public virtual int height { get; set; } = 1;
-		public FilterMode filterMode { get; set; }
-		public TextureWrapMode wrapMode { get; set; }
 	}
 
 	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
 	public class Texture2D : Texture
@@ -77,7 +69,6 @@ namespace UnityEngine
 
 		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
 		public Color GetPixelBilinear(float u, float v) { return GetPixel((int)(u * width), (int)(v * height)); }
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 		public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
 		public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
 		public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[Math.Max(1, w * h)]; return true; }
@@ -89,12 +80,6 @@ namespace UnityEngine
 		public byte[] EncodeToPNG() { return encoded ?? new byte[] { 0x89, 0x50, 0x4E, 0x47 }; }
 		public byte[] EncodeToJPG() { return EncodeToPNG(); }
 		byte[] encoded;
-	}
-
-	public class RenderTexture : Texture
-	{
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-		public static RenderTexture active { get; set; }
 	}
 
 	public class Sprite : Object
@@ -112,26 +97,21 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> properties = new Dictionary<string, object>();
 
-		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; foreach (var p in source.properties) properties[p.Key] = p.Value; }
-		Material() {}
+		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; foreach (var p in source.properties) properties[p.Key] = p.Value; }
+		internal Material() {}
 
-		public Shader shader { get; set; }
 		public Color color { get; set; } = Color.white;
 		public Texture mainTexture { get; set; }
 
 		public void SetFloat(string name, float value) { properties[name] = value; }
 		public float GetFloat(string name) { return properties.TryGetValue(name, out object v) ? (float)v : 0f; }
 		public void SetColor(string name, Color value) { properties[name] = value; }
-		public Color GetColor(string name) { return properties.TryGetValue(name, out object v) ? (Color)v : Color.white; }
 		public void SetTexture(string name, Texture value) { properties[name] = value; }
-		public Texture GetTexture(string name) { return properties.TryGetValue(name, out object v) ? (Texture)v : null; }
 		public void SetVector(string name, Vector4 value) { properties[name] = value; }
 		public void SetTextureScale(string name, Vector2 value) { properties[name + "_ST"] = value; }
 		public void SetTextureOffset(string name, Vector2 value) { properties[name + "_Offset"] = value; }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 		public Vector2 GetTextureOffset(string name) { return properties.TryGetValue(name + "_Offset", out object v) ? (Vector2)v : Vector2.zero; }
-		public bool HasProperty(string name) { return properties.ContainsKey(name); }
 	}
 
 	public class Renderer : Component
@@ -141,14 +121,13 @@ namespace UnityEngine
 
 		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.one); } }
 
 		public Material sharedMaterial { get { return sharedMat; } set { sharedMat = value; instanceMat = null; } }
 		/// <summary>The first read makes an instance of the shared material, as Unity does.</summary>
 		public Material material {
 			get {
-				if (instanceMat == null) instanceMat = sharedMat == null ? new Material((Shader)null) : new Material(sharedMat);
+				if (instanceMat == null) instanceMat = sharedMat == null ? new Material() : new Material(sharedMat);
 				return instanceMat;
 			}
 			set { instanceMat = value; }
@@ -161,13 +140,10 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 		public Vector2 size { get; set; } = Vector2.one;
 	}
 
 	public class MeshRenderer : Renderer {}
-	public class LineRenderer : Renderer {}
 
 	public class Camera : Behaviour
 	{
@@ -178,36 +154,25 @@ namespace UnityEngine
 				return go == null ? null : go.GetComponent<Camera>();
 			}
 		}
-		public float orthographicSize { get; set; } = 5f;
-		public bool orthographic { get; set; } = true;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public Color backgroundColor { get; set; }
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
 		/// <summary>Screen and world coordinates are the same plane here.</summary>
 		public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
 		public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
-		public Vector3 ViewportToWorldPoint(Vector3 position) { return new Vector3(position.x * Screen.width, position.y * Screen.height, position.z); }
 		public Vector3 WorldToViewportPoint(Vector3 position) { return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z); }
 	}
-
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
 	public class Canvas : Behaviour
 	{
 		public Camera worldCamera { get; set; }
 		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public RenderMode renderMode { get; set; }
-		public bool overrideSorting { get; set; }
-		public float planeDistance { get; set; } = 100f;
 	}
 
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha { get; set; } = 1f;
 		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 	}
 
 	public class ParticleSystem : Component
@@ -215,15 +180,12 @@ namespace UnityEngine
 		public Color startColor { get; set; } = Color.white;
 		public float time { get; set; }
 		public bool isPlaying { get; private set; }
-		public bool isStopped { get { return !isPlaying; } }
 		public void Play() { isPlaying = true; }
 		public void Play(bool withChildren) { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
 		public void Stop(bool withChildren) { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
 		public void Clear() {}
-		public void Emit(int count) {}
-		public bool IsAlive() { return isPlaying; }
 	}
 
 	public class ParticleSystemRenderer : Renderer {}
@@ -235,21 +197,14 @@ namespace UnityEngine
 		public readonly List<string> triggers = new List<string>();
 
 		public float speed { get; set; } = 1f;
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
 		public void SetTrigger(string name) { triggers.Add(name); }
-		public void ResetTrigger(string name) { triggers.Remove(name); }
 		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) ? (int)v : 0; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) ? (float)v : 0f; }
 		public void Play(string stateName) { triggers.Add(stateName); }
 		public void Play(string stateName, int layer, float normalizedTime) { triggers.Add(stateName); }
 	}
-
-	public class RuntimeAnimatorController : Object {}
 
 	public class AudioClip : Object
 	{
@@ -260,11 +215,9 @@ namespace UnityEngine
 	{
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
 		public bool mute { get; set; }
 		public float time { get; set; }
-		public bool playOnAwake { get; set; } = true;
 		public bool isPlaying { get; private set; }
 		/// <summary>How many times a sound was started on this source.</summary>
 		public int playCount { get; private set; }
@@ -274,7 +227,6 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip clip, float volumeScale) { playCount++; }
 		public void Stop() { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
-		public void UnPause() { isPlaying = true; }
 	}
 
 	[Serializable]
@@ -289,13 +241,12 @@ namespace UnityEngine
 	{
 		public Keyframe[] keys = new Keyframe[0];
 		public AnimationCurve() {}
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+		AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 		public static AnimationCurve Linear(float t0, float v0, float t1, float v1) { return new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1)); }
-		public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) { return Linear(t0, v0, t1, v1); }
 
-		/// <summary>Linear between keys; an empty curve is the identity on [0,1].</summary>
+		/// <summary>Linear between keys; an empty curve is 0, as in Unity.</summary>
 		public float Evaluate(float time) {
-			if (keys == null || keys.Length == 0) return Mathf.Clamp01(time);
+			if (keys == null || keys.Length == 0) return 0f;
 			if (time <= keys[0].time) return keys[0].value;
 			for (int i = 1; i < keys.Length; i++) {
 				if (time <= keys[i].time) {
@@ -311,7 +262,6 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public Vector2 offset { get; set; }
-		public bool isTrigger { get; set; }
 		public virtual Bounds bounds { get { return new Bounds(transform.position + (Vector3)offset, Vector3.one); } }
 		public bool OverlapPoint(Vector2 point) { return bounds.Contains(new Vector3(point.x, point.y, bounds.center.z)); }
 	}

@@ -17,7 +17,6 @@ namespace UnityEngine.SceneManagement
 	{
 		public Scene(string name) { this.name = name; }
 		public string name { get; }
-		public bool IsValid() { return name != null; }
 	}
 
 	public static class SceneManager

@@ -28,7 +28,6 @@ namespace UnityEngine.Events
 		public void AddPersistentListener(Object target, string methodName, string argument = null) {
 			persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
 		}
-		public int GetPersistentEventCount() { return persistentCalls.Count; }
 
 		protected void InvokePersistent() {
 			foreach (PersistentCall call in persistentCalls.ToList()) {
@@ -49,7 +48,6 @@ namespace UnityEngine.Events
 
 		public void AddListener(UnityAction call) { (listeners ??= new List<UnityAction>()).Add(call); }
 		public void RemoveListener(UnityAction call) { listeners?.Remove(call); }
-		public void RemoveAllListeners() { listeners?.Clear(); }
 		public void Invoke() {
 			InvokePersistent();
 			foreach (UnityAction a in (listeners ?? new List<UnityAction>()).ToList()) {
@@ -65,7 +63,6 @@ namespace UnityEngine.Events
 
 		public void AddListener(UnityAction<T0> call) { (listeners ??= new List<UnityAction<T0>>()).Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { listeners?.Remove(call); }
-		public void RemoveAllListeners() { listeners?.Clear(); }
 		public void Invoke(T0 arg) {
 			InvokePersistent();
 			foreach (UnityAction<T0> a in (listeners ?? new List<UnityAction<T0>>()).ToList()) {
@@ -82,12 +79,8 @@ namespace UnityEngine.EventSystems
 		protected virtual void Start() {}
 	}
 
-	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
-	public class BaseEventData {}
-
-	public class PointerEventData : BaseEventData
+	public class PointerEventData
 	{
 		public Vector2 position { get; set; }
 		public GameObject pointerPress { get; set; }
@@ -96,12 +89,7 @@ namespace UnityEngine.EventSystems
 	public interface IEventSystemHandler {}
 	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
 	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 
-	public class EventSystem : UIBehaviour
-	{
-		public static EventSystem current { get; set; }
-	}
 }
 
 namespace UnityEngine.UI
@@ -115,48 +103,30 @@ namespace UnityEngine.UI
 		static Material defaultGraphicMaterial;
 		/// <summary>The material set, else the shared default UI material.</summary>
 		public Material material {
-			get { return assignedMaterial != null ? assignedMaterial : defaultGraphicMaterial ??= new Material((Shader)null) { name = "Default UI Material" }; }
+			get { return assignedMaterial != null ? assignedMaterial : defaultGraphicMaterial ??= new Material() { name = "Default UI Material" }; }
 			set { assignedMaterial = value; }
 		}
-		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color = new Color(color.r, color.g, color.b, alpha); }
-		public virtual void SetAllDirty() {}
 	}
 
 	public class MaskableGraphic : Graphic {}
-
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
-	public class Font : Object {}
 
 	public class Text : MaskableGraphic
 	{
 		[SerializeField] protected string m_Text = "";
 		public virtual string text { get { return m_Text; } set { m_Text = value; } }
 		public int fontSize { get; set; } = 14;
-		public Font font { get; set; }
-		public TextAnchor alignment { get; set; }
-		public bool resizeTextForBestFit { get; set; }
 	}
 
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
 		public Sprite sprite { get; set; }
-		public Sprite overrideSprite { get; set; }
 		public float fillAmount { get; set; } = 1f;
 		public Type type { get; set; }
-		public FillMethod fillMethod { get; set; }
-		public bool preserveAspect { get; set; }
 		public void SetNativeSize() {}
-	}
-
-	public class RawImage : MaskableGraphic
-	{
-		public Texture texture { get; set; }
 	}
 
 	public class Selectable : UIBehaviour
@@ -178,14 +148,6 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Toggle : Selectable
-	{
-		[Serializable] public class ToggleEvent : UnityEvent<bool> {}
-		public ToggleEvent onValueChanged = new ToggleEvent();
-		bool on;
-		public bool isOn { get { return on; } set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
-	}
-
 	public class Slider : Selectable
 	{
 		[Serializable] public class SliderEvent : UnityEvent<float> {}
@@ -202,7 +164,6 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(v);
 			}
 		}
-		public float normalizedValue { get { return maxValue == minValue ? 0f : (current - minValue) / (maxValue - minValue); } set { this.value = minValue + value * (maxValue - minValue); } }
 	}
 
 	public class Dropdown : Selectable
@@ -224,7 +185,7 @@ namespace UnityEngine.UI
 		public void RefreshShownValue() {}
 	}
 
-	public class ScrollRect : UIBehaviour, IBeginDragHandler, IEndDragHandler
+	public class ScrollRect : UIBehaviour
 	{
 		public virtual void OnBeginDrag(PointerEventData eventData) {}
 		public virtual void OnEndDrag(PointerEventData eventData) {}
@@ -235,22 +196,20 @@ namespace UnityEngine.UI
 		public bool vertical { get; set; } = true;
 		public float horizontalNormalizedPosition { get; set; }
 		public float verticalNormalizedPosition { get; set; } = 1f;
-		public Vector2 normalizedPosition { get; set; }
 		public Vector2 velocity { get; set; }
 		public ScrollRectEvent onValueChanged = new ScrollRectEvent();
-		public void StopMovement() { velocity = Vector2.zero; }
 	}
 
 	public class LayoutGroup : UIBehaviour
 	{
 		public RectOffset padding { get; set; } = new RectOffset();
 	}
+
 	public class HorizontalOrVerticalLayoutGroup : LayoutGroup
 	{
 		public float spacing { get; set; }
 	}
 	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup {}
-	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup {}
 	public class GridLayoutGroup : LayoutGroup
 	{
 		public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
@@ -259,24 +218,20 @@ namespace UnityEngine.UI
 
 	public class LayoutElement : UIBehaviour
 	{
-		public float preferredWidth { get; set; } = -1f;
 		public float preferredHeight { get; set; } = -1f;
-		public bool ignoreLayout { get; set; }
 	}
 
 	public class Outline : UIBehaviour
 	{
 		public Color effectColor { get; set; } = Color.black;
-		public Vector2 effectDistance { get; set; } = new Vector2(1f, -1f);
 	}
 
-	public class Mask : UIBehaviour {}
 }
 
 namespace UnityEngine
 {
 	public class RectOffset
 	{
-		public int left, right, top, bottom;
+		public int left, right;
 	}
 }
