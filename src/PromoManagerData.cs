@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine.Purchasing;
-using MoreMountains.NiceVibrations;
 using UnityEngine.Advertisements;
 
 

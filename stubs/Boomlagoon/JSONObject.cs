@@ -21,10 +21,6 @@ namespace Boomlagoon.JSON
 			return values.TryGetValue(key, out object value) ? value as string : null;
 		}
 
-		public double GetNumber(string key) {
-			return values.TryGetValue(key, out object value) && value != null && !(value is string) ? Convert.ToDouble(value) : double.NaN;
-		}
-
 		public override string ToString() {
 			return JsonConvert.SerializeObject(values);
 		}

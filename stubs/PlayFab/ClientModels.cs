@@ -135,7 +135,6 @@ namespace PlayFab.ClientModels
 	public class FriendInfo
 	{
 		public string FriendPlayFabId;
-		public string TitleDisplayName;
 	}
 
 	public class GetTitleNewsRequest
@@ -150,7 +149,6 @@ namespace PlayFab.ClientModels
 
 	public class TitleNewsItem
 	{
-		public string NewsId;
 		public DateTime Timestamp;
 		public string Title;
 		public string Body;

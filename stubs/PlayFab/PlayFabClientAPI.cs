@@ -14,9 +14,7 @@ namespace PlayFab
 		/// <summary>The signed-in player of this client session.</summary>
 		static string sessionPlayFabId;
 
-		public static bool IsClientLoggedIn() { return sessionPlayFabId != null; }
 
-		public static void ForgetAllCredentials() { sessionPlayFabId = null; }
 
 		public static void LoginWithAndroidDeviceID(LoginWithAndroidDeviceIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null) {
 			Serve("LoginWithAndroidDeviceID", false, () => LogIn("android:" + Required(request.AndroidDeviceId, "AndroidDeviceId"), request.CreateAccount), resultCallback, errorCallback);

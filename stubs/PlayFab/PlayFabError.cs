@@ -35,7 +35,6 @@ namespace PlayFab
 		public string ErrorMessage { get; }
 		public Dictionary<string, List<string>> ErrorDetails { get; } = new Dictionary<string, List<string>>();
 
-		public string GenerateErrorReport() { return ErrorMessage; }
 		public override string ToString() { return Error + ": " + ErrorMessage; }
 	}
 }

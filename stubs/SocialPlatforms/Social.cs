@@ -1,5 +1,5 @@
-// Stand-in for Unity's social platform (Google Play Games / Game Center): the local user
-// authenticates, reports are recorded and printed, and the platform UIs close at once.
+// Stand-in for Unity's social platform (Google Play Games / Game Center): the local user is
+// signed in, reports are recorded and printed, and the platform UIs close at once.
 using System;
 using System.Collections.Generic;
 using StandIns;
@@ -20,11 +20,9 @@ namespace UnityEngine
 	{
 		class LocalUser : ILocalUser
 		{
-			public bool authenticated { get; private set; }
+			public bool authenticated { get; private set; } = true;
 
 			public void Authenticate(Action<bool> callback) {
-				authenticated = true;
-				Console.WriteLine("Social: local user authenticated");
 				if (callback != null) NextFrame.Call(() => callback(true));
 			}
 		}
@@ -35,8 +33,6 @@ namespace UnityEngine
 		public static readonly Dictionary<string, double> ReportedProgress = new Dictionary<string, double>();
 		/// <summary>Leaderboard id to the score reported to it.</summary>
 		public static readonly Dictionary<string, long> ReportedScores = new Dictionary<string, long>();
-
-		public static ILocalUser localUser { get { return user; } }
 
 		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) {
 			ReportedProgress[achievementID] = progress;

@@ -163,7 +163,6 @@ namespace UnityEngine
 
 		//--- Invoke
 		public void Invoke(string methodName, float time) { PlayerLoop.ScheduleInvoke(this, methodName, time, -1f); }
-		public void CancelInvoke(string methodName) { PlayerLoop.CancelInvokes(this, methodName); }
 		public bool IsInvoking(string methodName) { return PlayerLoop.IsInvoking(this, methodName); }
 
 		public static void print(object message) { Debug.Log(message); }

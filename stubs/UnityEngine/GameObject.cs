@@ -160,10 +160,6 @@ namespace UnityEngine
 		public static GameObject FindGameObjectWithTag(string tag) {
 			return Live().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
 		}
-		public static GameObject[] FindGameObjectsWithTag(string tag) {
-			return Live().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-		}
-
 		//--- destruction
 		internal override void DestroyNow() {
 			if (destroyed) return;

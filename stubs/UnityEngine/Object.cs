@@ -44,10 +44,6 @@ namespace UnityEngine
 			obj.destroyPending = true;
 			PlayerLoop.QueueDestroy(obj);
 		}
-		public static void DestroyImmediate(Object obj) {
-			if (IsNull(obj)) return;
-			obj.DestroyNow();
-		}
 		internal virtual void DestroyNow() { destroyed = true; }
 
 		public static void DontDestroyOnLoad(Object target) {

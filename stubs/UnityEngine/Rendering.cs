@@ -123,7 +123,6 @@ namespace UnityEngine
 		public int sortingOrder { get; set; }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.one); } }
 
-		public Material sharedMaterial { get { return sharedMat; } set { sharedMat = value; instanceMat = null; } }
 		/// <summary>The first read makes an instance of the shared material, as Unity does.</summary>
 		public Material material {
 			get {
