@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using GooglePlayGames.BasicApi.Quests;
 using Newtonsoft.Json.Linq;
@@ -11,38 +10,7 @@ public class CloudTests
 {
 	const string Menu = "wait 8; ";
 	const string FacebookFrame = "press MainMenuFrame DidPressFacebookLogin; wait 1; ";
-	const string ToMap = "wait 8; press MainMenuFrame DidPressDayPlus; press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; ";
 	const string Resolve = "press ChoiceModal Confirm; wait 1; press BasicModal Confirm; wait 10; screen";
-
-	/// <summary>A new data folder on a device that holds the account permission.</summary>
-	static string NewDevice()
-	{
-		string dir = Harness.NewDataDir();
-		Directory.CreateDirectory(Path.Combine(dir, "device"));
-		File.WriteAllText(Path.Combine(dir, "device", "permissions.txt"), "GET_ACCOUNTS\n");
-		return dir;
-	}
-
-	static string SavePath(string dir)
-	{
-		return Path.Combine(dir, "persistent", "Saves", "save.dat");
-	}
-
-	static PlayerSaveData LoadSave(string dir)
-	{
-		using (FileStream file = File.OpenRead(SavePath(dir))) {
-			return (PlayerSaveData)new BinaryFormatter().Deserialize(file);
-		}
-	}
-
-	static void EditSave(string dir, Action<PlayerSaveData> edit)
-	{
-		PlayerSaveData save = LoadSave(dir);
-		edit(save);
-		using (FileStream file = File.Create(SavePath(dir))) {
-			new BinaryFormatter().Serialize(file, save);
-		}
-	}
 
 	static string TitlePath(string dir)
 	{
@@ -89,14 +57,14 @@ public class CloudTests
 		Assert.Contains("text localDays: 1", output);
 		Assert.Contains("text cloudDays: 7", output);
 		Assert.Contains("== scene MapScene", output);
-		Assert.Equal(1, LoadSave(dir).LevelForKey("VENUE0_DAYS"));
+		Assert.Equal(1, Harness.LoadSave(dir).LevelForKey("VENUE0_DAYS"));
 		Assert.Contains("\"VENUE0_DAYS\":1.0", CloudValues(dir));
 		Assert.DoesNotContain("Exception", output);
 
 		dir = CloudNewer(changed);
 		Harness.Play(dir, Menu + "press ConflictResolverFrame AskOverwrite; " + Resolve);
-		Assert.Equal(7, LoadSave(dir).LevelForKey("VENUE0_DAYS"));
-		Assert.True(LoadSave(dir).IsSynced);
+		Assert.Equal(7, Harness.LoadSave(dir).LevelForKey("VENUE0_DAYS"));
+		Assert.True(Harness.LoadSave(dir).IsSynced);
 		Assert.Contains("\"VENUE0_DAYS\":7.0", CloudValues(dir));
 	}
 
@@ -108,13 +76,13 @@ public class CloudTests
 		string output = Harness.Play(dir, Menu + "screen");
 		Assert.DoesNotContain("CONFLICTRESOLVERFRAME", output);
 		Assert.Contains("text textUI: Finished Days: 7", output);
-		Assert.True(LoadSave(dir).IsSynced);
+		Assert.True(Harness.LoadSave(dir).IsSynced);
 	}
 
 	[Fact]
 	public void FacebookConnectsTheDeviceAccountAndDisconnectsFromTheOptions()
 	{
-		string dir = NewDevice();
+		string dir = Harness.GrantedDataDir();
 		string output = Harness.Play(dir, Menu + FacebookFrame + "screen; press FacebookFrame DidPressFacebookLogin; wait 2; screen; "
 			+ "press MainMenuFrame DidPressFacebookLogin; press MainMenuFrame DidPressOptions; wait 2; "
 			+ "press OptionsPanel FbDisconnectPressed; press OptionsPanel FbDisconnectYesPressed; wait 10; press DailyRewardFrame DidPressBack; wait 2; "
@@ -131,11 +99,11 @@ public class CloudTests
 	[Fact]
 	public void TheOlderFacebookLoginLinksAnUnlinkedSaveWithABonus()
 	{
-		string dir = NewDevice();
+		string dir = Harness.GrantedDataDir();
 		string output = Harness.Play(dir, Menu + FacebookFrame + "press FacebookLogin LoginToFacebook; wait 1; screen; press GetSaveFrame ButtonConfirm; wait 1; screen");
 		Assert.Contains("text messageText: Your progress is now linked to Facebook. Enjoy a bonus!", output);
 		Assert.Contains("== scene MainMenu\nframe MAINMENUFRAME Shown\ntext", output);
-		PlayerSaveData save = LoadSave(dir);
+		PlayerSaveData save = Harness.LoadSave(dir);
 		Assert.Equal(1000f, save.CurrentCoins);
 		Assert.Equal("local-user", save.GetStringValueForKey("FACEBOOK_ID"));
 		Assert.DoesNotContain("Exception", output);
@@ -145,16 +113,16 @@ public class CloudTests
 	public void AnotherAccountsSaveIsOfferedToReplaceOrResetWithNoBonus()
 	{
 		const string login = FacebookFrame + "press FacebookLogin LoginToFacebook; wait 1; screen; press GetSaveFrame ButtonConfirm; wait 10; screen";
-		string dir = NewDevice();
+		string dir = Harness.GrantedDataDir();
 		Harness.Play(dir, Menu + "press MainMenuFrame DidPressDayPlus; press MainMenuFrame Save");
-		EditSave(dir, save => save.SetStringValueForKey("FACEBOOK_ID", "old-friend"));
+		Harness.EditSave(dir, save => save.SetStringValueForKey("FACEBOOK_ID", "old-friend"));
 		string output = Harness.Play(dir, Menu + login);
 		Assert.Contains("text messageText: This device's progress belongs to another Facebook account. Start fresh?", output);
-		Assert.Equal(0, LoadSave(dir).LevelForKey("VENUE0_DAYS"));
-		Assert.Equal(0f, LoadSave(dir).CurrentCoins);
+		Assert.Equal(0, Harness.LoadSave(dir).LevelForKey("VENUE0_DAYS"));
+		Assert.Equal(0f, Harness.LoadSave(dir).CurrentCoins);
 		Assert.DoesNotContain("Exception", output);
 
-		dir = NewDevice();
+		dir = Harness.GrantedDataDir();
 		Harness.Play(dir, Menu);
 		EditCloud(dir, (title, player) => {
 			title["Identities"]["facebook:local-user"] = "OLDPLAYER";
@@ -167,17 +135,17 @@ public class CloudTests
 		output = Harness.Play(dir, Menu + login);
 		Assert.Contains("text messageText: This Facebook account has other saved progress. Replace the progress on this device?", output);
 		Assert.Contains("text textUI: Finished Days: 9", output);
-		Assert.Equal(4321f, LoadSave(dir).CurrentCoins);
-		Assert.Equal("old-friend", LoadSave(dir).GetStringValueForKey("FACEBOOK_ID"));
+		Assert.Equal(4321f, Harness.LoadSave(dir).CurrentCoins);
+		Assert.Equal("old-friend", Harness.LoadSave(dir).GetStringValueForKey("FACEBOOK_ID"));
 		Assert.DoesNotContain("Exception", output);
 	}
 
 	static (string dir, string output) ClaimQuest(string reward)
 	{
-		string dir = NewDevice();
+		string dir = Harness.GrantedDataDir();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 		QuestsClient.AddCompletedQuest("quest", Encoding.UTF8.GetBytes(reward));
-		string output = Harness.Play(dir, ToMap + "press MapFrame DidPressGoogleQuests; wait 1; screen; press GoogleQuestRewardFrame ReceiveReward; wait 3; "
+		string output = Harness.Play(dir, Harness.ToMap + "press MapFrame DidPressGoogleQuests; wait 1; screen; press GoogleQuestRewardFrame ReceiveReward; wait 3; "
 			+ "press MapFrame DidPressGoogleQuests; wait 1", offline: "1");
 		Assert.DoesNotContain("Exception", output);
 		return (dir, output);
@@ -190,7 +158,7 @@ public class CloudTests
 		Assert.Contains("frame GOOGLEQUESTREWARDFRAME Shown", output);
 		Assert.Contains("text coinText: 500\ntext rubyText: 3\ntext sapphireText: 2\ntext eventDropText: 4", output);
 		Assert.Contains("Google Play: quests UI closed", output);
-		PlayerSaveData save = LoadSave(dir);
+		PlayerSaveData save = Harness.LoadSave(dir);
 		Assert.Equal(500f, save.CurrentCoins);
 		Assert.Equal(3f, save.CurrentRubies);
 		Assert.Equal(2f, save.CurrentSapphires);
@@ -202,7 +170,7 @@ public class CloudTests
 	{
 		var (dir, output) = ClaimQuest("sapphire=4|coin=7|coin=100|gold=9");
 		Assert.Contains("text coinText: 7\ntext sapphireText: 4\ntext collectText", output);
-		PlayerSaveData save = LoadSave(dir);
+		PlayerSaveData save = Harness.LoadSave(dir);
 		Assert.Equal(7f, save.CurrentCoins);
 		Assert.Equal(0f, save.CurrentRubies);
 		Assert.Equal(4f, save.CurrentSapphires);

@@ -1,60 +1,30 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
 
 /// <summary>The guest shop and the gacha, through the program; the price and purchase rules.</summary>
 public class GuestTests
 {
-	const string ToGuests = "wait 8; press MainMenuFrame DidPressDayPlus; press MainMenuFrame DidPressPlay; wait 10; "
-		+ "press DailyRewardFrame DidPressBack; wait 2; press MapFrame DidPressGuestUI; wait 2; ";
+	const string ToGuests = Harness.ToMap + "press MapFrame DidPressGuestUI; wait 2; ";
 	const string ToGacha = ToGuests + "press GuestFrame DidPressGachaMail; wait 2; ";
 	static readonly string[] Keys = { "GUEST_ELOWEN", "GUEST_BORIN", "GUEST_MORWEN" };
-
-	static string SavePath(string dir)
-	{
-		return Path.Combine(dir, "persistent", "Saves", "save.dat");
-	}
-
-	static PlayerSaveData LoadSave(string dir)
-	{
-		using (FileStream file = File.OpenRead(SavePath(dir))) {
-			return (PlayerSaveData)new BinaryFormatter().Deserialize(file);
-		}
-	}
 
 	/// <summary>A device that holds the account permission, with a save changed by the edit.</summary>
 	static string SaveWith(Action<PlayerSaveData> edit)
 	{
-		string dir = Harness.NewDataDir();
-		Directory.CreateDirectory(Path.Combine(dir, "device"));
-		File.WriteAllText(Path.Combine(dir, "device", "permissions.txt"), "GET_ACCOUNTS\n");
-		Play(dir, "wait 8; press MainMenuFrame DidPressDayPlus; press MainMenuFrame Save; wait 1");
-		PlayerSaveData save = LoadSave(dir);
-		edit(save);
-		using (FileStream file = File.Create(SavePath(dir))) {
-			new BinaryFormatter().Serialize(file, save);
-		}
+		string dir = Harness.GrantedDataDir();
+		Harness.Play(dir, "wait 8; press MainMenuFrame DidPressDayPlus; press MainMenuFrame Save; wait 1", offline: "1");
+		Harness.EditSave(dir, edit);
 		return dir;
-	}
-
-	static string Play(string dir, string input)
-	{
-		return Harness.Play(dir, input, offline: "1");
-	}
-
-	static string[] Screens(string output)
-	{
-		return output.Split("== scene").Skip(1).ToArray();
 	}
 
 	[Fact]
 	public void AGuestIsInvitedThenLevelledWithCoinsAndWhenShortTheModalOpens()
 	{
 		string dir = SaveWith(save => save.EarnCoins(1600));
-		string[] screens = Screens(Play(dir, ToGuests + "screen; press GuestPanel DidPressBuy; wait 1; screen; "
-			+ "press GuestPanel DidPressBuy; wait 1; screen; press GuestPurchaseModal CloseModal; press GuestFrame DidPressBack; wait 2; screen"));
+		string[] screens = Harness.Screens(Harness.Play(dir, ToGuests + "screen; press GuestPanel DidPressBuy; wait 1; screen; "
+			+ "press GuestPanel DidPressBuy; wait 1; screen; press GuestPurchaseModal CloseModal; press GuestFrame DidPressBack; wait 2; screen", offline: "1"));
 		Assert.Contains("frame GUESTFRAME Shown\nframe MAPFRAME Hidden", screens[0]);
 		Assert.Contains("text bannerText: Elowen\ntext priceText: 1,000", screens[0]);
 		Assert.DoesNotContain("levelText", screens[0]);
@@ -64,7 +34,7 @@ public class GuestTests
 		Assert.Contains("text modalTitle: Not enough coins!", screens[2]);
 		Assert.Contains("text modalButtonText: Get more coins", screens[2]);
 		Assert.Contains("frame MAPFRAME Shown\nframe COINFRAME Shown", screens[3]);
-		PlayerSaveData saved = LoadSave(dir);
+		PlayerSaveData saved = Harness.LoadSave(dir);
 		Assert.Equal(1, saved.GetGuestLevel("GUEST_ELOWEN"));
 		Assert.Equal(600f, saved.CurrentCoins);
 	}
@@ -73,12 +43,12 @@ public class GuestTests
 	public void AGachaRollSpendsCoinsInvitesARandomGuestAndTheResultIsShared()
 	{
 		string dir = SaveWith(save => save.EarnCoins(5000));
-		string output = Play(dir, ToGacha + "screen; press GatchaPanel DidPressBuy; wait 3; screen; press GatchaPanel TakeScreenshot; wait 1; "
-			+ "press GatchaPanel DidPressShare; press GatchaMailFrame DidPressBack; wait 2; screen");
-		string[] screens = Screens(output);
+		string output = Harness.Play(dir, ToGacha + "screen; press GatchaPanel DidPressBuy; wait 3; screen; press GatchaPanel TakeScreenshot; wait 1; "
+			+ "press GatchaPanel DidPressShare; press GatchaMailFrame DidPressBack; wait 2; screen", offline: "1");
+		string[] screens = Harness.Screens(output);
 		Assert.Contains("frame GATCHAMAILFRAME Shown\nframe GUESTFRAME Shown", screens[0]);
 		Assert.Contains("text priceText: 5,000", screens[0]);
-		PlayerSaveData saved = LoadSave(dir);
+		PlayerSaveData saved = Harness.LoadSave(dir);
 		string guest = Keys.Single(key => saved.GetGuestLevel(key) == 1);
 		string name = new[] { "Elowen", "Borin", "Morwen" }[Array.IndexOf(Keys, guest)];
 		Assert.True(Keys.All(key => key == guest || saved.GetGuestLevel(key) == 0));
@@ -105,8 +75,8 @@ public class GuestTests
 				save.SetGuestLevel(key, 100);
 			}
 		});
-		string[] screens = Screens(Play(dir, ToGacha + "press GatchaPanel DidPressBuy; wait 3; screen; press GatchaMailFrame DidPressBack; wait 6; screen"));
-		PlayerSaveData saved = LoadSave(dir);
+		string[] screens = Harness.Screens(Harness.Play(dir, ToGacha + "press GatchaPanel DidPressBuy; wait 3; screen; press GatchaMailFrame DidPressBack; wait 6; screen", offline: "1"));
+		PlayerSaveData saved = Harness.LoadSave(dir);
 		Assert.Equal(25f, saved.CurrentRubies + saved.CurrentSapphires);
 		Assert.Equal(0f, saved.CurrentCoins);
 		Assert.All(Keys, key => Assert.Equal(100, saved.GetGuestLevel(key)));

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
@@ -20,10 +21,14 @@ public static class Harness
 		return dir;
 	}
 
+	/// <summary>From the main menu of a save with a day played to the map, the new-goal pop-up closed.</summary>
+	public const string ToMap = "wait 8; press MainMenuFrame DidPressDayPlus; press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; ";
 	/// <summary>Venue 0 on the map, then its day; the route of a new save goes through the comics.</summary>
 	public const string Venue0Day = "tap Map/VenueLocation0/MapVenue(Clone); wait 2; press VenueFrame DidPressPlay; ";
 	public const string ToDay = "wait 8; press MainMenuFrame DidPressPlay; wait 8; press PPFrameManager NavigateToScene MapScene; wait 10; "
 		+ "press DailyRewardFrame DidPressBack; wait 2; " + Venue0Day;
+	public const string ServeRed = "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); ";
+	public const string ServeFirst = ServeRed + "wait 3; ";
 
 	/// <summary>A new data folder on a device that already holds the account permission.</summary>
 	public static string GrantedDataDir()
@@ -85,11 +90,51 @@ public static class Harness
 		}
 	}
 
+	/// <summary>What the program printed at each `screen` line.</summary>
+	public static string[] Screens(string output)
+	{
+		return output.Split("== scene").Skip(1).ToArray();
+	}
+
 	/// <summary>A clean engine in this process, with its data in a folder of its own.</summary>
 	public static void ResetEngine()
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", GrantedDataDir());
 		PlayerLoop.Reset();
 		UnityEngine.Random.InitState(1);
+	}
+
+	public static void Run(string lines)
+	{
+		foreach (string line in lines.Split("; ")) {
+			new Driver(TextWriter.Null).Execute(line);
+		}
+	}
+
+	/// <summary>The program in this process past the input lines; an edit changes the save at the main menu first.</summary>
+	public static void Open(string lines, Action<PlayerSaveData> edit = null)
+	{
+		ResetEngine();
+		new Driver(TextWriter.Null).Launch();
+		if (edit != null) {
+			Run("wait 8");
+			edit(PlayerSaveData.Instance);
+		}
+		Run(lines);
+	}
+
+	/// <summary>Runs the game until the condition holds (at most a minute).</summary>
+	public static void Until(Func<bool> condition)
+	{
+		for (int i = 0; i < 600 && !condition(); i++) {
+			Run("wait 0.1");
+		}
+	}
+
+	/// <summary>The text of the named Text, or null when nothing has that name.</summary>
+	public static string Text(string name)
+	{
+		GameObject found = GameObject.Find(name);
+		return found == null ? null : found.GetComponent<UnityEngine.UI.Text>().text;
 	}
 }

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
 using Lanretor.Monetization;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -13,7 +11,6 @@ using Xunit;
 /// </summary>
 public class StoreTests
 {
-	const string ToMap = "wait 8; press MainMenuFrame DidPressDayPlus; press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; ";
 	const string Gems = "press CoinFrame DidPressGems; wait 2; press InAppItem DidPressBuyButton; wait 1; ";
 	const string Loot = "press CoinFrame DidPressEventChest; wait 2; press EventLootFrame BuyLoot; wait 1; ";
 	const string RemoveAds = "press GameObject SetActive True; wait 2; press RemoveAdsFrame BuyRemoveAds; wait 2; ";
@@ -21,79 +18,45 @@ public class StoreTests
 	const string NextOffer = "press EarningModal Confirm; wait 2; press OffersFrame DidPressBack; wait 2; press InAppItem DidPressBuyButton; wait 2; ";
 	const string Done = "press PurchaseFrame PurchaseComplete; wait 2; ";
 
-	static string NewDevice(string dir = null)
-	{
-		dir = dir ?? Harness.NewDataDir();
-		Directory.CreateDirectory(Path.Combine(dir, "device"));
-		File.WriteAllText(Path.Combine(dir, "device", "permissions.txt"), "GET_ACCOUNTS\n");
-		return dir;
-	}
-
-	static string SavePath(string dir)
-	{
-		return Path.Combine(dir, "persistent", "Saves", "save.dat");
-	}
-
-	static PlayerSaveData LoadSave(string dir)
-	{
-		using (FileStream file = File.OpenRead(SavePath(dir))) {
-			return (PlayerSaveData)new BinaryFormatter().Deserialize(file);
-		}
-	}
-
-	static void EditSave(string dir, Action<PlayerSaveData> edit)
-	{
-		PlayerSaveData save = LoadSave(dir);
-		edit(save);
-		using (FileStream file = File.Create(SavePath(dir))) {
-			new BinaryFormatter().Serialize(file, save);
-		}
-	}
-
-	static string[] Screens(string output)
-	{
-		return output.Split("== scene").Skip(1).ToArray();
-	}
-
 	[Fact]
 	public void AGemPackIsCancelledByTheStoreOrUnreachableOfflineAndGrantsNothing()
 	{
-		string dir = NewDevice();
-		string output = Harness.Play(dir, ToMap + "press CoinFrame DidPressGems; wait 2; screen; press InAppItem DidPressBuyButton; wait 1; screen; " + Done + "screen");
-		string[] screens = Screens(output);
+		string dir = Harness.GrantedDataDir();
+		string output = Harness.Play(dir, Harness.ToMap + "press CoinFrame DidPressGems; wait 2; screen; press InAppItem DidPressBuyButton; wait 1; screen; " + Done + "screen");
+		string[] screens = Harness.Screens(output);
 		Assert.Contains("frame INAPPFRAME INAPPFRAMEGEMS Shown", screens[0]);
 		Assert.Contains("text itemName: Handful of gems\ntext coinsCount: 20\ntext itemPrice: $0.99", screens[0]);
 		Assert.Contains("Store: purchase com.lanretor.talnora.handfulofgems cancelled by the player", output);
 		Assert.Contains("frame PURCHASEFRAME Shown", screens[1]);
 		Assert.Contains("text body: The purchase was cancelled.", screens[1]);
 		Assert.StartsWith(" MapScene\nframe INAPPFRAME", screens[2]);
-		Assert.Equal(0, LoadSave(dir).CurrentRubies + LoadSave(dir).CurrentSapphires);
+		Assert.Equal(0, Harness.LoadSave(dir).CurrentRubies + Harness.LoadSave(dir).CurrentSapphires);
 		Assert.DoesNotContain("Exception", output);
 
-		output = Harness.Play(dir, ToMap + Gems + "screen", offline: "1");
+		output = Harness.Play(dir, Harness.ToMap + Gems + "screen", offline: "1");
 		Assert.Contains("text body: The store cannot be reached. Please check your internet connection.", output);
-		Assert.Equal(0, LoadSave(dir).CurrentRubies);
+		Assert.Equal(0, Harness.LoadSave(dir).CurrentRubies);
 	}
 
 	[Fact]
 	public void TheLootChestIsCancelledUnpaidAndShowsForThreeDaysFromFirstSight()
 	{
-		string dir = NewDevice();
-		string output = Harness.Play(dir, ToMap + "screen; " + Loot + "screen; " + Done + "screen");
+		string dir = Harness.GrantedDataDir();
+		string output = Harness.Play(dir, Harness.ToMap + "screen; " + Loot + "screen; " + Done + "screen");
 		Assert.DoesNotContain("Exception", output);
-		string[] screens = Screens(output);
+		string[] screens = Harness.Screens(output);
 		Assert.Contains("text eventTimerText: 71:59:5", screens[0]);
 		Assert.Contains("frame PURCHASEFRAME Shown\nframe EVENTLOOTFRAME Shown", screens[1]);
 		Assert.Contains("text body: The purchase was cancelled.", screens[1]);
 		Assert.StartsWith(" MapScene\nframe MAPFRAME Shown\nframe COINFRAME Shown", screens[2]);
 		Assert.Contains("text eventTimerText", screens[2]);
-		Assert.Equal(0, LoadSave(dir).LevelForKey("CHRISTMAS_LOOT_PURCHASED"));
-		Assert.Equal(0f, LoadSave(dir).CurrentCoins);
+		Assert.Equal(0, Harness.LoadSave(dir).LevelForKey("CHRISTMAS_LOOT_PURCHASED"));
+		Assert.Equal(0f, Harness.LoadSave(dir).CurrentCoins);
 
-		EditSave(dir, save => save.SetStringValueForKey("CHRISTMAS_LOOT_START", DateTime.Now.AddDays(-2).ToString()));
-		Assert.Contains("text eventTimerText: 23:59:", Harness.Play(dir, ToMap + "screen"));
-		EditSave(dir, save => save.SetStringValueForKey("CHRISTMAS_LOOT_START", DateTime.Now.AddDays(-3).AddMinutes(-1).ToString()));
-		output = Harness.Play(dir, ToMap + "screen; press CoinFrame DidPressEventChest");
+		Harness.EditSave(dir, save => save.SetStringValueForKey("CHRISTMAS_LOOT_START", DateTime.Now.AddDays(-2).ToString()));
+		Assert.Contains("text eventTimerText: 23:59:", Harness.Play(dir, Harness.ToMap + "screen"));
+		Harness.EditSave(dir, save => save.SetStringValueForKey("CHRISTMAS_LOOT_START", DateTime.Now.AddDays(-3).AddMinutes(-1).ToString()));
+		output = Harness.Play(dir, Harness.ToMap + "screen; press CoinFrame DidPressEventChest");
 		Assert.DoesNotContain("eventTimerText", output);
 		Assert.Contains("No button for CoinFrame.DidPressEventChest", output);
 	}
@@ -101,32 +64,32 @@ public class StoreTests
 	[Fact]
 	public void RemovingAdsThroughThePurchaserIsCancelledUnpaid()
 	{
-		string dir = NewDevice();
-		string output = Harness.Play(dir, ToMap + "press GameObject SetActive True; wait 2; screen; press RemoveAdsFrame BuyRemoveAds; wait 2; screen; back; wait 2; screen");
+		string dir = Harness.GrantedDataDir();
+		string output = Harness.Play(dir, Harness.ToMap + "press GameObject SetActive True; wait 2; screen; press RemoveAdsFrame BuyRemoveAds; wait 2; screen; back; wait 2; screen");
 		Assert.DoesNotContain("Exception", output);
-		string[] screens = Screens(output);
+		string[] screens = Harness.Screens(output);
 		Assert.Contains("frame REMOVEADSFRAME Shown", screens[0]);
 		Assert.Contains("text removeAdsText: Remove all ads from the game.", screens[0]);
 		Assert.Contains("frame PURCHASEFRAME Shown\nframe REMOVEADSFRAME Shown", screens[1]);
 		Assert.Contains("text body: The purchase was cancelled.", screens[1]);
 		Assert.StartsWith(" MapScene\nframe MAPFRAME Shown", screens[2]);
-		Assert.Equal(0, LoadSave(dir).LevelForKey("ADS_DISABLED"));
+		Assert.Equal(0, Harness.LoadSave(dir).LevelForKey("ADS_DISABLED"));
 	}
 
 	[Fact]
 	public void OffersPayGemsForVideosWhileTheQuotaLastsAndCoinsForALikeOrFollowOnReturn()
 	{
-		string dir = NewDevice();
+		string dir = Harness.GrantedDataDir();
 		Directory.CreateDirectory(Path.Combine(dir, "facebook"));
 		File.WriteAllText(Path.Combine(dir, "facebook", "session.json"),
 			"{\"TokenString\":\"t\",\"UserId\":\"player\",\"ExpirationTime\":\"2099-01-01T00:00:00Z\",\"Permissions\":[\"user_friends\"]}");
-		Harness.Play(dir, ToMap);
-		EditSave(dir, save => save.SetKeyValue("INCENTIVE_REMAINING", 1));
+		Harness.Play(dir, Harness.ToMap);
+		Harness.EditSave(dir, save => save.SetKeyValue("INCENTIVE_REMAINING", 1));
 
-		string output = Harness.Play(dir, ToMap + Offers + "screen; press OffersItem DidPressBuyButton; wait 2; screen; " + NextOffer + "screen; "
+		string output = Harness.Play(dir, Harness.ToMap + Offers + "screen; press OffersItem DidPressBuyButton; wait 2; screen; " + NextOffer + "screen; "
 			+ "press OffersItem DidPressBuyButton; wait 2; screen; " + NextOffer + "press OffersItem DidPressBuyButton; wait 2; screen; "
 			+ NextOffer + "press OffersItem DidPressBuyButton; wait 2; screen");
-		string[] screens = Screens(output);
+		string[] screens = Harness.Screens(output);
 		Assert.Contains("text itemName: Watch a video\ntext coinsCount: 10\ntext itemName: Like our page", screens[0]);
 		Assert.Contains("Vungle: play ad", output);
 		Assert.Contains("text modalDescription: You got:\ntext modalButtonText: OK!\ntext rubyPriceText: 5\ntext sapphirePriceText: 5", screens[1]);
@@ -138,7 +101,7 @@ public class StoreTests
 		Assert.Contains("Facebook: AppRequest \"Invite Friends for FB\"", output);
 		Assert.Contains("text modalTitle: Friend Invite Sent!", screens[5]);
 		Assert.DoesNotContain("Exception", output);
-		PlayerSaveData saved = LoadSave(dir);
+		PlayerSaveData saved = Harness.LoadSave(dir);
 		Assert.Equal(0, saved.LevelForKey("INCENTIVE_REMAINING"));
 		Assert.Equal(5, saved.CurrentRubies);
 		Assert.Equal(5, saved.CurrentSapphires);
@@ -165,7 +128,7 @@ public class StoreTests
 	public void PaidPurchasesGrantSplitGemsTheLootAndNoAdsAndAreSaved()
 	{
 		Harness.ResetEngine();
-		string dir = NewDevice(Environment.GetEnvironmentVariable("GAME_DATA_DIR"));
+		string dir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
 		var output = new StringWriter();
 		TextWriter console = Console.Out;
 		Console.SetOut(output);
@@ -177,7 +140,7 @@ public class StoreTests
 					driver.Execute(line);
 				}
 			};
-			play(ToMap);
+			play(Harness.ToMap);
 			Assert.All(PurchaseManager.Instance.Products, p => Assert.StartsWith("com.lanretor.talnora.", p.definition.id));
 			StandInStore.PayNextPurchase();
 			play(Gems + "screen; " + Done + Gems + "screen; " + Done + "press InAppFrame DidPressBack; wait 2");
@@ -190,7 +153,7 @@ public class StoreTests
 			Console.SetOut(console);
 		}
 
-		string[] screens = Screens(output.ToString());
+		string[] screens = Harness.Screens(output.ToString());
 		Assert.Contains("text body: You received 10 rubies and 10 sapphires!", screens[0]);
 		Assert.Contains("text body: The purchase was cancelled.", screens[1]);
 		Assert.Contains("text body: Your holiday loot has arrived!", screens[2]);
@@ -198,7 +161,7 @@ public class StoreTests
 		Assert.Contains("PlayFab: ValidateGooglePlayPurchase", output.ToString());
 		Assert.Contains("text body: You will no longer see ads.", screens[4]);
 		Assert.DoesNotContain("Exception", output.ToString());
-		PlayerSaveData saved = LoadSave(dir);
+		PlayerSaveData saved = Harness.LoadSave(dir);
 		Assert.Equal(10 + 425, saved.CurrentRubies);
 		Assert.Equal(10 + 425, saved.CurrentSapphires);
 		Assert.Equal(106250f, saved.CurrentCoins);
