@@ -10,13 +10,12 @@ public class GameDayTests
 {
 	// The Game scene from the menu; the first customer waits at the counter 10 s after it loads.
 	const string Day = Harness.ToDay + "wait 10; ";
-	const string ServeFirst = "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); wait 3; ";
 
 	[Fact]
 	public void ADayRunsFromPregameToEvaluationIsSavedAndLeadsBackToTheMap()
 	{
 		string dir = Harness.GrantedDataDir();
-		string output = Harness.Play(dir, Harness.ToDay + "wait 4; screen; wait 6; screen; " + ServeFirst
+		string output = Harness.Play(dir, Harness.ToDay + "wait 4; screen; wait 6; screen; " + Harness.ServeFirst
 			+ "tap Tip(Clone); wait 100; screen; press EvalFrame DidPressBack; wait 10; screen");
 
 		int pregame = output.IndexOf("frame PREGAMEFRAME");
@@ -42,10 +41,10 @@ public class GameDayTests
 	[Fact]
 	public void ADrinkMatchingTheOrderIsPaidAndTippedAndAWrongOneIsNot()
 	{
-		string output = Harness.Play(Harness.GrantedDataDir(), Day + ServeFirst + "screen; tap Tip(Clone); wait 3; screen; "
+		string output = Harness.Play(Harness.GrantedDataDir(), Day + Harness.ServeFirst + "screen; tap Tip(Clone); wait 3; screen; "
 			+ "drag CupArea/Slot2/MixingCup(Clone) YellowDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); wait 45; screen");
 
-		string[] screens = output.Split("== scene");
+		string[] screens = Harness.Screens(output);
 		// Served and gone, the customer left coins on the counter that count only once tapped.
 		Assert.Contains("text CoinText: 0", screens[screens.Length - 3]);
 		Assert.Contains("text CustomerText: 1", screens[screens.Length - 3]);
@@ -65,14 +64,14 @@ public class GameDayTests
 			+ "drag CupArea/Slot2/MixingCup(Clone) RedDispenser; wait 3; tap YellowDispenser; screen; "
 			+ "tap RedDispenser; wait 1; screen; wait 3; screen; wait 100");
 
-		string[] screens = output.Split("== scene");
+		string[] screens = Harness.Screens(output);
 		// Two pours empty it; a tap on a dispenser that is not empty does nothing.
-		Assert.Contains("text RefillText(Clone): Tap to refill", screens[1]);
-		Assert.Contains("text CoinText: 0", screens[1]);
-		Assert.Contains("text RefillText(Clone): Refilling...", screens[2]);
-		Assert.Contains("text Expense(Clone): -5", screens[2]);
-		Assert.Contains("text CoinText: -5", screens[2]);
-		Assert.DoesNotContain("RefillText", screens[3]);
+		Assert.Contains("text RefillText(Clone): Tap to refill", screens[0]);
+		Assert.Contains("text CoinText: 0", screens[0]);
+		Assert.Contains("text RefillText(Clone): Refilling...", screens[1]);
+		Assert.Contains("text Expense(Clone): -5", screens[1]);
+		Assert.Contains("text CoinText: -5", screens[1]);
+		Assert.DoesNotContain("RefillText", screens[2]);
 		// Full again: the day ends with none of its stock used.
 		Assert.Equal(0, Harness.LoadSave(dir).LevelForKey("RED_DISP_USED"));
 	}
@@ -87,17 +86,17 @@ public class GameDayTests
 			+ "drag WorkArea/Spot1/MixingCup(Clone) Walkers/Boss(Clone)/Cups/Cup1/ServingCup(Clone); wait 0.5; "
 			+ "drag WorkArea/Spot2/MixingCup(Clone) Walkers/Boss(Clone)/Cups/Cup2/ServingCup(Clone); wait 3; tap Tip(Clone); wait 3; screen");
 
-		string[] screens = output.Split("== scene");
-		Assert.Contains("text DayText: Day 10", screens[1]);
-		Assert.Contains("text GoalText: Serve the boss!", screens[1]);
+		string[] screens = Harness.Screens(output);
+		Assert.Contains("text DayText: Day 10", screens[0]);
+		Assert.Contains("text GoalText: Serve the boss!", screens[0]);
 		// With two glasses to fill the boss takes no loose cup, and while it stays no other
 		// customer comes in.
 		Assert.DoesNotContain("Nothing named WorkArea", output);
-		Assert.Contains("Nothing named Walkers/Customer(Clone) on screen", screens[1]);
-		Assert.Contains("text CustomerText: 0", screens[2]);
+		Assert.Contains("Nothing named Walkers/Customer(Clone) on screen", screens[0]);
+		Assert.Contains("text CustomerText: 0", screens[1]);
 		// Twice the bill of 20, and a tip of ceil(0.25 x 40) = 10.
-		Assert.Contains("text CoinText: 50", screens[3]);
-		Assert.Contains("text CustomerText: 1", screens[3]);
+		Assert.Contains("text CoinText: 50", screens[2]);
+		Assert.Contains("text CustomerText: 1", screens[2]);
 	}
 
 	[Fact]
@@ -105,18 +104,18 @@ public class GameDayTests
 	{
 		string dir = Harness.GrantedDataDir();
 		// The back key pauses no day under the first day's tutorial, which ends once a tip is collected.
-		string output = Harness.Play(dir, Day + ServeFirst + "tap Tip(Clone); wait 1; back; wait 1; screen; wait 200; back; wait 1; screen; "
+		string output = Harness.Play(dir, Day + Harness.ServeFirst + "tap Tip(Clone); wait 1; back; wait 1; screen; wait 200; back; wait 1; screen; "
 			+ "press GameFrame DidPause; wait 1; press PauseFrame DidPressRestart; wait 4; screen; wait 7; "
 			+ "press GameFrame DidPause; wait 1; press PauseFrame DidPressExit; wait 10; screen");
 
-		string[] screens = output.Split("== scene");
-		Assert.Contains("frame PAUSEFRAME Shown\nframe GAMEFRAME Shown", screens[1]);
+		string[] screens = Harness.Screens(output);
+		Assert.Contains("frame PAUSEFRAME Shown\nframe GAMEFRAME Shown", screens[0]);
 		// 200 s under the pause and the day is still on.
-		Assert.Contains("frame GAMEFRAME Shown", screens[2]);
-		Assert.DoesNotContain("PAUSEFRAME", screens[2]);
-		Assert.Contains("frame PREGAMEFRAME", screens[3]);
-		Assert.Contains("text DayText: Day 1", screens[3]);
-		Assert.StartsWith(" MapScene", screens[4]);
+		Assert.Contains("frame GAMEFRAME Shown", screens[1]);
+		Assert.DoesNotContain("PAUSEFRAME", screens[1]);
+		Assert.Contains("frame PREGAMEFRAME", screens[2]);
+		Assert.Contains("text DayText: Day 1", screens[2]);
+		Assert.StartsWith(" MapScene", screens[3]);
 		Assert.Equal(1, Harness.LoadSave(dir).LevelForKey("SHOW_LEVEL_AD"));
 	}
 

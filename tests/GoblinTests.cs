@@ -6,14 +6,13 @@ using static SnackTests;
 /// <summary>Goblin thieves, the evil eye, scrolls and event gifts in a day.</summary>
 public class GoblinTests
 {
-	const string ServeRed = "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); ";
 	const string Thief = "GoblinManager/GoblinThief(Clone)";
 
 	[Fact]
 	public void AGoblinStealsAnUncollectedTipAndATapSendsItOffForTwentyCoins()
 	{
 		// The first tip ends the tutorial; the next one is left for a thief.
-		Open(save => save.SetKeyValue("GOBLIN_THIEF_UNLOCK", 1), Harness.ToDay + "wait 10; " + ServeRed + "wait 3; tap Tip(Clone); wait 2");
+		Open(save => save.SetKeyValue("GOBLIN_THIEF_UNLOCK", 1), Harness.ToDay + "wait 10; " + Harness.ServeFirst + "tap Tip(Clone); wait 2");
 		Assert.Equal("13", CoinText());
 
 		// Left alone, the tip is taken.
@@ -97,7 +96,7 @@ public class GoblinTests
 			+ "wait 10; " + Serve + Serve + "screen; " + Serve + "wait 100; screen; press EventBonusFrame DidPressWatchAd; wait 2; screen; "
 			+ "press EventBonusFrame DidPressBack; wait 3; screen; press EvalFrame DidPressBack; wait 10");
 
-		string[] screens = Screens(output);
+		string[] screens = Harness.Screens(output);
 		Assert.Contains("text EventDropText: 2", screens[0]);
 		Assert.Contains("frame EVENTBONUSFRAME Shown", screens[1]);
 		Assert.Contains("text askText: You collected 3 event drops today! Watch a video to double them?", screens[1]);
@@ -140,19 +139,19 @@ public class GoblinTests
 
 		// The tip falls 1.4 to 1.9 s after serving: collected at 2.5 s, before the thief is due, none comes.
 		Until(CustomerWaits);
-		Run(ServeRed + "wait 2.5; tap Tip(Clone); wait 3");
+		Run(Harness.ServeRed + "wait 2.5; tap Tip(Clone); wait 3");
 		Assert.Null(Object.FindObjectOfType<GoblinThief>());
 		Assert.Equal("13", CoinText());
 		// Collected with the thief beside it: the thief leaves with nothing.
 		Until(CustomerWaits);
-		Run(ServeRed);
+		Run(Harness.ServeRed);
 		Until(() => Object.FindObjectOfType<GoblinThief>() != null);
 		Run("tap Tip(Clone); wait 2");
 		Assert.Null(Object.FindObjectOfType<GoblinThief>());
 		Assert.Equal("26", CoinText());
 		// Left alone, it is taken 5 s after the thief came (the dispenser is refilled first).
 		Until(CustomerWaits);
-		Run("tap RedDispenser; wait 3.5; " + ServeRed);
+		Run("tap RedDispenser; wait 3.5; " + Harness.ServeRed);
 		Until(() => Object.FindObjectOfType<GoblinThief>() != null);
 		Run("wait 4.9");
 		Assert.NotNull(Object.FindObjectOfType<Tip>());

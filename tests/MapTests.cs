@@ -7,26 +7,13 @@ using Xunit;
 /// <summary>The map hub, its venues and the daily goal, achievements and stats, through the program.</summary>
 public class MapTests
 {
-	/// <summary>From the main menu of a save with a day played to the map, the new-goal pop-up closed.</summary>
-	const string ToMap = "wait 8; press MainMenuFrame DidPressDayPlus; press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; ";
 	const string Venue0 = "tap Map/VenueLocation0/MapVenue(Clone); wait 2; ";
 	const string Venue1 = "tap Map/VenueLocation1/MapVenue(Clone); wait 2; ";
-
-	static string[] Screens(string output)
-	{
-		return output.Split("== scene").Skip(1).ToArray();
-	}
-
-	/// <summary>Runs offline, so the local save is the only copy.</summary>
-	static string Play(string dir, string input)
-	{
-		return Harness.Play(dir, input, offline: "1");
-	}
 
 	[Fact]
 	public void TheMapShowsTheVenuesTheCurrenciesAndALockedVenue()
 	{
-		string[] screens = Screens(Play(Harness.GrantedDataDir(), ToMap + "screen; " + Venue1 + "screen; press VenueFrame DidPressBack; wait 2; screen"));
+		string[] screens = Harness.Screens(Harness.Play(Harness.GrantedDataDir(), Harness.ToMap + "screen; " + Venue1 + "screen; press VenueFrame DidPressBack; wait 2; screen", offline: "1"));
 		Assert.Contains("frame MAPFRAME Shown\nframe COINFRAME Shown", screens[0]);
 		Assert.Contains("text mapLabel: Starluck Tavern", screens[0]);
 		Assert.Contains("text mapLabel: Ironboar Inn", screens[0]);
@@ -41,8 +28,8 @@ public class MapTests
 	[Fact]
 	public void ChoosingAnUnlockedVenueStartsItsDayInTheGameScene()
 	{
-		string output = Play(Harness.GrantedDataDir(), ToMap + Venue0 + "screen; press VenueFrame DidPressPlay; screen; wait 3");
-		string[] screens = Screens(output);
+		string output = Harness.Play(Harness.GrantedDataDir(), Harness.ToMap + Venue0 + "screen; press VenueFrame DidPressPlay; screen; wait 3", offline: "1");
+		string[] screens = Harness.Screens(output);
 		Assert.Contains("text nameText: Starluck Tavern", screens[0]);
 		Assert.Contains("text playText: Play", screens[0]);
 		Assert.Contains("loading screen", screens[1]);
@@ -55,8 +42,8 @@ public class MapTests
 	{
 		string dir = Harness.GrantedDataDir();
 		string days = string.Concat(Enumerable.Repeat("press MainMenuFrame DidPressDayPlus; ", 28));
-		Play(dir, "wait 8; " + days + "press MainMenuFrame Save; wait 1");
-		string[] screens = Screens(Play(dir, ToMap + Venue1 + "screen"));
+		Harness.Play(dir, "wait 8; " + days + "press MainMenuFrame Save; wait 1", offline: "1");
+		string[] screens = Harness.Screens(Harness.Play(dir, Harness.ToMap + Venue1 + "screen", offline: "1"));
 		Assert.Contains("text lockedPanel", screens[0]);
 
 		Harness.EditSave(dir, save => {
@@ -64,7 +51,7 @@ public class MapTests
 			save.EarnRubyGems(10);
 			save.EarnSapphireGems(10);
 		});
-		screens = Screens(Play(dir, ToMap + Venue1 + "screen; press VenueFrame DidPressBuy; wait 1; screen"));
+		screens = Harness.Screens(Harness.Play(dir, Harness.ToMap + Venue1 + "screen; press VenueFrame DidPressBuy; wait 1; screen", offline: "1"));
 		Assert.Contains("text buyText: Buy", screens[0]);
 		Assert.DoesNotContain("text lockedPanel", screens[0]);
 		Assert.Contains("text playText: Play", screens[1]);
@@ -77,7 +64,7 @@ public class MapTests
 	public void ADailyGoalIsSetWithRemindersAndItsRewardIsClaimedAndDoubledByAnAd()
 	{
 		string dir = Harness.GrantedDataDir();
-		string output = Play(dir, ToMap.Replace("press DailyRewardFrame DidPressBack; ", "screen; "));
+		string output = Harness.Play(dir, Harness.ToMap.Replace("press DailyRewardFrame DidPressBack; ", "screen; "), offline: "1");
 		Assert.Contains("Notification 1 scheduled in 86400 s: TalnoRa: A new daily goal is waiting for you!", output);
 		Assert.Contains("Notification 2 scheduled in 72000 s: TalnoRa: Your daily goal is almost up!", output);
 		Assert.Contains("frame DAILYREWARDFRAME Shown", output);
@@ -85,8 +72,8 @@ public class MapTests
 		Assert.Contains("text dayText: Day 30", output);
 
 		Harness.EditSave(dir, save => save.SetKeyValue("DAILY_GOAL_PROGRESS", 2000));
-		output = Harness.Play(dir, ToMap.Replace("press DailyRewardFrame DidPressBack; wait 2; ", "screen; press DailyRewardCompleteFrame DidPressWatchAd; wait 2; screen"));
-		string[] screens = Screens(output);
+		output = Harness.Play(dir, Harness.ToMap.Replace("press DailyRewardFrame DidPressBack; wait 2; ", "screen; press DailyRewardCompleteFrame DidPressWatchAd; wait 2; screen"));
+		string[] screens = Harness.Screens(output);
 		Assert.Contains("Notification 2 cancelled", output);
 		Assert.Contains("frame DAILYREWARDCOMPLETEFRAME Shown", screens[0]);
 		Assert.Contains("text rewardText: You earned 100 coins!", screens[0]);
@@ -100,11 +87,11 @@ public class MapTests
 	public void ACompletedAchievementIsClaimedOnceForItsReward()
 	{
 		string dir = Harness.GrantedDataDir();
-		Play(dir, ToMap);
+		Harness.Play(dir, Harness.ToMap, offline: "1");
 		Harness.EditSave(dir, save => save.IncrementStat("STATS_DRINKS_SERVED_KEY", 50));
-		string output = Play(dir, ToMap + "screen; press MapFrame DidPressAchievements; wait 2; screen; "
-			+ "press AchievementsItem DidPressClaim; wait 2; screen; press AchievementsFrame ShowGameCenter; press AchievementsFrame DidPressBack; wait 2; screen");
-		string[] screens = Screens(output);
+		string output = Harness.Play(dir, Harness.ToMap + "screen; press MapFrame DidPressAchievements; wait 2; screen; "
+			+ "press AchievementsItem DidPressClaim; wait 2; screen; press AchievementsFrame ShowGameCenter; press AchievementsFrame DidPressBack; wait 2; screen", offline: "1");
+		string[] screens = Harness.Screens(output);
 		Assert.Contains("text achvNotifText: 1", screens[0]);
 		Assert.Contains("frame ACHIEVEMENTSFRAME Shown", screens[1]);
 		Assert.Contains("text name: Barkeep", screens[1]);
@@ -122,11 +109,11 @@ public class MapTests
 	public void TheStatsShowTheVenuesNumbersAndTheInfoFrameOpensFromTheCoinBar()
 	{
 		string dir = Harness.GrantedDataDir();
-		Play(dir, ToMap);
+		Harness.Play(dir, Harness.ToMap, offline: "1");
 		Harness.EditSave(dir, save => save.SetStringValueForKey("VENUE0_STATS_DAILY_COINS", "120/340"));
-		string output = Play(dir, ToMap + "press MapFrame DidPressStatistics; wait 2; screen; press StatsFrame DidPressBack; wait 2; "
-			+ "press CoinFrame DidPressEasterEggsInfo; wait 2; screen; press EventDropsInfoFrame DidPressBack; wait 2; screen");
-		string[] screens = Screens(output);
+		string output = Harness.Play(dir, Harness.ToMap + "press MapFrame DidPressStatistics; wait 2; screen; press StatsFrame DidPressBack; wait 2; "
+			+ "press CoinFrame DidPressEasterEggsInfo; wait 2; screen; press EventDropsInfoFrame DidPressBack; wait 2; screen", offline: "1");
+		string[] screens = Harness.Screens(output);
 		Assert.Contains("frame STATSFRAME Shown", screens[0]);
 		Assert.Contains("text categoryText: Days played\ntext scoreText: 2", screens[0]);
 		Assert.Contains("text dailyAmount0: 120", screens[0]);
@@ -146,14 +133,14 @@ public class MapTests
 		Assert.Contains("EARN_COINS", Enumerable.Range(0, 40).Select(i => tasks.GetRandomDailyTask(2)));
 
 		string dir = Harness.GrantedDataDir();
-		Play(dir, ToMap);
+		Harness.Play(dir, Harness.ToMap, offline: "1");
 		int Streak(bool done, int streak, int hoursAgo) {
 			Harness.EditSave(dir, save => {
 				save.SetKeyValue("DAILY_GOAL_DONE", done ? 1 : 0);
 				save.SetKeyValue("DAILY_GOAL_STREAK", streak);
 				save.SetStringValueForKey("DAILY_GOAL_START", DateTime.Now.AddHours(-hoursAgo).ToString());
 			});
-			Play(dir, ToMap);
+			Harness.Play(dir, Harness.ToMap, offline: "1");
 			return Harness.LoadSave(dir).LevelForKey("DAILY_GOAL_STREAK");
 		}
 		Assert.Equal(3, Streak(true, 3, 10));

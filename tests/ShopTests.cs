@@ -6,27 +6,15 @@ using Xunit;
 /// <summary>The upgrade shop, venue upgrades and the venue boost, through the program.</summary>
 public class ShopTests
 {
-	const string ToMap = "wait 8; press MainMenuFrame DidPressDayPlus; press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; ";
 	const string ToShop = "press MapFrame DidPressUpgrades; wait 2; press ShopItem DidPressExpandButton; wait 1; ";
 	const string Buy = "press ShopUpgradePanel DidPressBuyButton; wait 1; ";
-	const string ServeFirst = "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); wait 3; ";
-
-	static string[] Screens(string output)
-	{
-		return output.Split("== scene").Skip(1).ToArray();
-	}
-
-	static string Play(string dir, string input)
-	{
-		return Harness.Play(dir, input, offline: "1");
-	}
 
 	[Fact]
 	public void AnUpgradeIsBoughtWithCoinsThenWithGemsAndTheDayUsesItsLevel()
 	{
 		string dir = Harness.GrantedDataDir();
-		string output = Play(dir, ToMap + ToShop + Buy + "screen; press ShopPurchaseModal PurchaseMoreCurrency; wait 1; screen");
-		string[] screens = Screens(output);
+		string output = Harness.Play(dir, Harness.ToMap + ToShop + Buy + "screen; press ShopPurchaseModal PurchaseMoreCurrency; wait 1; screen", offline: "1");
+		string[] screens = Harness.Screens(output);
 		Assert.Contains("frame SHOPFRAME Shown", screens[0]);
 		Assert.Contains("text upgradeTitle: Red potion quality", screens[0]);
 		Assert.Contains("text modalButton: Get more coins", screens[0]);
@@ -38,9 +26,9 @@ public class ShopTests
 			save.EarnCoins(50);
 			save.EarnRubyGems(5);
 		});
-		output = Play(dir, ToMap + ToShop + Buy + "screen; " + Buy + "screen; press ShopFrame DidPressBack; wait 2; "
-			+ Harness.Venue0Day + "wait 10; " + ServeFirst + "tap Tip(Clone); wait 3; screen");
-		screens = Screens(output);
+		output = Harness.Play(dir, Harness.ToMap + ToShop + Buy + "screen; " + Buy + "screen; press ShopFrame DidPressBack; wait 2; "
+			+ Harness.Venue0Day + "wait 10; " + Harness.ServeFirst + "tap Tip(Clone); wait 3; screen", offline: "1");
+		screens = Harness.Screens(output);
 		Assert.Contains("text rubyPriceText: 5", screens[0]);
 		Assert.DoesNotContain("coinPriceText", screens[0]);
 		Assert.Contains("text buyText: Max Level!", screens[1]);
@@ -56,13 +44,13 @@ public class ShopTests
 	public void AVenuesUpgradesAreBoughtFromItsVenueFrame()
 	{
 		string dir = Harness.GrantedDataDir();
-		Play(dir, ToMap);
+		Harness.Play(dir, Harness.ToMap, offline: "1");
 		Harness.EditSave(dir, save => {
 			save.EarnCoins(100);
 			save.EarnSapphireGems(2);
 		});
-		string[] screens = Screens(Play(dir, ToMap + "tap Map/VenueLocation0/MapVenue(Clone); wait 2; press VenueFrame DidPressUpgrades; wait 2; screen; "
-			+ Buy + "screen; press ShopFrame DidPressBack; wait 2; screen; press VenueFrame DidPressPlay; wait 12; tap VenueManager/venue0_tip_decor"));
+		string[] screens = Harness.Screens(Harness.Play(dir, Harness.ToMap + "tap Map/VenueLocation0/MapVenue(Clone); wait 2; press VenueFrame DidPressUpgrades; wait 2; screen; "
+			+ Buy + "screen; press ShopFrame DidPressBack; wait 2; screen; press VenueFrame DidPressPlay; wait 12; tap VenueManager/venue0_tip_decor", offline: "1"));
 		Assert.Contains("frame SHOPFRAME Shown\nframe VENUEFRAME Hidden", screens[0]);
 		Assert.Contains("text activeTab: Venues", screens[0]);
 		Assert.Contains("text upgradeTitle: Starluck Tavern", screens[0]);
@@ -85,9 +73,9 @@ public class ShopTests
 	public void AWatchedAdBoostsTheVenueSoItsNextDayEarnsDouble()
 	{
 		string dir = Harness.GrantedDataDir();
-		string output = Harness.Play(dir, ToMap + "press MapVenueLabel OnPressBoost; wait 1; screen; press WatchAdFrame DidPressWatchAd; wait 2; screen; "
-			+ "press WatchAdFrame DidPressBack; wait 2; " + Harness.Venue0Day + "wait 10; " + ServeFirst + "tap Tip(Clone); wait 100; screen");
-		string[] screens = Screens(output);
+		string output = Harness.Play(dir, Harness.ToMap + "press MapVenueLabel OnPressBoost; wait 1; screen; press WatchAdFrame DidPressWatchAd; wait 2; screen; "
+			+ "press WatchAdFrame DidPressBack; wait 2; " + Harness.Venue0Day + "wait 10; " + Harness.ServeFirst + "tap Tip(Clone); wait 100; screen");
+		string[] screens = Harness.Screens(output);
 		Assert.Contains("frame WATCHADFRAME Shown", screens[0]);
 		Assert.Contains("text resultText: Boost ready! Your next day here earns double.", screens[1]);
 		string result = screens[2];

@@ -27,11 +27,6 @@ public class SnackTests
 		return dir;
 	}
 
-	internal static string[] Screens(string output)
-	{
-		return output.Split("== scene").Skip(1).ToArray();
-	}
-
 	[Fact]
 	public void TheGrillCooksASnackForTheCustomerAndTheBinTakesItOnlyOnceTopped()
 	{
@@ -41,7 +36,7 @@ public class SnackTests
 			+ "tap Tip(Clone); wait 2; screen; tap Grill/SnackMaker1; wait 3.5; drag " + Snack + " TrashBin; wait 1; screen; "
 			+ "drag GarnishSack1 " + Snack + "; drag " + Snack + " TrashBin; wait 1; screen; wait 150; screen", offline: "1");
 
-		string[] screens = Screens(output);
+		string[] screens = Harness.Screens(output);
 		// A snack costs 2 to cook; cooked without the herbs the customer asked for, it is refused.
 		Assert.Contains("text CoinText: -2", screens[0]);
 		Assert.Contains("text CustomerText: 0", screens[1]);
@@ -64,7 +59,7 @@ public class SnackTests
 		string output = Harness.Play(dir, ToPlayedDay + PourForBoss + "screen; drag CondimentJar1 " + Boss + "Cup1/ServingCup(Clone); wait 1; screen; "
 			+ "drag CondimentJar1 " + Boss + "Cup2/ServingCup(Clone); wait 3; tap Tip(Clone); wait 3; screen; wait 120", offline: "1");
 
-		string[] screens = Screens(output);
+		string[] screens = Harness.Screens(output);
 		// The boss asked for honey in both drinks: plain, or with honey in only one, is not its order.
 		Assert.Contains("text CustomerText: 0", screens[0]);
 		Assert.Contains("text CustomerText: 0", screens[1]);
@@ -82,7 +77,7 @@ public class SnackTests
 		string output = Harness.Play(dir, ToPlayedDay + PourForBoss + rune + "Cup1/ServingCup(Clone); wait 1; " + rune + "Cup2/ServingCup(Clone); wait 1; screen; "
 			+ "wait 8; " + rune + "Cup2/ServingCup(Clone); wait 3; tap Tip(Clone); wait 3; screen", offline: "1");
 
-		string[] screens = Screens(output);
+		string[] screens = Harness.Screens(output);
 		// The spawner cools down for 10 s after a cast, so the second drink still lacks its rune.
 		Assert.Contains("text CustomerText: 0", screens[0]);
 		// Twice the bill of two drinks of 10 with a rune of 4, and a tip of ceil(0.25 x 56) = 14.
