@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -119,25 +117,10 @@ public class GameDayTests
 		Assert.Equal(1, Harness.LoadSave(dir).LevelForKey("SHOW_LEVEL_AD"));
 	}
 
-	/// <summary>The program in this process, past the input lines, for rules read off its objects.</summary>
-	static void Open(string lines)
-	{
-		Harness.ResetEngine();
-		new Driver(TextWriter.Null).Launch();
-		Run(lines);
-	}
-
-	static void Run(string lines)
-	{
-		foreach (string line in lines.Split("; ")) {
-			new Driver(TextWriter.Null).Execute(line);
-		}
-	}
-
 	[Fact]
 	public void OrdersKeepToTheVenueComponentBudget()
 	{
-		Open("wait 8; scene Game; wait 4");
+		Harness.Open("wait 8; scene Game; wait 4");
 		VenueData venue = GameManager.Instance.GetVenueForIndex(0);
 		venue.ordersPerCustomer[0].chance = new PreferenceString("0/0/1");
 		venue.componentsPerOrder[0].chance = new PreferenceString("0/1");
@@ -155,11 +138,6 @@ public class GameDayTests
 		CupData drink = Assert.IsType<DrinkOrderData>(Assert.Single(orders)).Data;
 		Assert.Equal(CupSize.Small, drink.cupSize);
 		Assert.Contains(Assert.Single(drink.fills).FillValue, new short[] { 1, 2 });
-	}
-
-	static string Label(string name)
-	{
-		return GameObject.Find(name) == null ? null : GameObject.Find(name).GetComponent<Text>().text;
 	}
 
 	static CupData Drink(CupSize size, params Fill[] fills)
@@ -190,7 +168,7 @@ public class GameDayTests
 	[Fact]
 	public void AFilledCupIsRefusedByItsOwnColourAndByAMixTheVenueLacks()
 	{
-		Open(Day + "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) RedDispenser; wait 3; "
+		Harness.Open(Day + "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) RedDispenser; wait 3; "
 			+ "drag WorkArea/Spot1/MixingCup(Clone) YellowDispenser; wait 3");
 
 		Assert.NotNull(GameObject.Find("WorkArea/Spot1/MixingCup(Clone)"));
@@ -201,24 +179,24 @@ public class GameDayTests
 	[Fact]
 	public void ServingOneOfSeveralItemsGivesEightPatienceUpToTheMaximum()
 	{
-		Open("wait 8; scene Game; wait 2");
+		Harness.Open("wait 8; scene Game; wait 2");
 		VenueData venue = GameManager.Instance.GetVenueForIndex(0);
 		venue.ordersPerCustomer[0].chance = new PreferenceString("0/0/1");
 		venue.totalComponents[0].max = 3;
-		Run("wait 8; drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag CupArea/Slot2/MixingCup(Clone) RedDispenser; wait 3; "
+		Harness.Run("wait 8; drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag CupArea/Slot2/MixingCup(Clone) RedDispenser; wait 3; "
 			+ "drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); wait 1");
 		// A loose cup is for a customer with one glass left; this one has three.
 		Assert.NotNull(GameObject.Find("WorkArea/Spot1/MixingCup(Clone)"));
 
 		Customer customer = Object.FindObjectOfType<Customer>();
 		customer.Patience = 10;
-		Run("drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone)/Cups/Cup1/ServingCup(Clone); wait 2.5");
+		Harness.Run("drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone)/Cups/Cup1/ServingCup(Clone); wait 2.5");
 		// 10 and 8, less the 2.7 s the drag and the wait took.
 		Assert.InRange(customer.Patience, 15f, 15.5f);
 
 		float max = customer.customerData.maxPatience;
 		customer.Patience = max - 2;
-		Run("drag WorkArea/Spot2/MixingCup(Clone) Walkers/Customer(Clone)/Cups/Cup2/ServingCup(Clone); wait 2.5");
+		Harness.Run("drag WorkArea/Spot2/MixingCup(Clone) Walkers/Customer(Clone)/Cups/Cup2/ServingCup(Clone); wait 2.5");
 		Assert.InRange(customer.Patience, max - 2f, max - 0.5f);
 		// One glass is still to be served, so the customer stays at the counter.
 		Assert.NotNull(GameObject.Find("Walkers/Customer(Clone)/Cups/Cup3/ServingCup(Clone)"));
@@ -227,35 +205,35 @@ public class GameDayTests
 	[Fact]
 	public void TheClockRunsTheDayLengthAndTheGoalIsItOverTheMeanArrivalTime()
 	{
-		Open("wait 8; scene Game; wait 2");
+		Harness.Open("wait 8; scene Game; wait 2");
 		VenueData venue = GameManager.Instance.GetVenueForIndex(0);
 		venue.dayDurationOverride = new[] { new RangeSpecificInt { startDay = 0, endDay = 0, value = 30 } };
 		venue.arrivalRates[0].min = 5;
 		venue.arrivalRates[0].max = 15;
-		Run("wait 2");
-		Assert.Equal("Serve 3 customers", Label("GoalText"));
+		Harness.Run("wait 2");
+		Assert.Equal("Serve 3 customers", Harness.Text("GoalText"));
 
-		Run("wait 10");
+		Harness.Run("wait 10");
 		Image clock = Object.FindObjectOfType<TimePanel>().GetComponent<Image>();
 		float before = clock.fillAmount;
-		Run("wait 6");
+		Harness.Run("wait 6");
 		Assert.Equal(6f / 30f, before - clock.fillAmount, 2);
 	}
 
 	[Fact]
 	public void TheDayEndsOnlyOnceTheLastCustomerHasLeftAndItsTipIsCollected()
 	{
-		Open(Day + "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); wait 2");
+		Harness.Open(Day + "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); wait 2");
 		GameManager.Instance.ForceEndDay();
-		Run("wait 0.5");
+		Harness.Run("wait 0.5");
 		Assert.Equal("GAMEFRAME", PPFrameManager.Instance.CurrentFrame.Identifier);
 		Assert.NotNull(Object.FindObjectOfType<Tip>());
 
-		Run("wait 10");
+		Harness.Run("wait 10");
 		Assert.Equal("EVALFRAME", PPFrameManager.Instance.CurrentFrame.Identifier);
 		// The bill of 10 and two emblems of 10: everyone left happy and nothing was wasted.
-		Assert.Equal("30", Label("EarningsValue"));
-		Assert.Equal("3", Label("TipsValue"));
+		Assert.Equal("30", Harness.Text("EarningsValue"));
+		Assert.Equal("3", Harness.Text("TipsValue"));
 		Assert.Equal(33f, PlayerSaveData.Instance.CurrentCoins);
 	}
 }

@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
 
 /// <summary>The map hub, its venues and the daily goal, achievements and stats, through the program.</summary>

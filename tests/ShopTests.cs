@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -91,23 +90,9 @@ public class ShopTests
 	/// <summary>The program in this process with the shop open over the map of a new save.</summary>
 	static void OpenShop()
 	{
-		Harness.ResetEngine();
-		new Driver(TextWriter.Null).Launch();
-		Run("wait 8; scene MapScene; wait 10");
+		Harness.Open("wait 8; scene MapScene; wait 10");
 		PPFrameManager.Instance.ShowShop(ShopItemCategory.Items, -1);
-		Run("wait 2");
-	}
-
-	static void Run(string lines)
-	{
-		foreach (string line in lines.Split("; ")) {
-			new Driver(TextWriter.Null).Execute(line);
-		}
-	}
-
-	static string Label(string name)
-	{
-		return GameObject.Find(name) == null ? null : GameObject.Find(name).GetComponent<UnityEngine.UI.Text>().text;
+		Harness.Run("wait 2");
 	}
 
 	static string[] Rows()
@@ -127,13 +112,13 @@ public class ShopTests
 
 		save.SetKeyValue("RED_DISP_LEVEL", 3);
 		Assert.True(shop.CanBuyKey("RED_DISP_CAPACITY", 2));
-		Run("press ShopPanel SwitchCategory; wait 2");
+		Harness.Run("press ShopPanel SwitchCategory; wait 2");
 		// A venue's upgrades are listed once the venue is bought.
 		Assert.Equal(new[] { "VENUE0" }, Rows());
 		save.SetKeyValue("UNLOCK_VENUE1", 1);
-		Run("press ShopPanel SwitchCategory; wait 2");
+		Harness.Run("press ShopPanel SwitchCategory; wait 2");
 		Assert.Equal(new[] { "RED_DISP_CAPACITY", "RED_DISP_LEVEL" }, Rows());
-		Run("press ShopPanel SwitchCategory; wait 2");
+		Harness.Run("press ShopPanel SwitchCategory; wait 2");
 		Assert.Equal(new[] { "VENUE0", "VENUE1" }, Rows());
 	}
 
@@ -143,40 +128,40 @@ public class ShopTests
 		OpenShop();
 		PlayerSaveData save = PlayerSaveData.Instance;
 		string StoreFromModal() {
-			Run("press ShopPurchaseModal PurchaseMoreCurrency; wait 1");
+			Harness.Run("press ShopPurchaseModal PurchaseMoreCurrency; wait 1");
 			string store = PPFrameManager.Instance.CurrentFrame.subId;
 			PPFrameManager.Instance.HideAll(true);
 			PPFrameManager.Instance.ShowShop(ShopItemCategory.Items, 0);
-			Run("wait 2");
+			Harness.Run("wait 2");
 			return store;
 		}
 		save.EarnRubyGems(4);
-		Run("press ShopItem DidPressExpandButton; wait 1; " + Buy);
+		Harness.Run("press ShopItem DidPressExpandButton; wait 1; " + Buy);
 		// The upgrade panel asks for CurrencyType.Coin, which the modal reads as coins.
-		Assert.Equal("Get more coins", Label("modalButton"));
+		Assert.Equal("Get more coins", Harness.Text("modalButton"));
 		Assert.Equal("INAPPFRAMECOINS", StoreFromModal());
 
 		save.EarnCoins(1000);
-		Assert.Equal("50", Label("coinPriceText"));
-		Assert.Null(Label("rubyPriceText"));
-		Run(Buy);
+		Assert.Equal("50", Harness.Text("coinPriceText"));
+		Assert.Null(Harness.Text("rubyPriceText"));
+		Harness.Run(Buy);
 		Assert.Equal(2, save.LevelForKey("RED_DISP_LEVEL"));
 		Assert.Equal(950f, save.CurrentCoins);
 		Assert.Equal(4, save.CurrentRubies);
-		Assert.Null(Label("coinPriceText"));
-		Assert.Equal("5", Label("rubyPriceText"));
+		Assert.Null(Harness.Text("coinPriceText"));
+		Assert.Equal("5", Harness.Text("rubyPriceText"));
 
 		// Enough coins but short of rubies: nothing is bought and the modal offers gems.
-		Run(Buy);
-		Assert.Equal("Get more gems", Label("modalButton"));
+		Harness.Run(Buy);
+		Assert.Equal("Get more gems", Harness.Text("modalButton"));
 		Assert.Equal(2, save.LevelForKey("RED_DISP_LEVEL"));
 		Assert.Equal(950f, save.CurrentCoins);
 		Assert.Equal("INAPPFRAMEGEMS", StoreFromModal());
 		save.EarnRubyGems(1);
-		Run(Buy + Buy);
+		Harness.Run(Buy + Buy);
 		Assert.Equal(3, save.LevelForKey("RED_DISP_LEVEL"));
 		Assert.Equal(950f, save.CurrentCoins);
 		Assert.Equal(0, save.CurrentRubies);
-		Assert.Null(Label("modalButton"));
+		Assert.Null(Harness.Text("modalButton"));
 	}
 }

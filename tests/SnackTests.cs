@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,7 +6,7 @@ using Xunit;
 public class SnackTests
 {
 	/// <summary>From the main menu of a save with days played into venue 0's day.</summary>
-	const string ToPlayedDay = "wait 8; press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; " + Harness.Venue0Day;
+	internal const string ToPlayedDay = "wait 8; press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; " + Harness.Venue0Day;
 	const string Boss = "Walkers/Boss(Clone)/Cups/";
 	const string PourForBoss = "wait 10; drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag CupArea/Slot2/MixingCup(Clone) RedDispenser; wait 3; "
 		+ "drag WorkArea/Spot1/MixingCup(Clone) " + Boss + "Cup1/ServingCup(Clone); wait 0.5; drag WorkArea/Spot2/MixingCup(Clone) " + Boss + "Cup2/ServingCup(Clone); wait 3; ";
@@ -85,60 +84,38 @@ public class SnackTests
 		Assert.Contains("text CoinText: 70", screens[1]);
 	}
 
-	internal static void Run(string lines)
-	{
-		foreach (string line in lines.Split("; ")) {
-			new Driver(TextWriter.Null).Execute(line);
-		}
-	}
-
-	/// <summary>The program in this process: the save is changed at the main menu, then the lines run.</summary>
-	internal static void Open(System.Action<PlayerSaveData> edit, string lines)
-	{
-		Harness.ResetEngine();
-		new Driver(TextWriter.Null).Launch();
-		Run("wait 8");
-		edit(PlayerSaveData.Instance);
-		Run(lines);
-	}
-
 	static void Own(PlayerSaveData save, string item, int level = 1)
 	{
 		save.SetKeyValue(item + "_UNLOCK", 1);
 		save.SetKeyValue(item + "_LEVEL", level);
 	}
 
-	internal static string CoinText()
-	{
-		return GameObject.Find("CoinText").GetComponent<UnityEngine.UI.Text>().text;
-	}
-
 	[Fact]
 	public void ABoosterFromTheBagGoesToTheCustomerWhoAsksForIt()
 	{
-		Open(save => { Own(save, "RUBY"); save.EarnRubyGems(20); }, Harness.ToDay + "wait 10");
+		Harness.Open(Harness.ToDay + "wait 10", save => { Own(save, "RUBY"); save.EarnRubyGems(20); });
 		// A customer asks for a booster now and then; its bubble shows the amount it pays.
 		Customer asker = null;
 		for (int t = 0; t < 60 && asker == null; t++) {
-			Run("wait 1");
+			Harness.Run("wait 1");
 			asker = Object.FindObjectsOfType<Customer>().FirstOrDefault(c => c.IsBoosterAllowed(new BoosterData("RUBY", 0, null, 0)));
 		}
 		Assert.NotNull(asker);
 		int amount = int.Parse(Object.FindObjectsOfType<BoosterBubble>().Single(b => b.IsActive()).price.text);
 		asker.name = "Asker";
-		Run("drag BoosterBag1 Walkers/Asker; wait 1");
+		Harness.Run("drag BoosterBag1 Walkers/Asker; wait 1");
 		Assert.Equal(19, Object.FindObjectOfType<BoosterMaker>().GetQuantity());
 		Assert.Equal(asker.customerData.maxPatience, asker.Patience);
 
-		Run("drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Asker; wait 3; tap Tip(Clone); wait 3");
+		Harness.Run("drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Asker; wait 3; tap Tip(Clone); wait 3");
 		int bill = 10 + amount;
-		Assert.Equal((bill + Mathf.CeilToInt(0.25f * bill)).ToString(), CoinText());
+		Assert.Equal((bill + Mathf.CeilToInt(0.25f * bill)).ToString(), Harness.Text("CoinText"));
 	}
 
 	[Fact]
 	public void ASnackIsPricedAtItsUpgradeLevelOnTheGrillAndInOrders()
 	{
-		Open(save => Own(save, "SKEWER", 2), "scene Game; wait 8; tap Grill/SnackMaker1; wait 3.5");
+		Harness.Open("scene Game; wait 8; tap Grill/SnackMaker1; wait 3.5", save => Own(save, "SKEWER", 2));
 		Assert.Equal(8f, Object.FindObjectOfType<Snack>().snackData.price);
 		Assert.Equal(8f, GameManager.Instance.GenerateSnackOrder(1).Data.price);
 		PlayerSaveData.Instance.SetKeyValue("SKEWER_LEVEL", 1);
@@ -148,7 +125,7 @@ public class SnackTests
 	[Fact]
 	public void TheBoosterBagShowsFullAboveAHundredHalfAboveTenAndLowAboveNone()
 	{
-		Open(save => { Own(save, "RUBY"); save.EarnRubyGems(150); }, "scene Game; wait 4");
+		Harness.Open("scene Game; wait 4", save => { Own(save, "RUBY"); save.EarnRubyGems(150); });
 		BoosterMaker bag = Object.FindObjectOfType<BoosterMaker>();
 		SpriteRenderer gems = GameObject.Find("BoosterBag1/gemRenderer").GetComponent<SpriteRenderer>();
 		Assert.Equal("rubies_full", gems.sprite.name);
@@ -164,8 +141,8 @@ public class SnackTests
 	[Fact]
 	public void ARuneAddsItsLevelsPriceAndItsPatienceButNoDiscardCostAndCoolsDownByItsLevel()
 	{
-		Open(save => { Own(save, "FIRE_RUNE", 2); save.SetKeyValue("FIRE_RUNE_COOLDOWN", 2); }, "scene Game; wait 12; "
-			+ "drag RuneManager/RuneSlot1/RuneSpawner(Clone) Walkers/Customer(Clone)/Cups/Cup1/ServingCup(Clone); wait 1");
+		Harness.Open("scene Game; wait 12; drag RuneManager/RuneSlot1/RuneSpawner(Clone) Walkers/Customer(Clone)/Cups/Cup1/ServingCup(Clone); wait 1",
+			save => { Own(save, "FIRE_RUNE", 2); save.SetKeyValue("FIRE_RUNE_COOLDOWN", 2); });
 		CupData cup = Object.FindObjectOfType<ServingCup>().CupData;
 		Assert.Single(cup.runes);
 		Assert.Equal(6f, cup.price);
@@ -173,9 +150,9 @@ public class SnackTests
 		Assert.Equal(0f, cup.discardCost);
 
 		RuneSpawner spawner = Object.FindObjectOfType<RuneSpawner>();
-		Run("wait 6");
+		Harness.Run("wait 6");
 		Assert.NotNull(spawner.cooldownRoutine);
-		Run("wait 2");
+		Harness.Run("wait 2");
 		Assert.Null(spawner.cooldownRoutine);
 	}
 

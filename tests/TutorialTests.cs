@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using Bribedex;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,25 +7,7 @@ using Xunit;
 /// <summary>The first day's tutorial, and the rules its states, conditions and saver follow.</summary>
 public class TutorialTests
 {
-	static void Run(string lines)
-	{
-		foreach (string line in lines.Split("; ")) {
-			new Driver(TextWriter.Null).Execute(line);
-		}
-	}
-
-	static void Open(string lines)
-	{
-		Harness.ResetEngine();
-		new Driver(TextWriter.Null).Launch();
-		Run(lines);
-	}
-
-	static string Bubble()
-	{
-		GameObject text = GameObject.Find("TutorialManager/TextBubble/TutorialText");
-		return text == null ? null : text.GetComponent<Text>().text;
-	}
+	const string Bubble = "TutorialManager/TextBubble/TutorialText";
 
 	static float Clock()
 	{
@@ -37,41 +18,41 @@ public class TutorialTests
 	public void TheFirstDayTutorialGuidesAServeAndIsSavedAsComplete()
 	{
 		// The first customer reaches the counter about 10 s after the day loads.
-		Open(Harness.ToDay + "wait 7");
-		Assert.Equal("Welcome to your potion shop! Here comes your first customer.", Bubble());
+		Harness.Open(Harness.ToDay + "wait 7");
+		Assert.Equal("Welcome to your potion shop! Here comes your first customer.", Harness.Text(Bubble));
 		Assert.NotNull(GameObject.Find("Gnome"));
-		Run("wait 2");
+		Harness.Run("wait 2");
 		Assert.Equal(1f, Clock());
 
-		Run("wait 2");
-		Assert.Equal("Drag an empty cup onto the red dispenser to fill it.", Bubble());
+		Harness.Run("wait 2");
+		Assert.Equal("Drag an empty cup onto the red dispenser to fill it.", Harness.Text(Bubble));
 		Assert.True(Clock() < 1f);
-		Run("drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3");
-		Assert.Equal("Now drag the potion to the customer.", Bubble());
-		Run("drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); wait 3");
-		Assert.Equal("The customer paid! Tap the coins to collect them.", Bubble());
+		Harness.Run("drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3");
+		Assert.Equal("Now drag the potion to the customer.", Harness.Text(Bubble));
+		Harness.Run("drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); wait 3");
+		Assert.Equal("The customer paid! Tap the coins to collect them.", Harness.Text(Bubble));
 		// Until the coins are collected no cup can be dragged.
-		Run("drag CupArea/Slot2/MixingCup(Clone) RedDispenser; wait 3");
+		Harness.Run("drag CupArea/Slot2/MixingCup(Clone) RedDispenser; wait 3");
 		Assert.NotNull(GameObject.Find("CupArea/Slot2/MixingCup(Clone)"));
 
-		Run("tap Tip(Clone); wait 1");
-		Assert.Null(Bubble());
+		Harness.Run("tap Tip(Clone); wait 1");
+		Assert.Null(Harness.Text(Bubble));
 		Assert.False(GameManager.Instance.hasTutorial);
 		Assert.Equal(1, Harness.LoadSave(System.Environment.GetEnvironmentVariable("GAME_DATA_DIR")).LevelForKey("TUTORIAL_VENUE0_DAY0_START"));
-		Run("drag CupArea/Slot2/MixingCup(Clone) RedDispenser; wait 1");
+		Harness.Run("drag CupArea/Slot2/MixingCup(Clone) RedDispenser; wait 1");
 		Assert.Null(GameObject.Find("CupArea/Slot2/MixingCup(Clone)"));
 
 		// Played again, the first day has no tutorial.
-		Run("press GameFrame DidPause; wait 1; press PauseFrame DidPressRestart; wait 12");
+		Harness.Run("press GameFrame DidPause; wait 1; press PauseFrame DidPressRestart; wait 12");
 		Assert.Equal("GAMEFRAME", PPFrameManager.Instance.CurrentFrame.Identifier);
-		Assert.Null(Bubble());
+		Assert.Null(Harness.Text(Bubble));
 		Assert.False(GameManager.Instance.hasTutorial);
 
 		// Its end waits on the evaluation for the way on.
-		Run("wait 120");
+		Harness.Run("wait 120");
 		Assert.Equal("EVALFRAME", PPFrameManager.Instance.CurrentFrame.Identifier);
-		Assert.Equal("Well done! Your first day is over. Tap the button to go on.", Bubble());
-		Run("press EvalFrame DidPressBack; wait 1");
+		Assert.Equal("Well done! Your first day is over. Tap the button to go on.", Harness.Text(Bubble));
+		Harness.Run("press EvalFrame DidPressBack; wait 1");
 		Assert.Equal(1, PlayerSaveData.Instance.LevelForKey("TUTORIAL_VENUE0_DAY1_END"));
 	}
 
@@ -105,7 +86,7 @@ public class TutorialTests
 	[Fact]
 	public void StatesLeaveOnTheirExitConditionOrJumpByNavigationAndTheLastEndsTheTutorial()
 	{
-		Open("wait 8");
+		Harness.Open("wait 8");
 		var ended = new List<TutorialPhase>();
 		Singleton<EventManager>.Instance.AddListener<TutorialPhaseChange>(e => ended.Add(e.state));
 		TutorialManager manager = Start(Data("{'key':'A','exitCondition':'GO','navigationConditions':[{'key':'GO','value':'D'},{'key':'SKIP','value':'D'}],'actionData':[{'key':'InA'}]},"
@@ -121,7 +102,7 @@ public class TutorialTests
 		// The exit condition wins over a navigation pair on the same event; a state with no exit
 		// condition runs its actions and passes on at once.
 		Raise("GO");
-		Run("wait 0.1");
+		Harness.Run("wait 0.1");
 		Assert.Null(GameObject.Find("InA"));
 		Assert.Null(GameObject.Find("InB"));
 		Assert.NotNull(GameObject.Find("InC"));
@@ -131,18 +112,18 @@ public class TutorialTests
 		Assert.Equal(3, Harness.LoadSave(System.Environment.GetEnvironmentVariable("GAME_DATA_DIR")).LevelForKey("TEST_LEVEL"));
 
 		Raise("BACK");
-		Run("wait 0.1");
+		Harness.Run("wait 0.1");
 		Assert.Null(GameObject.Find("InC"));
 		Assert.NotNull(GameObject.Find("InA"));
 		Raise("SKIP");
-		Run("wait 0.1");
+		Harness.Run("wait 0.1");
 		Assert.Null(GameObject.Find("InA"));
 		Assert.NotNull(GameObject.Find("InD"));
 		Assert.False(tap.enabled);
 		Assert.Empty(ended);
 
 		Raise("DONE");
-		Run("wait 0.1");
+		Harness.Run("wait 0.1");
 		Assert.Null(GameObject.Find("InD"));
 		Assert.Null(manager.currentData);
 		Assert.Equal(new[] { TutorialPhase.Ended }, ended);
@@ -154,7 +135,7 @@ public class TutorialTests
 	[Fact]
 	public void ATutorialIsPossibleOnlyWhileEnabledAndNotComplete()
 	{
-		Open("wait 8");
+		Harness.Open("wait 8");
 		TutorialCollection tutorials = Resources.Load<TutorialCollection>("Tutorials/TutorialCollection");
 		Assert.NotNull(tutorials.EventIsPossible("VENUE0_DAY0_START"));
 		Assert.Null(tutorials.EventIsPossible("VENUE0_DAY5_START"));
