@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -10,13 +8,12 @@ public class GameDayTests
 {
 	// The Game scene from the menu; the first customer waits at the counter 10 s after it loads.
 	const string Day = Harness.ToDay + "wait 10; ";
-	const string ServeFirst = "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); wait 3; ";
 
 	[Fact]
 	public void ADayRunsFromPregameToEvaluationIsSavedAndLeadsBackToTheMap()
 	{
 		string dir = Harness.GrantedDataDir();
-		string output = Harness.Play(dir, Harness.ToDay + "wait 4; screen; wait 6; screen; " + ServeFirst
+		string output = Harness.Play(dir, Harness.ToDay + "wait 4; screen; wait 6; screen; " + Harness.ServeFirst
 			+ "tap Tip(Clone); wait 100; screen; press EvalFrame DidPressBack; wait 10; screen");
 
 		int pregame = output.IndexOf("frame PREGAMEFRAME");
@@ -42,10 +39,10 @@ public class GameDayTests
 	[Fact]
 	public void ADrinkMatchingTheOrderIsPaidAndTippedAndAWrongOneIsNot()
 	{
-		string output = Harness.Play(Harness.GrantedDataDir(), Day + ServeFirst + "screen; tap Tip(Clone); wait 3; screen; "
+		string output = Harness.Play(Harness.GrantedDataDir(), Day + Harness.ServeFirst + "screen; tap Tip(Clone); wait 3; screen; "
 			+ "drag CupArea/Slot2/MixingCup(Clone) YellowDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); wait 45; screen");
 
-		string[] screens = output.Split("== scene");
+		string[] screens = Harness.Screens(output);
 		// Served and gone, the customer left coins on the counter that count only once tapped.
 		Assert.Contains("text CoinText: 0", screens[screens.Length - 3]);
 		Assert.Contains("text CustomerText: 1", screens[screens.Length - 3]);
@@ -65,14 +62,14 @@ public class GameDayTests
 			+ "drag CupArea/Slot2/MixingCup(Clone) RedDispenser; wait 3; tap YellowDispenser; screen; "
 			+ "tap RedDispenser; wait 1; screen; wait 3; screen; wait 100");
 
-		string[] screens = output.Split("== scene");
+		string[] screens = Harness.Screens(output);
 		// Two pours empty it; a tap on a dispenser that is not empty does nothing.
-		Assert.Contains("text RefillText(Clone): Tap to refill", screens[1]);
-		Assert.Contains("text CoinText: 0", screens[1]);
-		Assert.Contains("text RefillText(Clone): Refilling...", screens[2]);
-		Assert.Contains("text Expense(Clone): -5", screens[2]);
-		Assert.Contains("text CoinText: -5", screens[2]);
-		Assert.DoesNotContain("RefillText", screens[3]);
+		Assert.Contains("text RefillText(Clone): Tap to refill", screens[0]);
+		Assert.Contains("text CoinText: 0", screens[0]);
+		Assert.Contains("text RefillText(Clone): Refilling...", screens[1]);
+		Assert.Contains("text Expense(Clone): -5", screens[1]);
+		Assert.Contains("text CoinText: -5", screens[1]);
+		Assert.DoesNotContain("RefillText", screens[2]);
 		// Full again: the day ends with none of its stock used.
 		Assert.Equal(0, Harness.LoadSave(dir).LevelForKey("RED_DISP_USED"));
 	}
@@ -87,17 +84,17 @@ public class GameDayTests
 			+ "drag WorkArea/Spot1/MixingCup(Clone) Walkers/Boss(Clone)/Cups/Cup1/ServingCup(Clone); wait 0.5; "
 			+ "drag WorkArea/Spot2/MixingCup(Clone) Walkers/Boss(Clone)/Cups/Cup2/ServingCup(Clone); wait 3; tap Tip(Clone); wait 3; screen");
 
-		string[] screens = output.Split("== scene");
-		Assert.Contains("text DayText: Day 10", screens[1]);
-		Assert.Contains("text GoalText: Serve the boss!", screens[1]);
+		string[] screens = Harness.Screens(output);
+		Assert.Contains("text DayText: Day 10", screens[0]);
+		Assert.Contains("text GoalText: Serve the boss!", screens[0]);
 		// With two glasses to fill the boss takes no loose cup, and while it stays no other
 		// customer comes in.
 		Assert.DoesNotContain("Nothing named WorkArea", output);
-		Assert.Contains("Nothing named Walkers/Customer(Clone) on screen", screens[1]);
-		Assert.Contains("text CustomerText: 0", screens[2]);
+		Assert.Contains("Nothing named Walkers/Customer(Clone) on screen", screens[0]);
+		Assert.Contains("text CustomerText: 0", screens[1]);
 		// Twice the bill of 20, and a tip of ceil(0.25 x 40) = 10.
-		Assert.Contains("text CoinText: 50", screens[3]);
-		Assert.Contains("text CustomerText: 1", screens[3]);
+		Assert.Contains("text CoinText: 50", screens[2]);
+		Assert.Contains("text CustomerText: 1", screens[2]);
 	}
 
 	[Fact]
@@ -105,40 +102,25 @@ public class GameDayTests
 	{
 		string dir = Harness.GrantedDataDir();
 		// The back key pauses no day under the first day's tutorial, which ends once a tip is collected.
-		string output = Harness.Play(dir, Day + ServeFirst + "tap Tip(Clone); wait 1; back; wait 1; screen; wait 200; back; wait 1; screen; "
+		string output = Harness.Play(dir, Day + Harness.ServeFirst + "tap Tip(Clone); wait 1; back; wait 1; screen; wait 200; back; wait 1; screen; "
 			+ "press GameFrame DidPause; wait 1; press PauseFrame DidPressRestart; wait 4; screen; wait 7; "
 			+ "press GameFrame DidPause; wait 1; press PauseFrame DidPressExit; wait 10; screen");
 
-		string[] screens = output.Split("== scene");
-		Assert.Contains("frame PAUSEFRAME Shown\nframe GAMEFRAME Shown", screens[1]);
+		string[] screens = Harness.Screens(output);
+		Assert.Contains("frame PAUSEFRAME Shown\nframe GAMEFRAME Shown", screens[0]);
 		// 200 s under the pause and the day is still on.
-		Assert.Contains("frame GAMEFRAME Shown", screens[2]);
-		Assert.DoesNotContain("PAUSEFRAME", screens[2]);
-		Assert.Contains("frame PREGAMEFRAME", screens[3]);
-		Assert.Contains("text DayText: Day 1", screens[3]);
-		Assert.StartsWith(" MapScene", screens[4]);
+		Assert.Contains("frame GAMEFRAME Shown", screens[1]);
+		Assert.DoesNotContain("PAUSEFRAME", screens[1]);
+		Assert.Contains("frame PREGAMEFRAME", screens[2]);
+		Assert.Contains("text DayText: Day 1", screens[2]);
+		Assert.StartsWith(" MapScene", screens[3]);
 		Assert.Equal(1, Harness.LoadSave(dir).LevelForKey("SHOW_LEVEL_AD"));
-	}
-
-	/// <summary>The program in this process, past the input lines, for rules read off its objects.</summary>
-	static void Open(string lines)
-	{
-		Harness.ResetEngine();
-		new Driver(TextWriter.Null).Launch();
-		Run(lines);
-	}
-
-	static void Run(string lines)
-	{
-		foreach (string line in lines.Split("; ")) {
-			new Driver(TextWriter.Null).Execute(line);
-		}
 	}
 
 	[Fact]
 	public void OrdersKeepToTheVenueComponentBudget()
 	{
-		Open("wait 8; scene Game; wait 4");
+		Harness.Open("wait 8; scene Game; wait 4");
 		VenueData venue = GameManager.Instance.GetVenueForIndex(0);
 		venue.ordersPerCustomer[0].chance = new PreferenceString("0/0/1");
 		venue.componentsPerOrder[0].chance = new PreferenceString("0/1");
@@ -156,11 +138,6 @@ public class GameDayTests
 		CupData drink = Assert.IsType<DrinkOrderData>(Assert.Single(orders)).Data;
 		Assert.Equal(CupSize.Small, drink.cupSize);
 		Assert.Contains(Assert.Single(drink.fills).FillValue, new short[] { 1, 2 });
-	}
-
-	static string Label(string name)
-	{
-		return GameObject.Find(name) == null ? null : GameObject.Find(name).GetComponent<Text>().text;
 	}
 
 	static CupData Drink(CupSize size, params Fill[] fills)
@@ -191,7 +168,7 @@ public class GameDayTests
 	[Fact]
 	public void AFilledCupIsRefusedByItsOwnColourAndByAMixTheVenueLacks()
 	{
-		Open(Day + "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) RedDispenser; wait 3; "
+		Harness.Open(Day + "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) RedDispenser; wait 3; "
 			+ "drag WorkArea/Spot1/MixingCup(Clone) YellowDispenser; wait 3");
 
 		Assert.NotNull(GameObject.Find("WorkArea/Spot1/MixingCup(Clone)"));
@@ -202,24 +179,24 @@ public class GameDayTests
 	[Fact]
 	public void ServingOneOfSeveralItemsGivesEightPatienceUpToTheMaximum()
 	{
-		Open("wait 8; scene Game; wait 2");
+		Harness.Open("wait 8; scene Game; wait 2");
 		VenueData venue = GameManager.Instance.GetVenueForIndex(0);
 		venue.ordersPerCustomer[0].chance = new PreferenceString("0/0/1");
 		venue.totalComponents[0].max = 3;
-		Run("wait 8; drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag CupArea/Slot2/MixingCup(Clone) RedDispenser; wait 3; "
+		Harness.Run("wait 8; drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag CupArea/Slot2/MixingCup(Clone) RedDispenser; wait 3; "
 			+ "drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); wait 1");
 		// A loose cup is for a customer with one glass left; this one has three.
 		Assert.NotNull(GameObject.Find("WorkArea/Spot1/MixingCup(Clone)"));
 
 		Customer customer = Object.FindObjectOfType<Customer>();
 		customer.Patience = 10;
-		Run("drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone)/Cups/Cup1/ServingCup(Clone); wait 2.5");
+		Harness.Run("drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone)/Cups/Cup1/ServingCup(Clone); wait 2.5");
 		// 10 and 8, less the 2.7 s the drag and the wait took.
 		Assert.InRange(customer.Patience, 15f, 15.5f);
 
 		float max = customer.customerData.maxPatience;
 		customer.Patience = max - 2;
-		Run("drag WorkArea/Spot2/MixingCup(Clone) Walkers/Customer(Clone)/Cups/Cup2/ServingCup(Clone); wait 2.5");
+		Harness.Run("drag WorkArea/Spot2/MixingCup(Clone) Walkers/Customer(Clone)/Cups/Cup2/ServingCup(Clone); wait 2.5");
 		Assert.InRange(customer.Patience, max - 2f, max - 0.5f);
 		// One glass is still to be served, so the customer stays at the counter.
 		Assert.NotNull(GameObject.Find("Walkers/Customer(Clone)/Cups/Cup3/ServingCup(Clone)"));
@@ -228,35 +205,35 @@ public class GameDayTests
 	[Fact]
 	public void TheClockRunsTheDayLengthAndTheGoalIsItOverTheMeanArrivalTime()
 	{
-		Open("wait 8; scene Game; wait 2");
+		Harness.Open("wait 8; scene Game; wait 2");
 		VenueData venue = GameManager.Instance.GetVenueForIndex(0);
 		venue.dayDurationOverride = new[] { new RangeSpecificInt { startDay = 0, endDay = 0, value = 30 } };
 		venue.arrivalRates[0].min = 5;
 		venue.arrivalRates[0].max = 15;
-		Run("wait 2");
-		Assert.Equal("Serve 3 customers", Label("GoalText"));
+		Harness.Run("wait 2");
+		Assert.Equal("Serve 3 customers", Harness.Text("GoalText"));
 
-		Run("wait 10");
+		Harness.Run("wait 10");
 		Image clock = Object.FindObjectOfType<TimePanel>().GetComponent<Image>();
 		float before = clock.fillAmount;
-		Run("wait 6");
+		Harness.Run("wait 6");
 		Assert.Equal(6f / 30f, before - clock.fillAmount, 2);
 	}
 
 	[Fact]
 	public void TheDayEndsOnlyOnceTheLastCustomerHasLeftAndItsTipIsCollected()
 	{
-		Open(Day + "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); wait 2");
+		Harness.Open(Day + "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); wait 2");
 		GameManager.Instance.ForceEndDay();
-		Run("wait 0.5");
+		Harness.Run("wait 0.5");
 		Assert.Equal("GAMEFRAME", PPFrameManager.Instance.CurrentFrame.Identifier);
 		Assert.NotNull(Object.FindObjectOfType<Tip>());
 
-		Run("wait 10");
+		Harness.Run("wait 10");
 		Assert.Equal("EVALFRAME", PPFrameManager.Instance.CurrentFrame.Identifier);
 		// The bill of 10 and two emblems of 10: everyone left happy and nothing was wasted.
-		Assert.Equal("30", Label("EarningsValue"));
-		Assert.Equal("3", Label("TipsValue"));
+		Assert.Equal("30", Harness.Text("EarningsValue"));
+		Assert.Equal("3", Harness.Text("TipsValue"));
 		Assert.Equal(33f, PlayerSaveData.Instance.CurrentCoins);
 	}
 }

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -6,27 +5,15 @@ using Xunit;
 /// <summary>The upgrade shop, venue upgrades and the venue boost, through the program.</summary>
 public class ShopTests
 {
-	const string ToMap = "wait 8; press MainMenuFrame DidPressDayPlus; press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; ";
 	const string ToShop = "press MapFrame DidPressUpgrades; wait 2; press ShopItem DidPressExpandButton; wait 1; ";
 	const string Buy = "press ShopUpgradePanel DidPressBuyButton; wait 1; ";
-	const string ServeFirst = "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); wait 3; ";
-
-	static string[] Screens(string output)
-	{
-		return output.Split("== scene").Skip(1).ToArray();
-	}
-
-	static string Play(string dir, string input)
-	{
-		return Harness.Play(dir, input, offline: "1");
-	}
 
 	[Fact]
 	public void AnUpgradeIsBoughtWithCoinsThenWithGemsAndTheDayUsesItsLevel()
 	{
 		string dir = Harness.GrantedDataDir();
-		string output = Play(dir, ToMap + ToShop + Buy + "screen; press ShopPurchaseModal PurchaseMoreCurrency; wait 1; screen");
-		string[] screens = Screens(output);
+		string output = Harness.Play(dir, Harness.ToMap + ToShop + Buy + "screen; press ShopPurchaseModal PurchaseMoreCurrency; wait 1; screen", offline: "1");
+		string[] screens = Harness.Screens(output);
 		Assert.Contains("frame SHOPFRAME Shown", screens[0]);
 		Assert.Contains("text upgradeTitle: Red potion quality", screens[0]);
 		Assert.Contains("text modalButton: Get more coins", screens[0]);
@@ -38,9 +25,9 @@ public class ShopTests
 			save.EarnCoins(50);
 			save.EarnRubyGems(5);
 		});
-		output = Play(dir, ToMap + ToShop + Buy + "screen; " + Buy + "screen; press ShopFrame DidPressBack; wait 2; "
-			+ Harness.Venue0Day + "wait 10; " + ServeFirst + "tap Tip(Clone); wait 3; screen");
-		screens = Screens(output);
+		output = Harness.Play(dir, Harness.ToMap + ToShop + Buy + "screen; " + Buy + "screen; press ShopFrame DidPressBack; wait 2; "
+			+ Harness.Venue0Day + "wait 10; " + Harness.ServeFirst + "tap Tip(Clone); wait 3; screen", offline: "1");
+		screens = Harness.Screens(output);
 		Assert.Contains("text rubyPriceText: 5", screens[0]);
 		Assert.DoesNotContain("coinPriceText", screens[0]);
 		Assert.Contains("text buyText: Max Level!", screens[1]);
@@ -56,13 +43,13 @@ public class ShopTests
 	public void AVenuesUpgradesAreBoughtFromItsVenueFrame()
 	{
 		string dir = Harness.GrantedDataDir();
-		Play(dir, ToMap);
+		Harness.Play(dir, Harness.ToMap, offline: "1");
 		Harness.EditSave(dir, save => {
 			save.EarnCoins(100);
 			save.EarnSapphireGems(2);
 		});
-		string[] screens = Screens(Play(dir, ToMap + "tap Map/VenueLocation0/MapVenue(Clone); wait 2; press VenueFrame DidPressUpgrades; wait 2; screen; "
-			+ Buy + "screen; press ShopFrame DidPressBack; wait 2; screen; press VenueFrame DidPressPlay; wait 12; tap VenueManager/venue0_tip_decor"));
+		string[] screens = Harness.Screens(Harness.Play(dir, Harness.ToMap + "tap Map/VenueLocation0/MapVenue(Clone); wait 2; press VenueFrame DidPressUpgrades; wait 2; screen; "
+			+ Buy + "screen; press ShopFrame DidPressBack; wait 2; screen; press VenueFrame DidPressPlay; wait 12; tap VenueManager/venue0_tip_decor", offline: "1"));
 		Assert.Contains("frame SHOPFRAME Shown\nframe VENUEFRAME Hidden", screens[0]);
 		Assert.Contains("text activeTab: Venues", screens[0]);
 		Assert.Contains("text upgradeTitle: Starluck Tavern", screens[0]);
@@ -85,9 +72,9 @@ public class ShopTests
 	public void AWatchedAdBoostsTheVenueSoItsNextDayEarnsDouble()
 	{
 		string dir = Harness.GrantedDataDir();
-		string output = Harness.Play(dir, ToMap + "press MapVenueLabel OnPressBoost; wait 1; screen; press WatchAdFrame DidPressWatchAd; wait 2; screen; "
-			+ "press WatchAdFrame DidPressBack; wait 2; " + Harness.Venue0Day + "wait 10; " + ServeFirst + "tap Tip(Clone); wait 100; screen");
-		string[] screens = Screens(output);
+		string output = Harness.Play(dir, Harness.ToMap + "press MapVenueLabel OnPressBoost; wait 1; screen; press WatchAdFrame DidPressWatchAd; wait 2; screen; "
+			+ "press WatchAdFrame DidPressBack; wait 2; " + Harness.Venue0Day + "wait 10; " + Harness.ServeFirst + "tap Tip(Clone); wait 100; screen");
+		string[] screens = Harness.Screens(output);
 		Assert.Contains("frame WATCHADFRAME Shown", screens[0]);
 		Assert.Contains("text resultText: Boost ready! Your next day here earns double.", screens[1]);
 		string result = screens[2];
@@ -103,23 +90,9 @@ public class ShopTests
 	/// <summary>The program in this process with the shop open over the map of a new save.</summary>
 	static void OpenShop()
 	{
-		Harness.ResetEngine();
-		new Driver(TextWriter.Null).Launch();
-		Run("wait 8; scene MapScene; wait 10");
+		Harness.Open("wait 8; scene MapScene; wait 10");
 		PPFrameManager.Instance.ShowShop(ShopItemCategory.Items, -1);
-		Run("wait 2");
-	}
-
-	static void Run(string lines)
-	{
-		foreach (string line in lines.Split("; ")) {
-			new Driver(TextWriter.Null).Execute(line);
-		}
-	}
-
-	static string Label(string name)
-	{
-		return GameObject.Find(name) == null ? null : GameObject.Find(name).GetComponent<UnityEngine.UI.Text>().text;
+		Harness.Run("wait 2");
 	}
 
 	static string[] Rows()
@@ -139,13 +112,13 @@ public class ShopTests
 
 		save.SetKeyValue("RED_DISP_LEVEL", 3);
 		Assert.True(shop.CanBuyKey("RED_DISP_CAPACITY", 2));
-		Run("press ShopPanel SwitchCategory; wait 2");
+		Harness.Run("press ShopPanel SwitchCategory; wait 2");
 		// A venue's upgrades are listed once the venue is bought.
 		Assert.Equal(new[] { "VENUE0" }, Rows());
 		save.SetKeyValue("UNLOCK_VENUE1", 1);
-		Run("press ShopPanel SwitchCategory; wait 2");
+		Harness.Run("press ShopPanel SwitchCategory; wait 2");
 		Assert.Equal(new[] { "RED_DISP_CAPACITY", "RED_DISP_LEVEL" }, Rows());
-		Run("press ShopPanel SwitchCategory; wait 2");
+		Harness.Run("press ShopPanel SwitchCategory; wait 2");
 		Assert.Equal(new[] { "VENUE0", "VENUE1" }, Rows());
 	}
 
@@ -155,40 +128,40 @@ public class ShopTests
 		OpenShop();
 		PlayerSaveData save = PlayerSaveData.Instance;
 		string StoreFromModal() {
-			Run("press ShopPurchaseModal PurchaseMoreCurrency; wait 1");
+			Harness.Run("press ShopPurchaseModal PurchaseMoreCurrency; wait 1");
 			string store = PPFrameManager.Instance.CurrentFrame.subId;
 			PPFrameManager.Instance.HideAll(true);
 			PPFrameManager.Instance.ShowShop(ShopItemCategory.Items, 0);
-			Run("wait 2");
+			Harness.Run("wait 2");
 			return store;
 		}
 		save.EarnRubyGems(4);
-		Run("press ShopItem DidPressExpandButton; wait 1; " + Buy);
+		Harness.Run("press ShopItem DidPressExpandButton; wait 1; " + Buy);
 		// The upgrade panel asks for CurrencyType.Coin, which the modal reads as coins.
-		Assert.Equal("Get more coins", Label("modalButton"));
+		Assert.Equal("Get more coins", Harness.Text("modalButton"));
 		Assert.Equal("INAPPFRAMECOINS", StoreFromModal());
 
 		save.EarnCoins(1000);
-		Assert.Equal("50", Label("coinPriceText"));
-		Assert.Null(Label("rubyPriceText"));
-		Run(Buy);
+		Assert.Equal("50", Harness.Text("coinPriceText"));
+		Assert.Null(Harness.Text("rubyPriceText"));
+		Harness.Run(Buy);
 		Assert.Equal(2, save.LevelForKey("RED_DISP_LEVEL"));
 		Assert.Equal(950f, save.CurrentCoins);
 		Assert.Equal(4, save.CurrentRubies);
-		Assert.Null(Label("coinPriceText"));
-		Assert.Equal("5", Label("rubyPriceText"));
+		Assert.Null(Harness.Text("coinPriceText"));
+		Assert.Equal("5", Harness.Text("rubyPriceText"));
 
 		// Enough coins but short of rubies: nothing is bought and the modal offers gems.
-		Run(Buy);
-		Assert.Equal("Get more gems", Label("modalButton"));
+		Harness.Run(Buy);
+		Assert.Equal("Get more gems", Harness.Text("modalButton"));
 		Assert.Equal(2, save.LevelForKey("RED_DISP_LEVEL"));
 		Assert.Equal(950f, save.CurrentCoins);
 		Assert.Equal("INAPPFRAMEGEMS", StoreFromModal());
 		save.EarnRubyGems(1);
-		Run(Buy + Buy);
+		Harness.Run(Buy + Buy);
 		Assert.Equal(3, save.LevelForKey("RED_DISP_LEVEL"));
 		Assert.Equal(950f, save.CurrentCoins);
 		Assert.Equal(0, save.CurrentRubies);
-		Assert.Null(Label("modalButton"));
+		Assert.Null(Harness.Text("modalButton"));
 	}
 }
