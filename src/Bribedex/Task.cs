@@ -26,9 +26,6 @@ namespace Bribedex
 			}
 		}
 
-		public bool Running { get { return running; } }
-		public bool Paused { get { return paused; } }
-
 		public void Start()
 		{
 			if (running || stopped)
