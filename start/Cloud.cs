@@ -28,10 +28,7 @@ public static class Cloud
 	/// <summary>A Text showing a language key's text (none for an empty key).</summary>
 	static Text Label(GameObject parent, string name, string key)
 	{
-		GameObject go = Build.Child(parent, name);
-		Text text = go.AddComponent<Text>();
-		Build.Set(go.AddComponent<LocalizedText>(), "key", key);
-		return text;
+		return Build.Label(parent, name, key).GetComponent<Text>();
 	}
 
 	static GameObject ConflictResolverFrame()
@@ -99,7 +96,7 @@ public static class Cloud
 	{
 		GameObject go = Build.Prefab("GetSaveFrame");
 		GetSaveFrame frame = Build.Frame<GetSaveFrame>(go, "GETSAVEFRAME");
-		frame.messageText = Label(go, "messageText", "").GetComponent<LocalizedText>();
+		frame.messageText = Build.Label(go, "messageText", "");
 		frame.closeButton = Build.Button(go, frame, "ButtonConfirm").gameObject;
 		Label(frame.closeButton, "closeText", "Button.OK!");
 		frame.continueButton = Build.Button(go, frame, "ButtonConfirm").gameObject;

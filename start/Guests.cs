@@ -1,7 +1,6 @@
 using System.Collections;
 using EnhancedUI.EnhancedScroller;
 using Lanretor.AssetLocation;
-using SmartLocalization.Editor;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
@@ -31,10 +30,10 @@ public static class Guests
 		Prefabs.Register("GuestPurchaseModal", () => {
 			GameObject go = Prefabs.NewAsset("GuestPurchaseModal", true);
 			GuestPurchaseModal modal = go.AddComponent<GuestPurchaseModal>();
-			Build.Set(modal, "title", Label(go, "modalTitle", "GuestUI.NotEnough_Title"));
-			Build.Set(modal, "description", Label(go, "modalDescription", "GuestUI.NotEnough_Text"));
+			Build.Set(modal, "title", Build.Label(go, "modalTitle", "GuestUI.NotEnough_Title"));
+			Build.Set(modal, "description", Build.Label(go, "modalDescription", "GuestUI.NotEnough_Text"));
 			GameObject more = Build.Button(go, modal, "PurchaseMoreCurrency").gameObject;
-			Build.Set(modal, "buttonText", Label(more, "modalButtonText", "ShopPurchaseModal.Button"));
+			Build.Set(modal, "buttonText", Build.Label(more, "modalButtonText", "ShopPurchaseModal.Button"));
 			Build.Button(go, modal, "CloseModal");
 			return Build.Done(go);
 		});
@@ -52,15 +51,6 @@ public static class Guests
 	{
 		manager.guestUIFramePrefab = Prefabs.Get("GuestFrame");
 		manager.gachaFramePrefab = Prefabs.Get("GachaFrame");
-	}
-
-	static LocalizedText Label(GameObject parent, string name, string key)
-	{
-		GameObject go = Build.Child(parent, name);
-		go.AddComponent<Text>();
-		LocalizedText text = go.AddComponent<LocalizedText>();
-		Build.Set(text, "key", key);
-		return text;
 	}
 
 	static Text Text(GameObject parent, string name)
@@ -124,9 +114,9 @@ public static class Guests
 
 		panel.bannerText = Text(panelGo, "bannerText");
 		panel.currency = PriceButton(panelGo, panel, "DidPressBuy");
-		panel.gachaLockedObject = Label(panelGo, "gachaLocked", "GuestUI.Gacha_Only").gameObject;
+		panel.gachaLockedObject = Build.Label(panelGo, "gachaLocked", "GuestUI.Gacha_Only").gameObject;
 		GameObject gacha = Build.Button(go, frame, "DidPressGachaMail").gameObject;
-		Label(gacha, "gachaText", "GuestUI.Gacha_Button");
+		Build.Label(gacha, "gachaText", "GuestUI.Gacha_Button");
 		Build.Button(go, frame, "DidPressBack");
 		return Build.Done(go);
 	}
@@ -155,7 +145,7 @@ public static class Guests
 		panel.icons = new[] { PriceButton(panelGo, panel, "DidPressBuy") };
 
 		panel.facebookButton = Build.Button(panelGo, panel, "TakeScreenshot").gameObject;
-		Label(panel.facebookButton, "shareText", "GuestUI.Share");
+		Build.Label(panel.facebookButton, "shareText", "GuestUI.Share");
 		panel.facebookButton.SetActive(false);
 		Build.Button(panelGo, panel, "DidPressShare");
 		Build.Button(go, frame, "DidPressBack");

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Lanretor.AssetLoader;
 using Lanretor.AssetLocation;
-using SmartLocalization.Editor;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -79,10 +78,7 @@ public static class MainMenu
 	/// <summary>A Text showing a language key's text.</summary>
 	static Text Label(GameObject parent, string name, string key)
 	{
-		GameObject go = Build.Child(parent, name);
-		Text text = go.AddComponent<Text>();
-		Build.Set(go.AddComponent<LocalizedText>(), "key", key);
-		return text;
+		return Build.Label(parent, name, key).GetComponent<Text>();
 	}
 
 	/// <summary>A dialog inside a frame, closed until the code opens it.</summary>

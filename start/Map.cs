@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Bribedex;
 using EnhancedUI.EnhancedScroller;
 using Lanretor.UI;
-using SmartLocalization.Editor;
 using TalnoRa.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -33,10 +32,10 @@ public static class Map
 			GameObject go = Prefabs.NewAsset("MapVenueLabel", true);
 			go.AddComponent<Animator>();
 			MapVenueLabel label = go.AddComponent<MapVenueLabel>();
-			label.mapLabel = Label(go, "mapLabel", "");
-			label.mapLabelBoosted = Label(go, "mapLabelBoosted", "");
+			label.mapLabel = Build.Label(go, "mapLabel", "");
+			label.mapLabelBoosted = Build.Label(go, "mapLabelBoosted", "");
 			label.mapLabelBoosted.gameObject.SetActive(false);
-			label.boostQtyLabel = Label(go, "boostQtyLabel", "");
+			label.boostQtyLabel = Build.Label(go, "boostQtyLabel", "");
 			label.progressText = Build.Child(go, "progressText").AddComponent<Text>();
 			label.lockImageActive = Build.Child(go, "lockImageActive").AddComponent<Image>();
 			Build.Button(go, label, "DidPressLabel");
@@ -48,7 +47,7 @@ public static class Map
 		Prefabs.Register("StatsItem", () => {
 			GameObject go = Prefabs.NewAsset("StatsItem", true);
 			StatsItem item = go.AddComponent<StatsItem>();
-			item.categoryText = Label(go, "categoryText", "");
+			item.categoryText = Build.Label(go, "categoryText", "");
 			item.scoreText = Build.Child(go, "scoreText").AddComponent<Text>();
 			return Build.Done(go);
 		});
@@ -57,11 +56,11 @@ public static class Map
 			GameObject go = Prefabs.NewAsset("AchievementsItem", true);
 			go.AddComponent<AudioSource>();
 			AchievementsItem item = go.AddComponent<AchievementsItem>();
-			Build.Set(item, "name", Label(go, "name", ""));
-			Build.Set(item, "description", Label(go, "description", ""));
+			Build.Set(item, "name", Build.Label(go, "name", ""));
+			Build.Set(item, "description", Build.Label(go, "description", ""));
 			Build.Set(item, "rewardText", Build.Child(go, "rewardText").AddComponent<Text>());
 			Build.Set(item, "claimButton", Build.Button(go, item, "DidPressClaim"));
-			Build.Set(item, "checkIcon", Label(go, "checkIcon", "Achievements.Claimed").gameObject.AddComponent<Image>());
+			Build.Set(item, "checkIcon", Build.Label(go, "checkIcon", "Achievements.Claimed").gameObject.AddComponent<Image>());
 			foreach (string particle in new[] { "bronze", "silver", "gold", "crystal" }) {
 				Build.Set(item, particle + "Burst", Particle(particle + "Burst"));
 				Build.Set(item, particle + "Glow", Particle(particle + "Glow"));
@@ -78,7 +77,7 @@ public static class Map
 		Prefabs.Register("EventDropsInfoFrame", () => {
 			GameObject go = Build.Prefab("EventDropsInfoFrame");
 			EventDropsInfoFrame frame = Build.Frame<EventDropsInfoFrame>(go, "EVENTDROPSINFOFRAME");
-			Label(go, "infoText", "EventDropsInfo.Text");
+			Build.Label(go, "infoText", "EventDropsInfo.Text");
 			Build.Button(go, frame, "DidPressBack");
 			return Build.Done(go);
 		});
@@ -105,16 +104,6 @@ public static class Map
 		manager.eventDropsInfoFramePrefab = Prefabs.Get("EventDropsInfoFrame");
 		manager.mapUIFramePrefab = Prefabs.Get("MapFrame");
 		manager.mapCoinsFramePrefab = Prefabs.Get("CoinFrame");
-	}
-
-	/// <summary>A Text showing a language key's text.</summary>
-	static LocalizedText Label(GameObject parent, string name, string key)
-	{
-		GameObject go = Build.Child(parent, name);
-		go.AddComponent<Text>();
-		LocalizedText text = go.AddComponent<LocalizedText>();
-		Build.Set(text, "key", key);
-		return text;
 	}
 
 	static GameObject Particle(string name)
@@ -156,8 +145,8 @@ public static class Map
 		frame.achvNotifText = Build.Child(frame.achvNotif, "achvNotifText").AddComponent<Text>();
 		frame.dailyTaskNotif = Build.Child(go, "dailyTaskNotif");
 		frame.dailyTaskNotif.AddComponent<Animator>();
-		frame.dailyTaskCheck = Label(frame.dailyTaskNotif, "dailyTaskCheck", "MapFrame.GoalDone").gameObject;
-		frame.dailyTaskExclam = Label(frame.dailyTaskNotif, "dailyTaskExclam", "MapFrame.GoalOpen").gameObject;
+		frame.dailyTaskCheck = Build.Label(frame.dailyTaskNotif, "dailyTaskCheck", "MapFrame.GoalDone").gameObject;
+		frame.dailyTaskExclam = Build.Label(frame.dailyTaskNotif, "dailyTaskExclam", "MapFrame.GoalOpen").gameObject;
 		foreach (string method in new[] { "DidPressUpgrades", "DidPressDailyReward", "DidPressStatistics", "DidPressGuestUI",
 			"DidPressSettings", "DidPressAchievements", "DidPressGoogleQuests" }) {
 			Build.Button(go, frame, method);
@@ -199,20 +188,20 @@ public static class Map
 		GameObject go = Build.Prefab("VenueFrame");
 		VenueFrame frame = Build.Frame<VenueFrame>(go, "VENUEFRAME");
 		Build.Set(frame, "venueList", Resources.Load<VenueList>("Data/VenueList"));
-		Build.Set(frame, "nameText", Label(go, "nameText", ""));
-		Build.Set(frame, "descriptionText", Label(go, "descriptionText", ""));
+		Build.Set(frame, "nameText", Build.Label(go, "nameText", ""));
+		Build.Set(frame, "descriptionText", Build.Label(go, "descriptionText", ""));
 		Build.Set(frame, "daysText", Build.Child(go, "daysText").AddComponent<Text>());
 		GameObject play = Build.Button(go, frame, "DidPressPlay").gameObject;
-		Label(play, "playText", "VenueFrame.Play");
+		Build.Label(play, "playText", "VenueFrame.Play");
 		Build.Set(frame, "playButton", play);
 		Build.Set(frame, "upgradesButton", Build.Button(go, frame, "DidPressUpgrades").gameObject);
 		GameObject buy = Build.Button(go, frame, "DidPressBuy").gameObject;
-		Label(buy, "buyText", "VenueFrame.Buy");
+		Build.Label(buy, "buyText", "VenueFrame.Buy");
 		Build.Set(frame, "buyButton", buy);
 		GameObject price = Build.Child(buy, "price");
 		ShopPrice shopPrice = price.AddComponent<ShopPrice>();
 		Build.Set(frame, "price", shopPrice);
-		Build.Set(frame, "lockedPanel", Label(go, "lockedPanel", "VenueFrame.Locked").gameObject);
+		Build.Set(frame, "lockedPanel", Build.Label(go, "lockedPanel", "VenueFrame.Locked").gameObject);
 		Build.Set(frame, "purchaseModalPrefab", Prefabs.Get("ShopPurchaseModal"));
 		Build.Button(go, frame, "DidPressBack");
 		return Build.Done(go);
@@ -270,7 +259,7 @@ public static class Map
 		Build.Set(frame, "taskDescription", Build.Child(go, "taskDescription").AddComponent<Text>());
 		Build.Set(frame, "timeRemainingText", Build.Child(go, "timeRemainingText").AddComponent<Text>());
 		Build.Set(frame, "prizeText", Build.Child(go, "prizeText").AddComponent<Text>());
-		Build.Set(frame, "completedStamp", Label(go, "completedStamp", "DailyReward.Completed").gameObject.AddComponent<Image>());
+		Build.Set(frame, "completedStamp", Build.Label(go, "completedStamp", "DailyReward.Completed").gameObject.AddComponent<Image>());
 		frame.scroller = Scroller(go);
 		Build.Button(go, frame, "DidPressBack");
 		return Build.Done(go);
@@ -286,12 +275,12 @@ public static class Map
 		Build.Set(frame, "taskDescription", Build.Child(go, "taskDescription").AddComponent<Text>());
 		Build.Set(frame, "timeRemainingText", Build.Child(go, "timeRemainingText").AddComponent<Text>());
 		GameObject watch = Build.Button(go, frame, "DidPressWatchAd").gameObject;
-		Label(watch, "watchVideoText", "DailyReward.WatchAd");
+		Build.Label(watch, "watchVideoText", "DailyReward.WatchAd");
 		Build.Set(frame, "watchVideoButton", watch);
 		GameObject collect = Build.Button(go, frame, "ReceiveReward").gameObject;
-		Label(collect, "getRewardsText", "DailyReward.Collect");
+		Build.Label(collect, "getRewardsText", "DailyReward.Collect");
 		Build.Set(frame, "getRewardsButton", collect);
-		GameObject noAds = Label(go, "noAdsAvailableModal", "DailyReward.NoAds").gameObject;
+		GameObject noAds = Build.Label(go, "noAdsAvailableModal", "DailyReward.NoAds").gameObject;
 		Build.Set(frame, "noAdsAvailableModal", noAds);
 		Build.Button(noAds, frame, "DidPressModalClose");
 		Build.Button(go, frame, "DidPressBack");

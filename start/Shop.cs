@@ -22,16 +22,6 @@ public static class Shop
 		manager.watchAdPrefab = Prefabs.Get("WatchAdFrame");
 	}
 
-	/// <summary>A Text showing a language key's text.</summary>
-	static LocalizedText Label(GameObject parent, string name, string key)
-	{
-		GameObject go = Prefabs.NewChild(parent, name, true);
-		go.AddComponent<Text>();
-		LocalizedText text = go.AddComponent<LocalizedText>();
-		Build.Set(text, "key", key);
-		return text;
-	}
-
 	/// <summary>Rating fills, one image per layer.</summary>
 	static T Ratings<T>(GameObject parent, string name, int layers) where T : RatingPanel
 	{
@@ -60,8 +50,8 @@ public static class Shop
 		Build.Set(panel, "audioSource", panelGo.AddComponent<AudioSource>());
 		Button tab = Build.Button(panelGo, panel, "SwitchCategory");
 		Build.Set(panel, "switchTabButton", tab);
-		Build.Set(panel, "inactiveTab", Label(tab.gameObject, "inactiveTab", "Shop.Venues"));
-		Build.Set(panel, "activeTab", Label(panelGo, "activeTab", "Shop.Items"));
+		Build.Set(panel, "inactiveTab", Build.Label(tab.gameObject, "inactiveTab", "Shop.Venues"));
+		Build.Set(panel, "activeTab", Build.Label(panelGo, "activeTab", "Shop.Items"));
 		Build.Set(panel, "upgradePanel", UpgradePanel(panelGo, frame, panel));
 		Build.Button(go, frame, "DidPressBack");
 		return Build.Done(go);
@@ -74,11 +64,11 @@ public static class Shop
 		ShopUpgradePanel upgrade = go.AddComponent<ShopUpgradePanel>();
 		Build.Set(upgrade, "shopframe", frame);
 		Build.Set(upgrade, "shopPanel", panel);
-		Build.Set(upgrade, "titleText", Label(go, "upgradeTitle", ""));
-		Build.Set(upgrade, "detailsText", Label(go, "upgradeDetails", ""));
+		Build.Set(upgrade, "titleText", Build.Label(go, "upgradeTitle", ""));
+		Build.Set(upgrade, "detailsText", Build.Label(go, "upgradeDetails", ""));
 		Button buy = Build.Button(go, upgrade, "DidPressBuyButton");
 		Build.Set(upgrade, "buyButton", buy);
-		Build.Set(upgrade, "buyButtonText", Label(buy.gameObject, "buyText", ""));
+		Build.Set(upgrade, "buyButtonText", Build.Label(buy.gameObject, "buyText", ""));
 		Build.Set(upgrade, "purchaseModalPrefab", Prefabs.Get("ShopPurchaseModal"));
 		Build.Set(upgrade, "shopPriceRegular", Price(go, "priceRegular"));
 		Build.Set(upgrade, "shopPriceSmall", Price(go, "priceSmall"));
@@ -120,11 +110,11 @@ public static class Shop
 		GameObject go = Prefabs.NewAsset("ShopItem", true);
 		go.AddComponent<Image>();
 		ShopItem item = go.AddComponent<ShopItem>();
-		LocalizedText title = Label(go, "itemTitle", "");
+		LocalizedText title = Build.Label(go, "itemTitle", "");
 		title.gameObject.AddComponent<Outline>();
 		Build.Set(item, "titleText", title.GetComponent<Text>());
 		Build.Set(item, "localizedTitleText", title);
-		Build.Set(item, "newText", Label(go, "newText", "Shop.New").GetComponent<Text>());
+		Build.Set(item, "newText", Build.Label(go, "newText", "Shop.New").GetComponent<Text>());
 		Build.Set(item, "backgroundImage", go.GetComponent<Image>());
 		Build.Set(item, "button", Build.Button(go, item, "DidPressExpandButton"));
 		Build.Set(item, "transformRect", go.transform);
@@ -137,10 +127,10 @@ public static class Shop
 	{
 		GameObject go = Prefabs.NewAsset("ShopPurchaseModal", true);
 		ShopPurchaseModal modal = go.AddComponent<ShopPurchaseModal>();
-		Build.Set(modal, "title", Label(go, "modalTitle", "ShopPurchaseModal.Title"));
-		Build.Set(modal, "description", Label(go, "modalDescription", "ShopPurchaseModal.Description"));
+		Build.Set(modal, "title", Build.Label(go, "modalTitle", "ShopPurchaseModal.Title"));
+		Build.Set(modal, "description", Build.Label(go, "modalDescription", "ShopPurchaseModal.Description"));
 		Button more = Build.Button(go, modal, "PurchaseMoreCurrency");
-		Build.Set(modal, "buttonText", Label(more.gameObject, "modalButton", "ShopPurchaseModal.Button"));
+		Build.Set(modal, "buttonText", Build.Label(more.gameObject, "modalButton", "ShopPurchaseModal.Button"));
 		Build.Button(go, modal, "CloseModal");
 		return Build.Done(go);
 	}
@@ -149,10 +139,10 @@ public static class Shop
 	{
 		GameObject go = Build.Prefab("WatchAdFrame");
 		WatchAdFrame frame = Build.Frame<WatchAdFrame>(go, "WATCHADFRAME");
-		frame.askModal = Label(go, "askText", "BoostFrame.Ask").gameObject;
-		Label(Build.Button(frame.askModal, frame, "DidPressWatchAd").gameObject, "watchText", "BoostFrame.Watch");
+		frame.askModal = Build.Label(go, "askText", "BoostFrame.Ask").gameObject;
+		Build.Label(Build.Button(frame.askModal, frame, "DidPressWatchAd").gameObject, "watchText", "BoostFrame.Watch");
 		frame.resultModal = Prefabs.NewChild(go, "result", true);
-		frame.resultText = Label(frame.resultModal, "resultText", "");
+		frame.resultText = Build.Label(frame.resultModal, "resultText", "");
 		Build.Button(go, frame, "DidPressBack");
 		return Build.Done(go);
 	}

@@ -1,7 +1,6 @@
 using System.Linq;
 using Lanretor.AssetLoader;
 using Lanretor.Monetization;
-using SmartLocalization.Editor;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -18,15 +17,15 @@ public static class Store
 		Prefabs.Register("PurchaseFrame", () => {
 			GameObject go = Build.Prefab("PurchaseFrame");
 			PurchaseFrame frame = Build.Frame<PurchaseFrame>(go, "PURCHASEFRAME");
-			Build.Set(frame, "title", Label(go, "title", ""));
-			Build.Set(frame, "body", Label(go, "body", ""));
+			Build.Set(frame, "title", Build.Label(go, "title", ""));
+			Build.Set(frame, "body", Build.Label(go, "body", ""));
 			Build.Set(frame, "doneButton", Build.Button(go, frame, "PurchaseComplete"));
 			return Build.Done(go);
 		});
 		Prefabs.Register("EventLootFrame", () => {
 			GameObject go = Build.Prefab("EventLootFrame");
 			EventLootFrame frame = Build.Frame<EventLootFrame>(go, "EVENTLOOTFRAME");
-			Label(go, "lootText", "EventLootFrame.Title");
+			Build.Label(go, "lootText", "EventLootFrame.Title");
 			Build.Set(frame, "buyButtonText", Build.Child(Build.Button(go, frame, "BuyLoot").gameObject, "buyButtonText").AddComponent<Text>());
 			Build.Button(go, frame, "DidPressBack");
 			return Build.Done(go);
@@ -34,7 +33,7 @@ public static class Store
 		Prefabs.Register("RemoveAdsFrame", () => {
 			GameObject go = Build.Prefab("RemoveAdsFrame");
 			RemoveAdsFrame frame = Build.Frame<RemoveAdsFrame>(go, "REMOVEADSFRAME");
-			Label(go, "removeAdsText", "RemoveAdsFrame.Title");
+			Build.Label(go, "removeAdsText", "RemoveAdsFrame.Title");
 			Build.Set(frame, "buyButtonText", Build.Child(Build.Button(go, frame, "BuyRemoveAds").gameObject, "buyButtonText").AddComponent<Text>());
 			Build.Button(go, frame, "DidPressBack");
 			return Build.Done(go);
@@ -43,7 +42,7 @@ public static class Store
 		Prefabs.Register("OffersItem", () => {
 			GameObject go = Prefabs.NewAsset("OffersItem", true);
 			OffersItem item = go.AddComponent<OffersItem>();
-			Build.Set(item, "itemName", Label(go, "itemName", ""));
+			Build.Set(item, "itemName", Build.Label(go, "itemName", ""));
 			Build.Set(item, "coinsCount", Build.Child(go, "coinsCount").AddComponent<Text>());
 			Build.Button(go, item, "DidPressBuyButton");
 			return Build.Done(go);
@@ -51,10 +50,10 @@ public static class Store
 		Prefabs.Register("OffersModal", () => {
 			GameObject go = Prefabs.NewAsset("OffersModal", true);
 			EarningModal modal = go.AddComponent<EarningModal>();
-			Build.Set(modal, "title", Label(go, "modalTitle", "").GetComponent<Text>());
-			Build.Set(modal, "description", Label(go, "modalDescription", "").GetComponent<Text>());
+			Build.Set(modal, "title", Build.Label(go, "modalTitle", "").GetComponent<Text>());
+			Build.Set(modal, "description", Build.Label(go, "modalDescription", "").GetComponent<Text>());
 			modal.confirmButton = Build.Button(go, modal, "Confirm").gameObject;
-			Build.Set(modal, "buttonText", Label(modal.confirmButton, "modalButtonText", "").GetComponent<Text>());
+			Build.Set(modal, "buttonText", Build.Label(modal.confirmButton, "modalButtonText", "").GetComponent<Text>());
 			modal.closeButton = Build.Button(go, modal, "Close").gameObject;
 			GameObject price = Build.Child(go, "price");
 			modal.shopPrice = price.AddComponent<ShopPrice>();
@@ -105,16 +104,6 @@ public static class Store
 		return banner;
 	}
 
-	/// <summary>A Text showing a language key's text.</summary>
-	static LocalizedText Label(GameObject parent, string name, string key)
-	{
-		GameObject go = Build.Child(parent, name);
-		go.AddComponent<Text>();
-		LocalizedText text = go.AddComponent<LocalizedText>();
-		Build.Set(text, "key", key);
-		return text;
-	}
-
 	/// <summary>The grid the tiles go in.</summary>
 	static GridLayoutGroup Grid(GameObject parent)
 	{
@@ -135,7 +124,7 @@ public static class Store
 		Build.Set(panel, "targetParent", grid.transform);
 		Build.Set(panel, "layoutGroup", grid);
 		Build.Set(panel, "inAppItemPrefab", Prefabs.Get("InAppItem"));
-		Build.Set(panel, "title", Label(panelGo, "title", ""));
+		Build.Set(panel, "title", Build.Label(panelGo, "title", ""));
 		Build.Set(panel, "inAppTemplates", InApps());
 		Build.Set(panel, "backButton", Build.Button(go, frame, "DidPressBack"));
 		return Build.Done(go);
@@ -147,7 +136,7 @@ public static class Store
 		AssetPlacer placer = go.AddComponent<AssetPlacer>();
 		InAppItem item = go.AddComponent<InAppItem>();
 		item.placer = placer;
-		Build.Set(item, "itemName", Label(go, "itemName", ""));
+		Build.Set(item, "itemName", Build.Label(go, "itemName", ""));
 		Build.Set(item, "coinsCount", Build.Child(go, "coinsCount").AddComponent<Text>());
 		GameObject buy = Build.Button(go, item, "DidPressBuyButton").gameObject;
 		Build.Set(item, "regularBuyButton", buy);
@@ -172,7 +161,7 @@ public static class Store
 		Build.Set(panel, "targetParent", grid.transform);
 		Build.Set(panel, "layoutGroup", grid);
 		Build.Set(panel, "inAppItemPrefab", Prefabs.Get("OffersItem"));
-		Build.Set(panel, "title", Label(panelGo, "title", ""));
+		Build.Set(panel, "title", Build.Label(panelGo, "title", ""));
 		Build.Set(panel, "inAppTemplates", InApps());
 		Build.Set(panel, "purchaseModalPrefab", Prefabs.Get("OffersModal"));
 		Build.Set(panel, "backButton", Build.Button(go, frame, "DidPressBack"));
