@@ -55,14 +55,11 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awakened, started, onEnableCalled;
-		internal int order;
-		static int nextOrder;
 
 		//--- life cycle
 		internal void Activate() {
 			if (!awakened) {
 				awakened = true;
-				order = nextOrder++;
 				PlayerLoop.Register(this);
 				Call("Awake");
 				if (destroyed || !gameObject.activeInHierarchy) return;

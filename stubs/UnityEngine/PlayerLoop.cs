@@ -102,7 +102,8 @@ namespace UnityEngine
 			SceneManagement.SceneManager.Clear();
 		}
 
-		static List<MonoBehaviour> Snapshot() { return behaviours.OrderBy(b => b.order).ToList(); }
+		/// <summary>The behaviours in the order they woke.</summary>
+		static List<MonoBehaviour> Snapshot() { return behaviours.ToList(); }
 
 		static void RunPendingStarts() {
 			for (int pass = 0; pass < 10; pass++) {
