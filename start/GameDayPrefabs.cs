@@ -15,7 +15,7 @@ public static class GameDayPrefabs
 	{
 		Prefabs.Register("Game/Customer", () => Customer("Customer", false));
 		Prefabs.Register("Game/Boss", () => Customer("Boss", true));
-		foreach (string figure in new[] { "customer_elf", "customer_dwarf", "customer_boss" }) {
+		foreach (string figure in new[] { "customer_elf", "customer_dwarf", "customer_boss", "customer_goblin" }) {
 			string key = figure.Substring("customer_".Length);
 			Prefabs.Register(figure, () => {
 				GameObject go = Build.Prefab(figure);

@@ -74,15 +74,22 @@ public class GameDayTests
 		Assert.Equal(0, Harness.LoadSave(dir).LevelForKey("RED_DISP_USED"));
 	}
 
+	const string Boss = "Walkers/Boss(Clone)/Cups/";
+	/// <summary>Two red drinks poured and set in the boss's two glasses.</summary>
+	internal const string PourForBoss = "wait 10; drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag CupArea/Slot2/MixingCup(Clone) RedDispenser; wait 3; "
+		+ "drag WorkArea/Spot1/MixingCup(Clone) " + Boss + "Cup1/ServingCup(Clone); wait 0.5; drag WorkArea/Spot2/MixingCup(Clone) " + Boss + "Cup2/ServingCup(Clone); wait 3; ";
+
 	[Fact]
-	public void TheBossComesOnTheTenthDayWithTwoDrinksAndPaysDouble()
+	public void TheBossComesOnTheTenthDayWithTwoHoneyedDrinksAndPaysDouble()
 	{
-		string dayPlus = string.Concat(System.Linq.Enumerable.Repeat("press MainMenuFrame DidPressDayPlus; ", 9));
-		string output = Harness.Play(Harness.GrantedDataDir(), "wait 8; " + dayPlus + "press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; " + Harness.Venue0Day + "wait 4; screen; wait 6; "
+		string dir = Harness.GrantedDataDir();
+		// Honey comes on the sixth day; a snack refuses it, and the jar keeps that unit.
+		string output = Harness.Play(dir, Harness.DayAfter(9) + "wait 4; screen; wait 6; "
 			+ "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag CupArea/Slot2/MixingCup(Clone) RedDispenser; wait 3; "
-			+ "drag WorkArea/Spot1/MixingCup(Clone) Walkers/Boss(Clone); wait 8; tap Walkers/Customer(Clone); screen; "
-			+ "drag WorkArea/Spot1/MixingCup(Clone) Walkers/Boss(Clone)/Cups/Cup1/ServingCup(Clone); wait 0.5; "
-			+ "drag WorkArea/Spot2/MixingCup(Clone) Walkers/Boss(Clone)/Cups/Cup2/ServingCup(Clone); wait 3; tap Tip(Clone); wait 3; screen");
+			+ "drag WorkArea/Spot1/MixingCup(Clone) Walkers/Boss(Clone); wait 8; tap Walkers/Customer(Clone); "
+			+ "drag WorkArea/Spot1/MixingCup(Clone) " + Boss + "Cup1/ServingCup(Clone); wait 0.5; drag WorkArea/Spot2/MixingCup(Clone) " + Boss + "Cup2/ServingCup(Clone); wait 3; screen; "
+			+ "tap Grill/SnackMaker1; wait 3.5; drag CondimentJar1 Grill/SnackMaker1/Slot1/Snack(Clone); tap AddOn(Clone); "
+			+ "drag CondimentJar1 " + Boss + "Cup1/ServingCup(Clone); wait 1; screen; drag CondimentJar1 " + Boss + "Cup2/ServingCup(Clone); wait 3; tap Tip(Clone); wait 3; screen; wait 120");
 
 		string[] screens = Harness.Screens(output);
 		Assert.Contains("text DayText: Day 10", screens[0]);
@@ -91,10 +98,14 @@ public class GameDayTests
 		// customer comes in.
 		Assert.DoesNotContain("Nothing named WorkArea", output);
 		Assert.Contains("Nothing named Walkers/Customer(Clone) on screen", screens[0]);
+		// The boss asked for honey in both drinks: plain, or with honey in only one, is not its order.
 		Assert.Contains("text CustomerText: 0", screens[1]);
-		// Twice the bill of 20, and a tip of ceil(0.25 x 40) = 10.
-		Assert.Contains("text CoinText: 50", screens[2]);
-		Assert.Contains("text CustomerText: 1", screens[2]);
+		Assert.Contains("text CustomerText: 0", screens[2]);
+		Assert.Contains("Nothing named AddOn(Clone) on screen", output);
+		// Twice the bill of two drinks of 10 with honey of 3, and a tip of ceil(0.25 x 52) = 13.
+		Assert.Contains("text CustomerText: 1", screens[3]);
+		Assert.Contains("text CoinText: 63", screens[3]);
+		Assert.Equal(2, Harness.LoadSave(dir).LevelForKey("HONEY_USED"));
 	}
 
 	[Fact]

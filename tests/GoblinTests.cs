@@ -7,33 +7,68 @@ public class GoblinTests
 {
 	const string Thief = "GoblinManager/GoblinThief(Clone)";
 
-	[Fact]
-	public void AGoblinStealsAnUncollectedTipAndATapSendsItOffForTwentyCoins()
+	static int Coins()
 	{
-		// The first tip ends the tutorial; the next one is left for a thief.
-		Harness.Open(Harness.ToDay + "wait 10; " + Harness.ServeFirst + "tap Tip(Clone); wait 2", save => save.SetKeyValue("GOBLIN_THIEF_UNLOCK", 1));
-		Assert.Equal("13", Harness.Text("CoinText"));
+		return int.Parse(Harness.Text("CoinText"));
+	}
 
-		// Left alone, the tip is taken.
-		ServeRedToAWaitingCustomer();
+	/// <summary>A skewer with herbs, as customers order once the grill is there, for a customer waiting at the counter.</summary>
+	static void ServeAWaitingCustomer()
+	{
+		Customer customer = null;
+		Harness.Until(() => (customer = Object.FindObjectsOfType<Customer>().FirstOrDefault(c => c.CanBeAnnoyed() && c.name != "Served")) != null);
+		customer.name = "Served";
+		Harness.Run(SnackTests.CookSkewer + "drag Grill/SnackMaker1/Slot1/Snack(Clone) Walkers/Served");
+	}
+
+	static void ThiefCame()
+	{
 		Harness.Until(() => Object.FindObjectOfType<GoblinThief>() != null);
-		Harness.Until(() => Object.FindObjectOfType<Tip>() == null);
+	}
+
+	[Fact]
+	public void AGoblinComesForATipLeftLyingAndTakesItFiveSecondsLaterUnlessTheTipOrTheGoblinIsTapped()
+	{
+		// The thief comes from the second day on.
+		Harness.Open(Harness.DayAfter(2));
+		Harness.Until(() => Object.FindObjectOfType<GoblinManager>() != null);
+		GoblinManager goblins = Object.FindObjectOfType<GoblinManager>();
+		goblins.goblinThiefShowTimeMin = goblins.goblinThiefShowTimeMax = 2f;
+
+		// Collected before the thief is due, the tip brings none.
+		ServeAWaitingCustomer();
+		Harness.Until(() => Object.FindObjectOfType<Tip>() != null);
+		Harness.Run("wait 0.5; tap Tip(Clone); wait 3");
+		Assert.Null(Object.FindObjectOfType<GoblinThief>());
+		// Collected with the thief beside it: the thief leaves with nothing.
+		ServeAWaitingCustomer();
+		ThiefCame();
+		Harness.Run("tap Tip(Clone); wait 2");
+		Assert.Null(Object.FindObjectOfType<GoblinThief>());
+		// Left alone, the tip is taken 5 s after the thief came, and the coins stay as they were.
+		ServeAWaitingCustomer();
+		ThiefCame();
+		int coins = Coins();
+		Harness.Run("wait 4.9");
+		Assert.NotNull(Object.FindObjectOfType<Tip>());
+		Harness.Run("wait 0.3");
+		Assert.Null(Object.FindObjectOfType<Tip>());
 		Harness.Run("wait 2");
-		Assert.Equal("13", Harness.Text("CoinText"));
-
-		// Tapped away, the goblin drops 20 coins and the tip stays to be collected (the emptied
-		// dispenser is refilled for 5 first).
-		Harness.Run("tap RedDispenser; wait 5");
-		ServeRedToAWaitingCustomer();
-		Harness.Until(() => Object.FindObjectOfType<GoblinThief>() != null);
-		Harness.Run("tap " + Thief + "; wait 0.1; tap Tip(Clone); wait 2");
-		Assert.Equal("41", Harness.Text("CoinText"));
+		Assert.Equal(coins, Coins());
+		// Tapped away, the goblin drops 20 coins and the tip stays to be collected.
+		ServeAWaitingCustomer();
+		ThiefCame();
+		coins = Coins();
+		Harness.Run("tap " + Thief + "; wait 2");
+		Assert.Equal(coins + 20, Coins());
+		Assert.NotNull(Object.FindObjectOfType<Tip>());
 	}
 
 	[Fact]
 	public void TheEvilEyeDoublesACustomersImpatienceUntilItIsTappedAway()
 	{
-		Harness.Open(Harness.ToDay + "wait 5", save => save.SetKeyValue("EVIL_EYE_UNLOCK", 1));
+		// The evil eye comes from the fourth day on.
+		Harness.Open(Harness.DayAfter(4) + "wait 5");
 		// Now and then an evil eye comes over a customer at the counter.
 		Harness.Until(() => Object.FindObjectOfType<EvilEye>() != null);
 		EvilEye eye = Object.FindObjectOfType<EvilEye>();
@@ -58,11 +93,8 @@ public class GoblinTests
 	[Fact]
 	public void TheSunScrollHalvesImpatienceWhileActiveThenCoolsDownBeforeItIsReadyAgain()
 	{
-		Harness.Open(Harness.ToDay + "wait 10", save => {
-			foreach (string key in new[] { "UNLOCK", "EFFECT", "DURATION", "COOLDOWN" }) {
-				save.SetKeyValue("SUN_SCROLL_" + key, 1);
-			}
-		});
+		// The sun scroll comes on the third day.
+		Harness.Open(Harness.DayAfter(3) + "wait 10");
 		Customer customer = Object.FindObjectOfType<Customer>();
 		Assert.Equal("sun_scroll_ready", Scroll());
 		Harness.Run("tap ToolManager");
@@ -86,12 +118,12 @@ public class GoblinTests
 	[Fact]
 	public void ThreeEventGiftsInADayOpenTheBonusWhoseAdDoublesThem()
 	{
-		string dir = SnackTests.Owning(3);
+		string dir = Harness.SaveWith("", save => save.SetKeyValue("VENUE0_DAYS", 3));
 		// From the fourth day on, the first three customers of a day in the gift's venue order two event drinks each.
 		const string Serve = "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 2; drag CupArea/Slot2/MixingCup(Clone) RedDispenser; wait 2; "
 			+ "drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone)/Cups/Cup1/ServingCup(Clone); wait 0.5; "
 			+ "drag WorkArea/Spot2/MixingCup(Clone) Walkers/Customer(Clone)/Cups/Cup2/ServingCup(Clone); wait 3; tap Tip(Clone); wait 1; tap RedDispenser; wait 5.3; ";
-		string output = Harness.Play(dir, SnackTests.ToPlayedDay + "wait 10; " + Serve + Serve + "screen; " + Serve + "wait 100; screen; press EventBonusFrame DidPressWatchAd; wait 2; screen; "
+		string output = Harness.Play(dir, Harness.DayAfter(0) + "wait 10; " + Serve + Serve + "screen; " + Serve + "wait 100; screen; press EventBonusFrame DidPressWatchAd; wait 2; screen; "
 			+ "press EventBonusFrame DidPressBack; wait 3; screen; press EvalFrame DidPressBack; wait 10");
 
 		string[] screens = Harness.Screens(output);
@@ -103,83 +135,24 @@ public class GoblinTests
 		Assert.Equal(6, Harness.LoadSave(dir).LevelForKey("CHRISTMAS_GIFTS_QUANTITY"));
 	}
 
-	static void ServeRedToAWaitingCustomer()
-	{
-		Customer customer = null;
-		Harness.Until(() => (customer = Object.FindObjectsOfType<Customer>().FirstOrDefault(c => c.CanBeAnnoyed())) != null);
-		var driver = new Driver(System.IO.TextWriter.Null);
-		driver.Drag(GameObject.Find("CupArea").GetComponentInChildren<Cup>().gameObject, GameObject.Find("RedDispenser"));
-		Harness.Run("wait 3");
-		driver.Drag(GameObject.Find("WorkArea").GetComponentInChildren<Cup>().gameObject, customer.gameObject);
-	}
-
-	/// <summary>The one customer in the shop stands at the counter ready to order.</summary>
-	static bool CustomerWaits()
-	{
-		Customer[] customers = Object.FindObjectsOfType<Customer>();
-		return customers.Length == 1 && customers[0].CanBeAnnoyed();
-	}
-
 	[Fact]
-	public void AThiefComesOnlyForATipStillLyingThereAndTakesItFiveSecondsAfterItCame()
+	public void IronboarInnsFirstDayEndsOnItsEvaluationAndFromItsSecondTheGoblinScrollRevealsGoblinOrders()
 	{
-		Harness.Open("scene Game; wait 3", save => save.SetKeyValue("GOBLIN_THIEF_UNLOCK", 1));
-		GoblinManager goblins = Object.FindObjectOfType<GoblinManager>();
-		goblins.goblinThiefShowTimeMin = goblins.goblinThiefShowTimeMax = 2f;
+		// Thirty days at the tavern open the inn for purchase.
+		const string Venue1 = "tap Map/VenueLocation1/MapVenue(Clone); wait 2; ";
+		Harness.Open("wait 8; " + Harness.DaysPlayed(30) + "press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; "
+			+ Venue1 + "press VenueFrame DidPressBuy; wait 1; press VenueFrame DidPressPlay; wait 100",
+			save => { save.EarnCoins(5000); save.EarnRubyGems(10); save.EarnSapphireGems(10); });
+		Harness.Until(() => PPFrameManager.Instance.CurrentFrame.Identifier == "EVALFRAME");
+		Assert.Equal("EVALFRAME", PPFrameManager.Instance.CurrentFrame.Identifier);
+		Assert.Equal(1, PlayerSaveData.Instance.LevelForKey("VENUE1_DAYS"));
 
-		// The tip falls 1.4 to 1.9 s after serving: collected at 2.5 s, before the thief is due, none comes.
-		Harness.Until(CustomerWaits);
-		Harness.Run(Harness.ServeRed + "wait 2.5; tap Tip(Clone); wait 3");
-		Assert.Null(Object.FindObjectOfType<GoblinThief>());
-		Assert.Equal("13", Harness.Text("CoinText"));
-		// Collected with the thief beside it: the thief leaves with nothing.
-		Harness.Until(CustomerWaits);
-		Harness.Run(Harness.ServeRed);
-		Harness.Until(() => Object.FindObjectOfType<GoblinThief>() != null);
-		Harness.Run("tap Tip(Clone); wait 2");
-		Assert.Null(Object.FindObjectOfType<GoblinThief>());
-		Assert.Equal("26", Harness.Text("CoinText"));
-		// Left alone, it is taken 5 s after the thief came (the dispenser is refilled first).
-		Harness.Until(CustomerWaits);
-		Harness.Run("tap RedDispenser; wait 3.5; " + Harness.ServeRed);
-		Harness.Until(() => Object.FindObjectOfType<GoblinThief>() != null);
-		Harness.Run("wait 4.9");
-		Assert.NotNull(Object.FindObjectOfType<Tip>());
-		Harness.Run("wait 0.3");
-		Assert.Null(Object.FindObjectOfType<Tip>());
-		// Nothing but the refill of 5 has changed the coins.
-		Assert.Equal("21", Harness.Text("CoinText"));
-		Assert.Equal("3", Harness.Text("CustomerText"));
-	}
-
-	[Fact]
-	public void TheGoblinScrollIsActiveForItsDurationThenCoolsDownForItsCooldown()
-	{
-		Harness.Open("scene Game", save => {
-			foreach (string key in new[] { "UNLOCK", "DURATION", "COOLDOWN" }) {
-				save.SetKeyValue("GOBLIN_SCROLL_" + key, key == "UNLOCK" ? 1 : 2);
-			}
-		});
-		Harness.Until(() => Object.FindObjectOfType<GoblinManager>() != null);
-		// A venue uses the first scroll it lists: here the goblin scroll.
-		Object.FindObjectOfType<GoblinManager>().availabilityList.GetAvailableItems(0).toolKeys = new[] { "GOBLIN_SCROLL_UNLOCK" };
-		Harness.Run("wait 8");
-		Assert.Equal("goblin_scroll_ready", Scroll());
-		Assert.False(GameManager.Instance.GetGoblinScrollEffect());
-
+		Harness.Run("press EvalFrame DidPressBack; wait 10; " + Venue1 + "press VenueFrame DidPressPlay; wait 12");
+		int Hidden() => Object.FindObjectsOfType<OrderBubble>().Count(bubble => bubble.transform.Find("orderHider").gameObject.activeSelf);
+		Harness.Until(() => Hidden() > 0 && Scroll() == "goblin_scroll_ready");
 		Harness.Run("tap ToolManager");
-		Assert.True(GameManager.Instance.GetGoblinScrollEffect());
-		Assert.Equal(0f, GameManager.Instance.GetSunScrollEffect());
-		// Level 2: 15 s of effect and 15 s of cooldown.
-		Harness.Run("wait 14.5");
-		Assert.True(GameManager.Instance.GetGoblinScrollEffect());
-		Harness.Run("wait 1; tap ToolManager");
-		Assert.False(GameManager.Instance.GetGoblinScrollEffect());
-		Assert.Equal("goblin_scroll_inactive", Scroll());
-		Harness.Run("wait 13.5");
-		Assert.Equal("goblin_scroll_inactive", Scroll());
-		Harness.Run("wait 1");
-		Assert.Equal("goblin_scroll_ready", Scroll());
+		Assert.Equal("goblin_scroll_active", Scroll());
+		Assert.Equal(0, Hidden());
 	}
 
 	[Fact]

@@ -8,21 +8,12 @@ public class GuestTests
 {
 	const string ToGuests = Harness.ToMap + "press MapFrame DidPressGuestUI; wait 2; ";
 	const string ToGacha = ToGuests + "press GuestFrame DidPressGachaMail; wait 2; ";
-	static readonly string[] Keys = { "GUEST_ELOWEN", "GUEST_BORIN", "GUEST_MORWEN" };
-
-	/// <summary>A device that holds the account permission, with a save changed by the edit.</summary>
-	static string SaveWith(Action<PlayerSaveData> edit)
-	{
-		string dir = Harness.GrantedDataDir();
-		Harness.Play(dir, "wait 8; press MainMenuFrame DidPressDayPlus; press MainMenuFrame Save; wait 1", offline: "1");
-		Harness.EditSave(dir, edit);
-		return dir;
-	}
+	static readonly GuestList Guests = UnityEngine.Resources.Load<GuestList>("GuestList");
 
 	[Fact]
 	public void AGuestIsInvitedThenLevelledWithCoinsAndWhenShortTheModalOpens()
 	{
-		string dir = SaveWith(save => save.EarnCoins(1600));
+		string dir = Harness.SaveWith(Harness.DaysPlayed(1), save => save.EarnCoins(1600));
 		string[] screens = Harness.Screens(Harness.Play(dir, ToGuests + "screen; press GuestPanel DidPressBuy; wait 1; screen; "
 			+ "press GuestPanel DidPressBuy; wait 1; screen; press GuestPurchaseModal CloseModal; press GuestFrame DidPressBack; wait 2; screen", offline: "1"));
 		Assert.Contains("frame GUESTFRAME Shown\nframe MAPFRAME Hidden", screens[0]);
@@ -42,17 +33,19 @@ public class GuestTests
 	[Fact]
 	public void AGachaRollSpendsCoinsInvitesARandomGuestAndTheResultIsShared()
 	{
-		string dir = SaveWith(save => save.EarnCoins(5000));
+		string dir = Harness.SaveWith(Harness.DaysPlayed(1), save => save.EarnCoins(5000));
 		string output = Harness.Play(dir, ToGacha + "screen; press GatchaPanel DidPressBuy; wait 3; screen; press GatchaPanel TakeScreenshot; wait 1; "
 			+ "press GatchaPanel DidPressShare; press GatchaMailFrame DidPressBack; wait 2; screen", offline: "1");
 		string[] screens = Harness.Screens(output);
 		Assert.Contains("frame GATCHAMAILFRAME Shown\nframe GUESTFRAME Shown", screens[0]);
 		Assert.Contains("text priceText: 5,000", screens[0]);
 		PlayerSaveData saved = Harness.LoadSave(dir);
-		string guest = Keys.Single(key => saved.GetGuestLevel(key) == 1);
-		string name = new[] { "Elowen", "Borin", "Morwen" }[Array.IndexOf(Keys, guest)];
-		Assert.True(Keys.All(key => key == guest || saved.GetGuestLevel(key) == 0));
+		string guest = Guests.keys.Single(key => saved.GetGuestLevel(key) == 1);
+		string name = Guests.GuestDataForKey(guest).nameKey;
+		Assert.True(Guests.keys.All(key => key == guest || saved.GetGuestLevel(key) == 0));
 		Assert.Equal(0f, saved.CurrentCoins);
+		// Each guest's portrait and skeleton are there to be shown.
+		Assert.DoesNotContain("No loaded bundle holds", output);
 		Assert.Contains("text detailsName: " + name, screens[1]);
 		Assert.Contains("text inviteText: " + name + " accepted your invitation!", screens[1]);
 		Assert.Contains("text specialGuestText: New guest invited!", screens[1]);
@@ -69,9 +62,9 @@ public class GuestTests
 	[Fact]
 	public void AGachaRollOnAMaxLevelGuestRefundsTwentyFiveGemsAndNoLevel()
 	{
-		string dir = SaveWith(save => {
+		string dir = Harness.SaveWith(Harness.DaysPlayed(1), save => {
 			save.EarnCoins(5000);
-			foreach (string key in Keys) {
+			foreach (string key in Guests.keys) {
 				save.SetGuestLevel(key, 100);
 			}
 		});
@@ -79,7 +72,7 @@ public class GuestTests
 		PlayerSaveData saved = Harness.LoadSave(dir);
 		Assert.Equal(25f, saved.CurrentRubies + saved.CurrentSapphires);
 		Assert.Equal(0f, saved.CurrentCoins);
-		Assert.All(Keys, key => Assert.Equal(100, saved.GetGuestLevel(key)));
+		Assert.All(Guests.keys, key => Assert.Equal(100, saved.GetGuestLevel(key)));
 		string gems = saved.CurrentRubies > 0 ? "rubies" : "sapphires";
 		Assert.Contains("text topTitle: Level\ntext topValue: Max", screens[0]);
 		Assert.Contains("text bottomText: +25 " + gems, screens[0]);

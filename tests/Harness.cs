@@ -25,8 +25,22 @@ public static class Harness
 	public const string ToMap = "wait 8; press MainMenuFrame DidPressDayPlus; press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; ";
 	/// <summary>Venue 0 on the map, then its day; the route of a new save goes through the comics.</summary>
 	public const string Venue0Day = "tap Map/VenueLocation0/MapVenue(Clone); wait 2; press VenueFrame DidPressPlay; ";
-	public const string ToDay = "wait 8; press MainMenuFrame DidPressPlay; wait 8; press PPFrameManager NavigateToScene MapScene; wait 10; "
-		+ "press DailyRewardFrame DidPressBack; wait 2; " + Venue0Day;
+	/// <summary>From the main menu of a new save through the comics to the map, on the first day.</summary>
+	public const string FirstMap = "wait 8; press MainMenuFrame DidPressPlay; wait 8; press PPFrameManager NavigateToScene MapScene; wait 10; "
+		+ "press DailyRewardFrame DidPressBack; wait 2; ";
+	public const string ToDay = FirstMap + Venue0Day;
+	/// <summary>The menu's day button pressed for each day: it adds a day played and runs the unlock list.</summary>
+	public static string DaysPlayed(int days)
+	{
+		return string.Concat(Enumerable.Repeat("press MainMenuFrame DidPressDayPlus; ", days));
+	}
+
+	/// <summary>From the main menu, the days played, then venue 0's day.</summary>
+	public static string DayAfter(int days)
+	{
+		return "wait 8; " + DaysPlayed(days) + "press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; " + Venue0Day;
+	}
+
 	public const string ServeRed = "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); ";
 	public const string ServeFirst = ServeRed + "wait 3; ";
 
@@ -36,6 +50,15 @@ public static class Harness
 		string dir = NewDataDir();
 		Directory.CreateDirectory(Path.Combine(dir, "device"));
 		File.WriteAllText(Path.Combine(dir, "device", "permissions.txt"), "GET_ACCOUNTS\n");
+		return dir;
+	}
+
+	/// <summary>A device holding the account permission, with a save made offline at the main menu after the lines and then changed by the edit.</summary>
+	public static string SaveWith(string lines, Action<PlayerSaveData> edit)
+	{
+		string dir = GrantedDataDir();
+		Play(dir, "wait 8; " + lines + "press MainMenuFrame Save; wait 1", offline: "1");
+		EditSave(dir, edit);
 		return dir;
 	}
 

@@ -39,7 +39,7 @@ public class MapTests
 	public void AVenueOpensForPurchaseAfterThirtyDaysAtTheOneBefore()
 	{
 		string dir = Harness.GrantedDataDir();
-		string days = string.Concat(Enumerable.Repeat("press MainMenuFrame DidPressDayPlus; ", 28));
+		string days = Harness.DaysPlayed(28);
 		Harness.Play(dir, "wait 8; " + days + "press MainMenuFrame Save; wait 1", offline: "1");
 		string[] screens = Harness.Screens(Harness.Play(dir, Harness.ToMap + Venue1 + "screen", offline: "1"));
 		Assert.Contains("text lockedPanel", screens[0]);

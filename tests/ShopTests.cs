@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The upgrade shop, venue upgrades and the venue boost, through the program.</summary>
@@ -12,7 +13,8 @@ public class ShopTests
 	public void AnUpgradeIsBoughtWithCoinsThenWithGemsAndTheDayUsesItsLevel()
 	{
 		string dir = Harness.GrantedDataDir();
-		string output = Harness.Play(dir, Harness.ToMap + ToShop + Buy + "screen; press ShopPurchaseModal PurchaseMoreCurrency; wait 1; screen", offline: "1");
+		// On the first day, before the grill: its customers order drinks.
+		string output = Harness.Play(dir, Harness.FirstMap + ToShop + Buy + "screen; press ShopPurchaseModal PurchaseMoreCurrency; wait 1; screen", offline: "1");
 		string[] screens = Harness.Screens(output);
 		Assert.Contains("frame SHOPFRAME Shown", screens[0]);
 		Assert.Contains("text upgradeTitle: Red potion quality", screens[0]);
@@ -25,7 +27,7 @@ public class ShopTests
 			save.EarnCoins(50);
 			save.EarnRubyGems(5);
 		});
-		output = Harness.Play(dir, Harness.ToMap + ToShop + Buy + "screen; " + Buy + "screen; press ShopFrame DidPressBack; wait 2; "
+		output = Harness.Play(dir, Harness.FirstMap + ToShop + Buy + "screen; " + Buy + "screen; press ShopFrame DidPressBack; wait 2; "
 			+ Harness.Venue0Day + "wait 10; " + Harness.ServeFirst + "tap Tip(Clone); wait 3; screen", offline: "1");
 		screens = Harness.Screens(output);
 		Assert.Contains("text rubyPriceText: 5", screens[0]);
@@ -40,39 +42,41 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void AVenuesUpgradesAreBoughtFromItsVenueFrame()
+	public void AVenuesUpgradesAreBoughtFromItsVenueFrameAndItsNextDayIsLonger()
 	{
-		string dir = Harness.GrantedDataDir();
-		Harness.Play(dir, Harness.ToMap, offline: "1");
-		Harness.EditSave(dir, save => {
-			save.EarnCoins(100);
-			save.EarnSapphireGems(2);
-		});
-		string[] screens = Harness.Screens(Harness.Play(dir, Harness.ToMap + "tap Map/VenueLocation0/MapVenue(Clone); wait 2; press VenueFrame DidPressUpgrades; wait 2; screen; "
-			+ Buy + "screen; press ShopFrame DidPressBack; wait 2; screen; press VenueFrame DidPressPlay; wait 12; tap VenueManager/venue0_tip_decor", offline: "1"));
-		Assert.Contains("frame SHOPFRAME Shown\nframe VENUEFRAME Hidden", screens[0]);
-		Assert.Contains("text activeTab: Venues", screens[0]);
-		Assert.Contains("text upgradeTitle: Starluck Tavern", screens[0]);
-		Assert.Contains("text itemTitle: Longer days", screens[0]);
-		Assert.Contains("text itemTitle: Better tips", screens[0]);
-		Assert.Contains("text coinPriceText: 100", screens[0]);
-		Assert.Contains("text sapphirePriceText: 2", screens[0]);
-		Assert.Contains("text buyText: Max Level!", screens[1]);
-		Assert.Contains("frame VENUEFRAME Shown", screens[2]);
-		// The day's venue shows the decorations of the bought levels.
-		Assert.DoesNotContain("Nothing named", screens[2]);
-		PlayerSaveData saved = Harness.LoadSave(dir);
-		Assert.Equal(2, saved.LevelForKey("DURATION_VENUE0"));
-		Assert.Equal(2, saved.LevelForKey("TIP_VENUE0"));
-		Assert.Equal(0f, saved.CurrentCoins);
-		Assert.Equal(0, saved.CurrentSapphires);
+		Harness.Open(Harness.ToMap + "tap Map/VenueLocation0/MapVenue(Clone); wait 2; press VenueFrame DidPressUpgrades; wait 2",
+			save => { save.EarnCoins(100); save.EarnSapphireGems(2); });
+		Assert.Equal("SHOPFRAME", PPFrameManager.Instance.CurrentFrame.Identifier);
+		Assert.Equal("Venues", Harness.Text("activeTab"));
+		Assert.Equal("Starluck Tavern", Harness.Text("upgradeTitle"));
+		string[] items = Object.FindObjectsOfType<Text>().Where(t => t.name == "itemTitle").Select(t => t.text).ToArray();
+		Assert.Contains("Longer days", items);
+		Assert.Contains("Better tips", items);
+		Assert.Equal("100", Harness.Text("coinPriceText"));
+		Assert.Equal("2", Harness.Text("sapphirePriceText"));
+		Harness.Run(Buy);
+		Assert.Equal("Max Level!", Harness.Text("buyText"));
+		Harness.Run("press ShopFrame DidPressBack; wait 2");
+		Assert.Equal("VENUEFRAME", PPFrameManager.Instance.CurrentFrame.Identifier);
+		Assert.Equal(2, PlayerSaveData.Instance.LevelForKey("DURATION_VENUE0"));
+		Assert.Equal(2, PlayerSaveData.Instance.LevelForKey("TIP_VENUE0"));
+		Assert.Equal(0f, PlayerSaveData.Instance.CurrentCoins);
+		Assert.Equal(0, PlayerSaveData.Instance.CurrentSapphires);
+
+		// The day's venue shows the decorations of the bought levels, and its clock runs 90 s, not 60.
+		Harness.Run("press VenueFrame DidPressPlay; wait 12");
+		Assert.NotNull(GameObject.Find("VenueManager/venue0_tip_decor"));
+		Image clock = Object.FindObjectOfType<TimePanel>().GetComponent<Image>();
+		float before = clock.fillAmount;
+		Harness.Run("wait 9");
+		Assert.Equal(9f / 90f, before - clock.fillAmount, 2);
 	}
 
 	[Fact]
 	public void AWatchedAdBoostsTheVenueSoItsNextDayEarnsDouble()
 	{
 		string dir = Harness.GrantedDataDir();
-		string output = Harness.Play(dir, Harness.ToMap + "press MapVenueLabel OnPressBoost; wait 1; screen; press WatchAdFrame DidPressWatchAd; wait 2; screen; "
+		string output = Harness.Play(dir, Harness.FirstMap + "press MapVenueLabel OnPressBoost; wait 1; screen; press WatchAdFrame DidPressWatchAd; wait 2; screen; "
 			+ "press WatchAdFrame DidPressBack; wait 2; " + Harness.Venue0Day + "wait 10; " + Harness.ServeFirst + "tap Tip(Clone); wait 100; screen");
 		string[] screens = Harness.Screens(output);
 		Assert.Contains("frame WATCHADFRAME Shown", screens[0]);

@@ -2,35 +2,20 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Snacks, add-ons, boosters and runes in a day, on a save that owns them.</summary>
+/// <summary>Snacks, add-ons, boosters and runes in a day, each reached by the days that unlock it.</summary>
 public class SnackTests
 {
-	/// <summary>From the main menu of a save with days played into venue 0's day.</summary>
-	internal const string ToPlayedDay = "wait 8; press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; " + Harness.Venue0Day;
 	const string Boss = "Walkers/Boss(Clone)/Cups/";
-	const string PourForBoss = "wait 10; drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag CupArea/Slot2/MixingCup(Clone) RedDispenser; wait 3; "
-		+ "drag WorkArea/Spot1/MixingCup(Clone) " + Boss + "Cup1/ServingCup(Clone); wait 0.5; drag WorkArea/Spot2/MixingCup(Clone) " + Boss + "Cup2/ServingCup(Clone); wait 3; ";
 	const string Snack = "Grill/SnackMaker1/Slot1/Snack(Clone)";
-
-	/// <summary>A save offline (its only copy) that has played the days and owns the items at level 1.</summary>
-	internal static string Owning(int days, params string[] keys)
-	{
-		string dir = Harness.GrantedDataDir();
-		Harness.Play(dir, "wait 8; press MainMenuFrame Save; wait 1", offline: "1");
-		Harness.EditSave(dir, save => {
-			save.SetKeyValue("VENUE0_DAYS", days);
-			foreach (string key in keys) {
-				save.SetKeyValue(key, 1);
-			}
-		});
-		return dir;
-	}
+	/// <summary>A skewer cooked and topped with herbs, as the customers order it once the grill is there.</summary>
+	internal const string CookSkewer = "tap Grill/SnackMaker1; wait 3.5; drag GarnishSack1 " + Snack + "; ";
 
 	[Fact]
 	public void TheGrillCooksASnackForTheCustomerAndTheBinTakesItOnlyOnceTopped()
 	{
-		string dir = Owning(0, "SKEWER_UNLOCK", "SKEWER_LEVEL", "HERBS_UNLOCK", "HERBS_LEVEL");
-		string output = Harness.Play(dir, Harness.ToDay + "wait 10; tap Grill/SnackMaker1; screen; wait 3.5; "
+		// The first day played brings the grill and the herbs.
+		string dir = Harness.GrantedDataDir();
+		string output = Harness.Play(dir, Harness.DayAfter(1) + "wait 10; tap Grill/SnackMaker1; screen; wait 3.5; "
 			+ "drag " + Snack + " Walkers/Customer(Clone); wait 1; screen; drag GarnishSack1 " + Snack + "; drag " + Snack + " Walkers/Customer(Clone); wait 2; "
 			+ "tap Tip(Clone); wait 2; screen; tap Grill/SnackMaker1; wait 3.5; drag " + Snack + " TrashBin; wait 1; screen; "
 			+ "drag GarnishSack1 " + Snack + "; drag " + Snack + " TrashBin; wait 1; screen; wait 150; screen", offline: "1");
@@ -52,48 +37,28 @@ public class SnackTests
 	}
 
 	[Fact]
-	public void HoneyOnTheBossDrinksMakesThemMatchItsOrder()
-	{
-		string dir = Owning(9, "HONEY_UNLOCK", "HONEY_LEVEL");
-		string output = Harness.Play(dir, ToPlayedDay + PourForBoss + "screen; drag CondimentJar1 " + Boss + "Cup1/ServingCup(Clone); wait 1; screen; "
-			+ "drag CondimentJar1 " + Boss + "Cup2/ServingCup(Clone); wait 3; tap Tip(Clone); wait 3; screen; wait 120", offline: "1");
-
-		string[] screens = Harness.Screens(output);
-		// The boss asked for honey in both drinks: plain, or with honey in only one, is not its order.
-		Assert.Contains("text CustomerText: 0", screens[0]);
-		Assert.Contains("text CustomerText: 0", screens[1]);
-		// Twice the bill of two drinks of 10 with honey of 3, and a tip of ceil(0.25 x 52) = 13.
-		Assert.Contains("text CustomerText: 1", screens[2]);
-		Assert.Contains("text CoinText: 65", screens[2]);
-		Assert.Equal(2, Harness.LoadSave(dir).LevelForKey("HONEY_USED"));
-	}
-
-	[Fact]
 	public void ARuneIsCastOnACupAndTheNextOnlyAfterTheCooldown()
 	{
-		string dir = Owning(9, "FIRE_RUNE_UNLOCK", "FIRE_RUNE_LEVEL", "FIRE_RUNE_COOLDOWN");
+		// The rune comes on the fifth day; the second boss asks for honey and a rune in each drink.
 		string rune = "drag RuneManager/RuneSlot1/RuneSpawner(Clone) " + Boss;
-		string output = Harness.Play(dir, ToPlayedDay + PourForBoss + rune + "Cup1/ServingCup(Clone); wait 1; " + rune + "Cup2/ServingCup(Clone); wait 1; screen; "
-			+ "wait 8; " + rune + "Cup2/ServingCup(Clone); wait 3; tap Tip(Clone); wait 3; screen", offline: "1");
+		string honey = "drag CondimentJar1 " + Boss + "Cup1/ServingCup(Clone); drag CondimentJar1 " + Boss + "Cup2/ServingCup(Clone); ";
+		string output = Harness.Play(Harness.GrantedDataDir(), Harness.DayAfter(19) + GameDayTests.PourForBoss + honey + rune + "Cup1/ServingCup(Clone); wait 1; "
+			+ rune + "Cup2/ServingCup(Clone); wait 1; screen; wait 8; " + rune + "Cup2/ServingCup(Clone); wait 3; tap Tip(Clone); wait 3; screen", offline: "1");
 
 		string[] screens = Harness.Screens(output);
 		// The spawner cools down for 10 s after a cast, so the second drink still lacks its rune.
 		Assert.Contains("text CustomerText: 0", screens[0]);
-		// Twice the bill of two drinks of 10 with a rune of 4, and a tip of ceil(0.25 x 56) = 14.
+		// Twice the bill of two drinks of 10 with honey of 3 and a rune of 4, and a tip of
+		// ceil(0.25 x 68) = 17.
 		Assert.Contains("text CustomerText: 1", screens[1]);
-		Assert.Contains("text CoinText: 70", screens[1]);
-	}
-
-	static void Own(PlayerSaveData save, string item, int level = 1)
-	{
-		save.SetKeyValue(item + "_UNLOCK", 1);
-		save.SetKeyValue(item + "_LEVEL", level);
+		Assert.Contains("text CoinText: 85", screens[1]);
 	}
 
 	[Fact]
 	public void ABoosterFromTheBagGoesToTheCustomerWhoAsksForIt()
 	{
-		Harness.Open(Harness.ToDay + "wait 10", save => { Own(save, "RUBY"); save.EarnRubyGems(20); });
+		// The bag comes on the second day.
+		Harness.Open(Harness.DayAfter(2) + "wait 10", save => save.EarnRubyGems(20));
 		// A customer asks for a booster now and then; its bubble shows the amount it pays.
 		Customer asker = null;
 		for (int t = 0; t < 60 && asker == null; t++) {
@@ -107,15 +72,22 @@ public class SnackTests
 		Assert.Equal(19, Object.FindObjectOfType<BoosterMaker>().GetQuantity());
 		Assert.Equal(asker.customerData.maxPatience, asker.Patience);
 
-		Harness.Run("drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Asker; wait 3; tap Tip(Clone); wait 3");
-		int bill = 10 + amount;
-		Assert.Equal((bill + Mathf.CeilToInt(0.25f * bill)).ToString(), Harness.Text("CoinText"));
+		Harness.Run(CookSkewer + "drag " + Snack + " Walkers/Asker");
+		Harness.Until(() => Object.FindObjectOfType<Tip>() != null);
+		// The skewer with herbs of 7 and the booster, a tip on both, less the skewer's cooking of 2.
+		int bill = 7 + amount;
+		string coins = (bill + Mathf.CeilToInt(0.25f * bill) - 2).ToString();
+		Harness.Run("tap Tip(Clone)");
+		Harness.Until(() => Harness.Text("CoinText") == coins);
+		Assert.Equal(coins, Harness.Text("CoinText"));
 	}
 
 	[Fact]
 	public void ASnackIsPricedAtItsUpgradeLevelOnTheGrillAndInOrders()
 	{
-		Harness.Open("scene Game; wait 8; tap Grill/SnackMaker1; wait 3.5", save => Own(save, "SKEWER", 2));
+		Harness.Open("wait 8; " + Harness.DaysPlayed(1));
+		PlayerSaveData.Instance.SetKeyValue("SKEWER_LEVEL", 2);
+		Harness.Run("scene Game; wait 8; tap Grill/SnackMaker1; wait 3.5");
 		Assert.Equal(8f, Object.FindObjectOfType<Snack>().snackData.price);
 		Assert.Equal(8f, GameManager.Instance.GenerateSnackOrder(1).Data.price);
 		PlayerSaveData.Instance.SetKeyValue("SKEWER_LEVEL", 1);
@@ -125,7 +97,7 @@ public class SnackTests
 	[Fact]
 	public void TheBoosterBagShowsFullAboveAHundredHalfAboveTenAndLowAboveNone()
 	{
-		Harness.Open("scene Game; wait 4", save => { Own(save, "RUBY"); save.EarnRubyGems(150); });
+		Harness.Open("wait 8; " + Harness.DaysPlayed(2) + "scene Game; wait 4", save => save.EarnRubyGems(150));
 		BoosterMaker bag = Object.FindObjectOfType<BoosterMaker>();
 		SpriteRenderer gems = GameObject.Find("BoosterBag1/gemRenderer").GetComponent<SpriteRenderer>();
 		Assert.Equal("rubies_full", gems.sprite.name);
@@ -141,9 +113,12 @@ public class SnackTests
 	[Fact]
 	public void ARuneAddsItsLevelsPriceAndItsPatienceButNoDiscardCostAndCoolsDownByItsLevel()
 	{
-		Harness.Open("scene Game; wait 12; drag RuneManager/RuneSlot1/RuneSpawner(Clone) Walkers/Customer(Clone)/Cups/Cup1/ServingCup(Clone); wait 1",
-			save => { Own(save, "FIRE_RUNE", 2); save.SetKeyValue("FIRE_RUNE_COOLDOWN", 2); });
-		CupData cup = Object.FindObjectOfType<ServingCup>().CupData;
+		Harness.Open("wait 8; " + Harness.DaysPlayed(5));
+		PlayerSaveData.Instance.SetKeyValue("FIRE_RUNE_LEVEL", 2);
+		PlayerSaveData.Instance.SetKeyValue("FIRE_RUNE_COOLDOWN", 2);
+		// From the fourth day the first customers order two event drinks.
+		Harness.Run("scene Game; wait 12; drag RuneManager/RuneSlot1/RuneSpawner(Clone) Walkers/Customer(Clone)/Cups/Cup1/ServingCup(Clone); wait 1");
+		CupData cup = GameObject.Find("Walkers/Customer(Clone)/Cups/Cup1/ServingCup(Clone)").GetComponent<ServingCup>().CupData;
 		Assert.Single(cup.runes);
 		Assert.Equal(6f, cup.price);
 		Assert.Equal(3f, cup.patience);

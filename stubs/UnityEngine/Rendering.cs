@@ -5,12 +5,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	/// <summary>Blank placeholders for art that is not here (sprites, textures, sounds, materials).</summary>
+	/// <summary>Blank placeholders for art that is not here (sprites, textures, sounds, materials, skeletons).</summary>
 	public static class Placeholder
 	{
 		public static bool IsArt(Type t) {
 			return typeof(Sprite).IsAssignableFrom(t) || typeof(Texture).IsAssignableFrom(t) || typeof(AudioClip).IsAssignableFrom(t)
-				|| typeof(Material).IsAssignableFrom(t) || typeof(Video.VideoClip).IsAssignableFrom(t);
+				|| typeof(Material).IsAssignableFrom(t) || typeof(Video.VideoClip).IsAssignableFrom(t) || typeof(Spine.Unity.SkeletonDataAsset).IsAssignableFrom(t);
 		}
 
 		/// <summary>

@@ -4,9 +4,9 @@ namespace Lanretor.Touch
 {
 	/// <summary>
 	/// Follows the pointer from a touch on its collider until release, then is offered to the
-	/// drop area under the pointer. The drop areas under the pointer are asked in order from the
-	/// smallest; the first that allows the drop takes it. Left anywhere else, or over the area it
-	/// already lies in, it goes back to where it was picked up.
+	/// drop area under the pointer: the smallest, when several hold the pointer. Refused there,
+	/// left anywhere else, or over the area it already lies in, it goes back to where it was
+	/// picked up.
 	/// </summary>
 	public class Draggable : MonoBehaviour
 	{
@@ -109,10 +109,7 @@ namespace Lanretor.Touch
 				if (area == Area || area.transform.IsChildOf(transform) || !area.IsActive || !area.ContainsPoint(point)) {
 					continue;
 				}
-				if (best != null && area.Size >= best.Size) {
-					continue;
-				}
-				if (area.ShouldAllowDrop(this)) {
+				if (best == null || area.Size < best.Size) {
 					best = area;
 				}
 			}
