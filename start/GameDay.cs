@@ -34,14 +34,6 @@ public static class GameDay
 		return ScriptableObject.CreateInstance<T>();
 	}
 
-	/// <summary>A scene object at a place on the screen.</summary>
-	static GameObject Place(string name, float x, float y, GameObject parent = null)
-	{
-		GameObject go = parent == null ? Build.Object(name) : Build.Child(parent, name);
-		go.transform.localPosition = new Vector3(x, y, 0f);
-		return go;
-	}
-
 	/// <summary>The touch area of a drop area or button.</summary>
 	public static BoxCollider2D Touch(GameObject go, float width, float height)
 	{
@@ -135,10 +127,10 @@ public static class GameDay
 		GameObject walkers = Build.Object("Walkers");
 		GameObject go = Build.Object("CustomerArea");
 		CustomerArea area = go.AddComponent<CustomerArea>();
-		Build.Set(area, "leftStart", Place("LeftStart", -12f, 3f, go).transform);
-		Build.Set(area, "rightStart", Place("RightStart", 12f, 3f, go).transform);
+		Build.Set(area, "leftStart", Build.Place(go, "LeftStart", -12f, 3f).transform);
+		Build.Set(area, "rightStart", Build.Place(go, "RightStart", 12f, 3f).transform);
 		Build.Set(area, "walkers", walkers.transform);
-		area.dropPoints = new List<Transform> { Place("DropPoint1", -3f, 3f, go).transform, Place("DropPoint2", 3f, 3f, go).transform };
+		area.dropPoints = new List<Transform> { Build.Place(go, "DropPoint1", -3f, 3f).transform, Build.Place(go, "DropPoint2", 3f, 3f).transform };
 		area.customerPrefab = Prefabs.Get("Game/Customer");
 		area.specialCustomerPrefab = Prefabs.Get("Game/Boss");
 
@@ -163,22 +155,22 @@ public static class GameDay
 
 	static void Drinks(PotionMasterList recipes, DispenserList dispenserList, OrderAvailabilityList availability, GrillAssets grillAssets)
 	{
-		GameObject cupArea = Place("CupArea", 0f, -4f);
+		GameObject cupArea = Build.Place(null, "CupArea", 0f, -4f);
 		Touch(cupArea, 2f, 1f);
 		CupArea tray = cupArea.AddComponent<CupArea>();
 		Build.Set(tray, "dropArea", cupArea.AddComponent<DropArea>());
-		Build.Set(tray, "cupPositions", new List<Transform> { Place("Slot1", -0.5f, 0f, cupArea).transform, Place("Slot2", 0.5f, 0f, cupArea).transform });
+		Build.Set(tray, "cupPositions", new List<Transform> { Build.Place(cupArea, "Slot1", -0.5f, 0f).transform, Build.Place(cupArea, "Slot2", 0.5f, 0f).transform });
 		Build.Set(tray, "symbolSprites", new[] { Build.Child(cupArea, "Symbol1").AddComponent<SpriteRenderer>(), Build.Child(cupArea, "Symbol2").AddComponent<SpriteRenderer>() });
 		Build.Set(tray, "mixingCupList", Data<MixingCupList>("MixingCupList"));
 		tray.cupPrefab = Prefabs.Get("Game/MixingCup");
 		Build.Done(cupArea);
 
-		GameObject work = Place("WorkArea", 2f, -1f);
+		GameObject work = Build.Place(null, "WorkArea", 2f, -1f);
 		Touch(work, 2f, 1f);
 		WorkArea workArea = work.AddComponent<WorkArea>();
 		DropArea workDrop = work.AddComponent<DropArea>();
 		Build.Set(workArea, "dropArea", workDrop);
-		Build.Set(workArea, "freePositions", new List<Transform> { Place("Spot1", -0.5f, 0f, work).transform, Place("Spot2", 0.5f, 0f, work).transform });
+		Build.Set(workArea, "freePositions", new List<Transform> { Build.Place(work, "Spot1", -0.5f, 0f).transform, Build.Place(work, "Spot2", 0.5f, 0f).transform });
 		Build.Done(work);
 
 		GameObject managerObject = Build.Object("DispenserManager");
@@ -188,7 +180,7 @@ public static class GameDay
 		Build.Set(manager, "dispensers", new[] { Dispenser("RedDispenser", -2f), Dispenser("YellowDispenser", -4f) });
 		Build.Set(manager, "fillTarget", workDrop);
 
-		GameObject bin = Place("TrashBin", 6f, -4f);
+		GameObject bin = Build.Place(null, "TrashBin", 6f, -4f);
 		Touch(bin, 1f, 1f);
 		TrashBin trash = bin.AddComponent<TrashBin>();
 		Build.Set(trash, "dropArea", bin.GetComponent<DropArea>());
@@ -200,7 +192,7 @@ public static class GameDay
 	/// <summary>A dispenser: it takes a mixing cup dropped on it, and a tap on it when empty refills it.</summary>
 	static Dispenser Dispenser(string name, float x)
 	{
-		GameObject go = Place(name, x, -1f);
+		GameObject go = Build.Place(null, name, x, -1f);
 		Touch(go, 1f, 1f);
 		Dispenser dispenser = go.AddComponent<Dispenser>();
 		Build.Set(dispenser, "dropArea", go.GetComponent<DropArea>());
@@ -216,9 +208,7 @@ public static class GameDay
 		GameObject stream = Build.Child(go, "FillPosition");
 		stream.AddComponent<MeshRenderer>();
 		Build.Set(dispenser, "fillPosition", stream);
-		GameObject bubbles = Build.Child(go, "Bubbles");
-		bubbles.AddComponent<ParticleSystemRenderer>();
-		Build.Set(dispenser, "bubblesParticle", bubbles.AddComponent<ParticleSystem>());
+		Build.Set(dispenser, "bubblesParticle", Build.Particles(go, "Bubbles"));
 		Build.Done(go);
 		return dispenser;
 	}
@@ -237,7 +227,7 @@ public static class GameDay
 		Build.Set(boosterManager, "availabilityList", availability);
 		Build.Set(boosterManager, "makers", GameDayStock.BoosterMakers());
 
-		GameObject grillObject = Place("Grill", 5f, -1f);
+		GameObject grillObject = Build.Place(null, "Grill", 5f, -1f);
 		Grill grill = grillObject.AddComponent<Grill>();
 		Build.Set(grill, "grillAsset", grillAssets);
 		Build.Set(grill, "availabilityList", availability);
@@ -252,7 +242,7 @@ public static class GameDay
 		Build.Set(runeManager, "positions", GameDayStock.RuneSlots(runeObject));
 		Build.Done(runeObject);
 
-		GameObject toolObject = Place("ToolManager", 6f, 1f);
+		GameObject toolObject = Build.Place(null, "ToolManager", 6f, 1f);
 		ToolManager tools = toolObject.AddComponent<ToolManager>();
 		Build.Set(tools, "toolList", toolList);
 		Build.Set(tools, "availabilityList", availability);

@@ -19,9 +19,9 @@ public static class GameDayFrames
 		Prefabs.Register("Game/PregameFrame", () => {
 			GameObject go = Build.Prefab("PregameFrame");
 			PregameFrame frame = Build.Frame<PregameFrame>(go, "PREGAMEFRAME");
-			Build.Set(frame, "levelText", Label(go, "LevelText"));
-			Build.Set(frame, "dayText", Label(go, "DayText"));
-			Build.Set(frame, "goalText", Label(go, "GoalText"));
+			Build.Set(frame, "levelText", Build.Text(go, "LevelText"));
+			Build.Set(frame, "dayText", Build.Text(go, "DayText"));
+			Build.Set(frame, "goalText", Build.Text(go, "GoalText"));
 			Build.Set(frame, "assetPlacer", go.AddComponent<ImageAssetPlacer>());
 			return Build.Done(go);
 		});
@@ -34,13 +34,13 @@ public static class GameDayFrames
 			Build.Set(frame, "timePanel", timePanel);
 			GameObject coins = Build.Child(go, "CoinPanel");
 			CoinPanel coinPanel = coins.AddComponent<CoinPanel>();
-			Build.Set(coinPanel, "priceText", Label(coins, "CoinText", "0"));
+			Build.Set(coinPanel, "priceText", Build.Text(coins, "CoinText", "0"));
 			Build.Set(coinPanel, "bouncer", coins.AddComponent<JellyBouncer>());
 			GameObject served = Build.Child(go, "CustomerPanel");
-			Build.Set(served.AddComponent<CustomerPanel>(), "customerText", Label(served, "CustomerText", "0"));
+			Build.Set(served.AddComponent<CustomerPanel>(), "customerText", Build.Text(served, "CustomerText", "0"));
 			GameObject drops = Build.Child(go, "EventDropPanel");
 			EventDropPanel dropPanel = drops.AddComponent<EventDropPanel>();
-			Build.Set(dropPanel, "eventDropText", Label(drops, "EventDropText"));
+			Build.Set(dropPanel, "eventDropText", Build.Text(drops, "EventDropText"));
 			Build.Set(dropPanel, "bouncer", drops.AddComponent<JellyBouncer>());
 			Build.Button(go, frame, "DidPause");
 			return Build.Done(go);
@@ -58,11 +58,11 @@ public static class GameDayFrames
 			GameObject go = Build.Prefab("EventBonusFrame");
 			EventBonusFrame frame = Build.Frame<EventBonusFrame>(go, "EVENTBONUSFRAME");
 			frame.askModal = Build.Child(go, "AskModal");
-			frame.askText = Localized(frame.askModal, "askText", "EventBonus.Body");
+			frame.askText = Build.Label(frame.askModal, "askText", "EventBonus.Body");
 			frame.resultModal = Build.Child(go, "ResultModal");
-			frame.resultText = Localized(frame.resultModal, "resultText", null);
+			frame.resultText = Build.Label(frame.resultModal, "resultText", null);
 			frame.dropsPanel = Build.Child(frame.resultModal, "DropsPanel");
-			frame.dropsQuantityText = Label(frame.dropsPanel, "dropsQuantityText");
+			frame.dropsQuantityText = Build.Text(frame.dropsPanel, "dropsQuantityText");
 			Build.Button(go, frame, "DidPressWatchAd");
 			Build.Button(go, frame, "DidPressBack");
 			return Build.Done(go);
@@ -75,29 +75,12 @@ public static class GameDayFrames
 		});
 	}
 
-	static Text Label(GameObject parent, string name, string text = null)
-	{
-		Text label = Build.Child(parent, name).AddComponent<Text>();
-		label.text = text;
-		return label;
-	}
-
-	/// <summary>A Text showing a language key's text.</summary>
-	static LocalizedText Localized(GameObject parent, string name, string key)
-	{
-		LocalizedText text = Label(parent, name).gameObject.AddComponent<LocalizedText>();
-		if (key != null) {
-			Build.Set(text, "key", key);
-		}
-		return text;
-	}
-
 	static GameObject EvalFrame()
 	{
 		GameObject go = Build.Prefab("EvalFrame");
 		EvalFrame frame = Build.Frame<EvalFrame>(go, "EVALFRAME");
-		Build.Set(frame, "levelText", Label(go, "LevelText"));
-		Text day = Label(go, "DayText");
+		Build.Set(frame, "levelText", Build.Text(go, "LevelText"));
+		Text day = Build.Text(go, "DayText");
 		day.gameObject.AddComponent<Animator>();
 		Build.Set(frame, "dayText", day);
 		Build.Set(frame, "customerBox", Box(go, "Customers", "Served", "Lost"));
@@ -114,10 +97,10 @@ public static class GameDayFrames
 	{
 		GameObject go = Build.Child(frame, name);
 		EvalDescriptionBox box = go.AddComponent<EvalDescriptionBox>();
-		Build.Set(box, "title1", Label(go, first + "Title"));
-		Build.Set(box, "value1", Label(go, first + "Value"));
-		Build.Set(box, "title2", Label(go, second + "Title"));
-		Build.Set(box, "value2", Label(go, second + "Value"));
+		Build.Set(box, "title1", Build.Text(go, first + "Title"));
+		Build.Set(box, "value1", Build.Text(go, first + "Value"));
+		Build.Set(box, "title2", Build.Text(go, second + "Title"));
+		Build.Set(box, "value2", Build.Text(go, second + "Value"));
 		return box;
 	}
 
@@ -125,11 +108,11 @@ public static class GameDayFrames
 	{
 		GameObject go = Build.Child(frame, name);
 		EvalFrameRow row = go.AddComponent<EvalFrameRow>();
-		Text title = Label(go, name + "Title");
+		Text title = Build.Text(go, name + "Title");
 		Build.Set(row, "title", title);
 		Build.Set(row, "localizedText", title.gameObject.AddComponent<LocalizedText>());
-		row.value = Label(go, name + "Value");
-		row.extra = Label(go, name + "Extra");
+		row.value = Build.Text(go, name + "Value");
+		row.extra = Build.Text(go, name + "Extra");
 		Build.Set(row, "animator", go.AddComponent<Animator>());
 		return row;
 	}
@@ -146,7 +129,7 @@ public static class GameDayFrames
 			GameObject emblemObject = Build.Child(go, key);
 			Emblem emblem = emblemObject.AddComponent<Emblem>();
 			emblem.location = new AssetLocation("emblems", "emblem");
-			emblem.description = Label(emblemObject, key + "Description");
+			emblem.description = Build.Text(emblemObject, key + "Description");
 			object pair = Activator.CreateInstance(pairType, true);
 			pairType.GetField("key").SetValue(pair, key);
 			pairType.GetField("emblem").SetValue(pair, emblem);

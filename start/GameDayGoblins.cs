@@ -9,12 +9,7 @@ public static class GameDayGoblins
 {
 	public static void Register()
 	{
-		Prefabs.Register("Game/Sparkles", () => {
-			GameObject go = Build.Prefab("Sparkles");
-			go.AddComponent<ParticleSystemRenderer>();
-			go.AddComponent<ParticleSystem>();
-			return go;
-		});
+		Prefabs.Register("Game/Sparkles", () => Build.ParticlePrefab("Sparkles"));
 		Prefabs.Register("Game/GoblinThief", () => {
 			GameObject go = Build.Prefab("GoblinThief");
 			GameDay.Touch(go, 1f, 1f);

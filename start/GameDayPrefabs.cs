@@ -76,13 +76,6 @@ public static class GameDayPrefabs
 		return Prefabs.NewChild(Build.Prefab(name), name, true);
 	}
 
-	static GameObject At(GameObject parent, string name, float x, float y)
-	{
-		GameObject go = Build.Child(parent, name);
-		go.transform.localPosition = new Vector3(x, y, 0f);
-		return go;
-	}
-
 	/// <summary>
 	/// The walker that carries a customer: the figure, the drop area the player serves on, the
 	/// three places of its serving cups below it, and where its bubbles and tip appear.
@@ -102,18 +95,18 @@ public static class GameDayPrefabs
 		customer.customerSprite = figure;
 
 		GameObject cups = Build.Child(go, "Cups");
-		customer.cupPositions = new[] { At(cups, "Cup1", -1f, -1.5f).transform, At(cups, "Cup2", 0f, -1.5f).transform, At(cups, "Cup3", 1f, -1.5f).transform };
+		customer.cupPositions = new[] { Build.Place(cups, "Cup1", -1f, -1.5f).transform, Build.Place(cups, "Cup2", 0f, -1.5f).transform, Build.Place(cups, "Cup3", 1f, -1.5f).transform };
 		customer.tipPrefab = Prefabs.Get("Game/Tip");
 		customer.eventDropPrefab = Prefabs.Get("Game/EventDrop");
-		Build.Set(customer, "orderBubblePosition", At(go, "BubblePosition", 0f, 1.5f).transform);
+		Build.Set(customer, "orderBubblePosition", Build.Place(go, "BubblePosition", 0f, 1.5f).transform);
 		Build.Set(customer, "orderBubblePrefab", Prefabs.Get("Game/OrderBubble"));
 		Build.Set(customer, "boosterBubblePrefab", Prefabs.Get("Game/BoosterBubble"));
 		Build.Set(customer, "cupThumbPrefab", Prefabs.Get("Game/CupThumb"));
 		Build.Set(customer, "snackThumbPrefab", Prefabs.Get("Game/SnackThumb"));
 		if (boss) {
 			Build.Set(customer, "orderBubbleExtraPrefab", Prefabs.Get("Game/OrderBubble"));
-			Build.Set(customer, "orderBubbleLeftPosition", At(go, "LeftBubblePosition", -1f, 1.5f).transform);
-			Build.Set(customer, "orderBubbleRightPosition", At(go, "RightBubblePosition", 1f, 1.5f).transform);
+			Build.Set(customer, "orderBubbleLeftPosition", Build.Place(go, "LeftBubblePosition", -1f, 1.5f).transform);
+			Build.Set(customer, "orderBubbleRightPosition", Build.Place(go, "RightBubblePosition", 1f, 1.5f).transform);
 		}
 		return Build.Done(go);
 	}

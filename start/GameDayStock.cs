@@ -19,33 +19,18 @@ public static class GameDayStock
 		Prefabs.Register("Game/FireRuneEffect", () => {
 			GameObject go = Build.Prefab("FireRuneEffect");
 			FlameEffect effect = go.AddComponent<FlameEffect>();
-			effect.particleSystems = new List<ParticleSystem> { Particles(go, "Flames") };
-			Build.Set(effect, "startEffect", Particles(go, "Start"));
-			Build.Set(effect, "burst", Particles(go, "Burst"));
+			effect.particleSystems = new List<ParticleSystem> { Build.Particles(go, "Flames") };
+			Build.Set(effect, "startEffect", Build.Particles(go, "Start"));
+			Build.Set(effect, "burst", Build.Particles(go, "Burst"));
 			return Build.Done(go);
 		});
 		Prefabs.Register("Game/RuneSpawnerEffect", () => {
 			GameObject go = Build.Prefab("RuneSpawnerEffect");
 			go.AddComponent<ParticleSystemRenderer>();
 			go.AddComponent<ParticleSystem>();
-			Particles(go, "Sparks").gameObject.tag = "ClearParticles";
+			Build.Particles(go, "Sparks").gameObject.tag = "ClearParticles";
 			return go;
 		});
-	}
-
-	/// <summary>A particle system with its renderer, as the game sorts them.</summary>
-	static ParticleSystem Particles(GameObject parent, string name)
-	{
-		GameObject go = Build.Child(parent, name);
-		go.AddComponent<ParticleSystemRenderer>();
-		return go.AddComponent<ParticleSystem>();
-	}
-
-	static GameObject Place(GameObject parent, string name, float x, float y)
-	{
-		GameObject go = parent == null ? Build.Object(name) : Build.Child(parent, name);
-		go.transform.localPosition = new Vector3(x, y, 0f);
-		return go;
 	}
 
 	/// <summary>What a maker hands the player to drag: a sprite that follows the pointer.</summary>
@@ -67,8 +52,8 @@ public static class GameDayStock
 		Snack snack = go.AddComponent<Snack>();
 		Build.Set(snack, "dropArea", drop);
 		Build.Set(snack, "bouncer", Build.Child(go, "Bouncer").AddComponent<JellyBouncer>());
-		Build.Set(snack, "smokeParticle", Particles(go, "Smoke"));
-		Build.Set(snack, "sparkParticle", Particles(go, "Sparks"));
+		Build.Set(snack, "smokeParticle", Build.Particles(go, "Smoke"));
+		Build.Set(snack, "sparkParticle", Build.Particles(go, "Sparks"));
 		return Build.Done(go);
 	}
 
@@ -101,7 +86,7 @@ public static class GameDayStock
 	/// </summary>
 	public static SnackMaker[] SnackMakers(GameObject grill)
 	{
-		GameObject go = Place(grill, "SnackMaker1", 0f, 0f);
+		GameObject go = Build.Place(grill, "SnackMaker1", 0f, 0f);
 		GameDay.Touch(go, 2f, 1f);
 		SnackMaker maker = go.AddComponent<SnackMaker>();
 		maker.dropArea = go.AddComponent<DropArea>();
@@ -110,7 +95,7 @@ public static class GameDayStock
 		maker.dropPoints = new List<Transform>();
 		maker.coals = new List<Coal>();
 		for (int i = 1; i <= 2; i++) {
-			maker.dropPoints.Add(Place(go, "Slot" + i, i == 1 ? -0.5f : 0.5f, 0f).transform);
+			maker.dropPoints.Add(Build.Place(go, "Slot" + i, i == 1 ? -0.5f : 0.5f, 0f).transform);
 			maker.coals.Add(Build.Child(go, "Coal" + i).AddComponent<Coal>());
 		}
 		Build.Done(go);
@@ -126,7 +111,7 @@ public static class GameDayStock
 
 	static AddOnMaker AddOnMaker(string name, float x)
 	{
-		GameObject go = Place(null, name, x, -3f);
+		GameObject go = Build.Place(null, name, x, -3f);
 		AddOnMaker maker = go.AddComponent<AddOnMaker>();
 		Build.Set(maker, "touchArea", GameDay.Touch(go, 1f, 1f));
 		maker.addOnPrefab = Prefabs.Get("Game/AddOn");
@@ -138,12 +123,12 @@ public static class GameDayStock
 	/// <summary>The bag of gems the player gives boosters from.</summary>
 	public static BoosterMaker[] BoosterMakers()
 	{
-		GameObject go = Place(null, "BoosterBag1", -6f, -3f);
+		GameObject go = Build.Place(null, "BoosterBag1", -6f, -3f);
 		GameDay.Touch(go, 1f, 1f);
 		BoosterMaker maker = go.AddComponent<BoosterMaker>();
 		maker.boosterPrefab = Prefabs.Get("Game/Booster");
 		maker.category = "boosters";
-		Build.Set(maker, "sparkleParticle", Particles(go, "Sparkles"));
+		Build.Set(maker, "sparkleParticle", Build.Particles(go, "Sparkles"));
 		Build.Done(go);
 		return new[] { maker };
 	}
@@ -151,6 +136,6 @@ public static class GameDayStock
 	/// <summary>The place where the venue's rune spawner stands.</summary>
 	public static Transform[] RuneSlots(GameObject manager)
 	{
-		return new[] { Place(manager, "RuneSlot1", -6f, 0f).transform };
+		return new[] { Build.Place(manager, "RuneSlot1", -6f, 0f).transform };
 	}
 }

@@ -53,11 +53,6 @@ public static class Guests
 		manager.gachaFramePrefab = Prefabs.Get("GachaFrame");
 	}
 
-	static Text Text(GameObject parent, string name)
-	{
-		return Build.Child(parent, name).AddComponent<Text>();
-	}
-
 	/// <summary>A portrait: rarity background and stars, level label, particle roots under a mask.</summary>
 	static T Portrait<T>(GameObject parent) where T : GuestPortrait
 	{
@@ -70,7 +65,7 @@ public static class Guests
 			portrait.starsImage[i] = Build.Child(go, "star" + i).AddComponent<Image>();
 		}
 		portrait.labelImage = Build.Child(go, "levelLabel").AddComponent<Image>();
-		portrait.labelText = Text(portrait.labelImage.gameObject, "levelText");
+		portrait.labelText = Build.Text(portrait.labelImage.gameObject, "levelText");
 		GameObject back = Build.Child(go, "backParticles");
 		back.AddComponent<SpriteMask>();
 		portrait.backParticleRoot = back.transform;
@@ -85,7 +80,7 @@ public static class Guests
 		icon.list = Resources.Load<CurrencyDisplayList>("CurrencyDisplayList");
 		icon.button = button;
 		icon.image = Build.Child(button.gameObject, "currencyImage").AddComponent<Image>();
-		icon.priceText = Text(button.gameObject, "priceText");
+		icon.priceText = Build.Text(button.gameObject, "priceText");
 		return icon;
 	}
 
@@ -112,7 +107,7 @@ public static class Guests
 		panel.scroller.snapWatchOffset = 0.5f;
 		panel.scroller.snapCellCenterOffset = 0.5f;
 
-		panel.bannerText = Text(panelGo, "bannerText");
+		panel.bannerText = Build.Text(panelGo, "bannerText");
 		panel.currency = PriceButton(panelGo, panel, "DidPressBuy");
 		panel.gachaLockedObject = Build.Label(panelGo, "gachaLocked", "GuestUI.Gacha_Only").gameObject;
 		GameObject gacha = Build.Button(go, frame, "DidPressGachaMail").gameObject;
@@ -133,10 +128,10 @@ public static class Guests
 		panel.parentFrame = frame;
 		panel.modalPrefab = Prefabs.Get("GuestPurchaseModal");
 		panel.guestList = Resources.Load<GuestList>("GuestList");
-		panel.detailsName = Text(panelGo, "detailsName");
-		panel.inviteText = Text(panelGo, "inviteText");
+		panel.detailsName = Build.Text(panelGo, "detailsName");
+		panel.inviteText = Build.Text(panelGo, "inviteText");
 		panel.inviteStringKey = "GuestUI.Invite_Text";
-		panel.specialGuestText = Text(panelGo, "specialGuestText");
+		panel.specialGuestText = Build.Text(panelGo, "specialGuestText");
 		panel.topDetailRow = DetailRow(panelGo, "top");
 		panel.bottomDetailRow = DetailRow(panelGo, "bottom");
 		GuestSpinePortrait portrait = Portrait<GuestSpinePortrait>(panelGo);
@@ -158,14 +153,14 @@ public static class Guests
 		GameObject go = Build.Child(parent, name + "Row");
 		GachaDetailRow row = go.AddComponent<GachaDetailRow>();
 		row.singleRow = Build.Child(go, name + "SingleRow");
-		row.singleRowText = Text(row.singleRow, name + "Text");
+		row.singleRowText = Build.Text(row.singleRow, name + "Text");
 		row.doubleRow = Build.Child(go, name + "DoubleRow");
-		row.doubleTitleText = Text(row.doubleRow, name + "Title");
+		row.doubleTitleText = Build.Text(row.doubleRow, name + "Title");
 		row.doubleSingleValue = Build.Child(row.doubleRow, name + "SingleValue");
-		row.doubleSingleText = Text(row.doubleSingleValue, name + "Value");
+		row.doubleSingleText = Build.Text(row.doubleSingleValue, name + "Value");
 		row.doubleArrowValue = Build.Child(row.doubleRow, name + "ArrowValue");
-		row.doublePreviousText = Text(row.doubleArrowValue, name + "Previous");
-		row.doubleCurrentText = Text(row.doubleArrowValue, name + "Current");
+		row.doublePreviousText = Build.Text(row.doubleArrowValue, name + "Previous");
+		row.doubleCurrentText = Build.Text(row.doubleArrowValue, name + "Current");
 		row.singleRow.SetActive(false);
 		row.doubleRow.SetActive(false);
 		return row;

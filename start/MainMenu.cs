@@ -48,7 +48,7 @@ public static class MainMenu
 		Prefabs.Register("ExitFrame", () => {
 			GameObject go = Build.Prefab("ExitFrame");
 			ExitFrame frame = Build.Frame<ExitFrame>(go, "EXITFRAME");
-			Label(go, "exitMessage", "Exit.Message");
+			Build.LabelText(go, "exitMessage", "Exit.Message");
 			Build.Button(go, frame, "DidPressExit");
 			Build.Button(go, frame, "DidPressBack");
 			return Build.Done(go);
@@ -56,14 +56,14 @@ public static class MainMenu
 		Prefabs.Register("GrantPermissionFrame", () => {
 			GameObject go = Build.Prefab("GrantPermissionFrame");
 			GrantPermissionFrame frame = Build.Frame<GrantPermissionFrame>(go, "GRANTPERMISSIONFRAME");
-			Build.Set(frame, "firstMessage", Label(go, "firstMessage", "PermissionRequest.FirstMessage"));
-			Build.Set(frame, "secondMessage", Label(go, "secondMessage", "PermissionRequest.SecondMessage"));
+			Build.Set(frame, "firstMessage", Build.LabelText(go, "firstMessage", "PermissionRequest.FirstMessage"));
+			Build.Set(frame, "secondMessage", Build.LabelText(go, "secondMessage", "PermissionRequest.SecondMessage"));
 			GameObject buttons = Build.Child(go, "Buttons");
 			Build.Set(frame, "layoutGroup", buttons.AddComponent<HorizontalLayoutGroup>());
 			Button okay = Build.Button(buttons, frame, "DidPressOkay");
 			Build.Set(frame, "okayButtonText", Build.Child(okay.gameObject, "okayButtonText").AddComponent<Text>());
 			Build.Set(frame, "denyButton", Build.Button(buttons, frame, "DidPressDeny").gameObject);
-			Label(Build.Button(go, frame, "DidPressPrivacyPolicy").gameObject, "privacyText", "PermissionRequest.PrivacyPolicy");
+			Build.LabelText(Build.Button(go, frame, "DidPressPrivacyPolicy").gameObject, "privacyText", "PermissionRequest.PrivacyPolicy");
 			return Build.Done(go);
 		});
 	}
@@ -75,17 +75,11 @@ public static class MainMenu
 		manager.grantPermissionsPrefab = Prefabs.Get("GrantPermissionFrame");
 	}
 
-	/// <summary>A Text showing a language key's text.</summary>
-	static Text Label(GameObject parent, string name, string key)
-	{
-		return Build.Label(parent, name, key).GetComponent<Text>();
-	}
-
 	/// <summary>A dialog inside a frame, closed until the code opens it.</summary>
 	static GameObject Modal(GameObject parent, string name, string key)
 	{
 		GameObject go = Build.Child(parent, name);
-		Label(go, name + "Text", key);
+		Build.LabelText(go, name + "Text", key);
 		go.SetActive(false);
 		return go;
 	}
@@ -103,8 +97,8 @@ public static class MainMenu
 		frame.optsPanel = panel;
 		Build.Set(panel, "optionsFrame", frame);
 		Build.Set(panel, "mainMenuButton", mainMenu);
-		Build.Set(panel, "playfabIdText", Label(panelGo, "playfabIdText", ""));
-		Build.Set(panel, "gameVersionText", Label(panelGo, "gameVersionText", ""));
+		Build.Set(panel, "playfabIdText", Build.LabelText(panelGo, "playfabIdText", ""));
+		Build.Set(panel, "gameVersionText", Build.LabelText(panelGo, "gameVersionText", ""));
 
 		LanguageList languages = Resources.Load<LanguageList>("LanguageList");
 		Build.Set(panel, "languageList", languages);
@@ -128,14 +122,14 @@ public static class MainMenu
 		}
 
 		GameObject colorBlind = Build.Button(panelGo, panel, "ColorBlindButtonPressed").gameObject;
-		Build.Set(panel, "colorBlindIndicator", Label(colorBlind, "colorBlindIndicator", "Settings.ColorBlindOn").gameObject);
+		Build.Set(panel, "colorBlindIndicator", Build.LabelText(colorBlind, "colorBlindIndicator", "Settings.ColorBlindOn").gameObject);
 
 		Build.Set(panel, "resetButton", Build.Button(panelGo, panel, "ResetButtonPressed"));
 		GameObject warning = Modal(panelGo, "resetModalWarning", "Settings.ResetWarning");
 		Build.Set(panel, "resetModalWarning", warning);
 		Button yes = Build.Button(warning, panel, "ResetDataYesPressed");
 		Build.Set(panel, "yesResetButton", yes);
-		Build.Set(panel, "yesResetText", Label(yes.gameObject, "yesResetText", "Settings.Yes"));
+		Build.Set(panel, "yesResetText", Build.LabelText(yes.gameObject, "yesResetText", "Settings.Yes"));
 		Build.Button(warning, panel, "ResetDataNoPressed");
 		GameObject complete = Modal(panelGo, "resetModalComplete", "Settings.ResetComplete");
 		Build.Set(panel, "resetModalComplete", complete);

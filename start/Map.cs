@@ -62,8 +62,8 @@ public static class Map
 			Build.Set(item, "claimButton", Build.Button(go, item, "DidPressClaim"));
 			Build.Set(item, "checkIcon", Build.Label(go, "checkIcon", "Achievements.Claimed").gameObject.AddComponent<Image>());
 			foreach (string particle in new[] { "bronze", "silver", "gold", "crystal" }) {
-				Build.Set(item, particle + "Burst", Particle(particle + "Burst"));
-				Build.Set(item, particle + "Glow", Particle(particle + "Glow"));
+				Build.Set(item, particle + "Burst", Build.ParticlePrefab(particle + "Burst"));
+				Build.Set(item, particle + "Glow", Build.ParticlePrefab(particle + "Glow"));
 			}
 			return Build.Done(go);
 		});
@@ -104,13 +104,6 @@ public static class Map
 		manager.eventDropsInfoFramePrefab = Prefabs.Get("EventDropsInfoFrame");
 		manager.mapUIFramePrefab = Prefabs.Get("MapFrame");
 		manager.mapCoinsFramePrefab = Prefabs.Get("CoinFrame");
-	}
-
-	static GameObject Particle(string name)
-	{
-		GameObject go = Build.Prefab(name);
-		go.AddComponent<ParticleSystem>();
-		return go;
 	}
 
 	/// <summary>A list view: the scroller over its scroll rect.</summary>

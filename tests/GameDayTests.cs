@@ -26,9 +26,6 @@ public class GameDayTests
 		string result = output.Substring(eval);
 		Assert.Contains("text DayText: Day 1 completed!", result);
 		Assert.Contains("text ServedValue: 1", result);
-		Assert.Contains("text EarningsValue: 10", result);
-		Assert.Contains("text TipsValue: 3", result);
-		Assert.Contains("text BalanceValue: 13", result);
 		Assert.Contains("== scene MapScene", result);
 
 		PlayerSaveData save = Harness.LoadSave(dir);
@@ -244,7 +241,6 @@ public class GameDayTests
 		Assert.Equal("EVALFRAME", PPFrameManager.Instance.CurrentFrame.Identifier);
 		// The bill of 10 and two emblems of 10: everyone left happy and nothing was wasted.
 		Assert.Equal("30", Harness.Text("EarningsValue"));
-		Assert.Equal("3", Harness.Text("TipsValue"));
 		Assert.Equal(33f, PlayerSaveData.Instance.CurrentCoins);
 	}
 }

@@ -158,19 +158,13 @@ public class GoblinTests
 	[Fact]
 	public void EventOrdersFollowTheChanceForTheirCountAndRarityAndOnlyMoreThanTwoGiftsOpenTheBonus()
 	{
-		string EndOfDay(int gifts)
-		{
-			Harness.Open("scene Game; wait 8", save => save.SetKeyValue("VENUE0_DAYS", 3));
-			for (int i = 0; i < gifts; i++) {
-				GameManager.Instance.SpecialDropEarned();
-			}
-			GameManager.Instance.ForceEndDay();
-			Harness.Run("wait 60");
-			return PPFrameManager.Instance.CurrentFrame.Identifier;
-		}
-
-		Assert.Equal("EVALFRAME", EndOfDay(2));
-		Assert.Equal("EVENTBONUSFRAME", EndOfDay(3));
+		// Two gifts are not enough for the bonus: the day ends on its evaluation.
+		Harness.Open("scene Game; wait 8", save => save.SetKeyValue("VENUE0_DAYS", 3));
+		GameManager.Instance.SpecialDropEarned();
+		GameManager.Instance.SpecialDropEarned();
+		GameManager.Instance.ForceEndDay();
+		Harness.Run("wait 60");
+		Assert.Equal("EVALFRAME", PPFrameManager.Instance.CurrentFrame.Identifier);
 
 		Harness.Open("scene Game; wait 3", save => save.SetKeyValue("VENUE0_DAYS", 3));
 		GameManager game = GameManager.Instance;

@@ -21,6 +21,8 @@ public static class Harness
 		return dir;
 	}
 
+	/// <summary>The main menu, once the splash and the loading screen are past.</summary>
+	public const string Menu = "wait 8; ";
 	/// <summary>From the main menu of a save with a day played to the map, the new-goal pop-up closed.</summary>
 	public const string ToMap = "wait 8; press MainMenuFrame DidPressDayPlus; press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; ";
 	/// <summary>Venue 0 on the map, then its day; the route of a new save goes through the comics.</summary>

@@ -1,12 +1,9 @@
 using System.IO;
-using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
 
 /// <summary>The main menu, its settings and its frames, through the program.</summary>
 public class MenuTests
 {
-	const string Menu = "wait 8; ";
 	const string Options = "press MainMenuFrame DidPressOptions; wait 2; ";
 
 	static string Permissions(string dir)
@@ -18,12 +15,12 @@ public class MenuTests
 	public void PlayOpensTheComicsOnANewSaveAndTheMapOtherwise()
 	{
 		string dir = Harness.GrantedDataDir();
-		string output = Harness.Play(dir, Menu + "press MainMenuFrame DidPressPlay; wait 8; screen; press PPFrameManager NavigateToScene MapScene; wait 8; screen");
+		string output = Harness.Play(dir, Harness.Menu + "press MainMenuFrame DidPressPlay; wait 8; screen; press PPFrameManager NavigateToScene MapScene; wait 8; screen");
 		Assert.Contains("== scene Comics", output);
 		Assert.Contains("== scene MapScene", output);
 
 		dir = Harness.GrantedDataDir();
-		output = Harness.Play(dir, Menu + "press MainMenuFrame DidPressDayPlus; press MainMenuFrame DidPressPlay; wait 8; screen");
+		output = Harness.Play(dir, Harness.Menu + "press MainMenuFrame DidPressDayPlus; press MainMenuFrame DidPressPlay; wait 8; screen");
 		Assert.DoesNotContain("scene Comics", output);
 		Assert.Contains("== scene MapScene", output);
 	}
@@ -32,12 +29,12 @@ public class MenuTests
 	public void VolumesLanguageAndColourBlindModeHoldAfterARestart()
 	{
 		string dir = Harness.NewDataDir();
-		Harness.Play(dir, Menu + Options + "press OptionsPanel MusicVolumeChanged 0.5; press OptionsPanel SoundVolumeChanged 0; "
+		Harness.Play(dir, Harness.Menu + Options + "press OptionsPanel MusicVolumeChanged 0.5; press OptionsPanel SoundVolumeChanged 0; "
 			+ "press OptionsPanel ColorBlindButtonPressed; press OptionsPanel LanguageSelectionChanged 1; press OptionsPanel ChangeLanguageYesPressed; "
 			+ "press OptionsFrame DidPressBack; wait 2; press MainMenuFrame Save; wait 1");
-		Assert.Equal("fr", Harness.Load<PlayerSaveData>(dir, "Saves/save.dat").GetStringValueForKey("LANGUAGE_SELECTED"));
+		Assert.Equal("fr", Harness.LoadSave(dir).GetStringValueForKey("LANGUAGE_SELECTED"));
 
-		string output = Harness.Play(dir, Menu + Options + "screen; press OptionsFrame DidPressBack; wait 1");
+		string output = Harness.Play(dir, Harness.Menu + Options + "screen; press OptionsFrame DidPressBack; wait 1");
 		Assert.Contains("text bannerText: TalnoRa : la boutique de potions", output);
 		Assert.Contains("text colorBlindIndicator: Mode daltonien activé", output);
 		PhoneSettings settings = Harness.Load<PhoneSettings>(dir, "phoneSettings.dat");
@@ -50,9 +47,9 @@ public class MenuTests
 	public void ALanguageChangeWaitsForTheConfirmation()
 	{
 		string dir = Harness.NewDataDir();
-		string output = Harness.Play(dir, Menu + Options + "press OptionsPanel LanguageSelectionChanged 0; screen; "
+		string output = Harness.Play(dir, Harness.Menu + Options + "press OptionsPanel LanguageSelectionChanged 0; screen; "
 			+ "press OptionsPanel LanguageSelectionChanged 1; screen; press OptionsPanel ChangeLanguageNoPressed; screen");
-		string[] screens = output.Split("== scene").Skip(1).ToArray();
+		string[] screens = Harness.Screens(output);
 		Assert.DoesNotContain("Change the language?", screens[0]);
 		Assert.Contains("text changeLanguageModalText: Change the language?", screens[1]);
 		Assert.DoesNotContain("Change the language?", screens[2]);
@@ -63,26 +60,26 @@ public class MenuTests
 	public void ResetAllProgressGivesAFreshSaveAfterTheCountdown()
 	{
 		string dir = Harness.NewDataDir();
-		string output = Harness.Play(dir, Menu + "press MainMenuFrame DidPressDayPlus; press MainMenuFrame Save; wait 1; " + Options
+		string output = Harness.Play(dir, Harness.Menu + "press MainMenuFrame DidPressDayPlus; press MainMenuFrame Save; wait 1; " + Options
 			+ "press OptionsPanel ColorBlindButtonPressed; press OptionsFrame DidPressBack; wait 2; " + Options
 			+ "press OptionsPanel ResetButtonPressed; screen; press OptionsPanel ResetDataYesPressed; screen; "
 			+ "wait 6; press OptionsPanel ResetDataYesPressed; press OptionsPanel ReturnToMainMenu; wait 8; screen");
-		string[] screens = output.Split("== scene").Skip(1).ToArray();
+		string[] screens = Harness.Screens(output);
 		Assert.Contains("text yesResetText: Yes (5)", screens[0]);
 		Assert.Contains("text textUI: Finished Days: 1", screens[1]);
 		Assert.Contains("frame MAINMENUFRAME Shown", screens[2]);
 		Assert.Contains("text textUI: Finished Days: 0", screens[2]);
-		Assert.Equal(0, Harness.Load<PlayerSaveData>(dir, "Saves/save.dat").LevelForKey("VENUE0_DAYS"));
+		Assert.Equal(0, Harness.LoadSave(dir).LevelForKey("VENUE0_DAYS"));
 		Assert.False(Harness.Load<PhoneSettings>(dir, "phoneSettings.dat").colorBlindOption);
 	}
 
 	[Fact]
 	public void AboutShowsTheCreditsAndClosesOnADoubleTapOrBack()
 	{
-		string output = Harness.Play(Harness.NewDataDir(), Menu + "press MainMenuFrame DidPressAbout; wait 2; screen; "
+		string output = Harness.Play(Harness.NewDataDir(), Harness.Menu + "press MainMenuFrame DidPressAbout; wait 2; screen; "
 			+ "press AboutFrame DidTap; wait 1; press AboutFrame DidTap; wait 1; screen; press AboutFrame DidTap; press AboutFrame DidTap; wait 2; screen; "
 			+ "press MainMenuFrame DidPressAbout; wait 2; back; wait 2; screen");
-		string[] screens = output.Split("== scene").Skip(1).ToArray();
+		string[] screens = Harness.Screens(output);
 		Assert.Contains("frame ABOUTFRAME Shown", screens[0]);
 		Assert.Contains("Game Designer</size></color>\nAlex Rivera", screens[0]);
 		Assert.Contains("frame ABOUTFRAME Shown", screens[1]);
@@ -94,8 +91,8 @@ public class MenuTests
 	[Fact]
 	public void TheBackKeyTogglesTheExitPromptAndExitEndsTheGame()
 	{
-		string output = Harness.Play(Harness.NewDataDir(), Menu + "back; wait 1; screen; back; wait 1; screen; back; wait 1; press ExitFrame DidPressExit; screen");
-		string[] screens = output.Split("== scene").Skip(1).ToArray();
+		string output = Harness.Play(Harness.NewDataDir(), Harness.Menu + "back; wait 1; screen; back; wait 1; screen; back; wait 1; press ExitFrame DidPressExit; screen");
+		string[] screens = Harness.Screens(output);
 		Assert.Equal(2, screens.Length);
 		Assert.Contains("frame EXITFRAME Shown\nframe MAINMENUFRAME Shown", screens[0]);
 		Assert.Contains("text exitMessage: Leave the game?", screens[0]);
@@ -106,14 +103,14 @@ public class MenuTests
 	public void ThePermissionFrameAsksOnceGrantedAndShowsThePrivacyPolicy()
 	{
 		string dir = Harness.NewDataDir();
-		string output = Harness.Play(dir, Menu + "press MainMenuFrame DidPressPlay; wait 2; screen; press GrantPermissionFrame DidPressPrivacyPolicy; "
+		string output = Harness.Play(dir, Harness.Menu + "press MainMenuFrame DidPressPlay; wait 2; screen; press GrantPermissionFrame DidPressPrivacyPolicy; "
 			+ "press GrantPermissionFrame DidPressOkay; wait 8; screen");
 		Assert.Contains("frame GRANTPERMISSIONFRAME Shown", output);
 		Assert.Contains("OpenURL: http://www.lanretor.com/privacy-policy/", output);
 		Assert.Contains("== scene Comics", output);
 		Assert.Equal("GET_ACCOUNTS", File.ReadAllText(Permissions(dir)).Trim());
 
-		output = Harness.Play(dir, Menu + "press MainMenuFrame DidPressPlay; wait 2; screen");
+		output = Harness.Play(dir, Harness.Menu + "press MainMenuFrame DidPressPlay; wait 2; screen");
 		Assert.DoesNotContain("GRANTPERMISSIONFRAME", output);
 	}
 
@@ -121,18 +118,18 @@ public class MenuTests
 	public void ADenialIsSavedAndStopsLaterPromptsWhileBackLetsPlayOnlyOnce()
 	{
 		string dir = Harness.NewDataDir();
-		string output = Harness.Play(dir, Menu + "press MainMenuFrame DidPressPlay; wait 2; back; wait 8; screen");
+		string output = Harness.Play(dir, Harness.Menu + "press MainMenuFrame DidPressPlay; wait 2; back; wait 8; screen");
 		Assert.Contains("== scene Comics", output);
-		output = Harness.Play(dir, Menu + "press MainMenuFrame DidPressPlay; wait 2; screen");
+		output = Harness.Play(dir, Harness.Menu + "press MainMenuFrame DidPressPlay; wait 2; screen");
 		Assert.Contains("frame GRANTPERMISSIONFRAME Shown", output);
 
 		File.WriteAllText(Permissions(dir), "-GET_ACCOUNTS\n");
-		output = Harness.Play(dir, Menu + "press MainMenuFrame DidPressPlay; wait 2; screen; press GrantPermissionFrame DidPressDeny; wait 8; screen");
+		output = Harness.Play(dir, Harness.Menu + "press MainMenuFrame DidPressPlay; wait 2; screen; press GrantPermissionFrame DidPressDeny; wait 8; screen");
 		Assert.Contains("text okayButtonText: Grant permission", output);
 		Assert.Contains("== scene Comics", output);
 		Assert.True(Harness.Load<PhoneSettings>(dir, "phoneSettings.dat").permissionPermanentlyDenied);
 
-		output = Harness.Play(dir, Menu + "press MainMenuFrame DidPressPlay; wait 8; screen");
+		output = Harness.Play(dir, Harness.Menu + "press MainMenuFrame DidPressPlay; wait 8; screen");
 		Assert.DoesNotContain("GRANTPERMISSIONFRAME", output);
 		Assert.Contains("== scene Comics", output);
 	}

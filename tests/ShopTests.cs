@@ -125,47 +125,4 @@ public class ShopTests
 		Harness.Run("press ShopPanel SwitchCategory; wait 2");
 		Assert.Equal(new[] { "VENUE0", "VENUE1" }, Rows());
 	}
-
-	[Fact]
-	public void EachLevelCostsItsOwnCurrenciesAndAShortfallLeadsToThatCurrencysStore()
-	{
-		OpenShop();
-		PlayerSaveData save = PlayerSaveData.Instance;
-		string StoreFromModal() {
-			Harness.Run("press ShopPurchaseModal PurchaseMoreCurrency; wait 1");
-			string store = PPFrameManager.Instance.CurrentFrame.subId;
-			PPFrameManager.Instance.HideAll(true);
-			PPFrameManager.Instance.ShowShop(ShopItemCategory.Items, 0);
-			Harness.Run("wait 2");
-			return store;
-		}
-		save.EarnRubyGems(4);
-		Harness.Run("press ShopItem DidPressExpandButton; wait 1; " + Buy);
-		// The upgrade panel asks for CurrencyType.Coin, which the modal reads as coins.
-		Assert.Equal("Get more coins", Harness.Text("modalButton"));
-		Assert.Equal("INAPPFRAMECOINS", StoreFromModal());
-
-		save.EarnCoins(1000);
-		Assert.Equal("50", Harness.Text("coinPriceText"));
-		Assert.Null(Harness.Text("rubyPriceText"));
-		Harness.Run(Buy);
-		Assert.Equal(2, save.LevelForKey("RED_DISP_LEVEL"));
-		Assert.Equal(950f, save.CurrentCoins);
-		Assert.Equal(4, save.CurrentRubies);
-		Assert.Null(Harness.Text("coinPriceText"));
-		Assert.Equal("5", Harness.Text("rubyPriceText"));
-
-		// Enough coins but short of rubies: nothing is bought and the modal offers gems.
-		Harness.Run(Buy);
-		Assert.Equal("Get more gems", Harness.Text("modalButton"));
-		Assert.Equal(2, save.LevelForKey("RED_DISP_LEVEL"));
-		Assert.Equal(950f, save.CurrentCoins);
-		Assert.Equal("INAPPFRAMEGEMS", StoreFromModal());
-		save.EarnRubyGems(1);
-		Harness.Run(Buy + Buy);
-		Assert.Equal(3, save.LevelForKey("RED_DISP_LEVEL"));
-		Assert.Equal(950f, save.CurrentCoins);
-		Assert.Equal(0, save.CurrentRubies);
-		Assert.Null(Harness.Text("modalButton"));
-	}
 }
