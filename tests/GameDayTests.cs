@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>A day in a venue: its flow, serving drinks, refills, the boss and the pause.</summary>
@@ -222,10 +221,7 @@ public class GameDayTests
 		Assert.Equal("Serve 3 customers", Harness.Text("GoalText"));
 
 		Harness.Run("wait 10");
-		Image clock = Object.FindObjectOfType<TimePanel>().GetComponent<Image>();
-		float before = clock.fillAmount;
-		Harness.Run("wait 6");
-		Assert.Equal(6f / 30f, before - clock.fillAmount, 2);
+		Assert.Equal(6f / 30f, Harness.ClockSpent(6), 2);
 	}
 
 	[Fact]

@@ -156,6 +156,15 @@ public static class Harness
 		}
 	}
 
+	/// <summary>The share of the day's clock that the seconds of play take.</summary>
+	public static float ClockSpent(float seconds)
+	{
+		UnityEngine.UI.Image clock = UnityEngine.Object.FindObjectOfType<TimePanel>().GetComponent<UnityEngine.UI.Image>();
+		float before = clock.fillAmount;
+		Run("wait " + seconds);
+		return before - clock.fillAmount;
+	}
+
 	/// <summary>The text of the named Text, or null when nothing has that name.</summary>
 	public static string Text(string name)
 	{

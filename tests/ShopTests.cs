@@ -66,10 +66,7 @@ public class ShopTests
 		// The day's venue shows the decorations of the bought levels, and its clock runs 90 s, not 60.
 		Harness.Run("press VenueFrame DidPressPlay; wait 12");
 		Assert.NotNull(GameObject.Find("VenueManager/venue0_tip_decor"));
-		Image clock = Object.FindObjectOfType<TimePanel>().GetComponent<Image>();
-		float before = clock.fillAmount;
-		Harness.Run("wait 9");
-		Assert.Equal(9f / 90f, before - clock.fillAmount, 2);
+		Assert.Equal(9f / 90f, Harness.ClockSpent(9), 2);
 	}
 
 	[Fact]
