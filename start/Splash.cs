@@ -48,13 +48,15 @@ public static class Splash
 		DataManager data = Manager("DataManager").AddComponent<DataManager>();
 		data.dataFiles.Add(new DataFile { fileName = "save.dat", directory = "Saves", type = "PlayerSaveData", version = "1" });
 		Manager("PlayFabSyncManager").AddComponent<PlayFabSyncManager>();
-		Manager("PlayFabManager").AddComponent<PlayFabManager>();
+		PlayFabManager playFab = Manager("PlayFabManager").AddComponent<PlayFabManager>();
 		Manager("FacebookManager").AddComponent<FacebookManager>();
 		Manager("NetworkManager").AddComponent<NetworkManager>();
 		Manager("PlayerManager").AddComponent<PlayerManager>();
 		Manager("LocalizationManager").AddComponent<LocalizationManager>();
 		Build.Done(Manager("AdManager").AddComponent<Bribedex.AdManager>().gameObject);
-		Manager("PurchaseManager").AddComponent<PurchaseManager>().productDefinitionList = Store.ProductDefinitions();
+		PurchaseManager purchases = Manager("PurchaseManager").AddComponent<PurchaseManager>();
+		purchases.productDefinitionList = Store.ProductDefinitions();
+		purchases.Validator = playFab;
 		Manager("PurchaseReceiver").AddComponent<PurchaseReceiver>().inAppList = Store.InApps();
 		Manager("Purchaser").AddComponent<Purchaser>();
 		Manager("SocialManager").AddComponent<SocialManager>();

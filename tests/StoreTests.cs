@@ -158,7 +158,7 @@ public class StoreTests
 		Assert.Contains("text body: The purchase was cancelled.", screens[1]);
 		Assert.Contains("text body: Your holiday loot has arrived!", screens[2]);
 		Assert.DoesNotContain("eventTimerText", screens[3]);
-		Assert.Contains("PlayFab: ValidateGooglePlayPurchase", output.ToString());
+		Assert.Equal(3, output.ToString().Split("PlayFab: ValidateGooglePlayPurchase").Length - 1);
 		Assert.Contains("text body: You will no longer see ads.", screens[4]);
 		Assert.DoesNotContain("Exception", output.ToString());
 		PlayerSaveData saved = Harness.LoadSave(dir);
