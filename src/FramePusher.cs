@@ -9,22 +9,17 @@ public class FramePusher : MonoBehaviour
 
 	private void OnEnable()
 	{
-		// While the manager is loading, pushing waits for LoadingFinishEnd, and Start then skips
-		// its own push.
+		// While the manager is loading, pushing waits for LoadingFinishEnd.
 		if (PPFrameManager.Instance != null && PPFrameManager.Instance.IsLoading) {
 			EventManager.Instance.AddListenerOnce<LoadingFinishEnd> (PushFramePrefab);
 			OnEnableSet = true;
+		} else {
+			PushFramePrefab (null);
 		}
 	}
 	private void OnDisable () {
 		if (OnEnableSet && PPFrameManager.Instance != null && EventManager.Instance != null) {
 			EventManager.Instance.RemoveListener<LoadingFinishEnd> (PushFramePrefab);
-		}
-	}
-
-	void Start () {
-		if ( !OnEnableSet ) {
-			PushFramePrefab (null);
 		}
 	}
 

@@ -92,7 +92,8 @@ public static class Store
 	}
 
 	/// <summary>
-	/// The coin bar's remove-ads banner: its button wakes a pusher that shows the remove-ads frame.
+	/// The coin bar's remove-ads banner: each tap wakes a pusher that shows the remove-ads frame,
+	/// then puts it back to sleep.
 	/// </summary>
 	public static GameObject RemoveAdsBanner(GameObject coinFrame)
 	{
@@ -100,7 +101,7 @@ public static class Store
 		GameObject pusher = Build.Child(banner, "removeAdsPusher");
 		pusher.SetActive(false);
 		Build.Set(pusher.AddComponent<FramePusher>(), "frames", new[] { Prefabs.Get("RemoveAdsFrame") });
-		Build.Button(banner, pusher, "SetActive", "True");
+		Build.Button(banner, pusher, "SetActive", "True").onClick.AddPersistentListener(pusher, "SetActive", "False");
 		return banner;
 	}
 
