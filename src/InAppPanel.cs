@@ -68,6 +68,7 @@ public class InAppPanel : IndicatorLoad, IInAppItemSource{
 
 		foreach (var item in inAppList) {
 			GameObject itemObject = Instantiate(inAppItemPrefab);
+			itemObject.name = item.name;
 			itemObject.transform.SetParent(targetParent);
 			itemObject.transform.localScale = Vector3.one;
 			InAppItem itemComponent = itemObject.GetComponent<InAppItem>();
