@@ -71,6 +71,6 @@ public class ShopMoneyBar : MonoBehaviour, ICurrencyCallback {
 
 	private void ShowAmount(float amount) {
 		shownAmount = amount;
-		amountText.text = Constants.FormattedCoins((int)amount);
+		amountText.text = Constants.FormattedCoins(amount);
 	}
 }
