@@ -167,10 +167,12 @@ public class PlayfabManager : Singleton<PlayfabManager> {
   void OnGetSaveResult(GetUserDataResult result) {
     Debug.Log("PLAYFAB --- Save retrieved successfully");
     PPFrameManager.Instance.ShowGetSave();
-    // CurrentCoins marks an existing cloud save. Every other key except GuestValues is then read
-    // by indexer, so a save holding CurrentCoins must hold them all or a KeyNotFoundException is
-    // thrown.
-    if (result.Data.ContainsKey("CurrentCoins")) {
+    // CurrentCoins marks an existing cloud save. One without Timestamp is the current sync's,
+    // which keeps it up to date; in any other, every key except GuestValues is read by indexer.
+    if (result.Data.ContainsKey("CurrentCoins") && !result.Data.ContainsKey("Timestamp")) {
+      Singleton<EventManager>.Instance.TriggerEvent(new SavefileLoadedEvent(LoadSaveAction.DoNothing, "GetSaveFrame.DoNothing", string.Empty));
+    }
+    else if (result.Data.ContainsKey("CurrentCoins")) {
       // Setup save data
       PlayfabSaveData saveData = new PlayfabSaveData();
       saveData.currentCoins = float.Parse(result.Data["CurrentCoins"].Value);
@@ -250,7 +252,7 @@ public class PlayfabManager : Singleton<PlayfabManager> {
 
   void OnCheckNewSaveResult(GetUserDataResult result) {
     Debug.Log("PLAYFAB --- Save retrieved successfully from bootup/resume");
-    if (result.Data.ContainsKey("CurrentCoins")) {
+    if (result.Data.ContainsKey("Timestamp")) {
       // Setup save data
       PlayfabSaveData saveData = new PlayfabSaveData();
       saveData.currentCoins = float.Parse(result.Data["CurrentCoins"].Value);

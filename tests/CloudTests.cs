@@ -94,6 +94,13 @@ public class CloudTests
 		Assert.False(File.Exists(Path.Combine(dir, "facebook", "session.json")));
 		Assert.Contains("== scene MapScene\nframe FACEBOOKFRAME Shown", output);
 		Assert.DoesNotContain("Exception", output);
+
+		output = Harness.Play(dir, Menu + FacebookFrame + "press FacebookLogin LoginToFacebook; wait 2; screen; press GetSaveFrame ButtonConfirm; wait 2; screen");
+		string[] screens = Harness.Screens(output);
+		Assert.Contains("frame GETSAVEFRAME Shown\nframe FACEBOOKFRAME Shown", screens[0]);
+		Assert.Contains("text messageText: Your progress is up to date.", screens[0]);
+		Assert.StartsWith(" MainMenu\nframe MAINMENUFRAME Shown", screens[1]);
+		Assert.DoesNotContain("Exception", output);
 	}
 
 	[Fact]
