@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Lanretor.Data;
 using Newtonsoft.Json.Linq;
@@ -22,6 +24,21 @@ public class SaveTests
 		Assert.Contains("text textUI: Finished Days: 1", output);
 	}
 
+	/// <summary>Names the game's types as the phone's Unity build does.</summary>
+	class PhoneBuild : SerializationBinder
+	{
+		public override void BindToName(Type type, out string assemblyName, out string typeName)
+		{
+			assemblyName = type.Assembly == typeof(PlayerData).Assembly ? "Assembly-CSharp, Version=0.0.0.0, Culture=neutral, PublicKeyToken=null" : null;
+			typeName = null;
+		}
+
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			return null;
+		}
+	}
+
 	[Fact]
 	public void AnOldSaveIsMigratedAndRemoved()
 	{
@@ -34,7 +51,7 @@ public class SaveTests
 		old.EarnCoins(500);
 		var shop = new ShopDisplayData();
 		shop.shownItems["ITEM"] = 1;
-		var formatter = new BinaryFormatter();
+		var formatter = new BinaryFormatter { Binder = new PhoneBuild() };
 		using (FileStream file = File.Create(Harness.Persistent(dir, "playerInfo.dat"))) {
 			formatter.Serialize(file, old);
 		}
