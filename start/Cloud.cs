@@ -25,42 +25,36 @@ public static class Cloud
 		manager.questRewardFramePrefab = Prefabs.Get("GoogleQuestRewardFrame");
 	}
 
-	/// <summary>A Text showing a language key's text (none for an empty key).</summary>
-	static Text Label(GameObject parent, string name, string key)
-	{
-		return Build.Label(parent, name, key).GetComponent<Text>();
-	}
-
 	static GameObject ConflictResolverFrame()
 	{
 		GameObject go = Build.Prefab("ConflictResolverFrame");
 		ConflictResolverFrame frame = Build.Frame<ConflictResolverFrame>(go, "CONFLICTRESOLVERFRAME");
-		Label(go, "conflictMessage", "Sync.Conflict.Message");
-		Label(go, "localTitle", "Sync.Local");
-		Label(go, "cloudTitle", "Sync.Cloud");
-		Label(Build.Button(go, frame, "AskKeep").gameObject, "keepText", "Sync.Keep");
-		Label(Build.Button(go, frame, "AskOverwrite").gameObject, "overwriteText", "Sync.Overwrite");
+		Build.LabelText(go, "conflictMessage", "Sync.Conflict.Message");
+		Build.LabelText(go, "localTitle", "Sync.Local");
+		Build.LabelText(go, "cloudTitle", "Sync.Cloud");
+		Build.LabelText(Build.Button(go, frame, "AskKeep").gameObject, "keepText", "Sync.Keep");
+		Build.LabelText(Build.Button(go, frame, "AskOverwrite").gameObject, "overwriteText", "Sync.Overwrite");
 		Build.Button(go, frame, "CloseAndKeep");
 
 		GameObject resolve = Build.Child(go, "resolveModal");
 		ChoiceModal choice = resolve.AddComponent<ChoiceModal>();
-		Build.Set(choice, "title", Label(resolve, "resolveTitle", ""));
-		Build.Set(choice, "description", Label(resolve, "resolveDescription", ""));
+		Build.Set(choice, "title", Build.LabelText(resolve, "resolveTitle", ""));
+		Build.Set(choice, "description", Build.LabelText(resolve, "resolveDescription", ""));
 		Button yes = Build.Button(resolve, choice, "Confirm");
 		choice.confirmButton = yes.gameObject;
-		Build.Set(choice, "buttonText", Label(yes.gameObject, "resolveYesText", ""));
+		Build.Set(choice, "buttonText", Build.LabelText(yes.gameObject, "resolveYesText", ""));
 		Button no = Build.Button(resolve, choice, "Close");
 		choice.closeButton = no.gameObject;
-		Build.Set(choice, "button2Text", Label(no.gameObject, "resolveNoText", ""));
+		Build.Set(choice, "button2Text", Build.LabelText(no.gameObject, "resolveNoText", ""));
 		frame.resolveModal = choice;
 
 		GameObject confirm = Build.Child(go, "confirmModal");
 		BasicModal message = confirm.AddComponent<BasicModal>();
-		Build.Set(message, "title", Label(confirm, "confirmTitle", ""));
-		Build.Set(message, "description", Label(confirm, "confirmDescription", ""));
+		Build.Set(message, "title", Build.LabelText(confirm, "confirmTitle", ""));
+		Build.Set(message, "description", Build.LabelText(confirm, "confirmDescription", ""));
 		Button ok = Build.Button(confirm, message, "Confirm");
 		message.confirmButton = ok.gameObject;
-		Build.Set(message, "buttonText", Label(ok.gameObject, "confirmOkText", ""));
+		Build.Set(message, "buttonText", Build.LabelText(ok.gameObject, "confirmOkText", ""));
 		frame.confirmModal = message;
 		return Build.Done(go);
 	}
@@ -70,8 +64,8 @@ public static class Cloud
 		GameObject go = Build.Prefab("FacebookFrame");
 		FacebookFrame frame = Build.Frame<FacebookFrame>(go, "FACEBOOKFRAME");
 		go.AddComponent<PlayfabManager>();
-		Label(go, "facebookMessage", "Facebook.Message");
-		Label(Build.Button(go, frame, "DidPressFacebookLogin").gameObject, "connectText", "Facebook.Connect");
+		Build.LabelText(go, "facebookMessage", "Facebook.Message");
+		Build.LabelText(Build.Button(go, frame, "DidPressFacebookLogin").gameObject, "connectText", "Facebook.Connect");
 		Build.Button(go, frame, "DidPressBack");
 
 		frame.errorModal = Build.Child(go, "errorModal");
@@ -98,11 +92,11 @@ public static class Cloud
 		GetSaveFrame frame = Build.Frame<GetSaveFrame>(go, "GETSAVEFRAME");
 		frame.messageText = Build.Label(go, "messageText", "");
 		frame.closeButton = Build.Button(go, frame, "ButtonConfirm").gameObject;
-		Label(frame.closeButton, "closeText", "Button.OK!");
+		Build.LabelText(frame.closeButton, "closeText", "Button.OK!");
 		frame.continueButton = Build.Button(go, frame, "ButtonConfirm").gameObject;
-		Label(frame.continueButton, "continueText", "FacebookSync.Confirm");
+		Build.LabelText(frame.continueButton, "continueText", "FacebookSync.Confirm");
 		frame.cancelButton = Build.Button(go, frame, "ButtonCancel").gameObject;
-		Label(frame.cancelButton, "cancelText", "Game.ExitNo");
+		Build.LabelText(frame.cancelButton, "cancelText", "Game.ExitNo");
 		return Build.Done(go);
 	}
 
@@ -110,7 +104,7 @@ public static class Cloud
 	{
 		GameObject go = Build.Prefab("GoogleQuestRewardFrame");
 		GoogleQuestRewardFrame frame = Build.Frame<GoogleQuestRewardFrame>(go, "GOOGLEQUESTREWARDFRAME");
-		Label(go, "questRewardTitle", "GoogleQuest.Reward");
+		Build.LabelText(go, "questRewardTitle", "GoogleQuest.Reward");
 
 		GameObject prizeGo = Build.Child(go, "QuestPrize");
 		QuestPrize prize = prizeGo.AddComponent<QuestPrize>();
@@ -123,7 +117,7 @@ public static class Cloud
 
 		Button collect = Build.Button(go, frame, "ReceiveReward");
 		collect.onClick.AddPersistentListener(frame, "DidPressBack");
-		Label(collect.gameObject, "collectText", "DailyReward.Collect");
+		Build.LabelText(collect.gameObject, "collectText", "DailyReward.Collect");
 		return Build.Done(go);
 	}
 }

@@ -92,7 +92,7 @@ public static class Shop
 	}
 
 	/// <summary>A price in coins, rubies and sapphires; a currency not asked for is hidden.</summary>
-	static ShopPrice Price(GameObject parent, string name)
+	public static ShopPrice Price(GameObject parent, string name)
 	{
 		GameObject go = Prefabs.NewChild(parent, name, true);
 		ShopPrice price = go.AddComponent<ShopPrice>();

@@ -22,22 +22,8 @@ public static class Store
 			Build.Set(frame, "doneButton", Build.Button(go, frame, "PurchaseComplete"));
 			return Build.Done(go);
 		});
-		Prefabs.Register("EventLootFrame", () => {
-			GameObject go = Build.Prefab("EventLootFrame");
-			EventLootFrame frame = Build.Frame<EventLootFrame>(go, "EVENTLOOTFRAME");
-			Build.Label(go, "lootText", "EventLootFrame.Title");
-			Build.Set(frame, "buyButtonText", Build.Child(Build.Button(go, frame, "BuyLoot").gameObject, "buyButtonText").AddComponent<Text>());
-			Build.Button(go, frame, "DidPressBack");
-			return Build.Done(go);
-		});
-		Prefabs.Register("RemoveAdsFrame", () => {
-			GameObject go = Build.Prefab("RemoveAdsFrame");
-			RemoveAdsFrame frame = Build.Frame<RemoveAdsFrame>(go, "REMOVEADSFRAME");
-			Build.Label(go, "removeAdsText", "RemoveAdsFrame.Title");
-			Build.Set(frame, "buyButtonText", Build.Child(Build.Button(go, frame, "BuyRemoveAds").gameObject, "buyButtonText").AddComponent<Text>());
-			Build.Button(go, frame, "DidPressBack");
-			return Build.Done(go);
-		});
+		Prefabs.Register("EventLootFrame", () => BuyFrame<EventLootFrame>("EventLootFrame", "lootText", "BuyLoot"));
+		Prefabs.Register("RemoveAdsFrame", () => BuyFrame<RemoveAdsFrame>("RemoveAdsFrame", "removeAdsText", "BuyRemoveAds"));
 		Prefabs.Register("OffersFrame", OffersFrame);
 		Prefabs.Register("OffersItem", () => {
 			GameObject go = Prefabs.NewAsset("OffersItem", true);
@@ -50,20 +36,25 @@ public static class Store
 		Prefabs.Register("OffersModal", () => {
 			GameObject go = Prefabs.NewAsset("OffersModal", true);
 			EarningModal modal = go.AddComponent<EarningModal>();
-			Build.Set(modal, "title", Build.Label(go, "modalTitle", "").GetComponent<Text>());
-			Build.Set(modal, "description", Build.Label(go, "modalDescription", "").GetComponent<Text>());
+			Build.Set(modal, "title", Build.LabelText(go, "modalTitle", ""));
+			Build.Set(modal, "description", Build.LabelText(go, "modalDescription", ""));
 			modal.confirmButton = Build.Button(go, modal, "Confirm").gameObject;
-			Build.Set(modal, "buttonText", Build.Label(modal.confirmButton, "modalButtonText", "").GetComponent<Text>());
+			Build.Set(modal, "buttonText", Build.LabelText(modal.confirmButton, "modalButtonText", ""));
 			modal.closeButton = Build.Button(go, modal, "Close").gameObject;
-			GameObject price = Build.Child(go, "price");
-			modal.shopPrice = price.AddComponent<ShopPrice>();
-			foreach (string currency in new[] { "coin", "ruby", "sapphire" }) {
-				GameObject container = Build.Child(price, currency + "PriceContainer");
-				Build.Set(modal.shopPrice, currency + "PriceContainer", container);
-				Build.Set(modal.shopPrice, currency + "PriceText", Build.Child(container, currency + "PriceText").AddComponent<Text>());
-			}
+			modal.shopPrice = Shop.Price(go, "price");
 			return Build.Done(go);
 		});
+	}
+
+	/// <summary>A frame that sells one thing: its title, the buy button with its price, and back.</summary>
+	static GameObject BuyFrame<T>(string name, string title, string buy) where T : Lanretor.UI.Frame
+	{
+		GameObject go = Build.Prefab(name);
+		T frame = Build.Frame<T>(go, name.ToUpperInvariant());
+		Build.Label(go, title, name + ".Title");
+		Build.Set(frame, "buyButtonText", Build.Child(Build.Button(go, frame, buy).gameObject, "buyButtonText").AddComponent<Text>());
+		Build.Button(go, frame, "DidPressBack");
+		return Build.Done(go);
 	}
 
 	public static void SetFramePrefabs(PPFrameManager manager)

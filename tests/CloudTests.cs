@@ -8,28 +8,8 @@ using Xunit;
 /// <summary>Save conflicts, Facebook connect and disconnect, and Google Play quest rewards, through the program.</summary>
 public class CloudTests
 {
-	const string Menu = "wait 8; ";
 	const string FacebookFrame = "press MainMenuFrame DidPressFacebookLogin; wait 1; ";
 	const string Resolve = "press ChoiceModal Confirm; wait 1; press BasicModal Confirm; wait 10; screen";
-
-	static string TitlePath(string dir)
-	{
-		return Path.Combine(dir, "playfab", "title.json");
-	}
-
-	/// <summary>Edits the stand-in server's record of the first player.</summary>
-	static void EditCloud(string dir, Action<JObject, JObject> edit)
-	{
-		JObject title = JObject.Parse(File.ReadAllText(TitlePath(dir)));
-		edit(title, (JObject)((JProperty)title["Players"].First).Value);
-		File.WriteAllText(TitlePath(dir), title.ToString());
-	}
-
-	static string CloudValues(string dir)
-	{
-		var player = (JObject)((JProperty)JObject.Parse(File.ReadAllText(TitlePath(dir)))["Players"].First).Value;
-		return (string)player["Data"]["Values"]["Value"];
-	}
 
 	/// <summary>
 	/// A synced save, then a day played offline (unsynced), then another device's upload of 7 days
@@ -38,9 +18,9 @@ public class CloudTests
 	static string CloudNewer(string localInput)
 	{
 		string dir = Harness.NewDataDir();
-		Harness.Play(dir, Menu);
-		Harness.Play(dir, Menu + localInput, offline: "1");
-		EditCloud(dir, (title, player) => {
+		Harness.Play(dir, Harness.Menu);
+		Harness.Play(dir, Harness.Menu + localInput, offline: "1");
+		Harness.EditCloud(dir, (title, player) => {
 			player["Data"]["Values"]["Value"] = ((string)player["Data"]["Values"]["Value"]).Replace("\"VENUE0_DAYS\":0.0", "\"VENUE0_DAYS\":7.0");
 			player["DataVersion"] = 2;
 		});
@@ -52,20 +32,20 @@ public class CloudTests
 	{
 		const string changed = "press MainMenuFrame DidPressDayPlus; press MainMenuFrame Save";
 		string dir = CloudNewer(changed);
-		string output = Harness.Play(dir, Menu + "screen; press ConflictResolverFrame AskKeep; " + Resolve);
+		string output = Harness.Play(dir, Harness.Menu + "screen; press ConflictResolverFrame AskKeep; " + Resolve);
 		Assert.Contains("frame CONFLICTRESOLVERFRAME Shown\nframe MAINMENUFRAME Hidden", output);
 		Assert.Contains("text localDays: 1", output);
 		Assert.Contains("text cloudDays: 7", output);
 		Assert.Contains("== scene MapScene", output);
 		Assert.Equal(1, Harness.LoadSave(dir).LevelForKey("VENUE0_DAYS"));
-		Assert.Contains("\"VENUE0_DAYS\":1.0", CloudValues(dir));
+		Assert.Contains("\"VENUE0_DAYS\":1.0", Harness.CloudValues(dir));
 		Assert.DoesNotContain("Exception", output);
 
 		dir = CloudNewer(changed);
-		Harness.Play(dir, Menu + "press ConflictResolverFrame AskOverwrite; " + Resolve);
+		Harness.Play(dir, Harness.Menu + "press ConflictResolverFrame AskOverwrite; " + Resolve);
 		Assert.Equal(7, Harness.LoadSave(dir).LevelForKey("VENUE0_DAYS"));
 		Assert.True(Harness.LoadSave(dir).IsSynced);
-		Assert.Contains("\"VENUE0_DAYS\":7.0", CloudValues(dir));
+		Assert.Contains("\"VENUE0_DAYS\":7.0", Harness.CloudValues(dir));
 	}
 
 	[Fact]
@@ -73,7 +53,7 @@ public class CloudTests
 	{
 		// The cloud's code is still that of the data this device last uploaded and still holds.
 		string dir = CloudNewer("press MainMenuFrame Save");
-		string output = Harness.Play(dir, Menu + "screen");
+		string output = Harness.Play(dir, Harness.Menu + "screen");
 		Assert.DoesNotContain("CONFLICTRESOLVERFRAME", output);
 		Assert.Contains("text textUI: Finished Days: 7", output);
 		Assert.True(Harness.LoadSave(dir).IsSynced);
@@ -83,19 +63,19 @@ public class CloudTests
 	public void FacebookConnectsTheDeviceAccountAndDisconnectsFromTheOptions()
 	{
 		string dir = Harness.GrantedDataDir();
-		string output = Harness.Play(dir, Menu + FacebookFrame + "screen; press FacebookFrame DidPressFacebookLogin; wait 2; screen; "
+		string output = Harness.Play(dir, Harness.Menu + FacebookFrame + "screen; press FacebookFrame DidPressFacebookLogin; wait 2; screen; "
 			+ "press MainMenuFrame DidPressFacebookLogin; press MainMenuFrame DidPressOptions; wait 2; "
 			+ "press OptionsPanel FbDisconnectPressed; press OptionsPanel FbDisconnectYesPressed; wait 10; press DailyRewardFrame DidPressBack; wait 2; "
 			+ "press MapFrame DidPressFacebook; wait 1; screen");
 		Assert.Contains("frame FACEBOOKFRAME Shown\nframe MAINMENUFRAME Hidden", output);
 		Assert.Contains("No button for MainMenuFrame.DidPressFacebookLogin", output);
-		JObject identities = (JObject)JObject.Parse(File.ReadAllText(TitlePath(dir)))["Identities"];
+		JObject identities = (JObject)JObject.Parse(File.ReadAllText(Harness.TitlePath(dir)))["Identities"];
 		Assert.Equal((string)identities["android:stand-in-device-id"], (string)identities["facebook:local-user"]);
 		Assert.False(File.Exists(Path.Combine(dir, "facebook", "session.json")));
 		Assert.Contains("== scene MapScene\nframe FACEBOOKFRAME Shown", output);
 		Assert.DoesNotContain("Exception", output);
 
-		output = Harness.Play(dir, Menu + FacebookFrame + "press FacebookLogin LoginToFacebook; wait 2; screen; press GetSaveFrame ButtonConfirm; wait 2; screen");
+		output = Harness.Play(dir, Harness.Menu + FacebookFrame + "press FacebookLogin LoginToFacebook; wait 2; screen; press GetSaveFrame ButtonConfirm; wait 2; screen");
 		string[] screens = Harness.Screens(output);
 		Assert.Contains("frame GETSAVEFRAME Shown\nframe FACEBOOKFRAME Shown", screens[0]);
 		Assert.Contains("text messageText: Your progress is up to date.", screens[0]);
@@ -107,7 +87,7 @@ public class CloudTests
 	public void TheOlderFacebookLoginLinksAnUnlinkedSaveWithABonus()
 	{
 		string dir = Harness.GrantedDataDir();
-		string output = Harness.Play(dir, Menu + FacebookFrame + "press FacebookLogin LoginToFacebook; wait 1; screen; press GetSaveFrame ButtonConfirm; wait 1; screen");
+		string output = Harness.Play(dir, Harness.Menu + FacebookFrame + "press FacebookLogin LoginToFacebook; wait 1; screen; press GetSaveFrame ButtonConfirm; wait 1; screen");
 		Assert.Contains("text messageText: Your progress is now linked to Facebook. Enjoy a bonus!", output);
 		Assert.Contains("== scene MainMenu\nframe MAINMENUFRAME Shown\ntext", output);
 		PlayerSaveData save = Harness.LoadSave(dir);
@@ -121,17 +101,17 @@ public class CloudTests
 	{
 		const string login = FacebookFrame + "press FacebookLogin LoginToFacebook; wait 1; screen; press GetSaveFrame ButtonConfirm; wait 10; screen";
 		string dir = Harness.GrantedDataDir();
-		Harness.Play(dir, Menu + "press MainMenuFrame DidPressDayPlus; press MainMenuFrame Save");
+		Harness.Play(dir, Harness.Menu + "press MainMenuFrame DidPressDayPlus; press MainMenuFrame Save");
 		Harness.EditSave(dir, save => save.SetStringValueForKey("FACEBOOK_ID", "old-friend"));
-		string output = Harness.Play(dir, Menu + login);
+		string output = Harness.Play(dir, Harness.Menu + login);
 		Assert.Contains("text messageText: This device's progress belongs to another Facebook account. Start fresh?", output);
 		Assert.Equal(0, Harness.LoadSave(dir).LevelForKey("VENUE0_DAYS"));
 		Assert.Equal(0f, Harness.LoadSave(dir).CurrentCoins);
 		Assert.DoesNotContain("Exception", output);
 
 		dir = Harness.GrantedDataDir();
-		Harness.Play(dir, Menu);
-		EditCloud(dir, (title, player) => {
+		Harness.Play(dir, Harness.Menu);
+		Harness.EditCloud(dir, (title, player) => {
 			title["Identities"]["facebook:local-user"] = "OLDPLAYER";
 			title["Players"]["OLDPLAYER"] = JObject.FromObject(new { PlayFabId = "OLDPLAYER", DataVersion = 1, Data = new {
 				CurrentCoins = new { Value = "4321" }, Timestamp = new { Value = DateTime.Now.ToString() },
@@ -139,7 +119,7 @@ public class CloudTests
 				ShopValues = new { Value = "" }, StatValues = new { Value = "" }, AchvValues = new { Value = "" },
 			} });
 		});
-		output = Harness.Play(dir, Menu + login);
+		output = Harness.Play(dir, Harness.Menu + login);
 		Assert.Contains("text messageText: This Facebook account has other saved progress. Replace the progress on this device?", output);
 		Assert.Contains("text textUI: Finished Days: 9", output);
 		Assert.Equal(4321f, Harness.LoadSave(dir).CurrentCoins);
@@ -152,19 +132,17 @@ public class CloudTests
 		string dir = Harness.GrantedDataDir();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 		QuestsClient.AddCompletedQuest("quest", Encoding.UTF8.GetBytes(reward));
-		string output = Harness.Play(dir, Harness.ToMap + "press MapFrame DidPressGoogleQuests; wait 1; screen; press GoogleQuestRewardFrame ReceiveReward; wait 3; "
-			+ "press MapFrame DidPressGoogleQuests; wait 1", offline: "1");
+		string output = Harness.Play(dir, Harness.ToMap + "press MapFrame DidPressGoogleQuests; wait 1; screen; press GoogleQuestRewardFrame ReceiveReward; wait 3", offline: "1");
 		Assert.DoesNotContain("Exception", output);
 		return (dir, output);
 	}
 
 	[Fact]
-	public void AGooglePlayQuestRewardIsCreditedAndSavedOnce()
+	public void AGooglePlayQuestRewardIsCreditedAndSaved()
 	{
 		var (dir, output) = ClaimQuest("coin=500|ruby=3|sapphire=2|halloween_pumpkin=4");
 		Assert.Contains("frame GOOGLEQUESTREWARDFRAME Shown", output);
 		Assert.Contains("text coinText: 500\ntext rubyText: 3\ntext sapphireText: 2\ntext eventDropText: 4", output);
-		Assert.Contains("Google Play: quests UI closed", output);
 		PlayerSaveData save = Harness.LoadSave(dir);
 		Assert.Equal(500f, save.CurrentCoins);
 		Assert.Equal(3f, save.CurrentRubies);

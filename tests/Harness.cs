@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -92,6 +93,38 @@ public static class Harness
 		}
 	}
 
+	/// <summary>The stand-in server's file.</summary>
+	public static string TitlePath(string dir)
+	{
+		return Path.Combine(dir, "playfab", "title.json");
+	}
+
+	/// <summary>The stand-in server's record of the first player.</summary>
+	public static JObject CloudPlayer(JObject title)
+	{
+		return (JObject)((JProperty)title["Players"].First).Value;
+	}
+
+	/// <summary>Edits the stand-in server's records and its first player's.</summary>
+	public static void EditCloud(string dir, Action<JObject, JObject> edit)
+	{
+		JObject title = JObject.Parse(File.ReadAllText(TitlePath(dir)));
+		edit(title, CloudPlayer(title));
+		File.WriteAllText(TitlePath(dir), title.ToString());
+	}
+
+	/// <summary>The first player's cloud data: its values, and the rest of its record.</summary>
+	public static string CloudValues(string dir, out JObject player)
+	{
+		player = CloudPlayer(JObject.Parse(File.ReadAllText(TitlePath(dir))));
+		return (string)player["Data"]["Values"]["Value"];
+	}
+
+	public static string CloudValues(string dir)
+	{
+		return CloudValues(dir, out _);
+	}
+
 	/// <summary>Runs the start with the input lines; returns what it printed.</summary>
 	public static string Play(string dataDir, string input, string offline = null)
 	{
@@ -129,10 +162,11 @@ public static class Harness
 		UnityEngine.Random.InitState(1);
 	}
 
-	public static void Run(string lines)
+	/// <summary>Runs the input lines in this process; what they print goes to the output, if one is given.</summary>
+	public static void Run(string lines, TextWriter output = null)
 	{
 		foreach (string line in lines.Split("; ")) {
-			new Driver(TextWriter.Null).Execute(line);
+			new Driver(output ?? TextWriter.Null).Execute(line);
 		}
 	}
 

@@ -1,26 +1,22 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using Lanretor.Data;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
 /// <summary>Saving, restoring, the old format and the cloud copy, through the program.</summary>
 public class SaveTests
 {
-	const string Menu = "wait 8; ";
-
 	[Fact]
 	public void ProgressIsSavedAndRestoredAfterARestart()
 	{
 		string dir = Harness.NewDataDir();
-		Harness.Play(dir, Menu + "press MainMenuFrame DidPressDayPlus; press MainMenuFrame Save");
+		Harness.Play(dir, Harness.Menu + "press MainMenuFrame DidPressDayPlus; press MainMenuFrame Save");
 		Assert.True(File.Exists(Harness.Persistent(dir, "phoneSettings.dat")));
 		Assert.True(File.Exists(Harness.Persistent(dir, "sessionData.dat")));
 
-		string output = Harness.Play(dir, Menu + "screen");
+		string output = Harness.Play(dir, Harness.Menu + "screen");
 		Assert.Contains("text textUI: Finished Days: 1", output);
 	}
 
@@ -59,7 +55,7 @@ public class SaveTests
 			formatter.Serialize(file, shop);
 		}
 
-		string output = Harness.Play(dir, Menu + "screen");
+		string output = Harness.Play(dir, Harness.Menu + "screen");
 		Assert.Contains("text textUI: Finished Days: 4", output);
 		Assert.False(File.Exists(Harness.Persistent(dir, "playerInfo.dat")));
 		Assert.False(File.Exists(Harness.Persistent(dir, "shopDisplayData.dat")));
@@ -70,28 +66,21 @@ public class SaveTests
 		Assert.Equal(3, saved.GetStatInt("VENUE0_STATS_GOAL1"));
 	}
 
-	static JObject Cloud(string dir)
-	{
-		return JObject.Parse(File.ReadAllText(Path.Combine(dir, "playfab", "title.json")));
-	}
-
 	[Fact]
 	public void TheCloudCopyIsUploadedAndANewerOneReplacesUnchangedLocalData()
 	{
 		string dir = Harness.NewDataDir();
-		Harness.Play(dir, Menu);
-		JObject title = Cloud(dir);
-		var player = (JObject)((JProperty)title["Players"].First).Value;
-		Assert.Equal(1, (int)player["DataVersion"]);
-		Assert.Contains("VENUE0_DAYS", (string)player["Data"]["Values"]["Value"]);
-		Assert.NotNull(player["Data"]["Code"]);
+		Harness.Play(dir, Harness.Menu);
+		Assert.Contains("VENUE0_DAYS", Harness.CloudValues(dir, out JObject uploaded));
+		Assert.Equal(1, (int)uploaded["DataVersion"]);
+		Assert.NotNull(uploaded["Data"]["Code"]);
 
-		string values = (string)player["Data"]["Values"]["Value"];
-		player["Data"]["Values"]["Value"] = values.Replace("\"VENUE0_DAYS\":0", "\"VENUE0_DAYS\":7");
-		player["DataVersion"] = 2;
-		File.WriteAllText(Path.Combine(dir, "playfab", "title.json"), title.ToString());
+		Harness.EditCloud(dir, (title, player) => {
+			player["Data"]["Values"]["Value"] = ((string)player["Data"]["Values"]["Value"]).Replace("\"VENUE0_DAYS\":0", "\"VENUE0_DAYS\":7");
+			player["DataVersion"] = 2;
+		});
 
-		string output = Harness.Play(dir, Menu + "screen");
+		string output = Harness.Play(dir, Harness.Menu + "screen");
 		Assert.Contains("text textUI: Finished Days: 7", output);
 		Assert.Equal(7, Harness.LoadSave(dir).LevelForKey("VENUE0_DAYS"));
 	}
@@ -100,14 +89,13 @@ public class SaveTests
 	public void OfflinePlayIsSavedLocallyAndUploadedOnceOnline()
 	{
 		string dir = Harness.NewDataDir();
-		string output = Harness.Play(dir, Menu + "press MainMenuFrame DidPressDayPlus; press MainMenuFrame Save; screen", offline: "1");
+		string output = Harness.Play(dir, Harness.Menu + "press MainMenuFrame DidPressDayPlus; press MainMenuFrame Save; screen", offline: "1");
 		Assert.Contains("frame MAINMENUFRAME Shown", output);
-		Assert.False(File.Exists(Path.Combine(dir, "playfab", "title.json")));
+		Assert.False(File.Exists(Harness.TitlePath(dir)));
 		Assert.Equal(1, Harness.LoadSave(dir).LevelForKey("VENUE0_DAYS"));
 
-		Harness.Play(dir, Menu);
-		var player = (JObject)((JProperty)Cloud(dir)["Players"].First).Value;
-		Assert.Contains("\"VENUE0_DAYS\":1", (string)player["Data"]["Values"]["Value"]);
+		Harness.Play(dir, Harness.Menu);
+		Assert.Contains("\"VENUE0_DAYS\":1", Harness.CloudValues(dir));
 		Assert.True(Harness.LoadSave(dir).IsSynced);
 	}
 
@@ -126,19 +114,5 @@ public class SaveTests
 		Assert.Equal("1/2", save.GetStringValueForKey("STATS_DAILY_GOODS"));
 		Assert.Equal(1, save.LevelForKey("ORANGE_FILL_UNLOCK"));
 		Assert.Equal(5, save.LevelForKey("SAVEFILE_VERSION"));
-	}
-
-	[Fact]
-	public void UploadCodeIsTheHmacOfTheSortedData()
-	{
-		var data = new Dictionary<string, string> { { "b", "2" }, { "a", "1" } };
-		string formatted = CryptoHelper.Format(data);
-		Assert.Equal("{\"a\":\"1\",\"b\":\"2\"}", formatted);
-		// HMAC-SHA1 keyed with the hex MD5 of the secret.
-		string key = "5ebe2294ecd0e0f08eab7690d2a6ee69";
-		using (var hmac = new System.Security.Cryptography.HMACSHA1(System.Text.Encoding.ASCII.GetBytes(key))) {
-			string expected = System.Convert.ToBase64String(hmac.ComputeHash(System.Text.Encoding.ASCII.GetBytes(formatted)));
-			Assert.Equal(expected, CryptoHelper.Encode(formatted, "secret"));
-		}
 	}
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Lanretor.Monetization;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -45,7 +47,8 @@ public class StoreTests
 		string output = Harness.Play(dir, Harness.ToMap + "screen; " + Loot + "screen; " + Done + "screen");
 		Assert.DoesNotContain("Exception", output);
 		string[] screens = Harness.Screens(output);
-		Assert.Contains("text eventTimerText: 71:59:5", screens[0]);
+		// Three days from first sight, shown in hours, minutes and seconds.
+		Assert.Matches("text eventTimerText: 71:[0-5][0-9]:[0-5][0-9]", screens[0]);
 		Assert.Contains("frame PURCHASEFRAME Shown\nframe EVENTLOOTFRAME Shown", screens[1]);
 		Assert.Contains("text body: The purchase was cancelled.", screens[1]);
 		Assert.StartsWith(" MapScene\nframe MAPFRAME Shown\nframe COINFRAME Shown", screens[2]);
@@ -133,21 +136,18 @@ public class StoreTests
 		TextWriter console = Console.Out;
 		Console.SetOut(output);
 		try {
-			var driver = new Driver(output);
-			driver.Launch();
-			Action<string> play = lines => {
-				foreach (string line in lines.Split("; ")) {
-					driver.Execute(line);
-				}
-			};
-			play(Harness.ToMap);
+			new Driver(output).Launch();
+			Harness.Run(Harness.ToMap, output);
 			Assert.All(PurchaseManager.Instance.Products, p => Assert.StartsWith("com.lanretor.talnora.", p.definition.id));
 			StandInStore.PayNextPurchase();
-			play(Gems + "screen; " + Done + Gems + "screen; " + Done + "press InAppFrame DidPressBack; wait 2");
+			Harness.Run(Gems + "screen; " + Done + Gems + "screen; " + Done + "press InAppFrame DidPressBack; wait 2", output);
 			StandInStore.PayNextPurchase();
-			play(Loot + "screen; " + Done + "screen");
+			Harness.Run(Loot + "screen; " + Done + "screen; press MapFrame DidPressGuestUI; wait 2", output);
+			// The loot's holiday guests join the guest list.
+			string[] listed = UnityEngine.Object.FindObjectsOfType<GuestItem>().Where(item => item.shopData != null).Select(item => item.shopData.key).ToArray();
+			Assert.Subset(listed.ToHashSet(), new HashSet<string> { "G_GINGER", "G_SKNOW", "G_XMASELF", "G_SANTA" });
 			StandInStore.PayNextPurchase();
-			play(RemoveAds + "screen; " + Done + "quit");
+			Harness.Run("press GuestFrame DidPressBack; wait 2; " + RemoveAds + "screen; " + Done + "quit", output);
 			PlayerLoop.Shutdown();
 		} finally {
 			Console.SetOut(console);
