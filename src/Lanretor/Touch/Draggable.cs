@@ -4,9 +4,9 @@ namespace Lanretor.Touch
 {
 	/// <summary>
 	/// Follows the pointer from a touch on its collider until release, then is offered to the
-	/// drop area under the pointer: the smallest, when several hold the pointer. Refused there,
-	/// left anywhere else, or over the area it already lies in, it goes back to where it was
-	/// picked up.
+	/// drop area under the pointer: the smallest, when several hold the pointer, which is lit while
+	/// it would take the drop. Refused there, left anywhere else, or over the area it already lies
+	/// in, it goes back to where it was picked up.
 	/// </summary>
 	public class Draggable : MonoBehaviour
 	{
@@ -44,6 +44,9 @@ namespace Lanretor.Touch
 			FollowPointer();
 
 			DropArea area = AreaUnderPointer();
+			if (area != null && !area.ShouldAllowDrop(this)) {
+				area = null;
+			}
 			if (area != selectedArea) {
 				if (selectedArea != null) {
 					selectedArea.Deselect();
