@@ -29,11 +29,11 @@ public static class Cloud
 	{
 		GameObject go = Build.Prefab("ConflictResolverFrame");
 		ConflictResolverFrame frame = Build.Frame<ConflictResolverFrame>(go, "CONFLICTRESOLVERFRAME");
-		Build.LabelText(go, "conflictMessage", "Sync.Conflict.Message");
-		Build.LabelText(go, "localTitle", "Sync.Local");
-		Build.LabelText(go, "cloudTitle", "Sync.Cloud");
-		Build.LabelText(Build.Button(go, frame, "AskKeep").gameObject, "keepText", "Sync.Keep");
-		Build.LabelText(Build.Button(go, frame, "AskOverwrite").gameObject, "overwriteText", "Sync.Overwrite");
+		Build.Label(go, "conflictMessage", "Sync.Conflict.Message");
+		Build.Label(go, "localTitle", "Sync.Local");
+		Build.Label(go, "cloudTitle", "Sync.Cloud");
+		Build.Label(Build.Button(go, frame, "AskKeep").gameObject, "keepText", "Sync.Keep");
+		Build.Label(Build.Button(go, frame, "AskOverwrite").gameObject, "overwriteText", "Sync.Overwrite");
 		Build.Button(go, frame, "CloseAndKeep");
 
 		GameObject resolve = Build.Child(go, "resolveModal");
@@ -64,12 +64,12 @@ public static class Cloud
 		GameObject go = Build.Prefab("FacebookFrame");
 		FacebookFrame frame = Build.Frame<FacebookFrame>(go, "FACEBOOKFRAME");
 		go.AddComponent<PlayfabManager>();
-		Build.LabelText(go, "facebookMessage", "Facebook.Message");
-		Build.LabelText(Build.Button(go, frame, "DidPressFacebookLogin").gameObject, "connectText", "Facebook.Connect");
+		Build.Label(go, "facebookMessage", "Facebook.Message");
+		Build.Label(Build.Button(go, frame, "DidPressFacebookLogin").gameObject, "connectText", "Facebook.Connect");
 		Build.Button(go, frame, "DidPressBack");
 
 		frame.errorModal = Build.Child(go, "errorModal");
-		frame.errorText = Build.Child(frame.errorModal, "errorText").AddComponent<Text>();
+		frame.errorText = Build.Text(frame.errorModal, "errorText");
 
 		FacebookLogin login = go.AddComponent<FacebookLogin>();
 		login.parentFrame = frame;
@@ -92,11 +92,11 @@ public static class Cloud
 		GetSaveFrame frame = Build.Frame<GetSaveFrame>(go, "GETSAVEFRAME");
 		frame.messageText = Build.Label(go, "messageText", "");
 		frame.closeButton = Build.Button(go, frame, "ButtonConfirm").gameObject;
-		Build.LabelText(frame.closeButton, "closeText", "Button.OK!");
+		Build.Label(frame.closeButton, "closeText", "Button.OK!");
 		frame.continueButton = Build.Button(go, frame, "ButtonConfirm").gameObject;
-		Build.LabelText(frame.continueButton, "continueText", "FacebookSync.Confirm");
+		Build.Label(frame.continueButton, "continueText", "FacebookSync.Confirm");
 		frame.cancelButton = Build.Button(go, frame, "ButtonCancel").gameObject;
-		Build.LabelText(frame.cancelButton, "cancelText", "Game.ExitNo");
+		Build.Label(frame.cancelButton, "cancelText", "Game.ExitNo");
 		return Build.Done(go);
 	}
 
@@ -104,20 +104,20 @@ public static class Cloud
 	{
 		GameObject go = Build.Prefab("GoogleQuestRewardFrame");
 		GoogleQuestRewardFrame frame = Build.Frame<GoogleQuestRewardFrame>(go, "GOOGLEQUESTREWARDFRAME");
-		Build.LabelText(go, "questRewardTitle", "GoogleQuest.Reward");
+		Build.Label(go, "questRewardTitle", "GoogleQuest.Reward");
 
 		GameObject prizeGo = Build.Child(go, "QuestPrize");
 		QuestPrize prize = prizeGo.AddComponent<QuestPrize>();
 		foreach (string currency in new[] { "coin", "ruby", "sapphire", "eventDrop" }) {
 			GameObject row = Build.Child(prizeGo, currency + "Row");
 			Build.Set(prize, currency + "Row", row);
-			Build.Set(prize, currency + "Text", Build.Child(row, currency + "Text").AddComponent<Text>());
+			Build.Set(prize, currency + "Text", Build.Text(row, currency + "Text"));
 		}
 		Build.Set(frame, "questPrize", prize);
 
 		Button collect = Build.Button(go, frame, "ReceiveReward");
 		collect.onClick.AddPersistentListener(frame, "DidPressBack");
-		Build.LabelText(collect.gameObject, "collectText", "DailyReward.Collect");
+		Build.Label(collect.gameObject, "collectText", "DailyReward.Collect");
 		return Build.Done(go);
 	}
 }

@@ -40,7 +40,7 @@ public static class MainMenu
 		Prefabs.Register("AboutFrame", () => {
 			GameObject go = Build.Prefab("AboutFrame");
 			AboutFrame frame = Build.Frame<AboutFrame>(go, "ABOUTFRAME");
-			frame.creditsText = Build.Child(go, "creditsText").AddComponent<Text>();
+			frame.creditsText = Build.Text(go, "creditsText");
 			Build.Button(go, frame, "DidTap");
 			Build.Button(go, frame, "DidPressBack");
 			return Build.Done(go);
@@ -48,7 +48,7 @@ public static class MainMenu
 		Prefabs.Register("ExitFrame", () => {
 			GameObject go = Build.Prefab("ExitFrame");
 			ExitFrame frame = Build.Frame<ExitFrame>(go, "EXITFRAME");
-			Build.LabelText(go, "exitMessage", "Exit.Message");
+			Build.Label(go, "exitMessage", "Exit.Message");
 			Build.Button(go, frame, "DidPressExit");
 			Build.Button(go, frame, "DidPressBack");
 			return Build.Done(go);
@@ -61,9 +61,9 @@ public static class MainMenu
 			GameObject buttons = Build.Child(go, "Buttons");
 			Build.Set(frame, "layoutGroup", buttons.AddComponent<HorizontalLayoutGroup>());
 			Button okay = Build.Button(buttons, frame, "DidPressOkay");
-			Build.Set(frame, "okayButtonText", Build.Child(okay.gameObject, "okayButtonText").AddComponent<Text>());
+			Build.Set(frame, "okayButtonText", Build.Text(okay.gameObject, "okayButtonText"));
 			Build.Set(frame, "denyButton", Build.Button(buttons, frame, "DidPressDeny").gameObject);
-			Build.LabelText(Build.Button(go, frame, "DidPressPrivacyPolicy").gameObject, "privacyText", "PermissionRequest.PrivacyPolicy");
+			Build.Label(Build.Button(go, frame, "DidPressPrivacyPolicy").gameObject, "privacyText", "PermissionRequest.PrivacyPolicy");
 			return Build.Done(go);
 		});
 	}
@@ -79,7 +79,7 @@ public static class MainMenu
 	static GameObject Modal(GameObject parent, string name, string key)
 	{
 		GameObject go = Build.Child(parent, name);
-		Build.LabelText(go, name + "Text", key);
+		Build.Label(go, name + "Text", key);
 		go.SetActive(false);
 		return go;
 	}

@@ -36,7 +36,7 @@ public static class Map
 			label.mapLabelBoosted = Build.Label(go, "mapLabelBoosted", "");
 			label.mapLabelBoosted.gameObject.SetActive(false);
 			label.boostQtyLabel = Build.Label(go, "boostQtyLabel", "");
-			label.progressText = Build.Child(go, "progressText").AddComponent<Text>();
+			label.progressText = Build.Text(go, "progressText");
 			label.lockImageActive = Build.Child(go, "lockImageActive").AddComponent<Image>();
 			Build.Button(go, label, "DidPressLabel");
 			Build.Button(go, label, "OnPressBoost");
@@ -48,7 +48,7 @@ public static class Map
 			GameObject go = Prefabs.NewAsset("StatsItem", true);
 			StatsItem item = go.AddComponent<StatsItem>();
 			item.categoryText = Build.Label(go, "categoryText", "");
-			item.scoreText = Build.Child(go, "scoreText").AddComponent<Text>();
+			item.scoreText = Build.Text(go, "scoreText");
 			return Build.Done(go);
 		});
 		Prefabs.Register("AchievementsFrame", AchievementsFrame);
@@ -58,7 +58,7 @@ public static class Map
 			AchievementsItem item = go.AddComponent<AchievementsItem>();
 			Build.Set(item, "name", Build.Label(go, "name", ""));
 			Build.Set(item, "description", Build.Label(go, "description", ""));
-			Build.Set(item, "rewardText", Build.Child(go, "rewardText").AddComponent<Text>());
+			Build.Set(item, "rewardText", Build.Text(go, "rewardText"));
 			Build.Set(item, "claimButton", Build.Button(go, item, "DidPressClaim"));
 			Build.Set(item, "checkIcon", Build.Label(go, "checkIcon", "Achievements.Claimed").gameObject.AddComponent<Image>());
 			foreach (string particle in new[] { "bronze", "silver", "gold", "crystal" }) {
@@ -70,7 +70,7 @@ public static class Map
 		Prefabs.Register("DailyRewardFrame", DailyRewardFrame);
 		Prefabs.Register("DailyRewardItem", () => {
 			GameObject go = Prefabs.NewAsset("DailyRewardItem", true);
-			go.AddComponent<DailyRewardItem>().dayText = Build.Child(go, "dayText").AddComponent<Text>();
+			go.AddComponent<DailyRewardItem>().dayText = Build.Text(go, "dayText");
 			return Build.Done(go);
 		});
 		Prefabs.Register("DailyRewardCompleteFrame", DailyRewardCompleteFrame);
@@ -132,10 +132,10 @@ public static class Map
 		frame.venueItemList = Resources.Load<ShopItemList>("VenueItemList") ?? ScriptableObject.CreateInstance<ShopItemList>();
 		frame.upgradesNotif = Build.Child(go, "upgradesNotif");
 		frame.upgradesNotif.AddComponent<Animator>();
-		frame.upgradesNotifText = Build.Child(frame.upgradesNotif, "upgradesNotifText").AddComponent<Text>();
+		frame.upgradesNotifText = Build.Text(frame.upgradesNotif, "upgradesNotifText");
 		frame.achvNotif = Build.Child(go, "achvNotif");
 		frame.achvNotif.AddComponent<Animator>();
-		frame.achvNotifText = Build.Child(frame.achvNotif, "achvNotifText").AddComponent<Text>();
+		frame.achvNotifText = Build.Text(frame.achvNotif, "achvNotifText");
 		frame.dailyTaskNotif = Build.Child(go, "dailyTaskNotif");
 		frame.dailyTaskNotif.AddComponent<Animator>();
 		frame.dailyTaskCheck = Build.Label(frame.dailyTaskNotif, "dailyTaskCheck", "MapFrame.GoalDone").gameObject;
@@ -155,7 +155,7 @@ public static class Map
 		CoinFrame frame = Build.Frame<CoinFrame>(go, "COINFRAME");
 		frame.shouldHide = false;
 		frame.eventChestIcon = Build.Button(go, frame, "DidPressEventChest").gameObject;
-		frame.eventTimerText = Build.Child(frame.eventChestIcon, "eventTimerText").AddComponent<Text>();
+		frame.eventTimerText = Build.Text(frame.eventChestIcon, "eventTimerText");
 		frame.removeAdsBanner = Store.RemoveAdsBanner(go);
 		frame.coinsBar = MoneyBar(go, frame, "coins", "CoinTarget", "DidPressCoins");
 		frame.rubyBar = MoneyBar(go, frame, "rubies", "RubyTarget", "DidPressGems");
@@ -168,7 +168,7 @@ public static class Map
 	{
 		GameObject go = Tagged(parent, name + "Bar", targetTag);
 		ShopMoneyBar bar = go.AddComponent<ShopMoneyBar>();
-		Build.Set(bar, "amountText", Build.Child(go, name + "Text").AddComponent<Text>());
+		Build.Set(bar, "amountText", Build.Text(go, name + "Text"));
 		Build.Set(bar, "bouncer", go.AddComponent<JellyBouncer>());
 		if (method != null) {
 			Build.Button(go, frame, method);
@@ -183,7 +183,7 @@ public static class Map
 		Build.Set(frame, "venueList", Resources.Load<VenueList>("Data/VenueList"));
 		Build.Set(frame, "nameText", Build.Label(go, "nameText", ""));
 		Build.Set(frame, "descriptionText", Build.Label(go, "descriptionText", ""));
-		Build.Set(frame, "daysText", Build.Child(go, "daysText").AddComponent<Text>());
+		Build.Set(frame, "daysText", Build.Text(go, "daysText"));
 		GameObject play = Build.Button(go, frame, "DidPressPlay").gameObject;
 		Build.Label(play, "playText", "VenueFrame.Play");
 		Build.Set(frame, "playButton", play);
@@ -215,8 +215,8 @@ public static class Map
 		for (int i = 0; i < 7; i++) {
 			GameObject barGo = Prefabs.NewChild(panelGo, "dailyBar" + i, true);
 			StatsBar bar = barGo.AddComponent<StatsBar>();
-			bar.amount = Build.Child(barGo, "dailyAmount" + i).AddComponent<Text>();
-			bar.label = Build.Child(barGo, "dailyDay" + i).AddComponent<Text>();
+			bar.amount = Build.Text(barGo, "dailyAmount" + i);
+			bar.label = Build.Text(barGo, "dailyDay" + i);
 			bar.height = 100f;
 			bars.Add(bar);
 		}
@@ -249,9 +249,9 @@ public static class Map
 		Build.Set(frame, "rewardItemPrefab", Prefabs.Get("DailyRewardItem"));
 		Build.Set(frame, "dailyTaskList", Resources.Load<DailyTaskList>("DailyTaskList"));
 		Build.Set(frame, "dailyRewardList", Resources.Load<DailyRewardList>("DailyRewardList"));
-		Build.Set(frame, "taskDescription", Build.Child(go, "taskDescription").AddComponent<Text>());
-		Build.Set(frame, "timeRemainingText", Build.Child(go, "timeRemainingText").AddComponent<Text>());
-		Build.Set(frame, "prizeText", Build.Child(go, "prizeText").AddComponent<Text>());
+		Build.Set(frame, "taskDescription", Build.Text(go, "taskDescription"));
+		Build.Set(frame, "timeRemainingText", Build.Text(go, "timeRemainingText"));
+		Build.Set(frame, "prizeText", Build.Text(go, "prizeText"));
 		Build.Set(frame, "completedStamp", Build.Label(go, "completedStamp", "DailyReward.Completed").gameObject.AddComponent<Image>());
 		frame.scroller = Scroller(go);
 		Build.Button(go, frame, "DidPressBack");
@@ -262,11 +262,11 @@ public static class Map
 	{
 		GameObject go = Build.Prefab("DailyRewardCompleteFrame");
 		DailyRewardCompleteFrame frame = Build.Frame<DailyRewardCompleteFrame>(go, "DAILYREWARDCOMPLETEFRAME");
-		Build.Set(frame, "rewardText", Build.Child(go, "rewardText").AddComponent<Text>());
+		Build.Set(frame, "rewardText", Build.Text(go, "rewardText"));
 		Build.Set(frame, "dailyTaskList", Resources.Load<DailyTaskList>("DailyTaskList"));
 		Build.Set(frame, "dailyRewardList", Resources.Load<DailyRewardList>("DailyRewardList"));
-		Build.Set(frame, "taskDescription", Build.Child(go, "taskDescription").AddComponent<Text>());
-		Build.Set(frame, "timeRemainingText", Build.Child(go, "timeRemainingText").AddComponent<Text>());
+		Build.Set(frame, "taskDescription", Build.Text(go, "taskDescription"));
+		Build.Set(frame, "timeRemainingText", Build.Text(go, "timeRemainingText"));
 		GameObject watch = Build.Button(go, frame, "DidPressWatchAd").gameObject;
 		Build.Label(watch, "watchVideoText", "DailyReward.WatchAd");
 		Build.Set(frame, "watchVideoButton", watch);

@@ -29,7 +29,7 @@ public static class Store
 			GameObject go = Prefabs.NewAsset("OffersItem", true);
 			OffersItem item = go.AddComponent<OffersItem>();
 			Build.Set(item, "itemName", Build.Label(go, "itemName", ""));
-			Build.Set(item, "coinsCount", Build.Child(go, "coinsCount").AddComponent<Text>());
+			Build.Set(item, "coinsCount", Build.Text(go, "coinsCount"));
 			Build.Button(go, item, "DidPressBuyButton");
 			return Build.Done(go);
 		});
@@ -52,7 +52,7 @@ public static class Store
 		GameObject go = Build.Prefab(name);
 		T frame = Build.Frame<T>(go, name.ToUpperInvariant());
 		Build.Label(go, title, name + ".Title");
-		Build.Set(frame, "buyButtonText", Build.Child(Build.Button(go, frame, buy).gameObject, "buyButtonText").AddComponent<Text>());
+		Build.Set(frame, "buyButtonText", Build.Text(Build.Button(go, frame, buy).gameObject, "buyButtonText"));
 		Build.Button(go, frame, "DidPressBack");
 		return Build.Done(go);
 	}
@@ -129,15 +129,15 @@ public static class Store
 		InAppItem item = go.AddComponent<InAppItem>();
 		item.placer = placer;
 		Build.Set(item, "itemName", Build.Label(go, "itemName", ""));
-		Build.Set(item, "coinsCount", Build.Child(go, "coinsCount").AddComponent<Text>());
+		Build.Set(item, "coinsCount", Build.Text(go, "coinsCount"));
 		GameObject buy = Build.Button(go, item, "DidPressBuyButton").gameObject;
 		Build.Set(item, "regularBuyButton", buy);
 		Build.Set(item, "buyButton", buy.AddComponent<Image>());
-		Build.Set(item, "itemPrice", Build.Child(buy, "itemPrice").AddComponent<Text>());
+		Build.Set(item, "itemPrice", Build.Text(buy, "itemPrice"));
 		GameObject sale = Build.Child(go, "saleBuyButton");
 		Build.Set(item, "saleBuyButton", sale);
-		Build.Set(item, "saleItemPrice", Build.Child(sale, "saleItemPrice").AddComponent<Text>());
-		Build.Set(item, "prevItemPrice", Build.Child(sale, "prevItemPrice").AddComponent<Text>());
+		Build.Set(item, "saleItemPrice", Build.Text(sale, "saleItemPrice"));
+		Build.Set(item, "prevItemPrice", Build.Text(sale, "prevItemPrice"));
 		return Build.Done(go);
 	}
 

@@ -18,8 +18,8 @@ public static class Tutorials
 		Prefabs.Register("Tutorial/TextBubble", () => {
 			GameObject go = Action<TextBubbleAction>("TextBubble", true);
 			TextBubbleAction bubble = go.GetComponent<TextBubbleAction>();
-			bubble.primaryText = Build.Child(go, "TutorialText").AddComponent<Text>();
-			bubble.secondaryText = Build.Child(go, "TutorialSubText").AddComponent<Text>();
+			bubble.primaryText = Build.Text(go, "TutorialText");
+			bubble.secondaryText = Build.Text(go, "TutorialSubText");
 			return Build.Done(go);
 		});
 		Prefabs.Register("Tutorial/Gnome", () => {

@@ -140,7 +140,7 @@ public class GoblinTests
 	{
 		// Thirty days at the tavern open the inn for purchase.
 		const string Venue1 = "tap Map/VenueLocation1/MapVenue(Clone); wait 2; ";
-		Harness.Open("wait 8; " + Harness.DaysPlayed(30) + "press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; "
+		Harness.Open(Harness.Menu + Harness.DaysPlayed(30) + Harness.PlayToMap
 			+ Venue1 + "press VenueFrame DidPressBuy; wait 1; press VenueFrame DidPressPlay; wait 100",
 			save => { save.EarnCoins(5000); save.EarnRubyGems(10); save.EarnSapphireGems(10); });
 		Harness.Until(() => PPFrameManager.Instance.CurrentFrame.Identifier == "EVALFRAME");

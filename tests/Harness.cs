@@ -25,11 +25,13 @@ public static class Harness
 	/// <summary>The main menu, once the splash and the loading screen are past.</summary>
 	public const string Menu = "wait 8; ";
 	/// <summary>From the main menu of a save with a day played to the map, the new-goal pop-up closed.</summary>
-	public const string ToMap = "wait 8; press MainMenuFrame DidPressDayPlus; press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; ";
+	public const string ToMap = Menu + "press MainMenuFrame DidPressDayPlus; " + PlayToMap;
+	/// <summary>Play, from the main menu of a save with days played: the map, the new-goal pop-up closed.</summary>
+	public const string PlayToMap = "press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; ";
 	/// <summary>Venue 0 on the map, then its day; the route of a new save goes through the comics.</summary>
 	public const string Venue0Day = "tap Map/VenueLocation0/MapVenue(Clone); wait 2; press VenueFrame DidPressPlay; ";
 	/// <summary>From the main menu of a new save through the comics to the map, on the first day.</summary>
-	public const string FirstMap = "wait 8; press MainMenuFrame DidPressPlay; wait 8; press PPFrameManager NavigateToScene MapScene; wait 10; "
+	public const string FirstMap = Menu + "press MainMenuFrame DidPressPlay; wait 8; press PPFrameManager NavigateToScene MapScene; wait 10; "
 		+ "press DailyRewardFrame DidPressBack; wait 2; ";
 	public const string ToDay = FirstMap + Venue0Day;
 	/// <summary>The menu's day button pressed for each day: it adds a day played and runs the unlock list.</summary>
@@ -41,7 +43,7 @@ public static class Harness
 	/// <summary>From the main menu, the days played, then venue 0's day.</summary>
 	public static string DayAfter(int days)
 	{
-		return "wait 8; " + DaysPlayed(days) + "press MainMenuFrame DidPressPlay; wait 10; press DailyRewardFrame DidPressBack; wait 2; " + Venue0Day;
+		return Menu + DaysPlayed(days) + PlayToMap + Venue0Day;
 	}
 
 	public const string ServeRed = "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); ";
@@ -60,7 +62,7 @@ public static class Harness
 	public static string SaveWith(string lines, Action<PlayerSaveData> edit)
 	{
 		string dir = GrantedDataDir();
-		Play(dir, "wait 8; " + lines + "press MainMenuFrame Save; wait 1", offline: "1");
+		Play(dir, Menu + lines + "press MainMenuFrame Save; wait 1", offline: "1");
 		EditSave(dir, edit);
 		return dir;
 	}
@@ -99,30 +101,29 @@ public static class Harness
 		return Path.Combine(dir, "playfab", "title.json");
 	}
 
-	/// <summary>The stand-in server's record of the first player.</summary>
-	public static JObject CloudPlayer(JObject title)
+	static JObject FirstPlayer(JObject title)
 	{
 		return (JObject)((JProperty)title["Players"].First).Value;
+	}
+
+	/// <summary>The stand-in server's record of the first player.</summary>
+	public static JObject CloudPlayer(string dir)
+	{
+		return FirstPlayer(JObject.Parse(File.ReadAllText(TitlePath(dir))));
 	}
 
 	/// <summary>Edits the stand-in server's records and its first player's.</summary>
 	public static void EditCloud(string dir, Action<JObject, JObject> edit)
 	{
 		JObject title = JObject.Parse(File.ReadAllText(TitlePath(dir)));
-		edit(title, CloudPlayer(title));
+		edit(title, FirstPlayer(title));
 		File.WriteAllText(TitlePath(dir), title.ToString());
 	}
 
-	/// <summary>The first player's cloud data: its values, and the rest of its record.</summary>
-	public static string CloudValues(string dir, out JObject player)
-	{
-		player = CloudPlayer(JObject.Parse(File.ReadAllText(TitlePath(dir))));
-		return (string)player["Data"]["Values"]["Value"];
-	}
-
+	/// <summary>The first player's cloud values.</summary>
 	public static string CloudValues(string dir)
 	{
-		return CloudValues(dir, out _);
+		return (string)CloudPlayer(dir)["Data"]["Values"]["Value"];
 	}
 
 	/// <summary>Runs the start with the input lines; returns what it printed.</summary>

@@ -71,7 +71,8 @@ public class SaveTests
 	{
 		string dir = Harness.NewDataDir();
 		Harness.Play(dir, Harness.Menu);
-		Assert.Contains("VENUE0_DAYS", Harness.CloudValues(dir, out JObject uploaded));
+		JObject uploaded = Harness.CloudPlayer(dir);
+		Assert.Contains("VENUE0_DAYS", (string)uploaded["Data"]["Values"]["Value"]);
 		Assert.Equal(1, (int)uploaded["DataVersion"]);
 		Assert.NotNull(uploaded["Data"]["Code"]);
 

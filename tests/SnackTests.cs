@@ -85,7 +85,7 @@ public class SnackTests
 	[Fact]
 	public void ASnackIsPricedAtItsUpgradeLevelOnTheGrillAndInOrders()
 	{
-		Harness.Open("wait 8; " + Harness.DaysPlayed(1));
+		Harness.Open(Harness.Menu + Harness.DaysPlayed(1));
 		PlayerSaveData.Instance.SetKeyValue("SKEWER_LEVEL", 2);
 		Harness.Run("scene Game; wait 8; tap Grill/SnackMaker1; wait 3.5");
 		Assert.Equal(8f, Object.FindObjectOfType<Snack>().snackData.price);
@@ -97,7 +97,7 @@ public class SnackTests
 	[Fact]
 	public void TheBoosterBagShowsFullAboveAHundredHalfAboveTenAndLowAboveNone()
 	{
-		Harness.Open("wait 8; " + Harness.DaysPlayed(2) + "scene Game; wait 4", save => save.EarnRubyGems(150));
+		Harness.Open(Harness.Menu + Harness.DaysPlayed(2) + "scene Game; wait 4", save => save.EarnRubyGems(150));
 		BoosterMaker bag = Object.FindObjectOfType<BoosterMaker>();
 		SpriteRenderer gems = GameObject.Find("BoosterBag1/gemRenderer").GetComponent<SpriteRenderer>();
 		Assert.Equal("rubies_full", gems.sprite.name);
@@ -113,7 +113,7 @@ public class SnackTests
 	[Fact]
 	public void ARuneAddsItsLevelsPriceAndItsPatienceButNoDiscardCostAndCoolsDownByItsLevel()
 	{
-		Harness.Open("wait 8; " + Harness.DaysPlayed(5));
+		Harness.Open(Harness.Menu + Harness.DaysPlayed(5));
 		PlayerSaveData.Instance.SetKeyValue("FIRE_RUNE_LEVEL", 2);
 		PlayerSaveData.Instance.SetKeyValue("FIRE_RUNE_COOLDOWN", 2);
 		// From the fourth day the first customers order two event drinks.
