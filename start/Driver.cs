@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -145,6 +146,50 @@ public class Driver
 				output.WriteLine("text " + text.name + ": " + text.text);
 			}
 		}
+		foreach (Customer customer in UnityEngine.Object.FindObjectsOfType<Customer>()) {
+			string order = Order(customer);
+			if (order != null) {
+				output.WriteLine("order " + customer.name + " " + customer.position + ": " + order);
+			}
+		}
 		output.WriteLine("==");
+	}
+
+	/// <summary>The fill colours by their bit, as the start names the dispensers that pour them.</summary>
+	static readonly string[] Colours = { "Red", "Yellow" };
+
+	/// <summary>
+	/// What a customer's bubbles show, or null while none is up: each drink's size, fills (layers
+	/// split by /) with its add-ons and runes, each snack with its add-ons, the booster and its price
+	/// once its bubble is up, and "hidden" while a goblin's order is covered.
+	/// </summary>
+	public static string Order(Customer customer)
+	{
+		const System.Reflection.BindingFlags Own = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
+		var items = new List<string>();
+		foreach (Type type in new[] { typeof(Customer), customer.GetType() }.Distinct()) {
+			foreach (object field in type.GetFields(Own).Select(f => f.GetValue(customer))) {
+				if (field is BoosterBubble booster && booster != null && booster.IsActive()) {
+					items.Add("booster " + booster.boosterSprite.sprite?.name + " for " + booster.price.text);
+				}
+				if (!(field is OrderBubble bubble) || bubble == null || bubble.transform.localScale.x == 0f) {
+					continue;
+				}
+				if (bubble.transform.Find("orderHider").gameObject.activeSelf) {
+					items.Add("hidden");
+					continue;
+				}
+				foreach (DisplayCup cup in bubble.GetComponentsInChildren<DisplayCup>()) {
+					CupData drink = ((DrinkOrderData)typeof(DisplayCup).GetField("orderData", Own).GetValue(cup)).Data;
+					string fills = string.Join("/", drink.fills.Select(fill => string.Join("-", Colours.Where((colour, bit) => (fill.FillValue >> bit & 1) == 1))));
+					items.Add(string.Join(" + ", new[] { "drink " + drink.cupSize + " " + fills }.Concat(drink.addOns.Select(a => a.key)).Concat(drink.runes.Select(r => r.Key))));
+				}
+				foreach (SnackDisplay snack in bubble.GetComponentsInChildren<SnackDisplay>()) {
+					SnackData data = ((SnackOrderData)typeof(SnackDisplay).GetField("orderData", Own).GetValue(snack)).Data;
+					items.Add(string.Join(" + ", new[] { "snack " + data.key }.Concat(data.addOns.Select(a => a.key))));
+				}
+			}
+		}
+		return items.Count == 0 ? null : string.Join(", ", items);
 	}
 }
