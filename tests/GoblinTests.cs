@@ -12,13 +12,12 @@ public class GoblinTests
 		return int.Parse(Harness.Text("CoinText"));
 	}
 
-	/// <summary>A skewer with herbs, as customers order once the grill is there, for a customer waiting at the counter.</summary>
+	/// <summary>A customer waiting at the counter, served what it ordered.</summary>
 	static void ServeAWaitingCustomer()
 	{
 		Customer customer = null;
 		Harness.Until(() => (customer = Object.FindObjectsOfType<Customer>().FirstOrDefault(c => c.CanBeAnnoyed() && c.name != "Served")) != null);
-		customer.name = "Served";
-		Harness.Run(SnackTests.CookSkewer + "drag Grill/SnackMaker1/Slot1/Snack(Clone) Walkers/Served");
+		Harness.Serve(customer);
 	}
 
 	static void ThiefCame()
@@ -34,6 +33,8 @@ public class GoblinTests
 		Harness.Until(() => Object.FindObjectOfType<GoblinManager>() != null);
 		GoblinManager goblins = Object.FindObjectOfType<GoblinManager>();
 		goblins.goblinThiefShowTimeMin = goblins.goblinThiefShowTimeMax = 2f;
+		// A third day long enough to serve four customers whatever they order.
+		GameManager.Instance.GetVenueForIndex(0).dayDurationOverride = new[] { new RangeSpecificInt { startDay = 2, endDay = 2, value = 150 } };
 
 		// Collected before the thief is due, the tip brings none.
 		ServeAWaitingCustomer();
@@ -70,7 +71,7 @@ public class GoblinTests
 		// The evil eye comes from the fourth day on.
 		Harness.Open(Harness.DayAfter(4) + "wait 5");
 		// Now and then an evil eye comes over a customer at the counter.
-		Harness.Until(() => Object.FindObjectOfType<EvilEye>() != null);
+		Harness.UntilInADay(() => Object.FindObjectOfType<EvilEye>() != null);
 		EvilEye eye = Object.FindObjectOfType<EvilEye>();
 		Assert.NotNull(eye);
 		Customer customer = Object.FindObjectsOfType<Customer>().Single(c => c.transform.position == eye.transform.position);
@@ -148,8 +149,9 @@ public class GoblinTests
 		Assert.Equal(1, PlayerSaveData.Instance.LevelForKey("VENUE1_DAYS"));
 
 		Harness.Run("press EvalFrame DidPressBack; wait 10; " + Venue1 + "press VenueFrame DidPressPlay; wait 12");
-		int Hidden() => Object.FindObjectsOfType<OrderBubble>().Count(bubble => bubble.transform.Find("orderHider").gameObject.activeSelf);
-		Harness.Until(() => Hidden() > 0 && Scroll() == "goblin_scroll_ready");
+		int Hidden() => Object.FindObjectsOfType<Customer>().Count(c => Driver.Order(c)?.StartsWith("hidden") == true);
+		Harness.UntilInADay(() => Hidden() > 0 && Scroll() == "goblin_scroll_ready");
+		Assert.NotEqual(0, Hidden());
 		Harness.Run("tap ToolManager");
 		Assert.Equal("goblin_scroll_active", Scroll());
 		Assert.Equal(0, Hidden());

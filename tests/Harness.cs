@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -44,6 +45,50 @@ public static class Harness
 	public static string DayAfter(int days)
 	{
 		return Menu + DaysPlayed(days) + PlayToMap + Venue0Day;
+	}
+
+	/// <summary>Where a serve takes each add-on and rune from.</summary>
+	static readonly Dictionary<string, string> Makers = new Dictionary<string, string> {
+		{ "HERBS", "GarnishSack1" }, { "HONEY", "CondimentJar1" }, { "FIRE_RUNE", "RuneManager/RuneSlot1/RuneSpawner(Clone)" } };
+
+	/// <summary>The first of the names that stands on screen, once one does.</summary>
+	static string Found(params string[] names)
+	{
+		string found = null;
+		Until(() => (found = names.FirstOrDefault(name => GameObject.Find(name) != null)) != null);
+		return found;
+	}
+
+	/// <summary>
+	/// Serves a customer the first item its bubble shows, read as `screen` prints it: a snack cooked
+	/// and topped, or a drink poured at its colour's dispenser (refilled when empty) and topped.
+	/// </summary>
+	public static void Serve(Customer customer)
+	{
+		Until(() => Driver.Order(customer) != null);
+		customer.name = "Serving";
+		string[] item = Driver.Order(customer).Split(", ")[0].Split(" + ");
+		bool snack = item[0].StartsWith("snack");
+		string target = snack ? "Grill/SnackMaker1/Slot1/Snack(Clone)" : "Walkers/Serving/Cups/Cup1/ServingCup(Clone)";
+		if (snack) {
+			Run("tap Grill/SnackMaker1; wait 3.5");
+		} else {
+			string dispenser = item[0].Split(' ')[2] + "Dispenser";
+			string slot = Found("CupArea/Slot1/MixingCup(Clone)", "CupArea/Slot2/MixingCup(Clone)");
+			Cup cup = GameObject.Find(slot).GetComponent<Cup>();
+			Run("drag " + slot + " " + dispenser + "; wait 3");
+			if (cup.FillData == null) {
+				Run("tap " + dispenser + "; wait 4; drag " + slot + " " + dispenser + "; wait 3");
+			}
+			Run("drag WorkArea/" + cup.transform.parent.name + "/MixingCup(Clone) Walkers/Serving");
+		}
+		foreach (string addOn in item.Skip(1)) {
+			Run("drag " + Makers[addOn] + " " + target);
+		}
+		if (snack) {
+			Run("drag " + target + " Walkers/Serving");
+		}
+		customer.name = "Served";
 	}
 
 	public const string ServeRed = "drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3; drag WorkArea/Spot1/MixingCup(Clone) Walkers/Customer(Clone); ";
@@ -160,7 +205,6 @@ public static class Harness
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", GrantedDataDir());
 		PlayerLoop.Reset();
-		UnityEngine.Random.InitState(1);
 	}
 
 	/// <summary>Runs the input lines in this process; what they print goes to the output, if one is given.</summary>
@@ -188,6 +232,14 @@ public static class Harness
 	{
 		for (int i = 0; i < 600 && !condition(); i++) {
 			Run("wait 0.1");
+		}
+	}
+
+	/// <summary>Plays the day until the condition holds, restarting it every 40 s, as a player waits for what comes only now and then.</summary>
+	public static void UntilInADay(Func<bool> condition)
+	{
+		for (int t = 1; t <= 8000 && !condition(); t++) {
+			Run(t % 400 == 0 ? "press GameFrame DidPause; wait 1; press PauseFrame DidPressRestart; wait 4" : "wait 0.1");
 		}
 	}
 

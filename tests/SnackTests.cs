@@ -7,33 +7,42 @@ public class SnackTests
 {
 	const string Boss = "Walkers/Boss(Clone)/Cups/";
 	const string Snack = "Grill/SnackMaker1/Slot1/Snack(Clone)";
-	/// <summary>A skewer cooked and topped with herbs, as the customers order it once the grill is there.</summary>
-	internal const string CookSkewer = "tap Grill/SnackMaker1; wait 3.5; drag GarnishSack1 " + Snack + "; ";
+
+	/// <summary>
+	/// A customer at the counter whose bubble shows the wanted order, as `screen` prints it; the day
+	/// is restarted until one comes.
+	/// </summary>
+	static Customer Awaiting(System.Func<string, bool> wanted)
+	{
+		Customer found = null;
+		Harness.UntilInADay(() => (found = Object.FindObjectsOfType<Customer>().FirstOrDefault(c => Driver.Order(c) is string order && wanted(order))) != null);
+		return found;
+	}
 
 	[Fact]
 	public void TheGrillCooksASnackForTheCustomerAndTheBinTakesItOnlyOnceTopped()
 	{
-		// The first day played brings the grill and the herbs.
-		string dir = Harness.GrantedDataDir();
-		string output = Harness.Play(dir, Harness.DayAfter(1) + "wait 10; tap Grill/SnackMaker1; screen; wait 3.5; "
-			+ "drag " + Snack + " Walkers/Customer(Clone); wait 1; screen; drag GarnishSack1 " + Snack + "; drag " + Snack + " Walkers/Customer(Clone); wait 2; "
-			+ "tap Tip(Clone); wait 2; screen; tap Grill/SnackMaker1; wait 3.5; drag " + Snack + " TrashBin; wait 1; screen; "
-			+ "drag GarnishSack1 " + Snack + "; drag " + Snack + " TrashBin; wait 1; screen; wait 150; screen", offline: "1");
-
-		string[] screens = Harness.Screens(output);
+		// The first day played brings the grill and the herbs; now and then a customer orders a skewer with them.
+		Harness.Open(Harness.DayAfter(1));
+		Awaiting(order => order.StartsWith("snack SKEWER + HERBS")).name = "Asker";
+		Harness.Run("tap Grill/SnackMaker1; wait 3.5");
 		// A snack costs 2 to cook; cooked without the herbs the customer asked for, it is refused.
-		Assert.Contains("text CoinText: -2", screens[0]);
-		Assert.Contains("text CustomerText: 0", screens[1]);
+		Assert.Equal("-2", Harness.Text("CoinText"));
+		Harness.Run("drag " + Snack + " Walkers/Asker; wait 1");
+		Assert.Equal("0", Harness.Text("CustomerText"));
 		// With herbs it is served: the skewer of 5, herbs of 2 and a tip of ceil(0.25 x 7) = 2.
-		Assert.Contains("text CustomerText: 1", screens[2]);
-		Assert.Contains("text CoinText: 7", screens[2]);
+		Harness.Run("drag GarnishSack1 " + Snack + "; drag " + Snack + " Walkers/Asker; wait 2; tap Tip(Clone); wait 2");
+		Assert.Equal("1", Harness.Text("CustomerText"));
+		Assert.Equal("7", Harness.Text("CoinText"));
 		// A plain snack stays out of the bin (it is still there to be topped); a topped one is waste.
-		Assert.DoesNotContain("Nothing named", output);
-		Assert.Contains("text CoinText: 5", screens[4]);
-		Assert.Contains("text GoodsServedValue: 1", screens[5]);
-		Assert.Contains("text WastedValue: 1", screens[5]);
+		Harness.Run("tap Grill/SnackMaker1; wait 3.5; drag " + Snack + " TrashBin; wait 1");
+		Assert.NotNull(GameObject.Find(Snack));
+		Assert.Equal("5", Harness.Text("CoinText"));
+		Harness.Run("drag GarnishSack1 " + Snack + "; drag " + Snack + " TrashBin; wait 1; wait 150");
+		Assert.Equal("1", Harness.Text("GoodsServedValue"));
+		Assert.Equal("1", Harness.Text("WastedValue"));
 		// The sack's stock left is kept for the next day.
-		Assert.Equal(2, Harness.LoadSave(dir).LevelForKey("HERBS_USED"));
+		Assert.Equal(2, Harness.LoadSave(System.Environment.GetEnvironmentVariable("GAME_DATA_DIR")).LevelForKey("HERBS_USED"));
 	}
 
 	[Fact]
@@ -57,26 +66,24 @@ public class SnackTests
 	[Fact]
 	public void ABoosterFromTheBagGoesToTheCustomerWhoAsksForIt()
 	{
-		// The bag comes on the second day.
-		Harness.Open(Harness.DayAfter(2) + "wait 10", save => save.EarnRubyGems(20));
-		// A customer asks for a booster now and then; its bubble shows the amount it pays.
-		Customer asker = null;
-		for (int t = 0; t < 60 && asker == null; t++) {
-			Harness.Run("wait 1");
-			asker = Object.FindObjectsOfType<Customer>().FirstOrDefault(c => c.IsBoosterAllowed(new BoosterData("RUBY", 0, null, 0)));
-		}
-		Assert.NotNull(asker);
-		int amount = int.Parse(Object.FindObjectsOfType<BoosterBubble>().Single(b => b.IsActive()).price.text);
+		// The bag comes on the second day; a customer asks for a booster now and then, and its bubble
+		// shows the amount it pays.
+		Harness.Open(Harness.DayAfter(2), save => save.EarnRubyGems(20));
+		Customer asker = Awaiting(order => order.Contains("booster"));
+		string order = Driver.Order(asker);
+		int amount = int.Parse(order.Split(' ').Last());
 		asker.name = "Asker";
 		Harness.Run("drag BoosterBag1 Walkers/Asker; wait 1");
 		Assert.Equal(19, Object.FindObjectOfType<BoosterMaker>().GetQuantity());
 		Assert.Equal(asker.customerData.maxPatience, asker.Patience);
 
-		Harness.Run(CookSkewer + "drag " + Snack + " Walkers/Asker");
+		// What it ordered beside: a drink of 10, or a skewer with herbs of 7 less its cooking of 2;
+		// a tip on both.
+		Harness.Serve(asker);
 		Harness.Until(() => Object.FindObjectOfType<Tip>() != null);
-		// The skewer with herbs of 7 and the booster, a tip on both, less the skewer's cooking of 2.
-		int bill = 7 + amount;
-		string coins = (bill + Mathf.CeilToInt(0.25f * bill) - 2).ToString();
+		bool snack = order.StartsWith("snack");
+		int bill = (snack ? 7 : 10) + amount;
+		string coins = (bill + Mathf.CeilToInt(0.25f * bill) - (snack ? 2 : 0)).ToString();
 		Harness.Run("tap Tip(Clone)");
 		Harness.Until(() => Harness.Text("CoinText") == coins);
 		Assert.Equal(coins, Harness.Text("CoinText"));

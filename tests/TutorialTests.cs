@@ -17,14 +17,14 @@ public class TutorialTests
 	[Fact]
 	public void TheFirstDayTutorialGuidesAServeAndIsSavedAsComplete()
 	{
-		// The first customer reaches the counter about 10 s after the day loads.
+		// The first customer reaches the counter 9 to 10 s after the day loads, by the place it takes.
 		Harness.Open(Harness.ToDay + "wait 7");
 		Assert.Equal("Welcome to your potion shop! Here comes your first customer.", Harness.Text(Bubble));
 		Assert.NotNull(GameObject.Find("Gnome"));
-		Harness.Run("wait 2");
+		Harness.Run("wait 1");
 		Assert.Equal(1f, Clock());
 
-		Harness.Run("wait 2");
+		Harness.Run("wait 3");
 		Assert.Equal("Drag an empty cup onto the red dispenser to fill it.", Harness.Text(Bubble));
 		Assert.True(Clock() < 1f);
 		Harness.Run("drag CupArea/Slot1/MixingCup(Clone) RedDispenser; wait 3");
