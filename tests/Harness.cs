@@ -47,6 +47,9 @@ public static class Harness
 		return Menu + DaysPlayed(days) + PlayToMap + Venue0Day;
 	}
 
+	/// <summary>A snack cooked in the grill's first slot.</summary>
+	public const string Snack = "Grill/SnackMaker1/Slot1/Snack(Clone)";
+
 	/// <summary>Where a serve takes each add-on and rune from.</summary>
 	static readonly Dictionary<string, string> Makers = new Dictionary<string, string> {
 		{ "HERBS", "GarnishSack1" }, { "HONEY", "CondimentJar1" }, { "FIRE_RUNE", "RuneManager/RuneSlot1/RuneSpawner(Clone)" } };
@@ -69,7 +72,7 @@ public static class Harness
 		customer.name = "Serving";
 		string[] item = Driver.Order(customer).Split(", ")[0].Split(" + ");
 		bool snack = item[0].StartsWith("snack");
-		string target = snack ? "Grill/SnackMaker1/Slot1/Snack(Clone)" : "Walkers/Serving/Cups/Cup1/ServingCup(Clone)";
+		string target = snack ? Snack : "Walkers/Serving/Cups/Cup1/ServingCup(Clone)";
 		if (snack) {
 			Run("tap Grill/SnackMaker1; wait 3.5");
 		} else {

@@ -6,7 +6,7 @@ using Xunit;
 public class SnackTests
 {
 	const string Boss = "Walkers/Boss(Clone)/Cups/";
-	const string Snack = "Grill/SnackMaker1/Slot1/Snack(Clone)";
+	const string Snack = Harness.Snack;
 
 	/// <summary>
 	/// A customer at the counter whose bubble shows the wanted order, as `screen` prints it; the day
@@ -38,7 +38,7 @@ public class SnackTests
 		Harness.Run("tap Grill/SnackMaker1; wait 3.5; drag " + Snack + " TrashBin; wait 1");
 		Assert.NotNull(GameObject.Find(Snack));
 		Assert.Equal("5", Harness.Text("CoinText"));
-		Harness.Run("drag GarnishSack1 " + Snack + "; drag " + Snack + " TrashBin; wait 1; wait 150");
+		Harness.Run("drag GarnishSack1 " + Snack + "; drag " + Snack + " TrashBin; wait 151");
 		Assert.Equal("1", Harness.Text("GoodsServedValue"));
 		Assert.Equal("1", Harness.Text("WastedValue"));
 		// The sack's stock left is kept for the next day.
