@@ -24,8 +24,8 @@ public static class GameDayPrefabs
 				return go;
 			});
 		}
-		Prefabs.Register("Game/OrderBubble", OrderBubble);
-		Prefabs.Register("Game/BoosterBubble", BoosterBubble);
+		Prefabs.Register("Game/OrderBubble", () => Bubble<OrderBubble>("OrderBubble"));
+		Prefabs.Register("Game/BoosterBubble", () => Bubble<BoosterBubble>("BoosterBubble"));
 		Prefabs.Register("Game/CupThumb", () => {
 			GameObject go = Build.Prefab("CupThumb");
 			DisplayCup cup = go.AddComponent<DisplayCup>();
@@ -111,19 +111,11 @@ public static class GameDayPrefabs
 		return Build.Done(go);
 	}
 
-	static GameObject OrderBubble()
+	/// <summary>An order or booster bubble: its patience bar and the placer of its art.</summary>
+	static GameObject Bubble<T>(string name) where T : MonoBehaviour
 	{
-		GameObject go = UIPrefab("OrderBubble");
-		OrderBubble bubble = go.AddComponent<OrderBubble>();
-		Build.Set(bubble, "patienceBar", PatienceBar(go));
-		Build.Set(bubble, "placer", go.AddComponent<ImageAssetPlacer>());
-		return Build.Done(go);
-	}
-
-	static GameObject BoosterBubble()
-	{
-		GameObject go = UIPrefab("BoosterBubble");
-		BoosterBubble bubble = go.AddComponent<BoosterBubble>();
+		GameObject go = UIPrefab(name);
+		T bubble = go.AddComponent<T>();
 		Build.Set(bubble, "patienceBar", PatienceBar(go));
 		Build.Set(bubble, "placer", go.AddComponent<ImageAssetPlacer>());
 		return Build.Done(go);

@@ -27,16 +27,7 @@ public static class Guests
 			go.AddComponent<EnhancedScrollerCellView>();
 			return Build.Done(go);
 		});
-		Prefabs.Register("GuestPurchaseModal", () => {
-			GameObject go = Prefabs.NewAsset("GuestPurchaseModal", true);
-			GuestPurchaseModal modal = go.AddComponent<GuestPurchaseModal>();
-			Build.Set(modal, "title", Build.Label(go, "modalTitle", "GuestUI.NotEnough_Title"));
-			Build.Set(modal, "description", Build.Label(go, "modalDescription", "GuestUI.NotEnough_Text"));
-			GameObject more = Build.Button(go, modal, "PurchaseMoreCurrency").gameObject;
-			Build.Set(modal, "buttonText", Build.Label(more, "modalButtonText", "ShopPurchaseModal.Button"));
-			Build.Button(go, modal, "CloseModal");
-			return Build.Done(go);
-		});
+		Prefabs.Register("GuestPurchaseModal", () => Shop.PurchaseModal<GuestPurchaseModal>("GuestPurchaseModal", "GuestUI.NotEnough_Title", "GuestUI.NotEnough_Text"));
 		foreach (string particle in new[] { "GuestParticleFront", "GuestParticleBack" }) {
 			Prefabs.Register(particle, () => {
 				GameObject go = Build.Prefab(particle);

@@ -191,9 +191,7 @@ public static class Map
 		GameObject buy = Build.Button(go, frame, "DidPressBuy").gameObject;
 		Build.Label(buy, "buyText", "VenueFrame.Buy");
 		Build.Set(frame, "buyButton", buy);
-		GameObject price = Build.Child(buy, "price");
-		ShopPrice shopPrice = price.AddComponent<ShopPrice>();
-		Build.Set(frame, "price", shopPrice);
+		Build.Set(frame, "price", Shop.Price(buy, "price"));
 		Build.Set(frame, "lockedPanel", Build.Label(go, "lockedPanel", "VenueFrame.Locked").gameObject);
 		Build.Set(frame, "purchaseModalPrefab", Prefabs.Get("ShopPurchaseModal"));
 		Build.Button(go, frame, "DidPressBack");

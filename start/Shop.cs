@@ -12,7 +12,7 @@ public static class Shop
 	{
 		Prefabs.Register("ShopFrame", ShopFrame);
 		Prefabs.Register("ShopItem", ShopItem);
-		Prefabs.Register("ShopPurchaseModal", PurchaseModal);
+		Prefabs.Register("ShopPurchaseModal", () => PurchaseModal<ShopPurchaseModal>("ShopPurchaseModal", "ShopPurchaseModal.Title", "ShopPurchaseModal.Description"));
 		Prefabs.Register("WatchAdFrame", WatchAdFrame);
 	}
 
@@ -122,15 +122,15 @@ public static class Shop
 		return Build.Done(go);
 	}
 
-	/// <summary>"Not enough coins/gems": its button leads to the in-app store.</summary>
-	static GameObject PurchaseModal()
+	/// <summary>"Not enough coins/gems" (the shop's, or the guests' with their own texts): its button leads to the in-app store.</summary>
+	public static GameObject PurchaseModal<T>(string name, string title, string description) where T : ShopPurchaseModal
 	{
-		GameObject go = Prefabs.NewAsset("ShopPurchaseModal", true);
-		ShopPurchaseModal modal = go.AddComponent<ShopPurchaseModal>();
-		Build.Set(modal, "title", Build.Label(go, "modalTitle", "ShopPurchaseModal.Title"));
-		Build.Set(modal, "description", Build.Label(go, "modalDescription", "ShopPurchaseModal.Description"));
+		GameObject go = Prefabs.NewAsset(name, true);
+		T modal = go.AddComponent<T>();
+		Build.Set(modal, "title", Build.Label(go, "modalTitle", title));
+		Build.Set(modal, "description", Build.Label(go, "modalDescription", description));
 		Button more = Build.Button(go, modal, "PurchaseMoreCurrency");
-		Build.Set(modal, "buttonText", Build.Label(more.gameObject, "modalButton", "ShopPurchaseModal.Button"));
+		Build.Set(modal, "buttonText", Build.Label(more.gameObject, "modalButtonText", "ShopPurchaseModal.Button"));
 		Build.Button(go, modal, "CloseModal");
 		return Build.Done(go);
 	}

@@ -96,12 +96,22 @@ public static class Store
 		return banner;
 	}
 
-	/// <summary>The grid the tiles go in.</summary>
-	static GridLayoutGroup Grid(GameObject parent)
+	/// <summary>
+	/// A store panel: the grid its tiles go in, the tile, its title, the in-app list it shows, and
+	/// the frame's back button.
+	/// </summary>
+	static void Panel(GameObject go, Lanretor.UI.Frame frame, MonoBehaviour panel, string itemPrefab)
 	{
-		GameObject go = Prefabs.NewChild(parent, "items", true);
-		((RectTransform)go.transform).sizeDelta = new Vector2(900f, 600f);
-		return go.AddComponent<GridLayoutGroup>();
+		GameObject items = Prefabs.NewChild(panel.gameObject, "items", true);
+		((RectTransform)items.transform).sizeDelta = new Vector2(900f, 600f);
+		GridLayoutGroup grid = items.AddComponent<GridLayoutGroup>();
+		Build.Set(panel, "inAppFrame", frame);
+		Build.Set(panel, "targetParent", grid.transform);
+		Build.Set(panel, "layoutGroup", grid);
+		Build.Set(panel, "inAppItemPrefab", Prefabs.Get(itemPrefab));
+		Build.Set(panel, "title", Build.Label(panel.gameObject, "title", ""));
+		Build.Set(panel, "inAppTemplates", InApps());
+		Build.Set(panel, "backButton", Build.Button(go, frame, "DidPressBack"));
 	}
 
 	static GameObject InAppFrame()
@@ -111,14 +121,7 @@ public static class Store
 		GameObject panelGo = Build.Child(go, "InAppPanel");
 		InAppPanel panel = panelGo.AddComponent<InAppPanel>();
 		frame.inAppPanel = panel;
-		GridLayoutGroup grid = Grid(panelGo);
-		Build.Set(panel, "inAppFrame", frame);
-		Build.Set(panel, "targetParent", grid.transform);
-		Build.Set(panel, "layoutGroup", grid);
-		Build.Set(panel, "inAppItemPrefab", Prefabs.Get("InAppItem"));
-		Build.Set(panel, "title", Build.Label(panelGo, "title", ""));
-		Build.Set(panel, "inAppTemplates", InApps());
-		Build.Set(panel, "backButton", Build.Button(go, frame, "DidPressBack"));
+		Panel(go, frame, panel, "InAppItem");
 		return Build.Done(go);
 	}
 
@@ -148,15 +151,8 @@ public static class Store
 		GameObject panelGo = Prefabs.NewChild(go, "OffersPanel", true);
 		OffersPanel panel = panelGo.AddComponent<OffersPanel>();
 		frame.offersPanel = panel;
-		GridLayoutGroup grid = Grid(panelGo);
-		Build.Set(panel, "inAppFrame", frame);
-		Build.Set(panel, "targetParent", grid.transform);
-		Build.Set(panel, "layoutGroup", grid);
-		Build.Set(panel, "inAppItemPrefab", Prefabs.Get("OffersItem"));
-		Build.Set(panel, "title", Build.Label(panelGo, "title", ""));
-		Build.Set(panel, "inAppTemplates", InApps());
+		Panel(go, frame, panel, "OffersItem");
 		Build.Set(panel, "purchaseModalPrefab", Prefabs.Get("OffersModal"));
-		Build.Set(panel, "backButton", Build.Button(go, frame, "DidPressBack"));
 		return Build.Done(go);
 	}
 }

@@ -18,7 +18,7 @@ public class ShopTests
 		string[] screens = Harness.Screens(output);
 		Assert.Contains("frame SHOPFRAME Shown", screens[0]);
 		Assert.Contains("text upgradeTitle: Red potion quality", screens[0]);
-		Assert.Contains("text modalButton: Get more coins", screens[0]);
+		Assert.Contains("text modalButtonText: Get more coins", screens[0]);
 		// The modal's button leads to the coin store.
 		Assert.Contains("frame INAPPFRAME INAPPFRAMECOINS", output);
 		Assert.DoesNotContain("SHOPFRAME", screens[1]);
