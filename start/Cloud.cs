@@ -77,12 +77,7 @@ public static class Cloud
 		login.errorText = frame.errorText;
 		Build.Button(go, login, "LoginToFacebook");
 
-		GameObject indicator = Build.Child(go, "LoadingIndicator");
-		indicator.tag = "LoadingIndicator";
-		LoadingIndicator loading = indicator.AddComponent<LoadingIndicator>();
-		GameObject container = Build.Child(indicator, "loadingContainer");
-		container.SetActive(false);
-		Build.Set(loading, "loadingContainer", container);
+		Store.Indicator(go);
 		return Build.Done(go);
 	}
 

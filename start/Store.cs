@@ -63,9 +63,17 @@ public static class Store
 		manager.offersFramePrefab = Prefabs.Get("OffersFrame");
 		manager.eventLootPrefab = Prefabs.Get("EventLootFrame");
 		manager.purchasePrefab = Prefabs.Get("PurchaseFrame");
-		GameObject indicator = Build.Child(manager.gameObject, "LoadingIndicator");
+		Indicator(manager.gameObject);
+	}
+
+	/// <summary>The loading indicator the code finds by its tag; its spinner stays hidden until loading shows it.</summary>
+	public static void Indicator(GameObject parent)
+	{
+		GameObject indicator = Build.Child(parent, "LoadingIndicator");
 		indicator.tag = "LoadingIndicator";
-		indicator.AddComponent<LoadingIndicator>();
+		GameObject container = Build.Child(indicator, "loadingContainer");
+		container.SetActive(false);
+		Build.Set(indicator.AddComponent<LoadingIndicator>(), "loadingContainer", container);
 	}
 
 	/// <summary>The packs, the loot and the offers the store shows.</summary>
