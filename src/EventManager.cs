@@ -29,24 +29,9 @@ public class EventManager : Bribedex.Singleton<EventManager>
 
 	public void RemoveListener<T>(EventDelegate<T> del) where T : GameEvent
 	{
-		EventDelegate internalDelegate;
-		if (delegateLookup.TryGetValue(del, out internalDelegate))
+		if (delegateLookup.ContainsKey(del))
 		{
-			EventDelegate current;
-			if (delegates.TryGetValue(typeof(T), out current))
-			{
-				current -= internalDelegate;
-				if (current == null)
-				{
-					delegates.Remove(typeof(T));
-				}
-				else
-				{
-					delegates[typeof(T)] = current;
-				}
-			}
-			delegateLookup.Remove(del);
-			onceListeners.Remove(del);
+			RemoveDelegate(del, typeof(T));
 		}
 	}
 
@@ -58,17 +43,16 @@ public class EventManager : Bribedex.Singleton<EventManager>
 			return;
 		}
 
-		List<Delegate> once = new List<Delegate>();
-		foreach (KeyValuePair<Delegate, EventDelegate> pair in delegateLookup)
+		if (onceListeners.Count > 0)
 		{
-			if (onceListeners.Contains(pair.Key) && Array.IndexOf(del.GetInvocationList(), pair.Value) >= 0)
+			Delegate[] listeners = del.GetInvocationList();
+			foreach (Delegate d in new List<Delegate>(onceListeners))
 			{
-				once.Add(pair.Key);
+				if (Array.IndexOf(listeners, delegateLookup[d]) >= 0)
+				{
+					RemoveDelegate(d, e.GetType());
+				}
 			}
-		}
-		foreach (Delegate d in once)
-		{
-			RemoveOnce(d, e.GetType());
 		}
 
 		del.Invoke(e);
@@ -96,7 +80,7 @@ public class EventManager : Bribedex.Singleton<EventManager>
 		return true;
 	}
 
-	private void RemoveOnce(Delegate del, Type type)
+	private void RemoveDelegate(Delegate del, Type type)
 	{
 		EventDelegate internalDelegate = delegateLookup[del];
 		EventDelegate current = delegates[type] - internalDelegate;
