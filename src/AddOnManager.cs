@@ -40,17 +40,17 @@ public class AddOnManager : MonoBehaviour, IFrameLoad
 	public List<string> AssetsToLoad() {
 		OrderAvailabilityData venueItems = availabilityList.GetAvailableItems(PlayerSaveData.Instance.GetCurrentVenue());
 		List<string> bundles = new List<string>();
-		foreach (string key in UnlockedKeys(venueItems.condimentKeys, condimentMakers.Length)) {
+		foreach (string key in availabilityList.UnlockedItemKeys(venueItems.condimentKeys, condimentMakers.Length)) {
 			AddBundles(bundles, key);
 		}
-		foreach (string key in UnlockedKeys(venueItems.garnishKeys, garnishMakers.Length)) {
+		foreach (string key in availabilityList.UnlockedItemKeys(venueItems.garnishKeys, garnishMakers.Length)) {
 			AddBundles(bundles, key);
 		}
 		return bundles;
 	}
 
 	private void SetUpMakers(AddOnMaker[] makers, string[] unlockKeys) {
-		string[] keys = UnlockedKeys(unlockKeys, makers.Length);
+		string[] keys = availabilityList.UnlockedItemKeys(unlockKeys, makers.Length);
 		for (int i = 0; i < makers.Length; i++) {
 			if (keys[i] == null) {
 				makers[i].gameObject.SetActive(false);
@@ -64,26 +64,13 @@ public class AddOnManager : MonoBehaviour, IFrameLoad
 		}
 	}
 
-	/// <summary>
-	/// One entry per container slot: the key of the add-on unlocked there, or null.
-	/// </summary>
-	private string[] UnlockedKeys(string[] unlockKeys, int slots) {
-		string[] keys = new string[slots];
-		for (int i = 0; i < slots && i < unlockKeys.Length; i++) {
-			if (unlockKeys[i] != string.Empty && PlayerSaveData.Instance.LevelForKey(unlockKeys[i]) > 0) {
-				keys[i] = availabilityList.GetItemKey(unlockKeys[i]);
-			}
-		}
-		return keys;
-	}
-
 	private static void AddBundles(List<string> bundles, string key) {
 		if (key == null) {
 			return;
 		}
 		AddOnDetail detail = GameManager.Instance.AddOnDetailForKey(key);
 		foreach (string bundle in new string[] { detail.thumbnail.assetBundleName, detail.fillSprites.assetBundleName, detail.containerDesign.assetBundleName }) {
-			if (!string.IsNullOrEmpty(bundle) && !bundles.Contains(bundle)) {
+			if (!string.IsNullOrEmpty(bundle)) {
 				bundles.Add(bundle);
 			}
 		}

@@ -60,7 +60,7 @@ public class BoosterManager : MonoBehaviour, IFrameLoad
 				continue;
 			}
 			foreach (string bundle in new string[] { boosterList.AssetsForBag().assetBundleName, detail.gemSprites.assetBundleName, detail.thumbnail.assetBundleName }) {
-				if (!string.IsNullOrEmpty(bundle) && !bundles.Contains(bundle)) {
+				if (!string.IsNullOrEmpty(bundle)) {
 					bundles.Add(bundle);
 				}
 			}
@@ -73,16 +73,7 @@ public class BoosterManager : MonoBehaviour, IFrameLoad
 	/// </summary>
 	private BoosterDetail[] UnlockedDetails() {
 		string[] unlockKeys = availabilityList.GetAvailableItems(PlayerSaveData.Instance.GetCurrentVenue()).gemKeys;
-		BoosterDetail[] details = new BoosterDetail[makers.Length];
-		for (int i = 0; i < details.Length && i < unlockKeys.Length; i++) {
-			if (unlockKeys[i] != string.Empty && PlayerSaveData.Instance.LevelForKey(unlockKeys[i]) > 0) {
-				string boosterKey = availabilityList.GetItemKey(unlockKeys[i]);
-				if (boosterKey != null) {
-					details[i] = boosterList.BoosterDetailForKey(boosterKey);
-				}
-			}
-		}
-		return details;
+		return System.Array.ConvertAll(availabilityList.UnlockedItemKeys(unlockKeys, makers.Length), key => key == null ? null : boosterList.BoosterDetailForKey(key));
 	}
 
 	private static string QuantityKey(BoosterDetail detail) {

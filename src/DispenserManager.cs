@@ -76,12 +76,8 @@ public class DispenserManager : MonoBehaviour, IFrameLoad
 				continue;
 			}
 			DispenserDetail detail = dispenserList.DispenserDetailForLevel(LevelsFor(keys[i]));
-			if (!bundles.Contains(detail.dispenserAssets.assetBundleName)) {
-				bundles.Add(detail.dispenserAssets.assetBundleName);
-			}
-			if (!bundles.Contains(detail.tapAssets.assetBundleName)) {
-				bundles.Add(detail.tapAssets.assetBundleName);
-			}
+			bundles.Add(detail.dispenserAssets.assetBundleName);
+			bundles.Add(detail.tapAssets.assetBundleName);
 		}
 		return bundles;
 	}
@@ -91,17 +87,7 @@ public class DispenserManager : MonoBehaviour, IFrameLoad
 	/// </summary>
 	private DispenserKeys[] UnlockedSlots() {
 		string[] unlockKeys = availabilityList.GetAvailableItems(PlayerSaveData.Instance.GetCurrentVenue()).dispenserKeys;
-		DispenserKeys[] slots = new DispenserKeys[dispensers.Length];
-		for (int i = 0; i < slots.Length && i < unlockKeys.Length; i++) {
-			if (unlockKeys[i] == string.Empty || PlayerSaveData.Instance.LevelForKey(unlockKeys[i]) <= 0) {
-				continue;
-			}
-			string dispenserKey = availabilityList.GetItemKey(unlockKeys[i]);
-			if (dispenserKey != null) {
-				slots[i] = dispenserList.GetDispenserKeys(dispenserKey);
-			}
-		}
-		return slots;
+		return System.Array.ConvertAll(availabilityList.UnlockedItemKeys(unlockKeys, dispensers.Length), key => key == null ? null : dispenserList.GetDispenserKeys(key));
 	}
 
 	private static DispenserLevelList LevelsFor(DispenserKeys keys) {

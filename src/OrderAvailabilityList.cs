@@ -53,4 +53,17 @@ public class OrderAvailabilityList : ScriptableObject {
 		return (string)itemKeyTable [unlockKey];
 	}
 
+	/// <summary>
+	/// One entry per slot: the item key of the i-th unlock key once the player owns it, or null.
+	/// </summary>
+	public string[] UnlockedItemKeys(string[] unlockKeys, int slots) {
+		string[] keys = new string[slots];
+		for (int i = 0; i < slots && i < unlockKeys.Length; i++) {
+			if (unlockKeys[i] != string.Empty && PlayerSaveData.Instance.LevelForKey(unlockKeys[i]) > 0) {
+				keys[i] = GetItemKey(unlockKeys[i]);
+			}
+		}
+		return keys;
+	}
+
 }
