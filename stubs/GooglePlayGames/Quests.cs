@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Newtonsoft.Json;
 using StandIns;
 
 namespace GooglePlayGames.BasicApi.Quests
@@ -44,13 +43,9 @@ namespace GooglePlayGames.BasicApi.Quests
 
 		static string FilePath { get { return Path.Combine(Settings.Folder("googleplay"), "quests.json"); } }
 
-		static List<Quest> Read() {
-			return File.Exists(FilePath) ? JsonConvert.DeserializeObject<List<Quest>>(File.ReadAllText(FilePath)) : new List<Quest>();
-		}
+		static List<Quest> Read() { return Settings.ReadJson<List<Quest>>(FilePath); }
 
-		static void Write(List<Quest> quests) {
-			File.WriteAllText(FilePath, JsonConvert.SerializeObject(quests, Formatting.Indented));
-		}
+		static void Write(List<Quest> quests) { Settings.WriteJson(FilePath, quests); }
 
 		/// <summary>For tests: a quest whose milestone is completed and carries this reward data.</summary>
 		public static void AddCompletedQuest(string id, byte[] rewardData) {

@@ -1,14 +1,11 @@
-// Stand-in for the Heyzap ads SDK: starting it is recorded and printed.
+// Stand-in for the Heyzap ads SDK: starting it is printed.
 using System;
 
 namespace Heyzap
 {
 	public static class HeyzapAds
 	{
-		public static string PublisherId { get; private set; }
-
 		public static void Start(string publisherId, int options) {
-			PublisherId = publisherId;
 			Console.WriteLine("Heyzap: start " + publisherId);
 		}
 	}

@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Newtonsoft.Json;
 using PlayFab.ClientModels;
 using StandIns;
 
@@ -40,14 +39,9 @@ namespace PlayFab
 
 		static string FilePath { get { return Path.Combine(Settings.Folder("playfab"), "title.json"); } }
 
-		static Title Read() {
-			string path = FilePath;
-			return File.Exists(path) ? JsonConvert.DeserializeObject<Title>(File.ReadAllText(path)) : new Title();
-		}
+		static Title Read() { return Settings.ReadJson<Title>(FilePath); }
 
-		static void Write(Title title) {
-			File.WriteAllText(FilePath, JsonConvert.SerializeObject(title, Formatting.Indented));
-		}
+		static void Write(Title title) { Settings.WriteJson(FilePath, title); }
 
 		/// <summary>For tests: sets (or, with null, removes) a title data entry.</summary>
 		public static void SetTitleData(string key, string value) {

@@ -1,6 +1,7 @@
 // Settings of the outside-service stand-ins: the environment variables they read, in one place.
 using System;
 using System.IO;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace StandIns
@@ -25,6 +26,16 @@ namespace StandIns
 			string path = Path.Combine(Path.GetDirectoryName(Application.persistentDataPath), name);
 			Directory.CreateDirectory(path);
 			return path;
+		}
+
+		/// <summary>The value a stand-in's JSON file holds, or a new one when there is no file.</summary>
+		internal static T ReadJson<T>(string path) where T : new() {
+			return File.Exists(path) ? JsonConvert.DeserializeObject<T>(File.ReadAllText(path)) : new T();
+		}
+
+		/// <summary>Writes a stand-in's JSON file, indented.</summary>
+		internal static void WriteJson(string path, object value) {
+			File.WriteAllText(path, JsonConvert.SerializeObject(value, Formatting.Indented));
 		}
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (Component, Behaviour, MonoBehaviour): the life cycle messages,
-// coroutines and Invoke, run by the PlayerLoop.
+// Stand-in for the Unity engine (Component, Behaviour, MonoBehaviour): the life cycle messages
+// and coroutines, run by the PlayerLoop.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,10 +21,8 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
-		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
 		public bool CompareTag(string value) { return owner.CompareTag(value); }
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { owner.SendMessage(methodName, value, options); }
 
@@ -64,34 +62,39 @@ namespace UnityEngine
 				Call("Awake");
 				if (destroyed || !gameObject.activeInHierarchy) return;
 			}
-			if (enabled && !onEnableCalled) {
-				onEnableCalled = true;
-				Call("OnEnable");
-			}
+			if (enabled) CallOnEnable();
 		}
 
 		internal void Deactivate() {
-			if (onEnableCalled) {
-				onEnableCalled = false;
-				Call("OnDisable");
-			}
-			PlayerLoop.StopCoroutines(this, null);
+			CallOnDisable();
+			PlayerLoop.StopCoroutines(this);
 		}
 
 		internal void EnabledChanged() {
 			if (!awakened || !gameObject.activeInHierarchy) return;
-			if (enabled && !onEnableCalled) { onEnableCalled = true; Call("OnEnable"); }
-			else if (!enabled && onEnableCalled) { onEnableCalled = false; Call("OnDisable"); }
+			if (enabled) CallOnEnable();
+			else CallOnDisable();
 		}
 
 		internal void Teardown() {
 			if (destroyed) return;
-			if (onEnableCalled) { onEnableCalled = false; Call("OnDisable"); }
+			CallOnDisable();
 			if (awakened) Call("OnDestroy");
-			PlayerLoop.StopCoroutines(this, null);
-			PlayerLoop.CancelInvokes(this, null);
+			PlayerLoop.StopCoroutines(this);
 			PlayerLoop.Unregister(this);
 			destroyed = true;
+		}
+
+		void CallOnEnable() {
+			if (onEnableCalled) return;
+			onEnableCalled = true;
+			Call("OnEnable");
+		}
+
+		void CallOnDisable() {
+			if (!onEnableCalled) return;
+			onEnableCalled = false;
+			Call("OnDisable");
 		}
 
 		internal bool ShouldStart { get { return awakened && !started && !destroyed && !destroyPending && !gameObject.destroyPending && enabled && gameObject.activeInHierarchy; } }
@@ -119,9 +122,12 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal object Invoke(MethodInfo m, object[] args) {
+		internal object Invoke(MethodInfo m, object[] args) { return Invoke(this, m, args); }
+
+		/// <summary>Invokes the method on the target; an exception it throws is logged, as Unity logs and goes on.</summary>
+		internal static object Invoke(object target, MethodInfo m, object[] args) {
 			try {
-				return m.Invoke(this, args);
+				return m.Invoke(target, args);
 			} catch (TargetInvocationException e) {
 				Debug.LogException(e.InnerException ?? e);
 				return null;
@@ -144,23 +150,10 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			return PlayerLoop.StartCoroutine(this, routine, null);
-		}
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value) {
-			MethodInfo m = Find(GetType(), methodName, value == null ? 0 : 1) ?? Find(GetType(), methodName, 1);
-			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-			if (!gameObject.activeInHierarchy) return null;
-			return PlayerLoop.StartCoroutine(this, routine, methodName);
+			return PlayerLoop.StartCoroutine(this, routine);
 		}
 		public void StopCoroutine(Coroutine routine) { PlayerLoop.StopCoroutine(routine); }
-		public void StopCoroutine(IEnumerator routine) { PlayerLoop.StopCoroutine(this, routine); }
-		public void StopCoroutine(string methodName) { PlayerLoop.StopCoroutines(this, methodName); }
-		public void StopAllCoroutines() { PlayerLoop.StopCoroutines(this, null); }
-
-		//--- Invoke
-		public void Invoke(string methodName, float time) { PlayerLoop.ScheduleInvoke(this, methodName, time, -1f); }
-		public bool IsInvoking(string methodName) { return PlayerLoop.IsInvoking(this, methodName); }
+		public void StopAllCoroutines() { PlayerLoop.StopCoroutines(this); }
 
 		public static void print(object message) { Debug.Log(message); }
 	}

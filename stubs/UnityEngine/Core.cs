@@ -49,7 +49,6 @@ namespace UnityEngine
 			down.UnionWith(pressed);
 			pressed.Clear();
 		}
-		internal static void EndFrame() {}
 		internal static void Clear() { pressed.Clear(); down.Clear(); mousePosition = Vector3.zero; }
 	}
 
@@ -61,7 +60,6 @@ namespace UnityEngine
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) {
-			PlayerLoop.Report(exception);
 			Console.WriteLine("Exception: " + exception);
 		}
 	}

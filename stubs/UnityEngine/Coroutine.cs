@@ -10,21 +10,17 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour owner;
-		internal readonly string methodName;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done;
 		object waitingOn;
 		int yieldFrame;
 		float resumeAt;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName) {
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine) {
 			this.owner = owner;
-			this.methodName = methodName;
-			Root = routine;
 			stack.Push(routine);
 		}
 
-		internal IEnumerator Root { get; }
 		internal bool WaitsForEndOfFrame { get { return waitingOn is WaitForEndOfFrame; } }
 
 		internal void Finish() { done = true; stack.Clear(); }

@@ -108,7 +108,6 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { return Alive().FirstOrDefault(type.IsInstanceOfType); }
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component[] GetComponents(Type type) { return Alive().Where(type.IsInstanceOfType).ToArray(); }
 		public T[] GetComponents<T>() { return Alive().Where(c => c is T).Cast<T>().ToArray(); }
 
 		internal IEnumerable<GameObject> Subtree(bool includeInactive) {
@@ -126,14 +125,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) {
 			return Subtree(includeInactive).SelectMany(g => g.Alive()).Where(c => c is T).Cast<T>().ToArray();
 		}
-		public Component GetComponentInParent(Type type) {
-			for (Transform t = ownTransform; t != null; t = t.parent) {
-				Component c = t.gameObject.GetComponent(type);
-				if (c != null) return c;
-			}
-			return null;
-		}
-		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 
 		//--- messages and tags
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {

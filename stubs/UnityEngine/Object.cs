@@ -134,9 +134,7 @@ namespace UnityEngine
 			return go;
 		}
 
-		internal static IEnumerable<FieldInfo> SerializedFieldsOf(Type type) { return SerializedFields(type); }
-
-		static IEnumerable<FieldInfo> SerializedFields(Type type) {
+		internal static IEnumerable<FieldInfo> SerializedFields(Type type) {
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType) {
 				bool standIn = t.Assembly == typeof(Object).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {

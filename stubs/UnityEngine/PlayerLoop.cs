@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the one player loop. It advances Time by a fixed step and runs
-// Start, Update, coroutines, Invoke, LateUpdate, end-of-frame destruction and scene loads.
+// Start, Update, coroutines, timers, LateUpdate, end-of-frame destruction and scene loads.
 // The program's start and the tests drive it; nothing else does.
 using System;
 using System.Collections;
@@ -16,26 +16,20 @@ namespace UnityEngine
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<Timed> timers = new List<Timed>();
 		static readonly List<Object> destroyQueue = new List<Object>();
-		static readonly List<Action> endOfFrame = new List<Action>();
 
 		/// <summary>Set by Application.Quit.</summary>
 		public static bool QuitRequested { get; internal set; }
-		/// <summary>Exceptions thrown by game code and logged, as Unity logs and goes on.</summary>
-		public static readonly List<Exception> Errors = new List<Exception>();
 
 		class Timed
 		{
-			public MonoBehaviour owner;
-			public string method;
-			public float due, repeat;
+			public float due;
 			public Action action;
 		}
 
 		internal static void Register(MonoBehaviour mb) { behaviours.Add(mb); }
 		internal static void Unregister(MonoBehaviour mb) { behaviours.Remove(mb); }
 		internal static void QueueDestroy(Object obj) { destroyQueue.Add(obj); }
-		internal static void AtEndOfFrame(Action action) { endOfFrame.Add(action); }
-		internal static void Schedule(float delay, Action action) { timers.Add(new Timed { due = Time.time + delay, repeat = -1f, action = action }); }
+		internal static void Schedule(float delay, Action action) { timers.Add(new Timed { due = Time.time + delay, action = action }); }
 
 		//--- one frame
 		public static void RunFrame() {
@@ -52,10 +46,8 @@ namespace UnityEngine
 				if (mb.ShouldUpdate) Call(mb, "LateUpdate");
 			}
 			ResumeCoroutines(true);
-			foreach (Action action in endOfFrame.ToList()) { endOfFrame.Remove(action); action(); }
 			FlushDestroyed();
 			SceneManagement.SceneManager.RunPendingLoad();
-			Input.EndFrame();
 		}
 
 		/// <summary>Runs frames for the given game time (unscaled seconds of frames).</summary>
@@ -94,8 +86,7 @@ namespace UnityEngine
 				if (go.transform.parent == null) go.DestroyNow();
 			}
 			GameObject.ForgetAll();
-			behaviours.Clear(); coroutines.Clear(); timers.Clear(); destroyQueue.Clear(); endOfFrame.Clear();
-			Errors.Clear();
+			behaviours.Clear(); coroutines.Clear(); timers.Clear(); destroyQueue.Clear();
 			QuitRequested = false;
 			Time.ResetClock();
 			Input.Clear();
@@ -107,7 +98,7 @@ namespace UnityEngine
 
 		static void RunPendingStarts() {
 			for (int pass = 0; pass < 10; pass++) {
-				List<MonoBehaviour> pending = Snapshot().Where(b => b.ShouldStart).ToList();
+				List<MonoBehaviour> pending = behaviours.Where(b => b.ShouldStart).ToList();
 				if (pending.Count == 0) return;
 				foreach (MonoBehaviour mb in pending) {
 					if (mb.ShouldStart) mb.RunStart();
@@ -120,8 +111,6 @@ namespace UnityEngine
 			if (m != null) mb.Invoke(m, null);
 		}
 
-		internal static void Report(Exception e) { Errors.Add(e); }
-
 		static void FlushDestroyed() {
 			while (destroyQueue.Count > 0) {
 				List<Object> batch = destroyQueue.ToList();
@@ -130,31 +119,18 @@ namespace UnityEngine
 			}
 		}
 
-		//--- Invoke
-		internal static void ScheduleInvoke(MonoBehaviour owner, string method, float time, float repeat) {
-			timers.Add(new Timed { owner = owner, method = method, due = Time.time + time, repeat = repeat });
-		}
-		internal static void CancelInvokes(MonoBehaviour owner, string method) {
-			timers.RemoveAll(t => t.owner == (object)owner && (method == null || t.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method) {
-			return timers.Any(t => t.owner == (object)owner && t.method == method);
-		}
+		//--- timers
 		static void RunTimers() {
 			foreach (Timed t in timers.OrderBy(t => t.due).ToList()) {
 				if (!timers.Contains(t) || t.due > Time.time) continue;
-				if (t.repeat > 0f) t.due += t.repeat; else timers.Remove(t);
-				if (t.action != null) { t.action(); continue; }
-				if (t.owner.destroyed) { timers.Remove(t); continue; }
-				var m = MonoBehaviour.Find(t.owner.GetType(), t.method, 0);
-				if (m == null) Debug.LogError("Trying to Invoke method: " + t.owner.GetType().Name + "." + t.method + " couldn't be called.");
-				else t.owner.Invoke(m, null);
+				timers.Remove(t);
+				t.action();
 			}
 		}
 
 		//--- coroutines
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName) {
-			var c = new Coroutine(owner, routine, methodName);
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine) {
+			var c = new Coroutine(owner, routine);
 			coroutines.Add(c);
 			c.Advance();
 			return c;
@@ -165,11 +141,8 @@ namespace UnityEngine
 			c.Stop();
 			coroutines.Remove(c);
 		}
-		internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine) {
-			foreach (Coroutine c in coroutines.Where(c => c.owner == (object)owner && c.Root == routine).ToList()) StopCoroutine(c);
-		}
-		internal static void StopCoroutines(MonoBehaviour owner, string methodName) {
-			foreach (Coroutine c in coroutines.Where(c => c.owner == (object)owner && (methodName == null || c.methodName == methodName)).ToList()) StopCoroutine(c);
+		internal static void StopCoroutines(MonoBehaviour owner) {
+			foreach (Coroutine c in coroutines.Where(c => c.owner == (object)owner).ToList()) StopCoroutine(c);
 		}
 
 		static void ResumeCoroutines(bool endOfFrameOnly) {

@@ -20,7 +20,7 @@ namespace UnityEngine
 		public static void Fill(GameObject root) {
 			foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true)) {
 				if (mb.GetType().Assembly == typeof(Object).Assembly) continue;
-				foreach (System.Reflection.FieldInfo f in Cloner.SerializedFieldsOf(mb.GetType())) {
+				foreach (System.Reflection.FieldInfo f in Cloner.SerializedFields(mb.GetType())) {
 					if (f.GetValue(mb) is Object o && o != null) continue;
 					Type t = f.FieldType;
 					if (IsArt(t)) f.SetValue(mb, Make(t, f.Name));
@@ -218,12 +218,10 @@ namespace UnityEngine
 		public bool mute { get; set; }
 		public float time { get; set; }
 		public bool isPlaying { get; private set; }
-		/// <summary>How many times a sound was started on this source.</summary>
-		public int playCount { get; private set; }
 
-		public void Play() { isPlaying = true; playCount++; }
-		public void PlayOneShot(AudioClip clip) { playCount++; }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { playCount++; }
+		public void Play() { isPlaying = true; }
+		public void PlayOneShot(AudioClip clip) {}
+		public void PlayOneShot(AudioClip clip, float volumeScale) {}
 		public void Stop() { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
 	}

@@ -144,16 +144,8 @@ namespace UnityEngine
 		/// <summary>A created or loaded asset hears Awake, then OnEnable, as in Unity.</summary>
 		internal void Enable() {
 			foreach (string message in new[] { "Awake", "OnEnable" }) {
-				for (Type t = GetType(); t != typeof(ScriptableObject); t = t.BaseType) {
-					MethodInfo m = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-					if (m == null) continue;
-					try {
-						m.Invoke(this, null);
-					} catch (TargetInvocationException e) {
-						Debug.LogException(e.InnerException ?? e);
-					}
-					break;
-				}
+				MethodInfo m = MonoBehaviour.Find(GetType(), message, 0);
+				if (m != null) MonoBehaviour.Invoke(this, m, null);
 			}
 		}
 	}
@@ -231,10 +223,7 @@ namespace UnityEngine
 			protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization) {
 				JsonProperty p = base.CreateProperty(member, memberSerialization);
 				p.Readable = p.Writable = true;
-				if (typeof(Object).IsAssignableFrom(p.PropertyType)) {
-					p.Converter = new AssetReference();
-					p.ShouldSerialize = _ => false;
-				}
+				if (typeof(Object).IsAssignableFrom(p.PropertyType)) p.Converter = new AssetReference();
 				return p;
 			}
 		}
@@ -259,15 +248,9 @@ namespace UnityEngine
 		static readonly JsonSerializerSettings settings = new JsonSerializerSettings {
 			ContractResolver = new FieldResolver(),
 			ObjectCreationHandling = ObjectCreationHandling.Replace,
-			ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
 		};
 
-		public static string ToJson(object obj) { return ToJson(obj, false); }
-		public static string ToJson(object obj, bool prettyPrint) {
-			return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
-		}
 		public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json, settings); }
-		public static object FromJson(string json, Type type) { return JsonConvert.DeserializeObject(json, type, settings); }
 		public static void FromJsonOverwrite(string json, object objectToOverwrite) { JsonConvert.PopulateObject(json, objectToOverwrite, settings); }
 	}
 }
