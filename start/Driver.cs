@@ -118,13 +118,38 @@ public class Driver
 		PlayerLoop.RunFrame();
 	}
 
+	/// <summary>The object at the path; a segment Name#N is the Nth active object of that name at its place.</summary>
 	GameObject Find(string name)
 	{
-		GameObject found = GameObject.Find(name);
+		GameObject found = name.Contains('#') ? FindNumbered(name.Split('/')) : GameObject.Find(name);
 		if (found == null) {
 			output.WriteLine("Nothing named " + name + " on screen");
 		}
 		return found;
+	}
+
+	static GameObject FindNumbered(string[] segments)
+	{
+		IEnumerable<Transform> place = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => segments.Length == 1 || t.parent == null);
+		Transform found = null;
+		foreach (string[] segment in segments.Select(s => s.Split('#'))) {
+			IEnumerable<Transform> named = place.Where(t => t.name == segment[0]);
+			found = segment.Length == 1 ? named.FirstOrDefault() : named.Where(t => t.gameObject.activeInHierarchy).ElementAtOrDefault(int.Parse(segment[1]) - 1);
+			if (found == null) {
+				return null;
+			}
+			place = found.Cast<Transform>();
+		}
+		return found.gameObject;
+	}
+
+	/// <summary>The path that reaches the object: a name stands plain where it is the first of its name at its place, else as Name#N.</summary>
+	static string PathTo(Transform transform)
+	{
+		IEnumerable<Transform> place = transform.parent == null ? UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null) : transform.parent.Cast<Transform>();
+		List<Transform> named = place.Where(t => t.name == transform.name).ToList();
+		string segment = named[0] == transform ? transform.name : transform.name + "#" + (named.Where(t => t.gameObject.activeInHierarchy).ToList().IndexOf(transform) + 1);
+		return transform.parent == null ? segment : PathTo(transform.parent) + "/" + segment;
 	}
 
 	/// <summary>Prints the frame stack (top first) and the texts of the active Text components.</summary>
@@ -149,7 +174,7 @@ public class Driver
 		foreach (Customer customer in UnityEngine.Object.FindObjectsOfType<Customer>()) {
 			string order = Order(customer);
 			if (order != null) {
-				output.WriteLine("order " + customer.name + " " + customer.position + ": " + order);
+				output.WriteLine("order " + PathTo(customer.transform) + ": " + order);
 			}
 		}
 		output.WriteLine("==");
