@@ -130,7 +130,7 @@ public class Driver
 
 	static GameObject FindNumbered(string[] segments)
 	{
-		IEnumerable<Transform> place = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => segments.Length == 1 || t.parent == null);
+		IEnumerable<Transform> place = segments.Length == 1 ? UnityEngine.Object.FindObjectsOfType<Transform>() : Children(null);
 		Transform found = null;
 		foreach (string[] segment in segments.Select(s => s.Split('#'))) {
 			IEnumerable<Transform> named = place.Where(t => t.name == segment[0]);
@@ -138,16 +138,21 @@ public class Driver
 			if (found == null) {
 				return null;
 			}
-			place = found.Cast<Transform>();
+			place = Children(found);
 		}
 		return found.gameObject;
+	}
+
+	/// <summary>The active scene objects at the top, or a transform's children, as the scene holds them.</summary>
+	static IEnumerable<Transform> Children(Transform parent)
+	{
+		return parent == null ? UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null) : parent.Cast<Transform>();
 	}
 
 	/// <summary>The path that reaches the object: a name stands plain where it is the first of its name at its place, else as Name#N.</summary>
 	static string PathTo(Transform transform)
 	{
-		IEnumerable<Transform> place = transform.parent == null ? UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null) : transform.parent.Cast<Transform>();
-		List<Transform> named = place.Where(t => t.name == transform.name).ToList();
+		List<Transform> named = Children(transform.parent).Where(t => t.name == transform.name).ToList();
 		string segment = named[0] == transform ? transform.name : transform.name + "#" + (named.Where(t => t.gameObject.activeInHierarchy).ToList().IndexOf(transform) + 1);
 		return transform.parent == null ? segment : PathTo(transform.parent) + "/" + segment;
 	}
