@@ -107,16 +107,15 @@ public class AddOnDetailBlueprint
     }
     
     /// <summary>
-    /// Takes levels explicitly instead of reading the save. Unlike the other overload, it uses the
-    /// event thumbnail without checking whether one is set, and leaves placement, collider and
-    /// particle fields at their defaults.
+    /// Takes levels explicitly instead of reading the save. Unlike the other overload, it leaves
+    /// placement, collider and particle fields at their defaults.
     /// </summary>
     public AddOnDetail Detail(AddOnLevels levels)
     {
         var detail = new AddOnDetail();
         detail.key = key;
         detail.index = index;
-        if (Bribedex.Singleton<GameManager>.Instance.IsSpecialDropFoundInVenue())
+        if (Bribedex.Singleton<GameManager>.Instance.IsSpecialDropFoundInVenue() && eventThumbnail.assetBundleName != string.Empty)
         {
             detail.thumbnail = eventThumbnail;
         }
