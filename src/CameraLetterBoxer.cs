@@ -38,7 +38,7 @@ public class CameraLetterBoxer : MonoBehaviour {
             float newX = (1.0f - wFactor)*0.5f;
 
             // this value represents the correct height that abides by the scale range
-            Rect boxSize = new Rect(newX, 0, wFactor, 1f);
+            Rect boxSize = Screen.height > Screen.width ? new Rect(0, newX, 1f, wFactor) : new Rect(newX, 0, wFactor, 1f);
             SetCameraViewPortRect(boxSize);
         }
     }
