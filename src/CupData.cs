@@ -109,6 +109,10 @@ public class CupData
 	{
 		this.fills.Clear();
 		this.addOns.Clear();
+		this.runes.Clear();
+		this.price = 0f;
+		this.patience = 0f;
+		this.discardCost = 0f;
 	}
 
 	/// <summary>
