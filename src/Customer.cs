@@ -929,8 +929,9 @@ public class Customer : MonoBehaviour, ICupContentDelegate, ITipDelegate, IDropD
 	        return 100;
 
 	    // Fills are compared position by position, so pouring in a different order counts as a
-	    // mismatch. This indexes order.fills with the serving's count, so it relies on the serving
-	    // never holding more fills than the order.
+	    // mismatch. A serving holding more fills than the order can never become that order.
+	    if (serving.fills.Count > order.fills.Count)
+	        return 100;
 	    for (int i = 0; i < serving.fills.Count; i++) {
 	        if (order.fills[i] != serving.fills[i])
 	            return 100;
