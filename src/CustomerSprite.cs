@@ -26,6 +26,13 @@ public class CustomerSprite : MonoBehaviour
 
     public void Recycle()
     {
+        SkeletonUtility skeletonUtility = skeletonAnim.GetComponent<SkeletonUtility>();
+        if (skeletonUtility != null)
+        {
+            if (skeletonUtility.boneRoot != null)
+                Destroy(skeletonUtility.boneRoot.gameObject);
+            Destroy(skeletonUtility);
+        }
         customer.customerSpineRecycler.ReturnObject(skeletonAnim.gameObject);
     }
 

@@ -87,19 +87,22 @@ namespace Spine.Unity
 
 	public class SkeletonUtility : MonoBehaviour
 	{
-		/// <summary>Makes one child object per bone of the skeleton beside it, each with its SkeletonUtilityBone.</summary>
+		public Transform boneRoot;
+
+		/// <summary>Makes a root child, boneRoot, holding one object per bone of the skeleton beside it, each with its SkeletonUtilityBone.</summary>
 		public GameObject SpawnHierarchy(SkeletonUtilityBone.Mode mode, bool pos, bool rot, bool sca) {
 			SkeletonAnimation skeletonAnimation = GetComponent<SkeletonAnimation>();
 			Skeleton skeleton = skeletonAnimation != null ? skeletonAnimation.skeleton : GetComponent<SkeletonGraphic>()?.Skeleton;
-			GameObject root = null;
 			if (skeleton == null) return null;
+			var root = new GameObject("SkeletonUtility-Root");
+			root.transform.SetParent(transform, false);
+			boneRoot = root.transform;
 			foreach (Bone bone in skeleton.Bones) {
 				var go = new GameObject(bone.Data.Name);
-				go.transform.SetParent(transform, false);
+				go.transform.SetParent(boneRoot, false);
 				SkeletonUtilityBone utilityBone = go.AddComponent<SkeletonUtilityBone>();
 				utilityBone.mode = mode;
 				utilityBone.bone = bone;
-				if (root == null) root = go;
 			}
 			return root;
 		}
