@@ -12,10 +12,19 @@ public class FacebookFrame : TalnoRa.UI.ScalingFrame
 	// Use this for initialization
 	void Start () 
 	{
-		// These handlers are added in Start and never removed here.
+		// These handlers are added in Start and removed in OnDestroy.
 		FacebookManager.Instance.LoggedInWithReadPermissions += OnLoginSuccess;
 		FacebookManager.Instance.FailedToLogInWithReadPermissions += OnLoginFail;
 		errorModal.SetActive (false);
+	}
+
+	void OnDestroy ()
+	{
+		if (FacebookManager.Instance != null)
+		{
+			FacebookManager.Instance.LoggedInWithReadPermissions -= OnLoginSuccess;
+			FacebookManager.Instance.FailedToLogInWithReadPermissions -= OnLoginFail;
+		}
 	}
 	
 	public void DidPressFacebookLogin ()

@@ -63,11 +63,13 @@ public class CloudTests
 	public void FacebookConnectsTheDeviceAccountAndDisconnectsFromTheOptions()
 	{
 		string dir = Harness.GrantedDataDir();
-		string output = Harness.Play(dir, Harness.Menu + FacebookFrame + "screen; press FacebookFrame DidPressFacebookLogin; wait 2; screen; "
+		// The frame is opened and closed once first: only the open frame answers the login.
+		string output = Harness.Play(dir, Harness.Menu + FacebookFrame + "press FacebookFrame DidPressBack; wait 1; " + FacebookFrame + "screen; press FacebookFrame DidPressFacebookLogin; wait 2; screen; "
 			+ "press MainMenuFrame DidPressFacebookLogin; press MainMenuFrame DidPressOptions; wait 2; "
 			+ "press OptionsPanel FbDisconnectPressed; press OptionsPanel FbDisconnectYesPressed; wait 10; press DailyRewardFrame DidPressBack; wait 2; "
 			+ "press MapFrame DidPressFacebook; wait 1; screen");
 		Assert.Contains("frame FACEBOOKFRAME Shown\nframe MAINMENUFRAME Hidden", output);
+		Assert.StartsWith(" MainMenu\nframe MAINMENUFRAME Shown", Harness.Screens(output)[1]);
 		Assert.Contains("No button for MainMenuFrame.DidPressFacebookLogin", output);
 		JObject identities = (JObject)JObject.Parse(File.ReadAllText(Harness.TitlePath(dir)))["Identities"];
 		Assert.Equal((string)identities["android:stand-in-device-id"], (string)identities["facebook:local-user"]);
