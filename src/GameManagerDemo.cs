@@ -187,18 +187,19 @@ public class GameManagerDemo : BaseBehaviour, IPlayFabSyncDelegate, IPlayFabGift
 				foreach(var game in games)
 				{
 					i++;
+					var index = i;
 					this.Print("The game: " + game.name);
 					PlayFabMoreGamesManager.Instance.FetchIcon(game, (m_lambda2, texture) => {
 						
-						if(i == 1)
+						if(index == 1)
 						{
 							icon1.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
 						}
-						else if(i == 2)
+						else if(index == 2)
 						{
 							icon2.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
 						}
-						else if(i == 3)
+						else if(index == 3)
 						{
 							icon3.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
 						}
