@@ -61,6 +61,12 @@ public class GoblinThief : MonoBehaviour, IGenericButtonDelegate, ICoinParticleD
 			yield return null;
 		}
 
+		if(goblinPressed)
+		{
+			yield break;
+		}
+		goblinPressed = true;
+
 		goblinHandSkeleton.gameObject.SetActive(true);
 		goblinBodySkeleton.state.SetAnimation(0, "get", false);
 		goblinHandSkeleton.state.SetAnimation(0, "get", false);

@@ -33,8 +33,8 @@ public class GoblinTests
 		Harness.Until(() => Object.FindObjectOfType<GoblinManager>() != null);
 		GoblinManager goblins = Object.FindObjectOfType<GoblinManager>();
 		goblins.goblinThiefShowTimeMin = goblins.goblinThiefShowTimeMax = 2f;
-		// A third day long enough to serve four customers whatever they order.
-		GameManager.Instance.GetVenueForIndex(0).dayDurationOverride = new[] { new RangeSpecificInt { startDay = 2, endDay = 2, value = 150 } };
+		// A third day long enough to serve five customers whatever they order.
+		GameManager.Instance.GetVenueForIndex(0).dayDurationOverride = new[] { new RangeSpecificInt { startDay = 2, endDay = 2, value = 190 } };
 
 		// Collected before the thief is due, the tip brings none.
 		ServeAWaitingCustomer();
@@ -61,6 +61,14 @@ public class GoblinTests
 		ThiefCame();
 		coins = Coins();
 		Harness.Run("tap " + Thief + "; wait 2");
+		Assert.Equal(coins + 20, Coins());
+		Assert.NotNull(Object.FindObjectOfType<Tip>());
+		// Tapped just before its grab, it still only drops the coins.
+		Harness.Run("tap Tip(Clone); wait 2");
+		ServeAWaitingCustomer();
+		ThiefCame();
+		coins = Coins();
+		Harness.Run("wait 4.8; tap " + Thief + "; wait 2");
 		Assert.Equal(coins + 20, Coins());
 		Assert.NotNull(Object.FindObjectOfType<Tip>());
 	}
