@@ -154,7 +154,7 @@ public class InAppItem : MonoBehaviour {
 	private void DidFBConnect() {
 		if(FB.IsLoggedIn) {
 			int result = PlayerSaveData.Instance.LevelForKey("FB_CONNECTED");
-			if(result > 0) {
+			if(result <= 0) {
 				PlayerSaveData.Instance.EarnCoins(100f);
 				PlayerSaveData.Instance.SetKeyValue("FB_CONNECTED", 1);
 				Singleton<EventManager>.Instance.TriggerEvent(new RefreshCurrencyEvent());
