@@ -192,6 +192,11 @@ namespace Lanretor.Data {
             filesLoaded = false;
             dataObjects.Clear();
             foreach(var dataFile in dataFiles) {
+                if (dataFile == null) {
+                    Print("No file descriptor found in slot: " + dataObjects.Count);
+                    dataObjects.Add(null);
+                    continue;
+                }
                 Type t = Type.GetType(dataFile.type);
                 if (t == null) {
                     Print("Error: " + dataFile.type + " is not a valid type");
