@@ -37,8 +37,8 @@ namespace Lanretor.Data
 
             if (File.Exists(filePath))
             {
-                DateTime creationTime = File.GetCreationTime(filePath);
-                if ((DateTime.Now - creationTime).TotalMilliseconds < expiryTime || expiryTime == 0d)
+                DateTime lastWriteTime = File.GetLastWriteTime(filePath);
+                if ((DateTime.Now - lastWriteTime).TotalMilliseconds < expiryTime || expiryTime == 0d)
                 {
                     byte[] bytes = File.ReadAllBytes(filePath);
                     Texture2D texture = new Texture2D(width, height, TextureFormat.ARGB32, false);
