@@ -46,6 +46,9 @@ namespace Lanretor.Notifications
 			LocalNotification notification = new LocalNotification();
 			notification.fireDate = System.DateTime.Now.AddSeconds(delay);
 			notification.alertBody = message;
+			System.Collections.Hashtable userInfo = new System.Collections.Hashtable();
+			userInfo["id"] = id;
+			notification.userInfo = userInfo;
 			NotificationServices.ScheduleLocalNotification(notification);
 #endif
 		}
@@ -56,7 +59,13 @@ namespace Lanretor.Notifications
 #if UNITY_ANDROID
 			AndroidLocalNotificationBridge.CancelNotification(id);
 #elif UNITY_IPHONE
-			NotificationServices.CancelLocalNotification(null);
+			foreach (LocalNotification scheduled in NotificationServices.scheduledLocalNotifications)
+			{
+				if (scheduled.userInfo != null && scheduled.userInfo.Contains("id") && System.Convert.ToInt32(scheduled.userInfo["id"]) == id)
+				{
+					NotificationServices.CancelLocalNotification(scheduled);
+				}
+			}
 #endif
 		}
 
