@@ -294,7 +294,7 @@ namespace Lanretor.PlayFab {
       var tileData = MiniJSON.Json.Deserialize(jsonData) as Dictionary<string, object>;
       object dataObject;
 
-      if (tileData.TryGetValue(_platformKey, out dataObject)) {
+      if (_platformKey != null && tileData.TryGetValue(_platformKey, out dataObject)) {
         foreach (object obj in dataObject as List<object>) {
           var dic = obj as Dictionary<string, object>;
           var promoItem = new PlayFabImageAd(dic);
