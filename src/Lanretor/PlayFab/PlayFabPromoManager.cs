@@ -160,12 +160,12 @@ namespace Lanretor.PlayFab
 						//Save config data to file
 						FileHelper.SaveBinaryData(DirectoryType.TemporaryCache, cacheDirectory, configFileName, promoData);
 						//Use parsed data for promo items and information
+						_isFetching = false;
 						IngestPromoData(promoData);
 						RefreshActivePromoSets(currentDate);
 						foreach (var set in activePromos) {
 							RefreshActivePromoItems(set);
 						}
-						_isFetching = false;
 						if (resultCallback != null) {
 							resultCallback(this, currentDate, new List<PlayFabPromoItemSet>(activePromos));
 						}
