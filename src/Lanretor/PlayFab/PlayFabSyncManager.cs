@@ -186,15 +186,24 @@ namespace Lanretor.PlayFab
                 _isInitialized = true;
                 if (_initialized != null)
                     _initialized(this);
+                if (_hasQueuedSync && !_isSyncing) {
+                    _hasQueuedSync = false;
+                    SaveAndSync();
+                }
             }
         }
 
         public void SaveAndSync() {
             if (!_isInitialized) {
                 Print("Sync Manager is not initialized. Initializing...");
-                // Init performs the first sync itself, so this call does not also save.
+                // Init performs the first sync itself when online; offline the save continues
+                // below, and while net status is pending it waits as a queued sync.
                 Init();
-                return;
+                if (!_isInitialized) {
+                    if (_reachability.status == InternetReachabilityVerifier.Status.PendingVerification)
+                        _hasQueuedSync = true;
+                    return;
+                }
             }
 
             if (_isSyncing) {
@@ -237,8 +246,10 @@ namespace Lanretor.PlayFab
                     else
                     {
                         Print("Client is not logged into PlayFab. Logging In.");
-                        // These handlers are added again on each such call without removal, so
-                        // each repeat of this branch adds another subscription.
+                        // Removing before adding keeps repeats of this branch from stacking
+                        // subscriptions.
+                        _playFabManager.LoggedIn -= OnPlayFabFetchedCloudData;
+                        _playFabManager.FailedToLogIn -= OnPlayFabFailedToLogIn;
                         _playFabManager.LoggedIn += OnPlayFabFetchedCloudData;
                         _playFabManager.FailedToLogIn += OnPlayFabFailedToLogIn;
                         _playFabManager.LogIn(true);
