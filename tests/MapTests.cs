@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Xunit;
 
@@ -147,5 +148,12 @@ public class MapTests
 		Assert.Equal(0, Streak(false, 3, 30));
 		Assert.Equal(0, Streak(true, 3, 50));
 		Assert.Equal(0, Streak(true, 29, 30));
+		// A start saved in another region's format, as on a device whose region changed, starts the streak over.
+		Harness.EditSave(dir, save => {
+			save.SetKeyValue("DAILY_GOAL_STREAK", 3);
+			save.SetStringValueForKey("DAILY_GOAL_START", new DateTime(2026, 1, 20, 10, 0, 0).ToString(CultureInfo.GetCultureInfo("de-DE")));
+		});
+		Assert.DoesNotContain("Exception", Harness.Play(dir, Harness.ToMap, offline: "1"));
+		Assert.Equal(0, Harness.LoadSave(dir).LevelForKey("DAILY_GOAL_STREAK"));
 	}
 }

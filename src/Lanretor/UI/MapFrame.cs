@@ -344,10 +344,14 @@ namespace Lanretor.UI
 					NotificationHandler.CancelNotification(2);
 				}
 
-				// DateTime.Parse reads the value stored with DateTime.Now.ToString(). Both use the
+				// DateTime.TryParse reads the value stored with DateTime.Now.ToString(). Both use the
 				// current culture, so a change of device locale between the save and this read can
-				// make the parse fail.
-				DateTime lastLogTime = DateTime.Parse(PlayerSaveData.Instance.GetStringValueForKey("DAILY_GOAL_START"));
+				// make the parse fail; the streak then starts over with a new goal.
+				DateTime lastLogTime;
+				if(!DateTime.TryParse(PlayerSaveData.Instance.GetStringValueForKey("DAILY_GOAL_START"), out lastLogTime)) {
+					ResetGoalStreak();
+					return;
+				}
 				// If more than 48h have passed since the goal started, the streak is lost whatever
 				// the goal state.
 				if((DateTime.Now - lastLogTime).TotalHours > 48.0f) { 	//Streak Reset
@@ -395,10 +399,11 @@ namespace Lanretor.UI
 				dailyTaskCheck.SetActive(false);
 				dailyTaskExclam.SetActive(true);
 			} else {
-				DateTime lastLogTime = DateTime.Parse(PlayerSaveData.Instance.GetStringValueForKey("DAILY_GOAL_START"));
+				DateTime lastLogTime;
+				bool parsed = DateTime.TryParse(PlayerSaveData.Instance.GetStringValueForKey("DAILY_GOAL_START"), out lastLogTime);
 
 				//If goal elapsed or not done, show exclamation
-				if((DateTime.Now - lastLogTime).TotalHours > 24.0f || PlayerSaveData.Instance.LevelForKey("DAILY_GOAL_DONE") == 0) {
+				if(!parsed || (DateTime.Now - lastLogTime).TotalHours > 24.0f || PlayerSaveData.Instance.LevelForKey("DAILY_GOAL_DONE") == 0) {
 					dailyTaskCheck.SetActive(false);
 					dailyTaskExclam.SetActive(true);
 				} else {	//If goal not yet elapsed and done, show checkmark
