@@ -37,6 +37,7 @@ public class MainMenuObjects : MonoBehaviour, IFrameLoad
 		string languageValue = LanguageManager.Instance.GetTextValue("MainMenu.GameTitle");
 		// The banner shows only when the localized title differs from the untranslated one.
 		bool showBannerValue = languageValue != "TalnoRa";
+		showBanner = showBannerValue;
 
 		bannerText.text = languageValue;
 		bannerAnimator.SetBool("Show", showBannerValue);
@@ -47,10 +48,12 @@ public class MainMenuObjects : MonoBehaviour, IFrameLoad
 		string languageValue = languageManager.GetTextValue("MainMenu.GameTitle");
 		bool showBannerValue = languageValue != "TalnoRa";
 
-		// Changes made while the logo is hidden leave the banner untouched.
+		showBanner = showBannerValue;
+		bannerText.text = languageValue;
+
+		// While the logo is hidden the banner stays down until the logo is shown again.
 		if(isVisible)
 		{
-			bannerText.text = languageValue;
 			bannerAnimator.SetBool("Show", showBannerValue);
 		}
 	}
