@@ -8,7 +8,7 @@ public class MapSpriteHelper : MonoBehaviour {
         {
             Vector3 pos = item.transform.position;
             MapSpriteInstance assetInstance = new MapSpriteInstance();
-            assetInstance.key = gameObject.name;
+            assetInstance.key = item.gameObject.name;
             assetInstance.position = pos;
             // Appends without clearing, so each call adds every child again.
             mapAssets.instances.Add(assetInstance);
