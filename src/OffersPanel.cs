@@ -57,9 +57,9 @@ public class OffersPanel : MonoBehaviour, IModal
 	{
 		this.type = type;
 		Vector2 cellSize = layoutGroup.cellSize;
-		// Sizes cells for three columns: a 900-wide group with 30 spacing gives 900/3 - 15 = 285
+		// Sizes cells for three columns: a 900-wide group with 30 spacing gives 900/3 - 20 = 280
 		// per cell.
-		cellSize.x = ((RectTransform)layoutGroup.transform).rect.width/3f - layoutGroup.spacing.x/2f;
+		cellSize.x = ((RectTransform)layoutGroup.transform).rect.width/3f - layoutGroup.spacing.x*2f/3f;
 		layoutGroup.cellSize = cellSize;
 		// Rebuilds after resizing so new tiles use the updated cell size.
 		LoadItems();
