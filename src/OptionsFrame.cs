@@ -33,17 +33,23 @@ public class OptionsFrame : ScalingFrame {
 
 	public void DidPressReset() {
 		PPFrameManager.Instance.HideCurrent (true);
-		PPFrameManager.Instance.FrameFromTop (1).Show (true);
+		if (PPFrameManager.Instance.FrameCount () > 1) {
+			PPFrameManager.Instance.FrameFromTop (1).Show (true);
+		}
 	}
 
 	public void DidPressSupport() {
 		PPFrameManager.Instance.HideCurrent (true);
-		PPFrameManager.Instance.FrameFromTop (1).Show (true);
+		if (PPFrameManager.Instance.FrameCount () > 1) {
+			PPFrameManager.Instance.FrameFromTop (1).Show (true);
+		}
 	}
 
 	public void DidPressTutorial() {
 		PPFrameManager.Instance.HideCurrent (true);
-		PPFrameManager.Instance.FrameFromTop (1).Show (true);
+		if (PPFrameManager.Instance.FrameCount () > 1) {
+			PPFrameManager.Instance.FrameFromTop (1).Show (true);
+		}
 	}
 
 	public void DidPressMainMenu() {
