@@ -27,7 +27,7 @@ public class PatienceBar : PatienceBarBase
         barSprite.color = color;
     }
 
-    public virtual void SetProgress(float percentage)
+    public override void SetProgress(float percentage)
     {
         Vector3 scale = transform.localScale;
         transform.localScale = new Vector3(scale.x, maxBarLength * percentage, scale.z);
