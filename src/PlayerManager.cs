@@ -222,7 +222,15 @@ public class PlayerManager : MonoBehaviour, IPlayFabSyncDelegate {
                 return false;
             }
 
-            _phoneSettings = (PhoneSettings)formatter.Deserialize(file);
+            try
+            {
+                _phoneSettings = (PhoneSettings)formatter.Deserialize(file);
+            }
+            catch (Exception)
+            {
+                file.Close();
+                return false;
+            }
             file.Close();
 
             UpdatePhoneSettings();
@@ -451,6 +459,9 @@ public class PlayerManager : MonoBehaviour, IPlayFabSyncDelegate {
                     Debug.Log("CHECKED SAVE RESULT SIMILAR");
                     ConflictResult(true);
                     Balance.savefileJustConverted = false;
+                    pendingLocalData = null;
+                    pendingCloudData = null;
+                    pendingCallback = null;
                     return;
                 }
             }

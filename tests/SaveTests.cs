@@ -18,6 +18,13 @@ public class SaveTests
 
 		string output = Harness.Play(dir, Harness.Menu + "screen");
 		Assert.Contains("text textUI: Finished Days: 1", output);
+
+		// Settings cut short by an interrupted write give way to the default settings.
+		string settings = Harness.Persistent(dir, "phoneSettings.dat");
+		File.WriteAllBytes(settings, File.ReadAllBytes(settings)[..20]);
+		output = Harness.Play(dir, Harness.Menu + "screen");
+		Assert.Contains("text textUI: Finished Days: 1", output);
+		Assert.DoesNotContain("Exception", output);
 	}
 
 	/// <summary>Names the game's types as the phone's Unity build does.</summary>
