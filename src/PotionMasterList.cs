@@ -95,6 +95,7 @@ public class PotionMasterList : ScriptableObject {
 				fillIndex |= roundedValue;
 				// Stop once one fill remains or no weights are left to pick.
 				if (testList.Count == 1) {
+					fillIndex = testList [0];
 					break;
 				}
 				if(CheckPrefListIfEmpty(tempPrefList)) {
