@@ -24,9 +24,9 @@ public class RuneSpawner : MonoBehaviour, IDraggableDelegate {
   [SerializeField] AudioClip pickAudio;
   [SerializeField] AudioClip refreshAudio;
 
-  int _priceLevel;
+  int _priceLevel = -1;
   float _price;
-  int _cooldownLevel;
+  int _cooldownLevel = -1;
   float _cooldown;
   public Coroutine cooldownRoutine;
 
@@ -38,7 +38,7 @@ public class RuneSpawner : MonoBehaviour, IDraggableDelegate {
   ParticleSystem spawnerParticleSystem;
 
   public void SetPriceLevel(int level) {
-    if (this._price != level) {
+    if (this._priceLevel != level) {
       this._priceLevel = level;
       this._price = this.runeDetail.price.GetFloatForLevel(level);
       // Sprites and runeData are set only once the bundle has loaded and DidLoadBundle runs.
@@ -47,8 +47,8 @@ public class RuneSpawner : MonoBehaviour, IDraggableDelegate {
   }
 
   public void SetCooldownLevel(int level) {
-    if (this._cooldown != level) {
-      this._cooldown = level;
+    if (this._cooldownLevel != level) {
+      this._cooldownLevel = level;
       this._cooldown = this.runeDetail.restockTime.GetFloatForLevel(level);
     }
   }
@@ -66,6 +66,9 @@ public class RuneSpawner : MonoBehaviour, IDraggableDelegate {
     this.runeInactiveSprite = AssetLoader.Instance.ObjectForKey<Sprite>(inactiveSpriteName, typeof(Sprite));
     this.draggableSprite = AssetLoader.Instance.ObjectForKey<Sprite>(draggableSpriteName, typeof(Sprite));
     this.runeImage.sprite = this.runeActiveSprite;
+    if (this.spawnerParticleSystem != null) {
+      Destroy(this.spawnerParticleSystem.gameObject);
+    }
     GameObject spawnerParticleSys = Instantiate(this.runeDetail.spawnerEffect);
     spawnerParticleSys.transform.SetParent(transform);
     spawnerParticleSys.transform.localPosition = Vector3.zero;
