@@ -1,5 +1,6 @@
 using UnityEngine ;
 using Bribedex ;
+using System.Globalization ;
 
 /// <summary>
 /// Places this object from the "UseAnchor", "Anchor" and "Position" entries of a step's table,
@@ -37,10 +38,10 @@ public class ScreenPointAction : TutorialAction {
 			// fewer throws IndexOutOfRangeException.
 			string[] anchorSplit = anchorString.Split(',') ;
 			
-			float a00 ; float.TryParse(anchorSplit[0], out a00) ;
-			float a01 ; float.TryParse(anchorSplit[1], out a01) ;
-			float a10 ; float.TryParse(anchorSplit[2], out a10) ;
-			float a11 ; float.TryParse(anchorSplit[3], out a11) ;
+			float a00 ; float.TryParse(anchorSplit[0], NumberStyles.Float, CultureInfo.InvariantCulture, out a00) ;
+			float a01 ; float.TryParse(anchorSplit[1], NumberStyles.Float, CultureInfo.InvariantCulture, out a01) ;
+			float a10 ; float.TryParse(anchorSplit[2], NumberStyles.Float, CultureInfo.InvariantCulture, out a10) ;
+			float a11 ; float.TryParse(anchorSplit[3], NumberStyles.Float, CultureInfo.InvariantCulture, out a11) ;
 			
 			if (useAnchor) {
 				minAnchor = new Vector2(a00, a01) ;
@@ -57,9 +58,9 @@ public class ScreenPointAction : TutorialAction {
 			// "Position" needs three numbers; an unparsable one becomes 0.
 			string[] posSplit = positionString.Split(',') ;
 			
-			float x ; float.TryParse(posSplit[0], out x) ;
-			float y ; float.TryParse(posSplit[1], out y) ;
-			float z ; float.TryParse(posSplit[2], out z) ;
+			float x ; float.TryParse(posSplit[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) ;
+			float y ; float.TryParse(posSplit[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y) ;
+			float z ; float.TryParse(posSplit[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z) ;
 			
 			if (useAnchor) {
 				rectTransform.anchoredPosition3D = new Vector3(x, y, z) ;
