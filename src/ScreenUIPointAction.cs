@@ -1,4 +1,5 @@
 using UnityEngine ;
+using System.Globalization ;
 
 /// <summary>
 /// Same table keys as ScreenPointAction, but writes straight onto this object's own RectTransform.
@@ -28,10 +29,10 @@ public class ScreenUIPointAction : TutorialAction {
 		if (anchorString != null && anchorString != string.Empty) {
 			string[] anchorSplit = anchorString.Split(',') ;
 			
-			float a00 ; float.TryParse(anchorSplit[0], out a00) ;
-			float a01 ; float.TryParse(anchorSplit[1], out a01) ;
-			float a10 ; float.TryParse(anchorSplit[2], out a10) ;
-			float a11 ; float.TryParse(anchorSplit[3], out a11) ;
+			float a00 ; float.TryParse(anchorSplit[0], NumberStyles.Float, CultureInfo.InvariantCulture, out a00) ;
+			float a01 ; float.TryParse(anchorSplit[1], NumberStyles.Float, CultureInfo.InvariantCulture, out a01) ;
+			float a10 ; float.TryParse(anchorSplit[2], NumberStyles.Float, CultureInfo.InvariantCulture, out a10) ;
+			float a11 ; float.TryParse(anchorSplit[3], NumberStyles.Float, CultureInfo.InvariantCulture, out a11) ;
 			
 			if (useAnchor) {
 				myTransform.anchorMin = new Vector2(a00, a01) ;
@@ -47,9 +48,9 @@ public class ScreenUIPointAction : TutorialAction {
 		if (positionString != null && positionString != string.Empty) {
 			string[] posSplit = positionString.Split(',') ;
 			
-			float x ; float.TryParse(posSplit[0], out x) ;
-			float y ; float.TryParse(posSplit[1], out y) ;
-			float z ; float.TryParse(posSplit[2], out z) ;
+			float x ; float.TryParse(posSplit[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) ;
+			float y ; float.TryParse(posSplit[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y) ;
+			float z ; float.TryParse(posSplit[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z) ;
 			
 			if (useAnchor) {
 				// In anchored mode only x and y are used; z is parsed but dropped.
