@@ -241,6 +241,7 @@ public class ServingCup : MonoBehaviour, IDropDelegate, IDraggable
             GameObject.Destroy(child.gameObject);
         }
         fills.Clear();
+        runeEffects.Clear();
     }
 
     /// <summary>
