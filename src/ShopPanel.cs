@@ -93,6 +93,13 @@ public class ShopPanel : IndicatorLoad, IShopPurchase, IShopItemGroupSource, ISh
 	void OnEnable()
 	{
 		EventManager.Instance.AddListener<TutorialActionEvent>(DidLoadTutorialEvent);
+
+		// A load that was pending when the panel was disabled is started again here.
+		if(loadedRoutine != null)
+		{
+			StartIndicator();
+			loadedRoutine = StartCoroutine(DelayedLoading());
+		}
 	}
 	
 	void OnDisable()
