@@ -10,7 +10,7 @@ public class TextLocalizer : UnityEngine.UI.Text {
 	override public string text
 	{
 		set{ 
-			LanguageManager.Instance.GetTextValue(text);
+			base.text = LanguageManager.Instance.GetTextValue(value);
 		}
 	}
 
