@@ -306,9 +306,8 @@ public class ToolManager : MonoBehaviour, IFrameLoad
 		scroll.sortingOrder = 160;
 		emblem.sortingOrder = 165;
 
-		// This stores the world position, but bobbing writes localPosition, so the two match only
-		// when the parent has no offset.
-		originalPosition = gameObject.transform.position;
+		// This stores the local position, which is also what bobbing writes.
+		originalPosition = gameObject.transform.localPosition;
 
 		// Effect, duration and cooldown each come from their own upgrade level.
 		toolEffect = toolDetail.effect.GetFloatForLevel(PlayerSaveData.Instance.LevelForKey(toolDetail.toolKeys.effectLevelKey));
