@@ -10,6 +10,7 @@ public class ScrollPair : TutorialEventPair
 	public ScrollRect obj;
 	public bool horizontalEnabled;
 	public bool verticalEnabled;
+	[NonSerialized] internal bool stateSaved;
 }
 
 /// <summary>
@@ -40,8 +41,11 @@ public class TutorialScrollHandler : TutorialEventHandler<ScrollPair>
 		// The current axis flags are stored before locking so EnablePair can put them back;
 		// enabling without a prior disable applies the serialized defaults.
 		if (pair.obj != null) {
-			pair.verticalEnabled = pair.obj.vertical;
-			pair.horizontalEnabled = pair.obj.horizontal;
+			if (!pair.stateSaved) {
+				pair.verticalEnabled = pair.obj.vertical;
+				pair.horizontalEnabled = pair.obj.horizontal;
+				pair.stateSaved = true;
+			}
 
 			pair.obj.vertical = false;
 			pair.obj.horizontal = false;
@@ -55,6 +59,7 @@ public class TutorialScrollHandler : TutorialEventHandler<ScrollPair>
 		if (pair.obj != null) {
 			pair.obj.vertical = pair.verticalEnabled;
 			pair.obj.horizontal = pair.horizontalEnabled;
+			pair.stateSaved = false;
 		}
 	}
 }
