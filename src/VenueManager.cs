@@ -25,6 +25,8 @@ public class VenueManager : MonoBehaviour, IFrameLoad
 
 	public Transform particlePlacement;
 
+	GameObject particleInstance;
+
 	void Awake()
 	{
 		levels = new Hashtable();
@@ -35,9 +37,16 @@ public class VenueManager : MonoBehaviour, IFrameLoad
 		Sprite s = AssetLoader.Instance.ObjectForKey<Sprite>(data.background.assetName, typeof(Sprite));
 		backgroundImage.sprite = s;
 
+		if (particleInstance != null)
+		{
+			Destroy(particleInstance);
+			particleInstance = null;
+		}
+
 		if (data.backgroundParticles != null)
 		{
 			GameObject particleObj = Instantiate(data.backgroundParticles) as GameObject;
+			particleInstance = particleObj;
 			particleObj.transform.SetParent(particlePlacement);
 			particleObj.transform.localPosition = Vector3.zero;
 			ParticleSystemRenderer pRenderer = particleObj.GetComponent<ParticleSystem>().GetComponent<ParticleSystemRenderer>();
