@@ -48,9 +48,9 @@ public class InAppPanel : IndicatorLoad, IInAppItemSource{
 	public void SetType(string type) {
 		this.type = type;
 		Vector2 newSize = layoutGroup.cellSize;
-		// Three columns: each cell is a third of the grid width minus half the horizontal spacing.
-		// For example, width 900 with spacing 30 gives 300 - 15 = 285.
-		newSize.x = ((RectTransform)layoutGroup.transform).rect.width / 3f - (layoutGroup.spacing.x / 2);
+		// Three columns: each cell is a third of the grid width minus two thirds of the horizontal
+		// spacing. For example, width 900 with spacing 30 gives 300 - 20 = 280.
+		newSize.x = ((RectTransform)layoutGroup.transform).rect.width / 3f - (layoutGroup.spacing.x * 2 / 3);
 		layoutGroup.cellSize = newSize;
 		LoadItems ();
 	}
