@@ -261,7 +261,15 @@ public class PlayerManager : MonoBehaviour, IPlayFabSyncDelegate {
         {
             BinaryFormatter formatter = new BinaryFormatter();
             FileStream file = File.Open(Application.persistentDataPath + "/sessionData.dat", FileMode.Open);
-            _sessionData = (SessionData)formatter.Deserialize(file);
+            try
+            {
+                _sessionData = (SessionData)formatter.Deserialize(file);
+            }
+            catch (Exception)
+            {
+                file.Close();
+                return false;
+            }
             file.Close();
             return true;
         }
