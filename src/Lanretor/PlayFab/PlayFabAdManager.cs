@@ -356,7 +356,7 @@ namespace Lanretor.PlayFab {
       string filePath = path + "/" + imageAd.id + ".png";
 
       if (File.Exists(filePath)) {
-        DateTime fileDate = File.GetCreationTime(filePath);
+        DateTime fileDate = File.GetLastWriteTime(filePath);
         
         if((DateTime.Now - fileDate).TotalSeconds < imageCacheDuration) {
           byte[] data = File.ReadAllBytes(filePath);
