@@ -134,11 +134,11 @@ namespace Lanretor.PlayFab
                         // are checked again on every ingest.
                         FileHelper.SaveBinaryData(DirectoryType.TemporaryCache, cacheDirectory, configFileName, resultJson);
 
+                        _isFetching = false;
+
                         IngestGiftData(resultJson);
 
                         RefreshClaimableGifts(currentDate);
-
-                        _isFetching = false;
 
                         if (resultCallback != null) resultCallback(this, currentDate, new List<PlayFabGift>(claimableGifts));
                     }
