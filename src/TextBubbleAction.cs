@@ -2,6 +2,7 @@ using UnityEngine ;
 using UnityEngine.UI ;
 using System.Collections.Generic ;
 using Bribedex ;
+using System.Globalization ;
 
 /// <summary>
 /// A positioned bubble holding localized primary and optional secondary text, filled with up to
@@ -86,8 +87,8 @@ public class TextBubbleAction : ScreenUIPointAction {
 		string dimensionString = data.table.GetValueForKey("Dimensions") ;
 		if (dimensionString != null && dimensionString != string.Empty) {
 			string[] dimensionParams = dimensionString.Split(',') ;
-			float w ; float.TryParse(dimensionParams[0], out w) ;
-			float h ; float.TryParse(dimensionParams[1], out h) ;
+			float w ; float.TryParse(dimensionParams[0], NumberStyles.Float, CultureInfo.InvariantCulture, out w) ;
+			float h ; float.TryParse(dimensionParams[1], NumberStyles.Float, CultureInfo.InvariantCulture, out h) ;
 			
 			Vector2 dimensions = new Vector2(w, h) ;
 			rectTransform.sizeDelta = dimensions ;

@@ -4,6 +4,7 @@ using EnhancedUI ;
 using EnhancedUI.EnhancedScroller ;
 using Lanretor.AssetLoader ;
 using Bribedex ;
+using System.Globalization ;
 
 /// <summary>
 /// A full-canvas overlay whose material cuts a circular hole at childPositioner.
@@ -41,9 +42,9 @@ public class TutorialCircleCutoutAction : TutorialAction {
 		if (posString != null && posString != string.Empty) {
 			string[] posSplit = posString.Split(',') ;
 			
-			float x ; float.TryParse(posSplit[0], out x) ;
-			float y ; float.TryParse(posSplit[1], out y) ;
-			float z ; float.TryParse(posSplit[2], out z) ;
+			float x ; float.TryParse(posSplit[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) ;
+			float y ; float.TryParse(posSplit[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y) ;
+			float z ; float.TryParse(posSplit[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z) ;
 
 			Vector3 pos = new Vector3(x, y, z) ;
 			// "Position" is a world position for the hole's centre; "WorldPosition" moves the
@@ -55,9 +56,9 @@ public class TutorialCircleCutoutAction : TutorialAction {
 		if (worldPosString != null && worldPosString != string.Empty) {
 			string[] worldPosSplit = worldPosString.Split(',') ;
 			
-			float x ; float.TryParse(worldPosSplit[0], out x) ;
-			float y ; float.TryParse(worldPosSplit[1], out y) ;
-			float z ; float.TryParse(worldPosSplit[2], out z) ;
+			float x ; float.TryParse(worldPosSplit[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) ;
+			float y ; float.TryParse(worldPosSplit[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y) ;
+			float z ; float.TryParse(worldPosSplit[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z) ;
 
 			Vector3 pos = new Vector3(x, y, z) ;
 			transform.position = pos ;
@@ -65,12 +66,12 @@ public class TutorialCircleCutoutAction : TutorialAction {
 
 		string widthString = data.table.GetValueForKey("Width") ;
 		if (widthString != null && widthString != string.Empty) {
-			float.TryParse(widthString, out width) ;
+			float.TryParse(widthString, NumberStyles.Float, CultureInfo.InvariantCulture, out width) ;
 		}
 
 		string featherString = data.table.GetValueForKey("Feather") ;
 		if (featherString != null && featherString != string.Empty) {
-			float.TryParse(featherString, out feather) ;
+			float.TryParse(featherString, NumberStyles.Float, CultureInfo.InvariantCulture, out feather) ;
 		}
 
 		string trackString = data.table.GetValueForKey("TrackKey") ;

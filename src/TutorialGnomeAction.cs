@@ -1,5 +1,6 @@
 using UnityEngine ;
 using UnityEngine.UI ;
+using System.Globalization ;
 
 /// <summary>
 /// A character placed like ScreenPointAction, with optional rotation, scale, emotion and action.
@@ -21,9 +22,9 @@ public class TutorialGnomeAction : ScreenPointAction {
 			
 			// Rotation and Scale each need three numbers; missing entries throw, unparsable ones
 			// become 0.
-			float x ; float.TryParse(posSplit[0], out x) ;
-			float y ; float.TryParse(posSplit[1], out y) ;
-			float z ; float.TryParse(posSplit[2], out z) ;
+			float x ; float.TryParse(posSplit[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) ;
+			float y ; float.TryParse(posSplit[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y) ;
+			float z ; float.TryParse(posSplit[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z) ;
 
 			Vector3 euler = new Vector3(x, y, z) ;
 			transform.rotation = Quaternion.Euler(euler) ;
@@ -33,9 +34,9 @@ public class TutorialGnomeAction : ScreenPointAction {
 		if (scaleString != null && scaleString != string.Empty) {
 			string[] posSplit = scaleString.Split(',') ;
 			
-			float x ; float.TryParse(posSplit[0], out x) ;
-			float y ; float.TryParse(posSplit[1], out y) ;
-			float z ; float.TryParse(posSplit[2], out z) ;
+			float x ; float.TryParse(posSplit[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) ;
+			float y ; float.TryParse(posSplit[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y) ;
+			float z ; float.TryParse(posSplit[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z) ;
 
 			Vector3 scale = new Vector3(x, y, z) ;
 			// An unparsable scale component of 0 collapses that axis.

@@ -1,5 +1,6 @@
 using UnityEngine ;
 using Lanretor.AssetLoader ;
+using System.Globalization ;
 
 /// <summary>
 /// A world-space sprite loaded from an asset bundle, with sorting order and transform taken from
@@ -57,9 +58,9 @@ public class TutorialSpriteAction : TutorialAction {
 		if (positionString != null && positionString != string.Empty) {
 			string[] posSplit = positionString.Split(',') ;
 			
-			float x ; float.TryParse(posSplit[0], out x) ;
-			float y ; float.TryParse(posSplit[1], out y) ;
-			float z ; float.TryParse(posSplit[2], out z) ;
+			float x ; float.TryParse(posSplit[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) ;
+			float y ; float.TryParse(posSplit[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y) ;
+			float z ; float.TryParse(posSplit[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z) ;
 
 			Vector3 euler = new Vector3(x, y, z) ;
 			transform.position = euler ;
@@ -69,9 +70,9 @@ public class TutorialSpriteAction : TutorialAction {
 		if (rotationString != null && rotationString != string.Empty) {
 			string[] posSplit = rotationString.Split(',') ;
 			
-			float x ; float.TryParse(posSplit[0], out x) ;
-			float y ; float.TryParse(posSplit[1], out y) ;
-			float z ; float.TryParse(posSplit[2], out z) ;
+			float x ; float.TryParse(posSplit[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) ;
+			float y ; float.TryParse(posSplit[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y) ;
+			float z ; float.TryParse(posSplit[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z) ;
 
 			Vector3 euler = new Vector3(x, y, z) ;
 			transform.rotation = Quaternion.Euler(euler) ;
@@ -81,9 +82,9 @@ public class TutorialSpriteAction : TutorialAction {
 		if (scaleString != null && scaleString != string.Empty) {
 			string[] posSplit = scaleString.Split(',') ;
 			
-			float x ; float.TryParse(posSplit[0], out x) ;
-			float y ; float.TryParse(posSplit[1], out y) ;
-			float z ; float.TryParse(posSplit[2], out z) ;
+			float x ; float.TryParse(posSplit[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) ;
+			float y ; float.TryParse(posSplit[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y) ;
+			float z ; float.TryParse(posSplit[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z) ;
 
 			Vector3 scale = new Vector3(x, y, z) ;
 			transform.localScale = scale ;

@@ -1,6 +1,7 @@
 using UnityEngine ;
 using UnityEngine.UI ;
 using Bribedex ;
+using System.Globalization ;
 
 /// <summary>
 /// A full-canvas overlay whose material cuts a rectangle between the bottomLeft and topRight
@@ -52,10 +53,10 @@ public class TutorialSquareCutoutAction : TutorialAction {
 			// anchorMax.
 			string[] anchorSplit = minAnchorString.Split(',') ;
 			
-			float a00 ; float.TryParse(anchorSplit[0], out a00) ;
-			float a01 ; float.TryParse(anchorSplit[1], out a01) ;
-			float a10 ; float.TryParse(anchorSplit[2], out a10) ;
-			float a11 ; float.TryParse(anchorSplit[3], out a11) ;
+			float a00 ; float.TryParse(anchorSplit[0], NumberStyles.Float, CultureInfo.InvariantCulture, out a00) ;
+			float a01 ; float.TryParse(anchorSplit[1], NumberStyles.Float, CultureInfo.InvariantCulture, out a01) ;
+			float a10 ; float.TryParse(anchorSplit[2], NumberStyles.Float, CultureInfo.InvariantCulture, out a10) ;
+			float a11 ; float.TryParse(anchorSplit[3], NumberStyles.Float, CultureInfo.InvariantCulture, out a11) ;
 			
 			if (useAnchor) {
 				bottomLeft.anchorMin = new Vector2(a00, a01) ;
@@ -71,10 +72,10 @@ public class TutorialSquareCutoutAction : TutorialAction {
 		if (maxAnchorString != null && maxAnchorString != string.Empty) {
 			string[] anchorSplit = maxAnchorString.Split(',') ;
 			
-			float a00 ; float.TryParse(anchorSplit[0], out a00) ;
-			float a01 ; float.TryParse(anchorSplit[1], out a01) ;
-			float a10 ; float.TryParse(anchorSplit[2], out a10) ;
-			float a11 ; float.TryParse(anchorSplit[3], out a11) ;
+			float a00 ; float.TryParse(anchorSplit[0], NumberStyles.Float, CultureInfo.InvariantCulture, out a00) ;
+			float a01 ; float.TryParse(anchorSplit[1], NumberStyles.Float, CultureInfo.InvariantCulture, out a01) ;
+			float a10 ; float.TryParse(anchorSplit[2], NumberStyles.Float, CultureInfo.InvariantCulture, out a10) ;
+			float a11 ; float.TryParse(anchorSplit[3], NumberStyles.Float, CultureInfo.InvariantCulture, out a11) ;
 			
 			if (useAnchor) {
 				topRight.anchorMin = new Vector2(a00, a01) ;
@@ -90,9 +91,9 @@ public class TutorialSquareCutoutAction : TutorialAction {
 		if (minPositionString != null && minPositionString != string.Empty) {
 			string[] posSplit = minPositionString.Split(',') ;
 			
-			float x ; float.TryParse(posSplit[0], out x) ;
-			float y ; float.TryParse(posSplit[1], out y) ;
-			float z ; float.TryParse(posSplit[2], out z) ;
+			float x ; float.TryParse(posSplit[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) ;
+			float y ; float.TryParse(posSplit[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y) ;
+			float z ; float.TryParse(posSplit[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z) ;
 			
 			// With anchors the position is relative to them; otherwise it is a world position.
 			if (useAnchor) {
@@ -108,9 +109,9 @@ public class TutorialSquareCutoutAction : TutorialAction {
 		if (maxPositionString != null && maxPositionString != string.Empty) {
 			string[] posSplit = maxPositionString.Split(',') ;
 			
-			float x ; float.TryParse(posSplit[0], out x) ;
-			float y ; float.TryParse(posSplit[1], out y) ;
-			float z ; float.TryParse(posSplit[2], out z) ;
+			float x ; float.TryParse(posSplit[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) ;
+			float y ; float.TryParse(posSplit[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y) ;
+			float z ; float.TryParse(posSplit[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z) ;
 			
 			if (useAnchor) {
 				topRight.anchoredPosition3D = new Vector3(x, y, z) ;
@@ -125,9 +126,9 @@ public class TutorialSquareCutoutAction : TutorialAction {
 		if (worldPosString != null && worldPosString != string.Empty) {
 			string[] worldPosSplit = worldPosString.Split(',') ;
 			
-			float x ; float.TryParse(worldPosSplit[0], out x) ;
-			float y ; float.TryParse(worldPosSplit[1], out y) ;
-			float z ; float.TryParse(worldPosSplit[2], out z) ;
+			float x ; float.TryParse(worldPosSplit[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) ;
+			float y ; float.TryParse(worldPosSplit[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y) ;
+			float z ; float.TryParse(worldPosSplit[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z) ;
 
 			Vector3 pos = new Vector3(x, y, z) ;
 			transform.position = pos ;
@@ -135,7 +136,7 @@ public class TutorialSquareCutoutAction : TutorialAction {
 
 		string featherString = data.table.GetValueForKey("Feather") ;
 		if (featherString != null && featherString != string.Empty) {
-			float.TryParse(featherString, out feather) ;
+			float.TryParse(featherString, NumberStyles.Float, CultureInfo.InvariantCulture, out feather) ;
 		}
 
 
