@@ -314,6 +314,12 @@ public class ToolManager : MonoBehaviour, IFrameLoad
 		toolDuration = toolDetail.duration.GetFloatForLevel(PlayerSaveData.Instance.LevelForKey(toolDetail.toolKeys.durationLevelKey));
 		toolCooldown = toolDetail.cooldown.GetFloatForLevel(PlayerSaveData.Instance.LevelForKey(toolDetail.toolKeys.cooldownLevelKey));
 
+		if (burstParticle != null)
+		{
+			Destroy(burstParticle.gameObject);
+			Destroy(glowParticle.gameObject);
+		}
+
 		GameObject burstInstance = Instantiate(toolDetail.burstPrefab, transform) as GameObject;
 		burstParticle = burstInstance.GetComponent<ParticleSystem>();
 
