@@ -46,7 +46,7 @@ public class ShopUpgradePanel : MonoBehaviour {
 		/// shows the chosen one.
 		/// </summary>
 		void Start() {
-			if (SystemSettings.AspectRatio == SystemSettings.ScreenAspectRatio.Widescreen) {
+			if (SystemSettings.AspectRatio == SystemSettings.ScreenAspectRatio.Rectangle) {
 				shopPriceRegular.gameObject.SetActive(false);
 				shopPriceSmall.gameObject.SetActive(false);
 				shopPrice = shopPriceSmall;

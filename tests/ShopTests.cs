@@ -54,6 +54,9 @@ public class ShopTests
 		Assert.Contains("Better tips", items);
 		Assert.Equal("100", Harness.Text("coinPriceText"));
 		Assert.Equal("2", Harness.Text("sapphirePriceText"));
+		// The stand-in's 16:9 screen is the regular aspect ratio, so the regular price view shows.
+		Assert.NotNull(GameObject.Find("priceRegular"));
+		Assert.Null(GameObject.Find("priceSmall"));
 		Harness.Run(Buy);
 		Assert.Equal("Max Level!", Harness.Text("buyText"));
 		Harness.Run("press ShopFrame DidPressBack; wait 2");
