@@ -4,6 +4,7 @@ using TalnoRa.Constants;
 using System.Linq;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Bribedex;
 
 public class Balance {
@@ -226,16 +227,16 @@ public class Balance {
     #region Unzipping String
 
     /// <summary>
-    /// Serializes entries as key=value joined by '|'. Float values get an 'f' suffix so
-    /// ConvertStringToHashtable can parse them back as floats. Keys or values containing '|' or '='
-    /// would break the round trip.
+    /// Serializes entries as key=value joined by '|'. Float values are written in the invariant
+    /// culture with an 'f' suffix so ConvertStringToHashtable can parse them back as floats. Keys
+    /// or values containing '|' or '=' would break the round trip.
     /// </summary>
     public static string ConvertHashtableToString(Hashtable table) {
         string result = string.Empty;
 
         foreach(DictionaryEntry kvp in table) {
             if(kvp.Value.GetType() == typeof(float)) {
-                result += kvp.Key + "=" + kvp.Value + "f|";
+                result += kvp.Key + "=" + ((float)kvp.Value).ToString(CultureInfo.InvariantCulture) + "f|";
             }
             else {
                 result += kvp.Key + "=" + kvp.Value + "|";
@@ -260,7 +261,7 @@ public class Balance {
                         // In numeric mode, the 'f' suffix written by ConvertHashtableToString
                         // selects a float; anything else must parse as Int32 or the call throws.
                         if(keyValue[1].EndsWith("f")) 
-                            table.Add(keyValue[0], float.Parse(keyValue[1].Remove(keyValue[1].Length - 1)));
+                            table.Add(keyValue[0], float.Parse(keyValue[1].Remove(keyValue[1].Length - 1), CultureInfo.InvariantCulture));
 
                         else
                             table.Add(keyValue[0], Int32.Parse(keyValue[1]));

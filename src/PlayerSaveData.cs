@@ -340,7 +340,7 @@ public class PlayerSaveData : Lanretor.PlayFab.PlayFabData
 			UserDataRecord currentCoinsRecord;
 			if (userData.TryGetValue("CurrentCoins", out currentCoinsRecord))
 			{
-				_currentCoins = float.Parse(currentCoinsRecord.Value);
+				_currentCoins = float.Parse(currentCoinsRecord.Value, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			UserDataRecord valuesRecord;
 			if (userData.TryGetValue("Values", out valuesRecord))

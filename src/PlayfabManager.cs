@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using PlayFab;
 using PlayFab.ClientModels;
@@ -175,8 +176,8 @@ public class PlayfabManager : Singleton<PlayfabManager> {
     else if (result.Data.ContainsKey("CurrentCoins")) {
       // Setup save data
       PlayfabSaveData saveData = new PlayfabSaveData();
-      saveData.currentCoins = float.Parse(result.Data["CurrentCoins"].Value);
-      saveData.timestamp = System.DateTime.Parse(result.Data["Timestamp"].Value);
+      saveData.currentCoins = float.Parse(result.Data["CurrentCoins"].Value, CultureInfo.InvariantCulture);
+      saveData.timestamp = System.DateTime.Parse(result.Data["Timestamp"].Value, CultureInfo.InvariantCulture);
       saveData.values = Balance.ConvertStringToHashtable(result.Data["Values"].Value, true);
       saveData.stringValues = Balance.ConvertStringToHashtable(result.Data["StringValues"].Value, false);
       saveData.shopValues = Balance.ConvertStringToHashtable(result.Data["ShopValues"].Value, true);
@@ -255,8 +256,8 @@ public class PlayfabManager : Singleton<PlayfabManager> {
     if (result.Data.ContainsKey("Timestamp")) {
       // Setup save data
       PlayfabSaveData saveData = new PlayfabSaveData();
-      saveData.currentCoins = float.Parse(result.Data["CurrentCoins"].Value);
-      saveData.timestamp = System.DateTime.Parse(result.Data["Timestamp"].Value);
+      saveData.currentCoins = float.Parse(result.Data["CurrentCoins"].Value, CultureInfo.InvariantCulture);
+      saveData.timestamp = System.DateTime.Parse(result.Data["Timestamp"].Value, CultureInfo.InvariantCulture);
       saveData.values = Balance.ConvertStringToHashtable(result.Data["Values"].Value, true);
       saveData.stringValues = Balance.ConvertStringToHashtable(result.Data["StringValues"].Value, false);
       saveData.shopValues = Balance.ConvertStringToHashtable(result.Data["ShopValues"].Value, true);
@@ -290,10 +291,10 @@ public class PlayfabManager : Singleton<PlayfabManager> {
     if (this.playfabId != string.Empty && PlayerData.Instance.GetStringValueForKey("FACEBOOK_ID") != string.Empty) {
       PlayerData data = PlayerData.Instance;
       Dictionary<string, string> saveDictionary = new Dictionary<string, string>();
-      saveDictionary.Add("CurrentCoins", data.CurrentCoins.ToString());
-      // Written with DateTime.ToString and read back with DateTime.Parse, so both ends rely on the
-      // same culture date format.
-      saveDictionary.Add("Timestamp", data.GetTimestamp().ToString());
+      saveDictionary.Add("CurrentCoins", data.CurrentCoins.ToString(CultureInfo.InvariantCulture));
+      // Written and read back in the invariant culture, so devices of any region read the same
+      // date and coins.
+      saveDictionary.Add("Timestamp", data.GetTimestamp().ToString(CultureInfo.InvariantCulture));
       saveDictionary.Add("Values", Balance.ConvertHashtableToString(data.GetValues()));
       saveDictionary.Add("StringValues", Balance.ConvertHashtableToString(data.GetStringValues()));
       saveDictionary.Add("ShopValues", Balance.ConvertHashtableToString(ShopDisplayData.Instance.shownItems));

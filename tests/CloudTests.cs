@@ -116,15 +116,17 @@ public class CloudTests
 		Harness.EditCloud(dir, (title, player) => {
 			title["Identities"]["facebook:local-user"] = "OLDPLAYER";
 			title["Players"]["OLDPLAYER"] = JObject.FromObject(new { PlayFabId = "OLDPLAYER", DataVersion = 1, Data = new {
-				CurrentCoins = new { Value = "4321" }, Timestamp = new { Value = DateTime.Now.ToString() },
-				Values = new { Value = "VENUE0_DAYS=9|SAVEFILE_VERSION=5" }, StringValues = new { Value = "FACEBOOK_ID=old-friend" },
+				CurrentCoins = new { Value = "4321" }, Timestamp = new { Value = "12/31/2025 23:00:00" },
+				Values = new { Value = "VENUE0_DAYS=9|VENUE0_GOAL_PROGRESS=0.5f|SAVEFILE_VERSION=5" }, StringValues = new { Value = "FACEBOOK_ID=old-friend" },
 				ShopValues = new { Value = "" }, StatValues = new { Value = "" }, AchvValues = new { Value = "" },
 			} });
 		});
-		output = Harness.Play(dir, Harness.Menu + login);
+		// The other device's save is read on a device set to another region.
+		output = Harness.Play(dir, Harness.Menu + login, region: "de_DE.UTF-8");
 		Assert.Contains("text messageText: This Facebook account has other saved progress. Replace the progress on this device?", output);
 		Assert.Contains("text textUI: Finished Days: 9", output);
 		Assert.Equal(4321f, Harness.LoadSave(dir).CurrentCoins);
+		Assert.Equal(0.5f, Harness.LoadSave(dir).FloatForKey("VENUE0_GOAL_PROGRESS"));
 		Assert.Equal("old-friend", Harness.LoadSave(dir).GetStringValueForKey("FACEBOOK_ID"));
 		Assert.DoesNotContain("Exception", output);
 	}

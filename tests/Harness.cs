@@ -174,8 +174,8 @@ public static class Harness
 		return (string)CloudPlayer(dir)["Data"]["Values"]["Value"];
 	}
 
-	/// <summary>Runs the start with the input lines; returns what it printed.</summary>
-	public static string Play(string dataDir, string input, string offline = null)
+	/// <summary>Runs the start with the input lines, on a device set to the region if one is given; returns what it printed.</summary>
+	public static string Play(string dataDir, string input, string offline = null, string region = null)
 	{
 		var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Start.dll")) {
 			RedirectStandardInput = true,
@@ -186,6 +186,9 @@ public static class Harness
 		info.Environment["GAME_DATA_DIR"] = dataDir;
 		if (offline != null) {
 			info.Environment["GAME_OFFLINE"] = offline;
+		}
+		if (region != null) {
+			info.Environment["LC_ALL"] = region;
 		}
 		using (Process process = Process.Start(info)) {
 			process.StandardInput.Write(input.Replace("; ", "\n") + "\nquit\n");
